@@ -1,0 +1,173 @@
+using FullInspector;
+using GridEditor;
+using System.Collections.Generic;
+using UnityEngine;
+
+public class HitEffect : BaseBehavior
+{
+    public enum Flag
+    {
+        Normal,
+        TextOnly,
+        ParticleOnly
+    }
+
+    public HudTextManager.HudTextID m_DamageText;
+
+    public WeaponAnimTriggerID m_AnimTrigger;
+
+    public AkEventID m_SoundID = new AkEventID();
+
+    public List<GameObject> m_Particles;
+
+    public int m_CameraShakeLevel = -1;
+
+    public void Play(CharacterEventListener _cel, DummyDamageInfo _ddi, Flag _flag, bool _showHud = true)
+    {
+        if (_ddi != null && (_ddi.m_Damage > 0 || _ddi.m_AttackResponse == CharacterDummy.AttackResponse.HarmlessAttack) && (_flag == Flag.Normal || _flag == Flag.TextOnly))
+        {
+            string empty = string.Empty;
+            HudTextManager.HudTextID hudTextID = HudTextManager.HudTextID.RegularDamage;
+            if (_ddi.m_AttackResponse != CharacterDummy.AttackResponse.HarmlessAttack)
+            {
+                empty = "-" + _ddi.m_Damage;
+                if (_ddi.m_CritDamage > 0)
+                {
+                    hudTextID = HudTextManager.HudTextID.CritDamage;
+                }
+                else if (_ddi.m_DamageType == FTK_weaponStats2.DamageType.magic)
+                {
+                    hudTextID = HudTextManager.HudTextID.MagDamage;
+                }
+            }
+            if (_ddi.m_CritDamage > 0)
+            {
+                string text = FTKHub.Localized<Google2u.TextMisc>("STR_HudCritical").ToUpper() + "\n";
+                if (_showHud)
+                {
+                    _cel.m_Dummy.SpawnHudTextRPC(text + empty, null, hudTextID);
+                }
+            }
+            else if (_ddi.m_Prof != FTK_proficiencyTable.ID.None && _ddi.m_ProfAffect)
+            {
+                FTK_proficiencyTable fTK_proficiencyTable = FTK_proficiencyTableDB.Get(_ddi.m_Prof);
+                string text2 = fTK_proficiencyTable.GetDisplayName().ToUpper();
+                string text3 = string.Empty;
+                bool flag = true;
+                if (_ddi.m_ProfHasAmount)
+                {
+                    _cel.m_Dummy.SpawnHudTextRPC(empty, null, hudTextID, _ddi.m_Prof);
+                    if ((bool)fTK_proficiencyTable.m_ProficiencyPrefab)
+                    {
+                        if (_ddi.m_NewHealth == 0)
+                        {
+                            flag = false;
+                        }
+                        switch (fTK_proficiencyTable.m_ProficiencyPrefab.m_Category)
+                        {
+                            case ProficiencyBase.Category.Curse:
+                            {
+                                CharacterStats.CurseType curseType = (CharacterStats.CurseType)_ddi.m_ProficiencyAmount;
+                                text3 = FTKHub.Localized<Google2u.TextMisc>("STR_" + curseType.ToString().ToLower());
+                                break;
+                            }
+                            case ProficiencyBase.Category.Focus:
+                            {
+                                string format = ((_ddi.m_ProficiencyAmount > 0) ? FTKHub.Localized<Google2u.TextMisc>("STR_HudFocusGain") : FTKHub.Localized<Google2u.TextMisc>("STR_HudFocusLose"));
+                                string arg7 = _ddi.m_ProficiencyAmount.ToString();
+                                text3 = string.Format(format, arg7);
+                                break;
+                            }
+                            case ProficiencyBase.Category.StealGold:
+                            {
+                                string format2 = FTKHub.Localized<Google2u.TextMisc>("STR_HudGoldSteal");
+                                string arg6 = _ddi.m_ProficiencyAmount.ToString();
+                                text3 = string.Format(format2, arg6);
+                                break;
+                            }
+                            case ProficiencyBase.Category.StealItem:
+                            {
+                                FTK_itembase.ID iD = (FTK_itembase.ID)_ddi.m_ProficiencyAmount;
+                                text3 = "-" + FTKHub.Instance.GetItemDisplayName(iD);
+                                break;
+                            }
+                            default:
+                                text3 = _ddi.m_ProficiencyAmount.ToString();
+                                break;
+                        }
+                    }
+                    text2 = text2 + "\n" + text3;
+                }
+                else
+                {
+                    if ((bool)fTK_proficiencyTable.m_ProficiencyPrefab)
+                    {
+                        if (_ddi.m_NewHealth == 0)
+                        {
+                            flag = false;
+                        }
+                        switch (fTK_proficiencyTable.m_ProficiencyPrefab.m_Category)
+                        {
+                            case ProficiencyBase.Category.Focus:
+                                text3 = FTKHub.Localized<Google2u.TextMisc>("STR_HudNothing");
+                                break;
+                            case ProficiencyBase.Category.StealItem:
+                            case ProficiencyBase.Category.StealGold:
+                                text3 = FTKHub.Localized<Google2u.TextMisc>("STR_HudNothingToSteal");
+                                break;
+                        }
+                    }
+                    else
+                    {
+                        _showHud = false;
+                        text3 = empty;
+                    }
+                    text2 += ((!string.IsNullOrEmpty(text3)) ? ("\n" + text3) : string.Empty);
+                    if (_showHud)
+                    {
+                        _cel.m_Dummy.SpawnHudTextRPC(empty, null, hudTextID, _ddi.m_Prof);
+                    }
+                }
+                if (flag)
+                {
+                    _cel.m_Dummy.SpawnHudTextRPC(text2, null, HudTextManager.HudTextID.ProfDamage, _ddi.m_Prof);
+                }
+            }
+            else if (_ddi.m_Prof != FTK_proficiencyTable.ID.None && _ddi.m_ProfSuccess && !_ddi.m_ProfAffect && !_ddi.m_ProfImmune && _ddi.m_NewHealth > 0)
+            {
+                _cel.m_Dummy.SpawnHudTextRPC(empty, null, hudTextID);
+                FTK_proficiencyTable fTK_proficiencyTable2 = FTK_proficiencyTableDB.Get(_ddi.m_Prof);
+                if (fTK_proficiencyTable2.m_ProficiencyPrefab != null)
+                {
+                    string text4 = FTKHub.Localized<Google2u.TextMisc>("STR_HudNoEffect");
+                    if (_showHud)
+                    {
+                        _cel.m_Dummy.SpawnHudTextRPC(text4, null, HudTextManager.HudTextID.RegularDamage);
+                    }
+                }
+            }
+            else if (_showHud)
+            {
+                _cel.m_Dummy.SpawnHudTextRPC(empty, null, hudTextID);
+            }
+        }
+        if (_flag != Flag.Normal && _flag != Flag.ParticleOnly)
+        {
+            return;
+        }
+        Vector3 position = _cel.transform.position;
+        if (_ddi != null && _ddi.m_IsAOE)
+        {
+            Diorama activeDiorama = FTKHub.Instance.m_ActiveDiorama;
+            position = ((!_cel.m_Dummy.m_CharacterOverworld) ? activeDiorama.GetCenterTargetEnemy().position : activeDiorama.GetCenterTargetPlayer().position);
+        }
+        foreach (GameObject particle in m_Particles)
+        {
+            Object.Instantiate(particle, position, _cel.transform.rotation);
+        }
+        if (m_SoundID.m_EventID != 0)
+        {
+            _cel.AudioEvent(m_SoundID);
+        }
+    }
+}

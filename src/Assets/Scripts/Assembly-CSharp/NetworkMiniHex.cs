@@ -1,0 +1,12 @@
+using UnityEngine;
+
+public class NetworkMiniHex : FTKNetworkObject 
+{
+	void Start()
+	{
+	}
+	
+	void Update()
+	{		
+	}
+}

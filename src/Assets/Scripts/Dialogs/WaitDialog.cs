@@ -1,0 +1,6 @@
+using UIWidgets;
+using UnityEngine;
+
+public class WaitDialog : Dialog
+{
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class Armor : MonoBehaviour
+{
+    public AkClothID m_SoundMaterial = new AkClothID();
+
+}

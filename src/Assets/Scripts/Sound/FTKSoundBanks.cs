@@ -1,0 +1,13 @@
+using UnityEngine;
+
+public class FTKSoundBanks : MonoBehaviour {
+
+	void Start () {
+        
+	}
+
+    void Update()
+    {
+
+    }
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class SoundEvent : MonoBehaviour 
+{
+    public string m_Comment;
+    public AkEventID m_AkEvent;
+}

@@ -1,0 +1,14 @@
+using UnityEngine;
+
+public class TitleScreenAudio : MonoBehaviour {
+
+    public AkEventID m_GameStartMusic;
+
+	void Start () {
+	
+	}
+	
+	void Update () {
+	
+	}
+}

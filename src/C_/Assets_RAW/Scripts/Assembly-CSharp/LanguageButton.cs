@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class LanguageButton : MonoBehaviour
+{
+	public FTKHub.LanguageCode m_LanguageCode;
+}

@@ -1,0 +1,13 @@
+using Ftk.BaseData;
+using Ftk.Configuration;
+using UnityEngine;
+using UnityEngine.UI;
+
+public class UserTextTab : MonoBehaviour
+{
+
+	public GameObject m_ListRoot;
+
+	public InputField m_InputText;
+    
+}

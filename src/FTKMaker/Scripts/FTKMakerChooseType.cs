@@ -1,0 +1,8 @@
+using System;
+
+public class FTKMakerChooseType : Attribute
+{
+	public FTKMakerChooseType()
+	{
+	}
+}

@@ -1,0 +1,8 @@
+using System;
+
+public class FTKMakerHide : Attribute
+{
+	public FTKMakerHide()
+	{
+	}
+}

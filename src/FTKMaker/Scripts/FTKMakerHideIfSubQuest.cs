@@ -1,0 +1,8 @@
+using System;
+
+public class FTKMakerHideIfSubQuest : Attribute
+{
+	public FTKMakerHideIfSubQuest()
+	{
+	}
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+using Google2u;
+using FullInspector;
+
+public class FTKDictionary : BaseBehavior
+{
+}

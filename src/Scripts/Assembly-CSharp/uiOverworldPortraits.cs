@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class uiOverworldPortraits : MonoBehaviour
+{
+	public GameObject m_OriginalPortrait;
+}

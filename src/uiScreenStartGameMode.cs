@@ -1,0 +1,7 @@
+public class uiScreenStartGameMode : uiScreen
+{
+	public override void OnSetFocus()
+	{
+		UnityEngine.Debug.LogError("uiScreenStartGameMode");
+	}
+}
