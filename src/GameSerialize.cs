@@ -5,7 +5,6 @@ using System;
 
 using GridEditor;
 using FullInspector;
-using HoneyFramework;
 
 using ID = GameFlow.Token.ID;
 

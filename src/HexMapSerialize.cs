@@ -5,7 +5,6 @@ using UnityEngine;
 
 using GridEditor;
 using FullInspector;
-using HoneyFramework;
 
 using ID = GameFlow.Token.ID;
 

@@ -5,7 +5,6 @@ using UnityEngine.EventSystems;
 using UnityEngine.Events;
 using System.Linq;
 using Ftk.BaseData;
-using TMPro;
 
 
 public class FTKDataUIListItem : MonoBehaviour, IPointerClickHandler, IBeginDragHandler, IEndDragHandler, IDragHandler

@@ -3,7 +3,6 @@ using FTKPackageObjects;
 using Google2u;
 using GridEditor;
 using HutongGames.PlayMaker;
-using MarkLight;
 using Newtonsoft.Json;
 using Photon;
 using StatsAchievements;

@@ -1,12 +1,10 @@
 using System;
 using System.Collections.Generic;
 using Google2u;
-using Sid.UI;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
-using UnityEngine.UI.Extensions;
 
 public class FTKRemapButton : MonoBehaviour
 {

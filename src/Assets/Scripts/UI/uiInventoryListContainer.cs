@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
 using GridEditor;
-using GameDataEditor;
 using Newtonsoft.Json;
 
 public class uiItemContainerBase : FTKInputFocus 

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
 using GridEditor;
-using GameDataEditor;
 using Newtonsoft.Json;
 
 public class uiInventoryMultiListContainerMini : uiPlayerItemContainerBase

@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 
-using Communication;
 
 using ExitGames.Client.Photon;
 
@@ -10,7 +9,6 @@ using HutongGames.PlayMaker;
 
 using GridEditor;
 using Newtonsoft.Json;
-using ObjModel;
 using UnityEngine;
 
 /// <summary>

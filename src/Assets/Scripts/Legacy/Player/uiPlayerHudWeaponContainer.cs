@@ -1,5 +1,4 @@
 using GridEditor;
-using StateMachine;
 using IControllerPointer = StateMachine.IControllerStateHandler;
 using UnityEngine;
 using UnityEngine.EventSystems;

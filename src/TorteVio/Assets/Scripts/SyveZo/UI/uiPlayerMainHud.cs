@@ -1,9 +1,7 @@
-using mulova.commons;
 using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.Networking;
 using UnityEngine.UI;
 using UnityEngine.Events;
 using GridEditor;

@@ -1,0 +1,34 @@
+// Stand-in for Unity UI (UnityEngine.UI.Button): fires onClick when clicked or submitted while active and interactable.
+using System;
+using UnityEngine.Events;
+using UnityEngine.EventSystems;
+
+namespace UnityEngine.UI
+{
+	public class Button : Selectable, IPointerClickHandler, ISubmitHandler
+	{
+		[Serializable] public class ButtonClickedEvent : UnityEvent { }
+
+		[SerializeField] ButtonClickedEvent m_OnClick = new ButtonClickedEvent();
+
+		public ButtonClickedEvent onClick { get { return m_OnClick; } set { m_OnClick = value; } }
+
+		void Press()
+		{
+			if (!IsActive() || !IsInteractable()) return;
+			m_OnClick.Invoke();
+		}
+		public virtual void OnPointerClick(PointerEventData eventData)
+		{
+			if (eventData.button != PointerEventData.InputButton.Left) return;
+			Press();
+		}
+		public virtual void OnSubmit(BaseEventData eventData)
+		{
+			Press();
+			if (!IsActive() || !IsInteractable()) return;
+			DoStateTransition(SelectionState.Pressed, false);
+			DoStateTransition(currentSelectionState, false);
+		}
+	}
+}
