@@ -7,19 +7,19 @@ public class FTKNetworkMC : FTKNetworkObject {
 
 	public Dictionary<string, int> m_ClientsReady = new Dictionary<string, int> (); 
 	
-	public void RPC(string _func, object[] _param) {
+	public void RPC(string _func, params object[] _param) {
 		m_PhotonView.RPC(_func, PhotonTargets.MasterClient, _param);
 	}
 
-	public void RPCAllSelf(string _func, object[] _param) {
+	public void RPCAllSelf(string _func, params object[] _param) {
 		m_PhotonView.RPC(_func, PhotonTargets.All, _param);
 	}
 
-	public void RPC_Client(string _func, FTKPlayerID _fid, object[] _param) {
+	public void RPC_Client(string _func, FTKPlayerID _fid, params object[] _param) {
 		m_PhotonView.RPC(_func, _fid.m_PhotonPlayer, _param);
 	}
 
-	public void RPC_Clients(string _func, FTKPlayerID[] _fids, object[] _param) {
+	public void RPC_Clients(string _func, FTKPlayerID[] _fids, params object[] _param) {
 		List<int> done = new List<int> ();
 		foreach(FTKPlayerID item in _fids) {
 			if(done.Contains(item.PhotonID) == false) {

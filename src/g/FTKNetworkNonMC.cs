@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Collections.Generic;
 
 public class FTKNetworkNonMC : FTKNetworkObject {
-	public void RPCOwner(string _func, object[] _param) {
+	public void RPCOwner(string _func, params object[] _param) {
 		if (m_PhotonView.isSceneView) {
 			RPC(_func, PhotonTargets.MasterClient, _param);
 		} else {
@@ -14,16 +14,16 @@ public class FTKNetworkNonMC : FTKNetworkObject {
 		}
 	}
 
-	public void RPCAllSelf(string _func, object[] _param) {
+	public void RPCAllSelf(string _func, params object[] _param) {
 		RPC(_func, PhotonTargets.All, _param);
 	}
 
-	public void RPC_Client(string _func, FTKPlayerID _fid, object[] _param) {
+	public void RPC_Client(string _func, FTKPlayerID _fid, params object[] _param) {
 		RPC(_func, _fid.m_PhotonPlayer, _param);
 	}
 
 
-	public void RPC_Clients(string _func, FTKPlayerID[] _fids, object[] _param) {
+	public void RPC_Clients(string _func, FTKPlayerID[] _fids, params object[] _param) {
 		List<int> done = new List<int> ();
 		foreach(FTKPlayerID item in _fids) {
 			if(done.Contains(item.PhotonID) == false) {
@@ -34,7 +34,7 @@ public class FTKNetworkNonMC : FTKNetworkObject {
 	}
 
 	//now send to who ever that, even themself.
-	public void RPC_PlayerID(string _func, FTKPlayerID _player, object[] param) {
+	public void RPC_PlayerID(string _func, FTKPlayerID _player, params object[] param) {
 		if (_player.PhotonID == PhotonNetwork.player.ID) {
 			RPC(_func, PhotonNetwork.player, param);
 		} else {
@@ -42,7 +42,7 @@ public class FTKNetworkNonMC : FTKNetworkObject {
 		}
 	}
 
-	public void RPC_Players(string _rpcName, FTKPlayerID[] _sendTo, object[] param) {
+	public void RPC_Players(string _rpcName, FTKPlayerID[] _sendTo, params object[] param) {
 		foreach (FTKPlayerID p in _sendTo) {
 			RPC_PlayerID (_rpcName, p, param);
 		}

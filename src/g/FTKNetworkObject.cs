@@ -224,19 +224,19 @@ public class FTKNetworkObject : Photon.PunBehaviour {
 	}
 
 	//provide phototon calls
-	protected void RPC(string _func, PhotonTargets _targets, object[] param) {
+	protected void RPC(string _func, PhotonTargets _targets, params object[] param) {
 		m_PhotonView.RPC (_func, _targets, param);
 	}
 
-	protected void RPC(string _func, PhotonPlayer _players, object[] param) {
+	protected void RPC(string _func, PhotonPlayer _players, params object[] param) {
 		m_PhotonView.RPC(_func, _players, param);
 	}
 
-	public void RPCAllViaServer(string _func, object[] _param) {
+	public void RPCAllViaServer(string _func, params object[] _param) {
 		RPC(_func, PhotonTargets.AllViaServer, _param);
 	}
 
-	public void RPCAllButSelf(string _func, object[] _param) {
+	public void RPCAllButSelf(string _func, params object[] _param) {
 		RPC(_func, PhotonTargets.Others, _param);
 	}
 
