@@ -220,7 +220,7 @@ public class EnemyManager : GameLogicManagerBase
                                 }
                                 else
                                 {
-                                    if (FTK_enemyCombatDB.GetDB().GetEntry(enemy).m_Camp != GridEditor.FTK_enemyCamp.ID.None && Random.value < GameDefinition.Instance.GetRealmProperties(randHex.m_HexInfo.m_Realm).m_EnemyCampChance)
+                                    if (FTK_enemyCombatDB.GetDB().GetEntry(enemy).m_Camp != GridEditor.FTK_enemyCombat.EnemyCampType.None && Random.value < GameDefinition.Instance.GetRealmProperties(randHex.m_HexInfo.m_Realm).m_EnemyCampChance)
                                     {
                                         isCamp = true;
                                     }

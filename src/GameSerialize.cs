@@ -6,7 +6,6 @@ using System;
 using GridEditor;
 using FullInspector;
 
-using ID = GameFlow.Token.ID;
 
 public class GameSerialize {
 	[System.Serializable]

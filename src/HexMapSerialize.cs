@@ -6,7 +6,6 @@ using UnityEngine;
 using GridEditor;
 using FullInspector;
 
-using ID = GameFlow.Token.ID;
 
 public class HexMapSerialize {
 	public string[] m_BigHexArray;
@@ -132,7 +131,7 @@ public class HexMapSerialize {
 		}
 	}
 
-	public static void Save(string _filename, bool _isSerializeGameData) {
+	public static void Save(string _filename, bool _isSerializeGameData = false) {
 		var hms = new HexMapSerialize();
 		hms.Serialize(_isSerializeGameData);
 		string serializedContent = SerializationHelpers.SerializeToContent<HexMapSerialize, FullSerializerSerializer>(hms);

@@ -70,7 +70,7 @@ public class SerializeGO : MonoBehaviour {
 			int batchCount = instantiateCount % m_InstantiateBatch;
 			if (batchCount == 0) {
 				yield return null;
-				GameLogic.Instance.WaitForClientRPCComplete(LoadCRSync);
+				GameLogic.Instance.WaitForClientRPCComplete(LoadCRSync, null);
 				while (GameLogic.Instance.m_ClientsReady[LoadCRSync] < uiStartGame.Instance.m_UniqueClients.Count) {
 					yield return null;
 				}
@@ -95,7 +95,7 @@ public class SerializeGO : MonoBehaviour {
 				int batchCount = instantiateCount%m_InstantiateBatch;
 				if (batchCount == 0) {
 					yield return null;
-					GameLogic.Instance.WaitForClientRPCComplete(LoadCRSync);
+					GameLogic.Instance.WaitForClientRPCComplete(LoadCRSync, null);
 					while (GameLogic.Instance.m_ClientsReady[LoadCRSync] < uiStartGame.Instance.m_UniqueClients.Count) {
 						yield return null;
 					}
@@ -211,7 +211,7 @@ public class SerializeGO : MonoBehaviour {
 		}
 		if((Time.realtimeSinceStartup-lastTime) > m_YieldTime) {
 			yield return null;
-			GameLogic.Instance.WaitForClientRPCComplete(LoadCRSync);
+			GameLogic.Instance.WaitForClientRPCComplete(LoadCRSync, null);
 			while (GameLogic.Instance.m_ClientsReady[LoadCRSync] < uiStartGame.Instance.m_UniqueClients.Count) {
 				yield return null;
 			}

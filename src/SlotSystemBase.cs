@@ -48,7 +48,7 @@ public class SlotSystemBase : FTKNetworkNonMC
 
     }
 
-    public virtual void SetPreSlotRoll(int _amount, int _spentFocus, string _goodSlot, bool _deadSlotPreview, bool _allowSound = true)
+    public virtual void SetPreSlotRoll(int _amount, int _spentFocus, string _goodSlot, bool _deadSlotPreview = false, bool _allowSound = true)
     {
         m_SlotParent.SetActive(true);
         for (int i = 0; i < m_Slots.Length; i++)
@@ -63,7 +63,7 @@ public class SlotSystemBase : FTKNetworkNonMC
             }
 
             if (i < _amount)
-                m_Slots[i].Show(this, slot: slot, _focusRich: false, _isPreview: true, _isDeadSlotPreview: _deadSlotPreview, _showFocusfx: fx, _showHighlight: false, _playFocusSlotSound: playSoundOnce);
+                m_Slots[i].Show(this, slot, false, true, _deadSlotPreview, fx, false, playSoundOnce);
             else
                 m_Slots[i].gameObject.SetActive(false);
         }
@@ -420,7 +420,7 @@ public class SlotSystemBase : FTKNetworkNonMC
                 case FTK_slotOutputMeaning.ID.TreasureChest:
                 case FTK_slotOutputMeaning.ID.RoyalChest:
                     {
-                        MiniHexInfo.DeliverLootToPlayer(_cow, MiniHexDungeon.EncounterType.TreasureChest, FTK_miniEncounter.ID.TreasureChest.ToString(), FTKHub.Localized<Google2u.TextMisc>(FTK.TextMisc.STR_TreasureChest), FTKHub.Localized<Google2u.TextMisc>(FTK.TextMisc.STR_TreasureChestMsg), new ContinueFSM(_subpanel.m_Owner.m_ContinueFSM, "continueMove", ContinueFSM.WaitClients.Self));
+                        MiniHexInfo.DeliverLootToPlayer(_cow, MiniHexDungeon.EncounterType.MiniEncounter, FTK_miniEncounter.ID.TreasureChest.ToString(), FTKHub.Localized<Google2u.TextMisc>(FTK.TextMisc.STR_TreasureChest), FTKHub.Localized<Google2u.TextMisc>(FTK.TextMisc.STR_TreasureChestMsg), new ContinueFSM(_subpanel.m_Owner.m_ContinueFSM, "continueMove", ContinueFSM.WaitClients.Self));
                     }
                     break;
                 case FTK_slotOutputMeaning.ID.GainItem:

@@ -90,7 +90,7 @@ public class uiSlotLegend : BaseBehavior
 
 	public void InitializeLegendDungeonEncounterText(CharacterOverworld _cow, FTK_dungeonMiniEncounter.ID _id, object[] _o)
 	{
-		MessageCoordinator.Instance.ShowSlotLegendDungeonEncounterText(on: true, _cow, _id, _o);
+		MessageCoordinator.Instance.ShowSlotLegendDungeonEncounterText(true, _cow, _id, _o);
 	}
 
 	public void InitializeLegendDungeonEncounterTextLocal(string _displayTitle, string _content)
@@ -106,7 +106,7 @@ public class uiSlotLegend : BaseBehavior
 
 	public void InitializeLegend(CharacterOverworld _cow, FTK_slotOutput.ID _outputID, FTK_weaponStats2.SkillType _skill)
 	{
-		MessageCoordinator.Instance.ShowSlotLegend(on: true, _cow, _outputID, _skill);
+		MessageCoordinator.Instance.ShowSlotLegend(true, _cow, _outputID, _skill);
 	}
 
 	public void InitializeLegendLocal(bool _close, FTKPlayerID _cowID, int _spentFocus, FTK_slotOutput.ID _output, FTK_weaponStats2.SkillType _skill)
@@ -121,13 +121,13 @@ public class uiSlotLegend : BaseBehavior
 		{
 			MiniHexDungeon miniHexDungeon = (MiniHexDungeon)m_Cow.GetPOI();
 			iD = FTK_progressionTierDB.GetDB().GetNaturalProgressionTierOfDungeon(miniHexDungeon.m_ID, miniHexDungeon.GetDungeonType(), miniHexDungeon.m_HexLand.GetRealm(), miniHexDungeon.m_Level, miniHexDungeon.m_InstanceID);
-			FTKUI.Instance.m_PlayerSlots.SetPreSlotRoll(entry.m_SlotAmount, _spentFocus, _skill.ToString(), _cooldown: false);
+			FTKUI.Instance.m_PlayerSlots.SetPreSlotRoll(entry.m_SlotAmount, _spentFocus, _skill.ToString(), false);
 			break;
 		}
 		case FTK_slotOutput.SlotCategory.General:
 		case FTK_slotOutput.SlotCategory.Enemy:
 		case FTK_slotOutput.SlotCategory.Carnival:
-			FTKUI.Instance.m_EncounterMenu.m_SlotPanel.SetPreSlotRoll(entry.m_SlotAmount, _spentFocus, _skill.ToString(), _cooldown: false);
+			FTKUI.Instance.m_EncounterMenu.m_SlotPanel.SetPreSlotRoll(entry.m_SlotAmount, _spentFocus, _skill.ToString(), false);
 			break;
 		default:
 			Debug.LogError("No good");
@@ -234,7 +234,7 @@ public class uiSlotLegend : BaseBehavior
 	{
 		if (m_LegendOn)
 		{
-			MessageCoordinator.Instance.ShowSlotLegend(on: false, (CharacterOverworld)null, FTK_slotOutput.ID.None, FTK_weaponStats2.SkillType.none);
+			MessageCoordinator.Instance.ShowSlotLegend(false, (CharacterOverworld)null, FTK_slotOutput.ID.None, FTK_weaponStats2.SkillType.none);
 		}
 	}
 

@@ -61,7 +61,7 @@ public class uiSlotLegendEntry : MonoBehaviour
 		m_IndexDisplay.text = _index.ToString();
 		if (_percent != -1)
 		{
-			string text = "<i>(" + FTKUI.GetKeyInfoRichText(m_PercentDisplay.color, _forceOpacity: true, FTKHub.Localized<TextMisc>("STR_Percentage")) + ")</i>";
+			string text = "<i>(" + FTKUI.GetKeyInfoRichText(m_PercentDisplay.color, true, FTKHub.Localized<TextMisc>("STR_Percentage")) + ")</i>";
 			m_PercentDisplay.text = string.Format(text, _percent.ToString());
 		}
 		else

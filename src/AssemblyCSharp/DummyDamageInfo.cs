@@ -158,7 +158,7 @@ public class DummyDamageInfo
 		    _atk.m_VictimHealthAfter > 0)
 		{
 			if (_atk.m_WeaponType == Weapon.WeaponType.axe ||
-				_atk.m_WeaponType == Weapon.WeaponType.blade ||
+				_atk.m_WeaponType == Weapon.WeaponType.bladed ||
 				_atk.m_WeaponType == Weapon.WeaponType.blunt ||
 				_atk.m_WeaponType == Weapon.WeaponType.spear ||
 				_atk.m_WeaponType == Weapon.WeaponType.monster)

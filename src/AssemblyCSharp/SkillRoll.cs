@@ -55,7 +55,7 @@ public class SkillRoll
             m_SuccessHistory.RemoveAt(0);
         }
 
-        if (Application.isEditor && FTKVersion.Instance.m_BuildType == FTKVersion.BuildType.FREE)
+        if (Application.isEditor && FTKVersion.Instance.m_BuildType == FTKVersion.BuildType.Development)
         {
             string _debugStr = m_Owner.m_CharacterStats.m_CharacterName + " - " + m_Skill + ": " + _skillVal + " / Rolled: " + _roundedNum + "(" + (_success == false ? "FAIL" : "PASS") + ") / Avg Success: " + AvgSuccess + "%";
             if (_modified != 0)

@@ -368,7 +368,7 @@ public class HexGenerator : MonoBehaviour
         do
         {
             int i = 0;
-            for (; i < hexlist1.Count && (hexLand = hexlist1[i]) && !hexLand.IsGoodPoiHex(_clearRadius, _water ? HexLand.Type.Sea : HexLand.Type.Grass, _ignoreBlocked, _ignoreBoundary); ++i) { }
+            for (; i < hexlist1.Count && (hexLand = hexlist1[i]) && !hexLand.IsGoodPoiHex(_clearRadius, _water ? HexLand.Type.Sea : HexLand.Type.Land, _ignoreBlocked, _ignoreBoundary); ++i) { }
 
             if (i < hexlist1.Count)
             {

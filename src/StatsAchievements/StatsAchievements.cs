@@ -292,7 +292,7 @@ namespace StatsAchievements
         /// </summary>
         public static void TryPlayerAchievementSetAchieved(
             FTK_achievement.ID pIdName,
-            bool pAchieved
+            bool pAchieved = true
         )
         {
             sPlayerAchievement achievement = GetPlayerAchievement(
@@ -384,7 +384,7 @@ namespace StatsAchievements
         /// </summary>
         public static void TryPlayerStatisticAddValue(
             FTK_statistic.ID pId,
-            int pValue
+            int pValue = 1
         )
         {
             sPlayerStatistic statistic = GetPlayerStatistic(pId);

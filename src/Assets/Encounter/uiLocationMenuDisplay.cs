@@ -272,7 +272,7 @@ public class uiLocationMenuDisplay : BaseBehavior, OnOffManager.ISingleton, uiWo
         if (miniHexPortal != null && miniHexPortal.m_IsWaitingForBoot)
         {
           this.m_Portrait.material = this.m_PortalPortraitMaterial;
-          this.m_OffscreenCamera = OffscreenCamManager.Instance.GetOSC("Portrait");
+          this.m_OffscreenCamera = OffscreenCamManager.Instance.GetOSC("Portrait", (int) this.m_Portrait.rectTransform.rect.width * FTKHub.Instance.m_OffscreenPortraitAA, (int) this.m_Portrait.rectTransform.rect.height * FTKHub.Instance.m_OffscreenPortraitAA);
           this.m_OffscreenCamera.SetTargetObject(GridEditor.FTK_utilityCombat.ID.PortalNormal.ToString(), "DungeonCam", CharacterEventListener.DisplayLayer.UsePortrait);
         }
         else

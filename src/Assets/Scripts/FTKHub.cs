@@ -967,11 +967,11 @@ public class FTKHub : MonoBehaviour
     /// </summary>
     /// <param name="_h"></param>
     /// <param name="_prefabName"></param>
-    public void NetworkInstantisateMiniHex(GameObject _prefab, GameObject _hexland, object[] _additionalParams = null)
+    public void NetworkInstantisateMiniHex(GameObject _prefab, GameObject _hexland, params object[] _additionalParams)
     {
         NetworkInstantisateMiniHex(_prefab.name, _hexland, _additionalParams);
     }
-    public void NetworkInstantisateMiniHex(string _prefabName, GameObject _hexland, object[] _additionalParams = null)
+    public void NetworkInstantisateMiniHex(string _prefabName, GameObject _hexland, params object[] _additionalParams)
     {
         HexLand _h = _hexland.GetComponent<HexLand>();
         object[] args = new object[] { false, _h.m_ParentIndex, _h.m_Index };

@@ -1369,7 +1369,7 @@ public class GameFlow : FTKNetworkNonMC
         
         if (IsMasterClient)
         {
-            var chestType = (!_hl.IsWater()) ?  GridEditor.FTK_miniEncounter.ID.HiddenChest : GridEditor.FTK_miniEncounter.ID.TreasureChestWater;  
+            var chestType = (!_hl.IsWater()) ?  GridEditor.FTK_miniEncounter.ID.TreasureChest : GridEditor.FTK_miniEncounter.ID.TreasureChestWater;  
             GameFlowMC.Instance.RPC("SpawnMiniEncounterHex", _hl.m_ParentIndex, _hl.m_Index, (int)chestType, true, false);
         }
     }

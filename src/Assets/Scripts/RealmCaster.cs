@@ -50,7 +50,7 @@ public class RealmCaster : MonoBehaviour
 
         List<FTK_realm.ID> realmList = new List<FTK_realm.ID>();
         GameDefinition GameDef = GameDefinition.Instance;
-        if (GameDef.m_ModeType == FTKGameMode.MODE_FTK)
+        if (GameDef.m_ModeType == GameDefinition.ModeType.Staged)
         {
             foreach (FTK_realm.ID id in _realmList)
             {

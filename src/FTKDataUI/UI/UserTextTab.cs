@@ -1,5 +1,3 @@
-using Ftk.BaseData;
-using Ftk.Configuration;
 using UnityEngine;
 using UnityEngine.UI;
 

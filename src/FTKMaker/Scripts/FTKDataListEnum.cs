@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using FTKMakerDef;
 using UnityEngine;
 using UnityEngine.UI;
 using UIWidgets;

@@ -1,5 +1,4 @@
 using System;
-using FTKMakerDef;
 using UnityEngine;
 using UnityEngine.UI;
 using UIWidgets;

@@ -78,7 +78,7 @@ public class SlotControl : SlotSystemBase
             transform.localPosition = FTKUI.Instance.m_ActionSlotTarget.localPosition;
         }
 
-		if (_slotType == SlotSystemBase.SlotType.None)
+		if (_slotType == SlotSystemBase.SlotType.none)
 		{
 			Debug.LogError("No slot type assigned");
 			return;
@@ -418,7 +418,7 @@ public class SlotControl : SlotSystemBase
                 SendVoteSlotOutput(SlotType.dungeonminiencounter, l_output);
 
                 break;
-            case SlotType.None:
+            case SlotType.none:
                 Debug.LogError("Bad Slot Action");
                 break;
             default:
@@ -827,7 +827,7 @@ public class SlotControl : SlotSystemBase
 	
 	public void ComputeSkillTestResults(CharacterOverworld _cow, FTK_weaponStats2.SkillType _skill, SlotSystemBase.SlotType _slotType, int _slotAmount)
 	{
-		if (_slotType == SlotSystemBase.SlotType.None)
+		if (_slotType == SlotSystemBase.SlotType.none)
 		{
 			Debug.LogError("No slot type assigned");
 			return;

@@ -4,7 +4,6 @@ using UnityEngine;
 using System;
 using FullInspector;
 using FullSerializer;
-using BackpackItems;
 
 namespace GridEditor {
 [Serializable]

@@ -3,7 +3,6 @@ using UnityEngine;
 
 using FullInspector;
 using FullSerializer;
-using BackpackItems;
 
 namespace GridEditor {
 public class FTK_proficiencyCatDB : GEDataArray<FTK_proficiencyCat> {

@@ -5,7 +5,6 @@ using System;
 using System.Collections.Generic;
 using FullInspector;
 using FullSerializer;
-using BackpackItems;
 
 namespace GridEditor {
 [Serializable]

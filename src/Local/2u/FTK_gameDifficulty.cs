@@ -101,7 +101,7 @@ namespace GridEditor
 			if(GetParamValues(FTK_gameParams.ID.chaos) != 0 && m_MaxChaosCounter > 0)
 			{
                 string sDiffChaosFreq = string.Empty;
-                if (m_ChaosType == GameLogic.EventType.Cultist)
+                if (m_ChaosType == GameLogic.EventType.Chaos)
                 {
                     sDiffChaosFreq = FTKHub.Localized<Google2u.TextMisc>("STR_GameDiffChaosFreq");
                 }

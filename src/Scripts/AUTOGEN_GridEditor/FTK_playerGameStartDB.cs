@@ -58,7 +58,7 @@ namespace GridEditor
 			{
 				var li = FTK_loreItemDB.GetDB().m_Array[i];
 
-				if((int)li.m_Category == (int)FTK_loreItem.Category.Cabin && li.m_UnlockID == (int)_id)
+				if((int)li.m_Category == (int)FTK_loreCategory.ID.classes && li.m_UnlockID == (int)_id)
 				{
 					if(_bypassIsShare)
 						return li.IsUnlock();
@@ -76,7 +76,7 @@ namespace GridEditor
 			{
 				var li = FTK_loreItemDB.GetDB().m_Array[i];
 				
-				if((int)li.m_Category == (int)FTK_loreItem.Category.Cabin && li.m_UnlockID == (int)_id)
+				if((int)li.m_Category == (int)FTK_loreCategory.ID.classes && li.m_UnlockID == (int)_id)
 				{
 					if(_bypassIsShare)
 						return li.IsReveal();

@@ -38,7 +38,7 @@ public class ChaosGeneratorDungeonEncounter : DungeonEncounterBase
 		
 		FTKUI.ScreenFadeInfo[] screenFades =
 		{
-			new FTKUI.ScreenFadeInfo( 0.0f, 1.0f, fadeTime ),
+			new FTKUI.ScreenFadeInfo( 0.0f, 1.0f, fadeTime, null ),
 		};
 		FTKUI.Instance.ScreenFade( Color.white, screenFades, false );
 	}
@@ -53,8 +53,8 @@ public class ChaosGeneratorDungeonEncounter : DungeonEncounterBase
 		
 		FTKUI.ScreenFadeInfo[] screenFades =
 		{
-			new FTKUI.ScreenFadeInfo( 1.0f, 1.0f, fadeTime ),
-			new FTKUI.ScreenFadeInfo( 1.0f, 0.0f, destroyTime )
+			new FTKUI.ScreenFadeInfo( 1.0f, 1.0f, fadeTime, null ),
+			new FTKUI.ScreenFadeInfo( 1.0f, 0.0f, destroyTime, null )
 		};
 		FTKUI.Instance.ScreenFade( Color.white, screenFades, true );
 		

@@ -26,7 +26,7 @@ public class DungeonEncounterBase : MonoBehaviour
 		m_Dungeon = _mhd;
 		m_Animator = GetComponentInChildren<Animator>();
 		
-		if( GetDBEntry().m_StartSound != FTK_dungeonMiniEncounter.EventSoundID.None )
+		if( GetDBEntry().m_StartSound != FTK_dungeonMiniEncounter.DungeonSoundsStart.None )
 			AudioManager.Instance.AudioEvent( GetDBEntry().m_StartSound.ToString() , transform.gameObject );
 	}
 
@@ -136,7 +136,7 @@ public class DungeonEncounterBase : MonoBehaviour
 
 		public virtual void ResetDungeonEncounter()
 		{
-			if( GetDBEntry().m_StopSound != FTK_dungeonMiniEncounter.EventSoundID.None )
+			if( GetDBEntry().m_StopSound != FTK_dungeonMiniEncounter.DungeonSoundsStop.None )
 				AudioManager.Instance.AudioEvent( GetDBEntry().m_StopSound.ToString() , transform.gameObject );
 		}
 

@@ -1,6 +1,5 @@
 using UnityEngine;
 using GridEditor;
-using GridEditor.EnumExtensions;
 
 public class DungeonMerchant : DungeonEncounterBase
 {

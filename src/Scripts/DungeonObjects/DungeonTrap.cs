@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using GridEditor;
-using GridEditor.EnumExtensions;
 
 public class DungeonTrap : MonoBehaviour
 {

@@ -145,7 +145,7 @@ public class uiOptionsDisplay : FTKInputFocus {
     public void UpdateResolution(bool _applyUpdate) {
         if (m_CustomRes.isOn) {
             m_ResIndex = m_ResDropDown.options.FindIndex((Dropdown.OptionData x) => x.text == m_CustomResSettings);
-        } else if (FTK_hwSettingDB.m_CurrentSetting.m_Resolution == FTK_hwSetting.Resolution._1080p) {
+        } else if (FTK_hwSettingDB.m_CurrentSetting.m_Resolution == FTK_hwSetting.Resolution._1080) {
             m_ResIndex = m_1080ResIndex;
         } else {
             m_ResIndex = m_720ResIndex;

@@ -157,7 +157,7 @@ public class GameLogic : FTKNetworkMC
 	[NonSerialized]
 	public Dictionary<int, Quest>	m_QuestTable					= new Dictionary<int, Quest>();
 	[NonSerialized][FTKSerialize]
-	public HexLandID				m_StartTownID					= HexLandID.Null;			// All Client sync at start of the game
+	public HexLandID				m_StartTownID					= HexLandID.NullHexLandID;			// All Client sync at start of the game
 	[NonSerialized]
 	public string					m_PhotonDisconnectCause			= string.Empty;
 	[FTKSerialize]
@@ -167,7 +167,7 @@ public class GameLogic : FTKNetworkMC
 	[NonSerialized][FTKSerialize]
 	public FTKPlayerID				m_DungeonEnterCow				= FTKPlayerID.Null;
 	[NonSerialized][FTKSerialize]
-	public HexLandID				m_DungeonEntered				= HexLandID.Null;
+	public HexLandID				m_DungeonEntered				= HexLandID.NullHexLandID;
 
 	[NonSerialized]
 	public bool						m_GameAborted					= false;					// If someone left
@@ -634,7 +634,7 @@ public class GameLogic : FTKNetworkMC
 			// Add Achievement
 			{
 				FTK_achievement.ID achievementID = (FTK_achievement.ID)FTKUtil.GetGridEditorIDValue<FTK_achievement.ID>(quest.m_StoryQuest.m_AchievementID);
-				PlayerAchievement.TryPlayerAchievementSetAchieved(achievementID, true);
+				StatsAchievements.StatsAchievements.TryPlayerAchievementSetAchieved(achievementID, true);
 			}
 		}
 
@@ -2746,13 +2746,13 @@ public class GameLogic : FTKNetworkMC
 		if (spawnable)
 		{
 			// Spawn mode
-			if (_mini.m_Spawn != FTK_miniEncounter.SpawnOption.Either && _mini.m_Spawn != _spawnOption)
+			if (_mini.m_Spawn != FTK_miniEncounter.SpawnOption.Any && _mini.m_Spawn != _spawnOption)
 			{
 				spawnable = false;
 			}
 
 			// Game Mode
-			if (_mini.m_RequiresMode != FTK_miniEncounter.GameMode.Either)
+			if (_mini.m_RequiresMode != FTK_miniEncounter.GameMode.Any)
 			{
 				if (IsSinglePlayer() || IsLocalMultiplayer())
 				{

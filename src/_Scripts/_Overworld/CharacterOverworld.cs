@@ -1,5 +1,4 @@
 using FTKHelp;
-using FTKPackageObjects;
 using Google2u;
 using GridEditor;
 using HutongGames.PlayMaker;

@@ -237,14 +237,14 @@ public class Movement : MonoBehaviour
         if (m_CharacterOverworld.IsPlayerOnGround())
         {
             m_PathStartState = (m_StartHex.IsBoat())
-                ? HexLand.PathFindingStartState.Boat
-                : HexLand.PathFindingStartState.Ground;
+                ? HexLand.PathFindingStartState.OnBoat
+                : HexLand.PathFindingStartState.OnLand;
         }
         else
         {
             m_PathStartState = (m_StartHex.m_AirPOI && m_StartHex.m_AirPOI.m_AirDock)
-                ? HexLand.PathFindingStartState.Gryphon
-                : HexLand.PathFindingStartState.Airship;
+                ? HexLand.PathFindingStartState.OnTower
+                : HexLand.PathFindingStartState.InAirShip;
         }
 
         m_Mode = TrackingMode.Movement;

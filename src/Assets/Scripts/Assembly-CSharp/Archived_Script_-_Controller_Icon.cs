@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using uiButtonPromptDefs;
 
 [Serializable]
 public class ControllerGraphic

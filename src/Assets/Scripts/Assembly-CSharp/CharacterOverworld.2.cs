@@ -334,7 +334,7 @@ public partial class CharacterOverworld : FTKNetworkNonMC
 		}
 	}
 
-	public void RemoveItem(PlayerInventory.ContainerID _id, FTK_itembase.ID _item, bool _consumed)
+	public void RemoveItem(PlayerInventory.ContainerID _id, FTK_itembase.ID _item, bool _consumed = false)
 	{
 		this.RemoveItemRPC(_id, _item, _consumed);
 		this.RPCAllButSelf("RemoveItemRPC", new object[]
@@ -346,7 +346,7 @@ public partial class CharacterOverworld : FTKNetworkNonMC
 	}
 
 	[PunRPC]
-	public void RemoveItemRPC(PlayerInventory.ContainerID _id, FTK_itembase.ID _item, bool _consumed)
+	public void RemoveItemRPC(PlayerInventory.ContainerID _id, FTK_itembase.ID _item, bool _consumed = false)
 	{
 		if (_id == PlayerInventory.ContainerID.Body || _id == PlayerInventory.ContainerID.Foot || _id == PlayerInventory.ContainerID.Head || _id == PlayerInventory.ContainerID.LeftHand || _id == PlayerInventory.ContainerID.RightHand || _id == PlayerInventory.ContainerID.Neck || _id == PlayerInventory.ContainerID.Trinket)
 		{

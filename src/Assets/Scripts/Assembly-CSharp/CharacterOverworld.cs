@@ -4,11 +4,8 @@ using System.Collections.Generic;
 using UnityEngine;
 using StatsAchievements;
 using Google2u;
-using FTKNameSpace;
 using FTKHelp;
-using FTKDebug;
 using GridEditor;
-using FTKLogging;
 using Rewired;
 
 public partial class CharacterOverworld : FTKNetworkNonMC
@@ -64,7 +61,7 @@ public partial class CharacterOverworld : FTKNetworkNonMC
 			EncounterSessionMC.Instance.RemoveFromQueue(this.m_FTKPlayerID);
 		}
 		this.m_WaitForRespawn = true;
-		base.SetOverworldAnimRPC("die");
+		this.SetOverworldAnimRPC("die");
 		this.ResetPlayerAction();
 		this.m_CharacterStats.SetSpecificHealthRPC(0);
 		this.m_CharacterStats.m_RoundsAbandoned = 0;

@@ -76,7 +76,7 @@ namespace FTKHelp
         public void ShowDirect(string _pageID, Action _closeCallback = null)
         {
             FTKUI.Instance.m_SystemCanvas.gameObject.SetActive(true);
-            uiOptionsMenu.Instance.PauseGame(_pause: true);
+            uiOptionsMenu.Instance.PauseGame(pause: true);
             base.gameObject.SetActive(true);
             m_ShowDirectCB = _closeCallback;
             FTKInput.Instance.SetFocus(this, null, true, CloseDirect);
@@ -107,7 +107,7 @@ namespace FTKHelp
             {
                 m_ShowDirectCB();
             }
-            uiOptionsMenu.Instance.PauseGame(_pause: false);
+            uiOptionsMenu.Instance.PauseGame(pause: false);
         }
 
         public ContentButton GetButton(Page _page)

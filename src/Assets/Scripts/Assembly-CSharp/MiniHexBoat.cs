@@ -1,4 +1,5 @@
 using GridEditor;
+using Google2u;
 using StatsAchievements;
 using System;
 using System.Collections;

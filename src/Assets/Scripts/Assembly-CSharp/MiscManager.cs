@@ -106,13 +106,13 @@ public class MiscManager : GameLogicManagerBase
 		{
 			if (_s == GridEditor.FTK_deadAdventurer.SpawnOption.Dungeon)
 			{
-				if (spawnOption == GridEditor.FTK_deadAdventurer.SpawnOption.Natural
+				if (spawnOption == GridEditor.FTK_deadAdventurer.SpawnOption.Overworld
 				 || spawnOption == GridEditor.FTK_deadAdventurer.SpawnOption.Ocean)
 				{
 					spawn_in_dungeon = false;
 				}
 			}
-			else if (_s == GridEditor.FTK_deadAdventurer.SpawnOption.Natural)
+			else if (_s == GridEditor.FTK_deadAdventurer.SpawnOption.Overworld)
 			{
 				if (spawnOption == GridEditor.FTK_deadAdventurer.SpawnOption.Dungeon
 				|| spawnOption == GridEditor.FTK_deadAdventurer.SpawnOption.Ocean)

@@ -17,6 +17,8 @@ namespace Google2u
 			internal static readonly TextItems instance = new TextItems();
 		}
 
+		public List<TextItemsRow> Rows = new List<TextItemsRow>();
+
 		public enum rowIds
 		{
 			STR_allSpellBook = 0,

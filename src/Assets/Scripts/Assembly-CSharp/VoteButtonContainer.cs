@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using FTKEventManager;
+using static FTKEventManager;
 using FTKItemName;
 using Google2u;
 using GridEditor;
@@ -200,7 +200,7 @@ public class VoteButtonContainer : MonoBehaviour
                 options.Add(VoteButton.VoteOption.Pass);
             }
         }
-        else if (_voteType == VoteType.Chest)
+        else if (_voteType == VoteType.Unlocked)
         {
             var flag_ident = false;
             var flag_pass = false;
@@ -422,7 +422,7 @@ public class VoteButtonContainer : MonoBehaviour
                         if (m_VoteType == VoteType.Loot)
                         {
                             var str3 = FTKHub.Localized<TextMenu>("STR_buttonDiscard").ToUpper();
-                            if (GameLogic.Instance.m_GameMode == EnumGameMode.SINGLEPLAYER)
+                            if (GameLogic.Instance.m_GameMode == GameLogic.GameMode.SinglePlayer)
                             {
                                 str2 = str3;
                             }

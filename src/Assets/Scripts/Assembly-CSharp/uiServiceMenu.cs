@@ -26,7 +26,7 @@ public class uiServiceMenu : MiniEncounterMenuBase
 		if (ThisHex().m_Type == FTK_miniEncounter.ID.HoboUnlock)
 		{
 			int cost = ThisHex().GetCost(CurrentCow);
-			SetGoldCostDisplay(cost, _giveMode: true);
+			SetGoldCostDisplay(cost, _display: true);
 			m_Buttons[SubPanelBaseBase.ButtonID.Give].gameObject.SetActive(true);
 			m_Buttons[SubPanelBaseBase.ButtonID.Give].SetButtonLock(!CurrentCow.m_CharacterStats.CanAfford(cost));
 		}

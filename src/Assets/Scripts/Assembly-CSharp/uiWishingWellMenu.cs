@@ -8,7 +8,7 @@ public class uiWishingWellMenu : MiniEncounterMenuBase
 		m_Buttons[SubPanelBaseBase.ButtonID.Drink].gameObject.SetActive(true);
 		m_Buttons[SubPanelBaseBase.ButtonID.ThrowCoins].gameObject.SetActive(true);
 		m_Owner.m_SlotPanel.PrepareSlots(CurrentCow, ThisHex().GetDBEntry().m_SlotRoll, ThisHex().m_SkillRoll);
-		SetGoldCostDisplay(ThisHex().GetWellCost(), _giveMode: true);
+		SetGoldCostDisplay(ThisHex().GetWellCost(), _display: true);
 		m_Buttons[SubPanelBaseBase.ButtonID.ThrowCoins].SetButtonLock(CurrentCow.m_CharacterStats.m_Gold < ThisHex().GetWellCost());
 		m_Buttons[SubPanelBaseBase.ButtonID.Drink].SetButtonLock(ThisHex().m_HasBeenConsumed);
 	}
@@ -22,7 +22,7 @@ public class uiWishingWellMenu : MiniEncounterMenuBase
 	{
 		CurrentCow.m_CharacterStats.ChangeGold(-ThisHex().GetWellCost());
 		UseMiniEncounterSecondary();
-		m_Owner.MenuRefresh(_bFocusDown: false);
+		m_Owner.MenuRefresh(_revival: false);
 		if (CurrentCow.IsOwner)
 		{
 			FTKInput.Instance.SetFocus(m_InputFocus);

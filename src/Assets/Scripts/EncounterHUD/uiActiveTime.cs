@@ -63,7 +63,7 @@ public class uiActiveTime : MonoBehaviour
 			Texture2D portraitTexture = new Texture2D(_w * m_OffscreenEnemyPortraitAA, _h * m_OffscreenEnemyPortraitAA, TextureFormat.ARGB32, mipChain: true, linear: false);
 			portraitTexture.wrapMode = TextureWrapMode.Clamp;
 			OffscreenCamera oSC = OffscreenCamManager.Instance.GetOSC("Portrait", _w * m_OffscreenEnemyPortraitAA, _h * m_OffscreenEnemyPortraitAA);
-			oSC.Snapshot(value.m_EventListener, portraitTexture, "PortraitCam", null, CharacterEventListener.DisplayLayer.Encounter, 0, IsPortraitSnap: true);
+			oSC.Snapshot(value.m_EventListener, portraitTexture, "PortraitCam", null, CharacterEventListener.DisplayLayer.Encounter, 0, true);
 			m_PortaitTextures[value.FID] = portraitTexture;
 		}
 		foreach (FTKPlayerID key in EncounterSession.Instance.m_PlayerDummies.Keys)
@@ -312,7 +312,7 @@ public class uiActiveTime : MonoBehaviour
 				m_PlayerAttacking = false;
 				foreach (KeyValuePair<FTKPlayerID, EnemyDummy> enemyDummy2 in EncounterSession.Instance.m_EnemyDummies)
 				{
-					uiEnemyHUD.Instance.m_EnemyHudDictionary[enemyDummy2.Value].SetCurrent(_cur: false);
+					uiEnemyHUD.Instance.m_EnemyHudDictionary[enemyDummy2.Value].SetCurrent(false);
 				}
 				foreach (EncounterSession.AnimEntryID key2 in m_ATPortraitTable.Keys)
 				{

@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using UnityEngine.UI;
 using Rewired;
 using GridEditor;
+using Google2u;
 
 using ChoiceData = System.Collections.Generic.Dictionary<string, object>;
 
@@ -595,7 +596,7 @@ public class uiQuickPlayerCreate : FTKNetworkNonMC
 			bool canpick = true;
 			foreach (FTK_loreItem lore in FTK_loreItemDB.GetDB().m_Array)
 			{
-				if (lore.m_Category == FTK_loreItem.Category.Classes && lore.m_UnlockID == (int)FTK_playerGameStart.GetEnum (classDB.m_ID))
+				if (lore.m_Category == FTK_loreCategory.ID.classes && lore.m_UnlockID == (int)FTK_playerGameStart.GetEnum (classDB.m_ID))
 				{
 					canpick = lore.IsUnlock();
 				}
@@ -1783,7 +1784,7 @@ public class uiQuickPlayerCreate : FTKNetworkNonMC
     {
 		if (_dir == uiItemIcon.NavDir.down)
 		{
-			if (GameLogic.Instance.m_GameMode == GameMode.SinglePlayer)
+			if (GameLogic.Instance.m_GameMode == GameLogic.GameMode.SinglePlayer)
 			{
 				Button backButton = uiStartGame.Instance.m_EnterFahrulButton.GetComponent<Button>();
 				FTKSelectable backSelectable = m_ParentRoot.m_Selectables[0];

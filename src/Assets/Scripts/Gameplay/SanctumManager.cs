@@ -44,7 +44,7 @@ public class SanctumManager : GameLogicManagerBase
         foreach (FTK_sanctumStats entry in FTK_sanctumStatsDB.GetDB().m_Array)
         {
             if (entry.m_Ignore) continue;
-            if (entry.m_Spawn == FTK_sanctumStats._spawn.No) continue;
+            if (entry.m_Spawn == FTK_sanctumStats.SpawnOption.Overworld) continue;
             FTK_sanctumStats.ID sanctum = FTK_sanctumStats.GetEnum(entry.m_ID);
             m_DungeonSanctumGrandLookUp[sanctum] = FTK_lorePoisDB.GetDB().IsGrandSanctumTypeUnlocked(sanctum);
         }

@@ -115,7 +115,7 @@ public class HexLand : MonoBehaviour
         m_POIColor.gameObject.SetActive(false);
         m_HexInfo = _hexInfo;
         m_Grass.SetActive(false);
-        if (m_HexInfo.m_Realm == FTK_realm.ID.TemperateForest)
+        if (m_HexInfo.m_Realm == FTK_realm.ID.GuardianForest)
         {
             m_Grass.SetActive(true);
         }
@@ -1478,7 +1478,7 @@ public class HexLand : MonoBehaviour
     public bool IsNormalColor()
     {
         if (m_HexInfo.m_Realm == FTK_realm.ID.Arctic || m_HexInfo.m_Realm == FTK_realm.ID.Tundra
-            || m_HexInfo.m_Realm == FTK_realm.ID.TemperateForest)
+            || m_HexInfo.m_Realm == FTK_realm.ID.GuardianForest)
         {
             return false;
         }

@@ -30,7 +30,7 @@ public class uiGetQuestMenu : GeneralMenuBase {
         if (!uiLocationMenuDisplay.Instance.m_IsPeep && m_CurrentCow.m_FTKPlayerID.IsLocal()) {
             m_CurrentCow.UpdateRemoteInfoText(CharacterOverworld.RemoteInfoText.GetQuest);
         }
-        if (!uiLocationMenuDisplay.Instance.m_IsPeep && _hex.m_MiniHexType == MiniHexType.Town) {
+        if (!uiLocationMenuDisplay.Instance.m_IsPeep && _hex.m_MiniHexType == MiniHexInfo.MiniHexType.Town) {
             MiniHexTown hexTown = (MiniHexTown)_hex;
             hexTown.m_NewQuestCounter = 0;
         }

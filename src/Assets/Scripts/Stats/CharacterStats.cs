@@ -2762,7 +2762,7 @@ public class CharacterStats : FTKNetworkNonMC
 
             #region Enviro Health
             EnviroHealthProperties _enviroHealth = GameDefinition.Instance.GetEnviroHealth(m_CharacterOverworld.m_HexLand.GetRealm());
-            if (m_InnQue == 0 && !m_CharacterOverworld.IsInDungeon() && _enviroHealth.m_EnviroType != FTK_enviroHealth.Type.None)
+            if (m_InnQue == 0 && !m_CharacterOverworld.IsInDungeon() && _enviroHealth.m_EnviroType != WeatherManager.EnviroDamageType.None)
             {
                 HexLand _currentHex = m_CharacterOverworld.m_HexLand;
                 bool _ignore = false;

@@ -1,12 +1,8 @@
 using System;
 using System.Collections.Generic;
-using FTK;
 using GridEditor;
-using NPCTypes;
 using Photon;
 using StatsAchievements;
-using UI;
-using UI.Filtering;
 using UnityEngine;
 
 public class MiniHexDungeon : MiniHexInfo
@@ -268,13 +264,13 @@ public class MiniHexDungeon : MiniHexInfo
 		base.Initialize();
 		if (m_Deactivated)
 		{
-			ActiveFxToggle(false);
+			ActiveFxToggle(false, false);
 			m_LockFx.SetActive(false);
 		}
 		else
 		{
 			m_LockFx.SetActive(m_Locked);
-			ActiveFxToggle(!m_Locked);
+			ActiveFxToggle(!m_Locked, false);
 		}
 		if (m_Hidden)
 		{
@@ -838,15 +834,15 @@ public class MiniHexDungeon : MiniHexInfo
 			}
 		}
 		CharacterOverworld characterOverworldByFID = FTKHub.Instance.GetCharacterOverworldByFID(_currentPlayer);
-		string _victoryTitle = FTKHub.Localized<Google2u.TextMisc>(TextMisc.STR_lootVictory);
-		string _victoryMessage = FTKHub.Localized<Google2u.TextMisc>(TextMisc.STR_lootMessageCombat);
+		string _victoryTitle = FTKHub.Localized<Google2u.TextMisc>(Google2u.TextMisc.rowIds.STR_lootVictory);
+		string _victoryMessage = FTKHub.Localized<Google2u.TextMisc>(Google2u.TextMisc.rowIds.STR_lootMessageCombat);
 		switch (m_EncounterType)
 		{
 		case EncounterType.LockedChest:
 		case EncounterType.UnlockedChest:
 		case EncounterType.RoyalChest:
-			_victoryTitle = FTKHub.Localized<Google2u.TextMisc>(TextMisc.STR_TreasureChest);
-			_victoryMessage = FTKHub.Localized<Google2u.TextMisc>(TextMisc.STR_TreasureChestMsg);
+			_victoryTitle = FTKHub.Localized<Google2u.TextMisc>(Google2u.TextMisc.rowIds.STR_TreasureChest);
+			_victoryMessage = FTKHub.Localized<Google2u.TextMisc>(Google2u.TextMisc.rowIds.STR_TreasureChestMsg);
 			break;
 		}
 		if (_cfsm != null)
@@ -923,7 +919,7 @@ public class MiniHexDungeon : MiniHexInfo
 	public void SetClear()
 	{
 		DeactivateHex();
-		ActiveFxToggle(false);
+		ActiveFxToggle(false, false);
 		PoiEffectToggle(false);
 		m_EncounterObjects.Clear();
 		m_EncounterType = EncounterType.Cleared;

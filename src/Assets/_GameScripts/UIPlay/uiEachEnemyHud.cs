@@ -153,7 +153,7 @@ public class uiEachEnemyHud : MonoBehaviour
 		m_TutorialImageImmunities.gameObject.SetActive(false);
 		m_TutorialImageResistance.gameObject.SetActive(false);
 		bool isSuicidal = false;
-		FTK_proficiencyTable.ID[] proficiencyIDs = m_EnemyDummy.m_EventListener.m_Weapon.GetProficiencyIDs();
+		var proficiencyIDs = m_EnemyDummy.m_EventListener.m_Weapon.GetProficiencyIDs();
 		foreach (FTK_proficiencyTable.ID proficiencyID in proficiencyIDs)
 		{
 			if (FTK_proficiencyTableDB.Get(proficiencyID).m_Suicide)

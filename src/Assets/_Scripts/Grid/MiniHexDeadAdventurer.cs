@@ -25,7 +25,7 @@ public class MiniHexDeadAdventurer : MiniHexInfo
 		base.Initialize();
 		if ((m_IsDeserializing && m_CorpseID == GridEditor.FTK_deadAdventurer.ID.None) || !m_IsDeserializing)
 		{
-			m_CorpseID = GameLogic.Instance.m_MiscManager.GetDeadAdventurer((m_HexLand.m_Type != HexLand.Type.Sea) ? GridEditor.FTK_deadAdventurer.SpawnOption.Default : GridEditor.FTK_deadAdventurer.SpawnOption.Sea, GameLogic.Instance.m_MapGenRandom);
+			m_CorpseID = GameLogic.Instance.m_MiscManager.GetDeadAdventurer((m_HexLand.m_Type != HexLand.Type.Sea) ? GridEditor.FTK_deadAdventurer.SpawnOption.Overworld : GridEditor.FTK_deadAdventurer.SpawnOption.Ocean, GameLogic.Instance.m_MapGenRandom);
 		}
 		AttachGameObject(Object.Instantiate(GetDBEntry().m_ArtAsset, base.transform.position, Quaternion.identity), false, 0f);
 		AppearHex(GridEditor.FTK_hexDecayTime.ID.Average, false);

@@ -29,7 +29,7 @@ public class uiWeaponDetail : MonoBehaviour
 
         m_WeaponDamage.text = weapon._maxdmg.ToString();
 
-        if (weapon._dmgtype == FTK_weaponStats2.DamageType.phys)
+        if (weapon._dmgtype == FTK_weaponStats2.DamageType.physical)
         {
             m_WeaponDamageType.text = FTKHub.Localized<Google2u.TextMisc>("STR_charModPhysicalDamage");
             m_WeaponDamage.color = Color.white;
@@ -86,7 +86,7 @@ public class uiWeaponDetail : MonoBehaviour
                     case CharacterDummy.TargetType.Splash:
                         m_SplashIcon.SetActive(true);
                         break;
-                    case CharacterDummy.TargetType.OneAny:
+                    case CharacterDummy.TargetType.None:
                         m_SingleTargetIcon.SetActive(true);
                         break;
                 }

@@ -987,7 +987,7 @@ public class EncounterSessionMC : FTKNetworkMC
                 CharacterOverworld potentialTarget = EncounterSession.Instance.GetPlayerTargetByTendency(enemyTendency);
                 m_VictimIndex = m_AllCombtatantsAlive.IndexOf(potentialTarget.m_FTKPlayerID);
 
-                if (Application.isEditor && FTKVersion.Instance.m_BuildType == FTKVersion.BuildType.Debug)
+                if (Application.isEditor && FTKVersion.Instance.m_BuildType == FTKVersion.BuildType.Development)
                 {
                     Debug.Log("Enemy Tendency: " + enemyTendency + ", Target: " + potentialTarget.m_CharacterStats.m_CharacterName);
                 }

@@ -552,7 +552,7 @@ public class uiStartGame : FTKNetworkMC, OnOffManager.ISingleton
             GameLogic.Instance.m_SharedUnlocks = new GameLogic.SharedUnlocks[a.Length - 1];
             _unlocks = new GameLogic.SharedUnlocks[a.Length - 1];
             int count = 0;
-            foreach (var lore in GridEditor.FTK_loreItemDB.GetDB().GetArray())
+            foreach (var lore in GridEditor.FTK_loreItemDB.GetDB().m_Array)
             {
                 GameLogic.SharedUnlocks curSU = (GameLogic.SharedUnlocks)(lore.IsUnlock() ? 1 : 0);
                 curSU |= (GameLogic.SharedUnlocks)(lore.IsReveal() ? 2 : 0);

@@ -89,7 +89,7 @@ public class uiRewardWindowHUD : MonoBehaviour
 			uiGameTrackerHUD.Instance.SetLoreDisplay();
 		}
 		CharacterOverworld cow = FTKHub.Instance.GetCharacterOverworldByFID(EncounterSessionMC.Instance.m_VoteQueue[0]);
-		m_SpinObject = FTKUI.Instance.m_ItemCardDisplay.Show(eNumID, null, cow, uiItemDetail.Mode.Shop, null, inventory: false, _amountGain, null, fromInventory: false);
+		m_SpinObject = FTKUI.Instance.m_ItemCardDisplay.Show(eNumID, null, cow, uiItemDetail.Mode.Shop, null, _isInventory: false, _amountGain, null, _showEquip: false);
 		if (eNumID != FTK_itembase.ID.coins)
 		{
 			RotateDisplayObject();

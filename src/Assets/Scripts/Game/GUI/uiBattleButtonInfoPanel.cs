@@ -53,7 +53,7 @@ public class uiBattleButtonInfoPanel : MonoBehaviour
             this.m_ACCPoisonDown.SetActive(true);
             this.m_ACCGenericDown.SetActive(true);
         }
-        if (_dmgType == GridEditor.FTK_weaponStats2.DamageType.Str)
+        if (_dmgType == GridEditor.FTK_weaponStats2.DamageType.physical)
         {
             this.m_DamageValue.color = Color.white;
             this.m_DamageTitle.text = FTKHub.Localized<Google2u.TextMenu>("STR_battleButtonsPhysDmg");

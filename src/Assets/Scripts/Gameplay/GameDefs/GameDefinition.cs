@@ -792,7 +792,7 @@ public class GameDefinition : BaseBehavior
         }
     }
 
-    public void Initialize(FTK_realm.ID[] _preferredStartRealm)
+    public void Initialize(FTK_realm.ID[] _preferredStartRealm = null)
     {
         m_StagesArray = new GameStage[m_Stages.Count];
         m_Stages.Values.CopyTo(m_StagesArray, 0);

@@ -134,11 +134,11 @@ public class TownManager : GameLogicManagerBase
             {
                 MiniHexTown town = hexTown;
                 GameStage gameStage = GameDefinition.Instance.GetCappedStage(hexTown.m_HexLand.GetRealm());
-                if (GameDefinition.Instance.m_MarketRefresh.IsActive((BasePOIInst)town, town.m_MarketRefreshHistory, 0) == true)
+                if (GameDefinition.Instance.m_MarketRefresh.IsActive(town, town.m_MarketRefreshHistory, 0) == true)
                 {
                     hexTown.UpdateMarketItems();
                 }
-                if (GameDefinition.Instance.m_QuestRefresh.IsActive((BasePOIInst)town, town.m_QuestRefreshHistory, town.m_QuestTaken) == true)
+                if (GameDefinition.Instance.m_QuestRefresh.IsActive(town, town.m_QuestRefreshHistory, town.m_QuestTaken) == true)
                 {
                     hexTown.UpdateSideQuest();
                 }

@@ -1,5 +1,4 @@
 using GridEditor;
-using IControllerPointer = StateMachine.IControllerStateHandler;
 using UnityEngine;
 using UnityEngine.EventSystems;
 

@@ -3,10 +3,8 @@ using System;
 using System.Collections.Generic;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
-using GameDB;
-using MapEnum;
 using GridEditor;
-using PlayerInventory;
+using static PlayerInventory;
 using UI.Yggdrasil;
 
 public class uiItemIcon : uiFTKButton,

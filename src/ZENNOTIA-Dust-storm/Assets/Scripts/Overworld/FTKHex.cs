@@ -330,7 +330,7 @@ public class FTKHex : BaseBehavior
             List<HexLand> toRemove = new List<HexLand>();
             foreach(HexLand it in srcList)
             {
-                if (it.m_Type != HexTypeOverworld.Type.Land)
+                if (it.m_Type != HexLand.Type.Land)
                 {
                     toRemove.Add(it);
                 }

@@ -19,10 +19,10 @@ public class uiEncounterSlots : SlotSystemBase
 		m_Events = new FTKEventManager(new List<string>
 		{
 			"afterroll"
-		}, ref m_CallEventsByName);
+		}, out m_CallEventsByName);
 	}
 
-	public void PrepareSlots(CharacterOverworld _cow, FTK_slotOutput.ID _slotOutputID, FTK_weaponStats2.SkillType _skillRoll, bool _deadSlotPreview)
+	public void PrepareSlots(CharacterOverworld _cow, FTK_slotOutput.ID _slotOutputID, FTK_weaponStats2.SkillType _skillRoll, bool _deadSlotPreview = false)
 	{
 		base.gameObject.SetActive(true);
 		FTK_slotOutput entry = FTK_slotOutputDB.GetDB().GetEntry(_slotOutputID);
@@ -113,7 +113,7 @@ public class uiEncounterSlots : SlotSystemBase
 			for (int i = _spentFocus; i < _results.Length; i++)
 			{
 				bool playSound = i >= _spentFocus;
-				m_Slots[i].Show(this, _results[i], i == _results.Length - 1, onHex: false, force: false, crossCurrseDisabled: false, crossOverrideDisabled: false, playSound);
+				m_Slots[i].Show(this, _results[i], i == _results.Length - 1, false, false, false, false, playSound);
 				if (i == _results.Length - 1 && uiSlotLegend.Instance.m_LegendOn)
 				{
 					uiSlotLegend.Instance.HighLightLegendEntry(_slotSuccess);

@@ -36,7 +36,7 @@ public class uiEnemyPoiMenu : SubPanelBase<MiniHexEnemy>, IFocusSlotCallBack
 		bool flag5 = false;
 		m_Owner.m_EnemyLevelRoot.gameObject.SetActive(value: true);
 		m_Owner.m_EnemyLevel.text = ThisHex().m_EnemyCombat.GetEnemyLevelDisplay().ToString();
-		if (HauntManager.IsDemisActive(tutorial: false) && ThisHex().m_EnemyCombat.CanBeRandomized())
+		if (HauntManager.IsDemisActive(_testAbility: false) && ThisHex().m_EnemyCombat.CanBeRandomized())
 		{
 			m_Owner.m_PoiName.text = FTKHub.Localized<TextEnemy>("STR_UnknownEnemy");
 			m_Owner.m_LoreDescription.text = FTKHub.Localized<TextEnemyDescription>("STR_UnknownEnemyDescription");
@@ -44,7 +44,7 @@ public class uiEnemyPoiMenu : SubPanelBase<MiniHexEnemy>, IFocusSlotCallBack
 		switch (m_Mode)
 		{
 		case Mode.AttackEnemy:
-			ThisHex().DrawInRange(value: true, blockDraw: false);
+			ThisHex().DrawInRange(true, false, false);
 			flag = true;
 			flag3 = GetSneakType(ThisHex(), CurrentCow) != FTK_slotOutput.ID.None;
 			flag4 = true;
@@ -57,11 +57,11 @@ public class uiEnemyPoiMenu : SubPanelBase<MiniHexEnemy>, IFocusSlotCallBack
 			{
 				if (GameFlow.Instance.FullChaos || GameCheat.Instance.m_DemoMode && FTKHub.Instance.m_TimeOfDayProperties.IsItNight())
 				{
-					ThisHex().DrawInRange(value: true, blockDraw: false);
+					ThisHex().DrawInRange(true, false, false);
 				}
 				else
 				{
-					ThisHex().DrawInRange(value: true, blockDraw: false, ignoreBlockers: true);
+					ThisHex().DrawInRange(true, false, true);
 				}
 			}
 			flag5 = true;
@@ -73,7 +73,7 @@ public class uiEnemyPoiMenu : SubPanelBase<MiniHexEnemy>, IFocusSlotCallBack
 			CurrentCow.SpawnHudTextRPC(FTKHub.Localized<TextMisc>("STR_ambushed"), "Play_mus_scourage_sting");
 			break;
 		case Mode.AttemptSneak:
-			ThisHex().DrawInRange(value: true, blockDraw: false);
+			ThisHex().DrawInRange(true, false, false);
 			m_Owner.m_FlavorPopup.text = FTKHub.Localized<TextMenu>("STR_SneakEnemy");
 			if (CurrentCow.m_CharacterStats.m_ActionPoints > 0)
 			{
@@ -84,7 +84,7 @@ public class uiEnemyPoiMenu : SubPanelBase<MiniHexEnemy>, IFocusSlotCallBack
 			m_Owner.m_MultipleEnemies.SetActive(ThisHex().m_EnemyCombat.m_OverworldCrew || ThisHex() is MiniHexEnemyCamp);
 			break;
 		case Mode.SpotEnemy:
-			ThisHex().DrawInRange(value: true, blockDraw: false);
+			ThisHex().DrawInRange(true, false, false);
 			flag = true;
 			m_Owner.m_FlavorPopup.text = FTKHub.Localized<TextMenu>("STR_EncounterEnemy");
 			flag4 = true;
@@ -120,11 +120,11 @@ public class uiEnemyPoiMenu : SubPanelBase<MiniHexEnemy>, IFocusSlotCallBack
 			FTK_weaponStats2.SkillType testSkill = FTK_slotOutputDB.Get(ambushType).m_TestSkill;
 			if (CurrentCow.m_CharacterStats.m_CharacterSkills.m_Ambush || CurrentCow.m_CharacterStats.IsGhost)
 			{
-				m_Buttons[SubPanelBaseBase.ButtonID.Ambush].SetAsCharacterAbility(_state: true);
+				m_Buttons[SubPanelBaseBase.ButtonID.Ambush].SetAsCharacterAbility(_ability: true);
 			}
 			else
 			{
-				m_Buttons[SubPanelBaseBase.ButtonID.Ambush].SetAsCharacterAbility(_state: false);
+				m_Buttons[SubPanelBaseBase.ButtonID.Ambush].SetAsCharacterAbility(_ability: false);
 			}
 			m_Owner.m_SlotPanel.PrepareSlots(CurrentCow, ambushType, testSkill, _deadSlotPreview: true);
 			m_Buttons[SubPanelBaseBase.ButtonID.Ambush].SetButtonLock(_lock: false);
@@ -135,11 +135,11 @@ public class uiEnemyPoiMenu : SubPanelBase<MiniHexEnemy>, IFocusSlotCallBack
 			FTK_weaponStats2.SkillType testSkill2 = FTK_slotOutputDB.Get(sneakType).m_TestSkill;
 			if (CurrentCow.m_CharacterStats.m_CharacterSkills.m_Sneak || CurrentCow.m_CharacterStats.IsGhost)
 			{
-				m_Buttons[SubPanelBaseBase.ButtonID.Sneak].SetAsCharacterAbility(_state: true);
+				m_Buttons[SubPanelBaseBase.ButtonID.Sneak].SetAsCharacterAbility(_ability: true);
 			}
 			else
 			{
-				m_Buttons[SubPanelBaseBase.ButtonID.Sneak].SetAsCharacterAbility(_state: false);
+				m_Buttons[SubPanelBaseBase.ButtonID.Sneak].SetAsCharacterAbility(_ability: false);
 			}
 			if (!CurrentCow.m_CharacterStats.IsGhost)
 			{
@@ -181,7 +181,7 @@ public class uiEnemyPoiMenu : SubPanelBase<MiniHexEnemy>, IFocusSlotCallBack
 		List<HexLand> list = new List<HexLand>();
 		List<HexLand> list2 = new List<HexLand>();
 		int combatRadius = GameLogic.Instance.GetCombatRadius(CurrentCow.m_HexLand.m_HexInfo.m_Realm);
-		CurrentCow.m_HexLand.GetCombatRange(combatRadius, ignoreEncounteredHexes: true, list, list2);
+		CurrentCow.m_HexLand.GetCombatRange(combatRadius, _bonusRadius: true, list, list2);
 		int num = GameFlow.Instance.GetMaxEnemyCountForCombat();
 		List<MiniHexEnemy> list3 = new List<MiniHexEnemy>();
 		List<string> list4 = new List<string>();
@@ -271,7 +271,7 @@ public class uiEnemyPoiMenu : SubPanelBase<MiniHexEnemy>, IFocusSlotCallBack
 
 	public void ClearInRangeHex()
 	{
-		ThisHex().DrawInRange(value: false, blockDraw: false);
+		ThisHex().DrawInRange(false, false, false);
 	}
 
 	public void SneakCallBack(uiSlotLegend.SlotOutput _output)

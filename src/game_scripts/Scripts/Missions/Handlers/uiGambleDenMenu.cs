@@ -11,10 +11,10 @@ public class uiGambleDenMenu : MiniEncounterMenuBase
 		m_Buttons[SubPanelBaseBase.ButtonID.BuyIn].gameObject.SetActive(value: true);
 		bool flag = ThisHex().m_Secondary >= GameLogic.Instance.m_MiniEncounterManager.m_MaxGambleChances;
 		m_Buttons[SubPanelBaseBase.ButtonID.BuyIn].SetButtonLock((CurrentCow.m_CharacterStats.m_Gold < ThisHex().GetBuyIn()) ? true : flag);
-		SetGoldCostDisplay(ThisHex().GetBuyIn(), _show: true);
+		SetGoldCostDisplay(ThisHex().GetBuyIn(), _display: true);
 		if (flag)
 		{
-			SetGoldCostDisplay(0, _show: false);
+			SetGoldCostDisplay(0, _display: false);
 		}
 	}
 
@@ -32,7 +32,7 @@ public class uiGambleDenMenu : MiniEncounterMenuBase
 		CurrentCow.m_CharacterStats.ChangeGold(-ThisHex().GetBuyIn(), false, true, false);
 		ThisHex().m_ArbitraryValue = ThisHex().GetBuyIn();
 		ThisHex().UseMiniEncounterSecondary();
-		SetGoldCostDisplay(ThisHex().GetBuyIn(), _show: false);
+		SetGoldCostDisplay(ThisHex().GetBuyIn(), _display: false);
 		LayoutRebuilder.ForceRebuildLayoutImmediate(m_Owner.m_SlotAndPanelRoot);
 	}
 }

@@ -627,7 +627,7 @@ public partial class CharacterOverworld : FTKNetworkNonMC
 		FTK_itembase.ID[] array2 = array;
 		foreach (FTK_itembase.ID key in array2)
 		{
-			AddAndEquipItem(key, log: false);
+			AddAndEquipItem(key, false);
 		}
 	}
 
@@ -651,7 +651,7 @@ public partial class CharacterOverworld : FTKNetworkNonMC
 		ApplyEquip(m_PlayerInventory.Get(PlayerInventory.ContainerID.Head).m_CountDictionary);
 		if (m_PlayerInventory.Get(PlayerInventory.ContainerID.RightHand).m_CountDictionary.Keys.Count == 0)
 		{
-			EquipItemRPC(FTK_itembase.ID.unarmed, log: false);
+			EquipItemRPC(FTK_itembase.ID.unarmed, false);
 		}
 		CreateAvatarAndFX();
 		m_SpawnHex = FTKHub.Instance.GetHexLand(m_SerializedHexLandID);
@@ -662,7 +662,7 @@ public partial class CharacterOverworld : FTKNetworkNonMC
 		}
 		if (m_WaitForRespawn)
 		{
-			SetDeath(isDead: true);
+			SetDeath(true);
 		}
 		m_IsLoading = false;
 	}

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using FTK2D;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -144,7 +143,7 @@ namespace FTKHelp
 		{
 			if (FTKTutorial.Instance.m_CurrentFlasherType == FTKTutorial.Type.EndGame && GameDefinition.Instance.m_EndGameAfterLastQuest)
 			{
-				FTKGameStats.Inst.SendEndGame(_Finished: true);
+				FTKGameStats.Inst.SendEndGame(_victory: true);
 				if (uiStartGame.Instance.IsMasterClient)
 				{
 					FTKHub.Instance.CheckDeleteSaveGame();

@@ -232,7 +232,7 @@ public class FTKDataUI : MonoBehaviour
 		m_UpdatingUI = false;
 	}
 
-	public static FTKDataUI CreateDataUI(System.Type _t, Transform _uiRoot, Dictionary<UIPreference, object> _uipreference){
+	public static FTKDataUI CreateDataUI(System.Type _t, Transform _uiRoot, Dictionary<UIPreference, object> _uipreference = null){
 		FTKDataUI result = null;
 		if (IsSimpleType(_t)) {
 			if (_EnableSimpleType) {

@@ -18,7 +18,7 @@ public class uiCarnivalMenu : MiniEncounterMenuBase
         CreateCarnivalOptions();
         m_Owner.m_SlotPanel.PrepareSlots(CurrentCow, FTK_slotOutput.GetEnum(m_CarnivalOptions[0].m_ID), m_CarnivalOptions[0].m_TestSkill);
         m_Owner.m_NoFocus.SetActive(true);
-        CurrentCow.RemoveItemRPC(PlayerInventory.ContainerID.Backpack, FTK_itembase.ID.conCarnivalTicket);
+        CurrentCow.RemoveItemRPC(PlayerInventory.ContainerID.Backpack, FTK_itembase.ID.conCarnivalTicket, true);
     }
 
 
@@ -32,7 +32,7 @@ public class uiCarnivalMenu : MiniEncounterMenuBase
         bool hasInfiniteLife = true;
         if (GameFlow.Instance.GameHasChaos)
         {
-            if (GameFlow.Instance.GameDifficulty.m_ChaosType != ChaosType.None)
+            if (GameFlow.Instance.GameDifficulty.m_ChaosType != GameLogic.EventType.Chaos)
             {
                 gameHasChaos = false;
 

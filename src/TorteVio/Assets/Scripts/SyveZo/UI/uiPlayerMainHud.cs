@@ -803,7 +803,7 @@ public class uiPlayerMainHud : MonoBehaviour
                     children.Add(t);
                 }
             }
-            uiItemIcon.SetQuickItemNavigate(children, m_InventoryButton, m_GoldMenuButton.transform, m_StatusButton.transform, m_NextBeltItems.transform);
+            uiItemIcon.SetQuickItemNavigate(children, m_InventoryButton, m_GoldMenuButton.transform, m_StatusButton.transform, m_NextBeltItems.transform, (m_MaxHudBeltItems + 1) / 2);
         }
     }
 
@@ -821,7 +821,7 @@ public class uiPlayerMainHud : MonoBehaviour
                 }
             }
         }
-        uiItemIcon.SetQuickItemNavigate(children, m_InventoryButton, m_GoldMenuButton.transform, m_StatusButton.transform, m_NextBeltItems.transform);
+        uiItemIcon.SetQuickItemNavigate(children, m_InventoryButton, m_GoldMenuButton.transform, m_StatusButton.transform, m_NextBeltItems.transform, (m_MaxHudBeltItems + 1) / 2);
     }
 
     void DoRefreshQuickItems()

@@ -1,5 +1,4 @@
 using UnityEngine;
-using EncounterInfo = GridEditor.FTK_encountersDB.EncounterInfo;
 using HutongGames.PlayMaker;
 using System;
 using System.Collections.Generic;

@@ -227,7 +227,7 @@ public class MiniHexHaunt : MiniHexInfo
 		return !m_HauntSealed;
 	}
 
-	public override void PreShowLocationMenu(CharacterOverworld _cow, bool _isStartTurn, HFSM.ContinueFSM _cfsm)
+	public override void PreShowLocationMenu(CharacterOverworld _cow, bool _isStartTurn, ContinueFSM _cfsm)
 	{
 		if (m_HauntSealed)
 		{

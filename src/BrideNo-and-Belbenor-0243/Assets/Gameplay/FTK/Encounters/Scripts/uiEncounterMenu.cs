@@ -109,7 +109,7 @@ public class uiEncounterMenu : MonoBehaviour, uiWorldSpaceZoom.IWorldSpaceZoom
 
     void Awake()
     {
-        m_Events = new FTKEventManager(new List<string> { "afterclose" }, ref m_CallEventsByName);
+        m_Events = new FTKEventManager(new List<string> { "afterclose" }, out m_CallEventsByName);
 
         // start with all subpanels disabled for convenience so instead of calling SetActive(false) by hand
         // we can just check for inactive subpanels that have been left on in the editor
@@ -236,7 +236,7 @@ public class uiEncounterMenu : MonoBehaviour, uiWorldSpaceZoom.IWorldSpaceZoom
                     break;
                 }
             }
-            m_OffscreenCamera.SetTargetObject(downedDude.m_Avatar, "EncounterCam", CharacterEventListener.DisplayLayer.Encounter);
+            m_OffscreenCamera.SetTargetObject(downedDude.m_Avatar, "EncounterCam", CharacterEventListener.DisplayLayer.Encounter, 0, false);
         }
 
         m_PoiImage.texture = m_OffscreenCamera.StartRenderStream(m_PoiImage);

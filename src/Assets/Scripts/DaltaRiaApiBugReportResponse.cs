@@ -1,0 +1,4 @@
+public class DaltaRiaApiBugReportResponse
+{
+    public bool success;
+}

@@ -1,0 +1,8 @@
+public enum MiniHexServiceType
+{
+	Inn,
+	Healer,
+	Priest,
+	Meditation,
+	BoatRepair,
+}

@@ -1,0 +1,10 @@
+public enum ChooseType
+{
+    Life,
+    Chaos,
+    Scourge,
+    Lore,
+    Item,
+    EquipItemCombat,
+    LaunchBoatItem
+}

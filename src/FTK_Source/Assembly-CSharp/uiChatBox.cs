@@ -1,0 +1,77 @@
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.UI;
+
+// The multiplayer chat: a message list and an input line whose text goes to everyone (GameFlow.ChatMessage).
+public class uiChatBox : MonoBehaviour
+{
+    private static uiChatBox gInstance;
+    public static uiChatBox Instance { get { return gInstance; } }
+
+    public InputField m_InputField;
+    public Text m_ChatText;
+    public ScrollRect m_ScrollRect;
+    public int m_MaxMessages = 50;
+
+    private List<string> m_Messages = new List<string>();
+
+    public bool HasFocus
+    {
+        get { return m_InputField && m_InputField.isFocused; }
+    }
+
+    private void Awake()
+    {
+        gInstance = this;
+        if (m_InputField)
+        {
+            m_InputField.onEndEdit.AddListener(OnSubmit);
+        }
+    }
+
+    private void OnDestroy()
+    {
+        if (gInstance == this)
+        {
+            gInstance = null;
+        }
+    }
+
+    public bool IsTextInputInFocus()
+    {
+        return HasFocus;
+    }
+
+    public void AddMessage(Color _color, string _name, string _msg)
+    {
+        string line = _msg;
+        if (!string.IsNullOrEmpty(_name))
+        {
+            Color32 c = _color;
+            line = string.Format("<color=#{0:X2}{1:X2}{2:X2}>{3}</color>: {4}", c.r, c.g, c.b, _name, _msg);
+        }
+        m_Messages.Add(line);
+        while (m_Messages.Count > m_MaxMessages)
+        {
+            m_Messages.RemoveAt(0);
+        }
+        if (m_ChatText)
+        {
+            m_ChatText.text = string.Join("\n", m_Messages);
+        }
+        if (m_ScrollRect)
+        {
+            m_ScrollRect.verticalNormalizedPosition = 0f;
+        }
+    }
+
+    public void OnSubmit(string _s)
+    {
+        if (string.IsNullOrEmpty(_s) || string.IsNullOrEmpty(_s.Trim()))
+        {
+            return;
+        }
+        GameFlow.Instance.ChatMessage(_s);
+        m_InputField.text = string.Empty;
+    }
+}

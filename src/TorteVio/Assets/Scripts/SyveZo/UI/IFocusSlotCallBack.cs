@@ -1,0 +1,6 @@
+public interface IFocusSlotCallBack
+{
+    void FocusSlotAnimateFinish(SlotSystemBase _slotSystem);
+
+    void FocusSlotAnimateInterrupt();
+}
