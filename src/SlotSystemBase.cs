@@ -97,7 +97,7 @@ public class SlotSystemBase : FTKNetworkNonMC
 
     public bool DidRoyalDrollTakeSlot()
     {
-        return HauntManager.IsRoyalDrollActive();
+        return HauntManager.IsRoyalDrollActive(true);
         
     }
 
@@ -244,13 +244,13 @@ public class SlotSystemBase : FTKNetworkNonMC
 
                 case FTK_slotOutputMeaning.ID.GainXP:
                 case FTK_slotOutputMeaning.ID.LoseXP:
-                    _cow.m_CharacterStats.UpdateXP(_output.m_Value);
+                    _cow.m_CharacterStats.UpdateXP(_output.m_Value, true);
                     break;
                 case FTK_slotOutputMeaning.ID.NextLevel:
-                    _cow.m_CharacterStats.UpdateXP(_cow.m_CharacterStats.GetXpTillNextPlayerLevel());
+                    _cow.m_CharacterStats.UpdateXP(_cow.m_CharacterStats.GetXpTillNextPlayerLevel(), true);
                     break;
                 case FTK_slotOutputMeaning.ID.Poison:
-                    _cow.m_CharacterStats.SetPoison(1);
+                    _cow.m_CharacterStats.SetPoison(1, true, true);
                     break;
                 case FTK_slotOutputMeaning.ID.GainAllFocus:
                     _cow.m_CharacterStats.UpdateFocusPoints(_cow.m_CharacterStats.MaxFocus);
@@ -297,7 +297,7 @@ public class SlotSystemBase : FTKNetworkNonMC
                     break;
                 case FTK_slotOutputMeaning.ID.LosePackItem:
                     {
-                        FTK_itembase.ID id = _cow.m_CharacterStats.GetRandomPackItem(new FTKRandom());
+                        FTK_itembase.ID id = _cow.m_CharacterStats.GetRandomPackItem(new FTKRandom(), true);
                         if (id != FTK_itembase.ID.None)
                         {
                             string removeitem = "-" + FTKHub.Instance.GetItemDisplayName(id);
@@ -430,8 +430,8 @@ public class SlotSystemBase : FTKNetworkNonMC
                     _subpanel.m_Owner.m_ContinueFSM.Continue("fight");
                     break;
                 case FTK_slotOutputMeaning.ID.RandomHex:
-                    HexLand randomHex = FTKHex.Instance.GetRandomRealmHex(_mhe.m_HexLand.m_HexInfo.m_Realm, false);
-                    _cow.SnapTo(randomHex, false);
+                    HexLand randomHex = FTKHex.Instance.GetRandomRealmHex(_mhe.m_HexLand.m_HexInfo.m_Realm, false, true);
+                    _cow.SnapTo(randomHex, false, true);
                     break;
                 case FTK_slotOutputMeaning.ID.ShipWreck:
                     if (_cow.m_LastHexLand.m_POI is MiniHexBoat)
@@ -481,7 +481,7 @@ public class SlotSystemBase : FTKNetworkNonMC
             {
                 case FTK_slotOutputMeaning.ID.RandomCurse:
                     if (_cow.IsOwner)
-                        _cow.m_CharacterStats.SetNewCurse(CharacterStats.GetRandomCurse(), forTrack: true);
+                        _cow.m_CharacterStats.SetNewCurse(CharacterStats.GetRandomCurse(), true);
                     break;
                 case FTK_slotOutputMeaning.ID.PartyCurse:
                     foreach (CharacterOverworld item in mhd.GetAlivePlayersInside())
@@ -491,7 +491,7 @@ public class SlotSystemBase : FTKNetworkNonMC
                             if (EncounterSessionMC.Instance.m_VoteQueue.Contains(item.m_FTKPlayerID))
                             {
                                 if (item.IsOwner)
-                                    item.m_CharacterStats.SetNewCurse(CharacterStats.GetRandomCurse(), forTrack: true);
+                                    item.m_CharacterStats.SetNewCurse(CharacterStats.GetRandomCurse(), true);
                                 VFXtargets.Add(item.GetCurrentDummy());
                             }
                         }
@@ -510,7 +510,7 @@ public class SlotSystemBase : FTKNetworkNonMC
 
                         if (EncounterSessionMC.Instance.m_VoteQueue.Contains(item.m_FTKPlayerID))
                         {
-                            item.m_CharacterStats.TakeSecondaryDamageNonCombatRPC(_output.m_Value, sdt);
+                            item.m_CharacterStats.TakeSecondaryDamageNonCombatRPC(_output.m_Value, sdt, true);
                             VFXtargets.Add(item.GetCurrentDummy());
                         }
                     }
@@ -526,7 +526,7 @@ public class SlotSystemBase : FTKNetworkNonMC
                             }
                             else
                             {
-                                item.m_CharacterStats.TakeSecondaryDamageNonCombatRPC(item.m_CharacterStats.m_HealthCurrent, CharacterStats.SecondayDamageType.Default);
+                                item.m_CharacterStats.TakeSecondaryDamageNonCombatRPC(item.m_CharacterStats.m_HealthCurrent, CharacterStats.SecondayDamageType.Default, true);
                             }
                             VFXtargets.Add(item.GetCurrentDummy());
                         }
@@ -543,7 +543,7 @@ public class SlotSystemBase : FTKNetworkNonMC
                     CharacterStats.SecondayDamageType sdt2 = CharacterStats.SecondayDamageType.Default;
                     if (trapType)
                         sdt2 = CharacterStats.SecondayDamageType.Trap;
-                    _cow.m_CharacterStats.TakeSecondaryDamageNonCombatRPC(_output.m_Value, sdt2);
+                    _cow.m_CharacterStats.TakeSecondaryDamageNonCombatRPC(_output.m_Value, sdt2, true);
                     break;
                 case FTK_slotOutputMeaning.ID.Death:
                     if (_cow.m_CharacterStats.HasImmunity(ProficiencyBase.Category.Death))
@@ -552,7 +552,7 @@ public class SlotSystemBase : FTKNetworkNonMC
                     }
                     else
                     {
-                        _cow.m_CharacterStats.TakeSecondaryDamageNonCombatRPC(_cow.m_CharacterStats.m_HealthCurrent, CharacterStats.SecondayDamageType.Default);
+                        _cow.m_CharacterStats.TakeSecondaryDamageNonCombatRPC(_cow.m_CharacterStats.m_HealthCurrent, CharacterStats.SecondayDamageType.Default, true);
                     }
                     break;
 
@@ -562,7 +562,7 @@ public class SlotSystemBase : FTKNetworkNonMC
                     break;
                 case FTK_slotOutputMeaning.ID.Poison:
                     if (_cow.IsOwner)
-                        _cow.m_CharacterStats.SetPoison(1);
+                        _cow.m_CharacterStats.SetPoison(1, true, true);
                     break;
 
                 case FTK_slotOutputMeaning.ID.LoseGold:
@@ -590,7 +590,7 @@ public class SlotSystemBase : FTKNetworkNonMC
                 case FTK_slotOutputMeaning.ID.LosePackItem:
                     if (_cow.IsOwner)
                     {
-                        FTK_itembase.ID id = _cow.m_CharacterStats.GetRandomPackItem(new FTKRandom());
+                        FTK_itembase.ID id = _cow.m_CharacterStats.GetRandomPackItem(new FTKRandom(), true);
                         if (id != FTK_itembase.ID.None)
                         {
                             string removeitem = "-" + FTKHub.Instance.GetItemDisplayName(id);
@@ -625,7 +625,7 @@ public class SlotSystemBase : FTKNetworkNonMC
                 case FTK_slotOutputMeaning.ID.GainXP:
                 case FTK_slotOutputMeaning.ID.LoseXP:
                     if (_cow.IsOwner)
-                        _cow.m_CharacterStats.UpdateXP(_output.m_Value);
+                        _cow.m_CharacterStats.UpdateXP(_output.m_Value, true);
                     break;
                 case FTK_slotOutputMeaning.ID.GainHP:
                     if (_cow.IsOwner)

@@ -510,7 +510,7 @@ public class MiniHexTown : MiniHexInfo
         }
     }
 
-    public override int GetServiceCost(MiniHexServiceType _serviceType, CharacterOverworld _cow, bool _priceScale)
+    public override int GetServiceCost(MiniHexServiceType _serviceType, CharacterOverworld _cow, bool _priceScale = true)
     {
         int centerCost = GameLogic.Instance.GetServiceBaseCost(_serviceType);
         if (_priceScale)

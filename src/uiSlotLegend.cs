@@ -39,7 +39,7 @@ public class uiSlotLegend : BaseBehavior
 		{
 		}
 
-		public string GetDisplayName(bool _true)
+		public string GetDisplayName(bool _true = false)
 		{
 			if (_true || !m_Unknown)
 			{

@@ -22,7 +22,7 @@ public class HitEffect : BaseBehavior
 
     public int m_CameraShakeLevel = -1;
 
-    public void Play(CharacterEventListener _cel, DummyDamageInfo _ddi, Flag _flag, bool _showHud = true)
+    public void Play(CharacterEventListener _cel, DummyDamageInfo _ddi, Flag _flag = Flag.Normal, bool _showHud = true)
     {
         if (_ddi != null && (_ddi.m_Damage > 0 || _ddi.m_AttackResponse == CharacterDummy.AttackResponse.HarmlessAttack) && (_flag == Flag.Normal || _flag == Flag.TextOnly))
         {

@@ -362,10 +362,10 @@ public class uiBattleStanceButtons : MonoBehaviour, IFocusSlotCallBack
                     description[0] = FTKHub.Localized<Google2u.TextMenu>("STR_battleButtonsTargetSelf");
                     if (CombatCow.CanFlee())
                     {
-                        float couldBePercent = CombatCow.m_CharacterStats.CalculateFullSkillChance(SKILLTEST, SLOTS);
+                        float couldBePercent = CombatCow.m_CharacterStats.CalculateFullSkillChance(SKILLTEST, SLOTS, 0f);
                         string textBit = FTKHub.Localized<Google2u.TextMenu>("STR_battleButtonsLeaveCombat");
                         description[1] = FTKUI.GetPerfectDescriptionFormatted(couldBePercent, textBit);
-                        slotpercent = CombatCow.m_CharacterStats.GetSkillValue(SKILLTEST);
+                        slotpercent = CombatCow.m_CharacterStats.GetSkillValue(SKILLTEST, true);
 
                         if (SLOTS == CombatCow.m_CharacterStats.SpentFocus)
                         {
@@ -415,7 +415,7 @@ public class uiBattleStanceButtons : MonoBehaviour, IFocusSlotCallBack
                     acc = true;
                     title = wep.GetAttackDisplay();
                     description[0] = FTKHub.Localized<Google2u.TextMenu>("STR_battleButtonsSingleTarget");
-                    slotpercent = CombatCow.m_CharacterStats.GetSkillValue(wep._skilltest);
+                    slotpercent = CombatCow.m_CharacterStats.GetSkillValue(wep._skilltest, true);
                     if (SLOTS == CombatCow.m_CharacterStats.SpentFocus)
                     {
                         slotpercent = 1;
@@ -438,7 +438,7 @@ public class uiBattleStanceButtons : MonoBehaviour, IFocusSlotCallBack
                     }
                     title = FTKHub.Localized<Google2u.TextMisc>("STR_profTaunt");
                     {
-                        float couldBePercent = CombatCow.m_CharacterStats.CalculateFullSkillChance(SKILLTEST, SLOTS);
+                        float couldBePercent = CombatCow.m_CharacterStats.CalculateFullSkillChance(SKILLTEST, SLOTS, 0f);
                         description[0] = FTKHub.Localized<Google2u.TextMenu>("STR_battleButtonsTargetSelf");
                         description[1] = FTKUI.GetPerfectDescriptionFormatted(couldBePercent, FTKHub.Localized<Google2u.TextMenu>("STR_battleButtonsDrawAttention"));
                         SetCombatActionProfile(CombatCow.GetCombatDummy(), _button, SKILLTEST.ToString(), SLOTS, false);
@@ -766,11 +766,11 @@ public class uiBattleStanceButtons : MonoBehaviour, IFocusSlotCallBack
             {
                 if (FTKInput.Instance.GetButtonDown(CombatCow.m_RewiredPlayer, "EnemyPrev"))
                 {
-                    uiPlayerInventory.Instance.OnLeftCycle();
+                    uiPlayerInventory.Instance.OnLeftCycle(false);
                 }
                 else if (FTKInput.Instance.GetButtonDown(CombatCow.m_RewiredPlayer, "EnemyNext"))
                 {
-                    uiPlayerInventory.Instance.OnRightCycle();
+                    uiPlayerInventory.Instance.OnRightCycle(false);
                 }
             }
             else

@@ -47,7 +47,7 @@ public class FTKNetworkMC : FTKNetworkObject {
 	}
 
 	// invokes callback when clients are complete	
-	public void WaitForClientRPCComplete(string _s, System.Action _callWhenReady) {
+	public void WaitForClientRPCComplete(string _s, System.Action _callWhenReady = null) {
 		ClientsReadyReset (_s);
 		RPCAllSelf ("ClientReady", new object[]{ _s });
 		StartCoroutine (WaitForClient_CR (_s, _callWhenReady));
@@ -61,7 +61,7 @@ public class FTKNetworkMC : FTKNetworkObject {
 		}
 	}
 
-	public void WaitForClientRPCCompleteNotSelf(string _s, System.Action _callWhenReady) {
+	public void WaitForClientRPCCompleteNotSelf(string _s, System.Action _callWhenReady = null) {
 		ClientsReadyReset (_s);
 		m_ClientsReady [_s]++;			// self already done
 		RPCAllButSelf ("ClientReady", new object[]{ _s });

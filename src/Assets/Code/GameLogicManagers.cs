@@ -22,7 +22,7 @@ public class HauntManager : GameLogicManagerBase
 	public Dictionary<FTK_enemyCombat.ID, MiniHexHaunt> m_HauntDictionary = new Dictionary<FTK_enemyCombat.ID, MiniHexHaunt>();
 	private bool m_ScourgeAbilityDone;
 
-	public static bool IsBanditKingActive(bool _testAbility)
+	public static bool IsBanditKingActive(bool _testAbility = false)
 	{
 		return IsScourgeActive(FTK_enemyCombat.ID.scourgeB, _testAbility);
 	}

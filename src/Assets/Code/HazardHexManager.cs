@@ -187,7 +187,7 @@ public class HazardHexManager : GameLogicManagerBase
 				if(poisonHexLandSize > 0)
 				{
 					//recycle curse after end of its lifetime
-					List<MiniHexCurse> destroyList = new List<MiniHexCurse>();
+					List<MiniHexCurse> destroyCurseList = new List<MiniHexCurse>();
 					foreach( MiniHexCurse curse in GameLogic.Instance.GetPOIList(MiniHexInfo.MiniHexType.Curse) )
 					{
 						curse.UpdateRound();
@@ -213,16 +213,16 @@ public class HazardHexManager : GameLogicManagerBase
 							}
 							else
 							{
-								destroyList.Add(curse);
+								destroyCurseList.Add(curse);
 							}
 						}
 					}
 					
-					while(destroyList.Count > 0)
+					while(destroyCurseList.Count > 0)
 					{
-						MiniHexCurse curse = destroyList[0];
+						MiniHexCurse curse = destroyCurseList[0];
 						curse.RPCAllSelf("DetachPOI", new object[]{true});
-						destroyList.RemoveAt(0);
+						destroyCurseList.RemoveAt(0);
 					}
 //Remove after syncing instead of waiting for it to wear off
 					

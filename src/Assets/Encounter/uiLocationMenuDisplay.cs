@@ -273,7 +273,7 @@ public class uiLocationMenuDisplay : BaseBehavior, OnOffManager.ISingleton, uiWo
         {
           this.m_Portrait.material = this.m_PortalPortraitMaterial;
           this.m_OffscreenCamera = OffscreenCamManager.Instance.GetOSC("Portrait", (int) this.m_Portrait.rectTransform.rect.width * FTKHub.Instance.m_OffscreenPortraitAA, (int) this.m_Portrait.rectTransform.rect.height * FTKHub.Instance.m_OffscreenPortraitAA);
-          this.m_OffscreenCamera.SetTargetObject(GridEditor.FTK_utilityCombat.ID.PortalNormal.ToString(), "DungeonCam", CharacterEventListener.DisplayLayer.UsePortrait);
+          this.m_OffscreenCamera.SetTargetObject(this.m_MiniHexInfo, "DungeonCam", CharacterEventListener.DisplayLayer.Encounter);
         }
         else
           this.m_OffscreenCamera.SetTargetObject(this.m_MiniHexInfo, "EncounterCam", CharacterEventListener.DisplayLayer.Encounter);

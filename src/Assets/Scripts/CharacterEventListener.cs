@@ -728,7 +728,7 @@ public class CharacterEventListener : BaseBehavior {
 		}
 	}
 
-	public void SetDisplayLayer(DisplayLayer _layer, int _flag)
+	public void SetDisplayLayer(DisplayLayer _layer, int _flag = 0)
 	{
 		m_DisplayLayer = _layer;
 		switch (m_DisplayLayer)

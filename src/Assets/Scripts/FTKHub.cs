@@ -316,7 +316,7 @@ public class FTKHub : MonoBehaviour
 
         uiGameTrackerHUD.Instance.m_ConveyorBelt.BeginGame();
 
-        FTKUI.Instance.FadeBlackToClear();
+        FTKUI.Instance.FadeBlackToClear(null);
         uiStartGame.Instance.m_CreateCharacterRoot.gameObject.SetActive(false);
         uiStartGame.Instance.m_StoryIntroCycle.gameObject.SetActive(false);
         uiStartGame.Instance.gameObject.SetActive(false);
@@ -1251,7 +1251,7 @@ public class FTKHub : MonoBehaviour
                 list.Add("oncowinvremove");
                 list.Add("oncowequip");
                 list.Add("oncowunequip");
-                this.m_events = new FTKEventManager(list, ref m_CallEventsByName);
+                this.m_events = new FTKEventManager(list, out m_CallEventsByName);
             }
             return m_events;
         }

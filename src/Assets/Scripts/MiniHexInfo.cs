@@ -8,6 +8,14 @@ using UnityEngine.UI;
 
 public class MiniHexInfo : FTKNetworkNonMC, ISeller
 {
+	public new enum InstantiationData
+	{
+		IsDeserializing,
+		ParentIndex,
+		Index,
+		COUNT
+	}
+
 	public enum MiniHexType
 	{
 		None = -1,
@@ -508,7 +516,7 @@ public class MiniHexInfo : FTKNetworkNonMC, ISeller
 		AudioManager.Instance.AudioEvent("Play_gui_ex_poi_flash");
 	}
 
-	public void ActiveFxToggle(bool _toggle, bool _flash)
+	public void ActiveFxToggle(bool _toggle, bool _flash = false)
 	{
 		if (_toggle && _flash)
 		{
@@ -523,7 +531,7 @@ public class MiniHexInfo : FTKNetworkNonMC, ISeller
 		m_ActiveFX.SetActive(_toggle);
 	}
 
-	public void HighlightHex(bool _on, bool _playSound)
+	public void HighlightHex(bool _on, bool _playSound = false)
 	{
 		if (_on)
 		{
@@ -1534,7 +1542,7 @@ public class MiniHexInfo : FTKNetworkNonMC, ISeller
 		return false;
 	}
 
-	public void DrawInRange(bool _on, bool _delay, bool _enemyAmbushed)
+	public void DrawInRange(bool _on, bool _delay = false, bool _enemyAmbushed = false)
 	{
 		int inRangeRadius = GetInRangeRadius(_enemyAmbushed);
 		bool inRangeBonus = GetInRangeBonus(_enemyAmbushed);
@@ -1567,7 +1575,7 @@ public class MiniHexInfo : FTKNetworkNonMC, ISeller
 		return new MiniHexServiceType[0];
 	}
 
-	public virtual int GetServiceCost(MiniHexServiceType _serviceType, CharacterOverworld _cow, bool _priceScale)
+	public virtual int GetServiceCost(MiniHexServiceType _serviceType, CharacterOverworld _cow, bool _priceScale = true)
 	{
 		Debug.LogErrorFormat("Has no service {0}", _serviceType);
 		return 0;

@@ -147,9 +147,9 @@ public class VisualParams : BaseBehavior
 	public Vector2 m_ActionPointVBoundary = new Vector2(40f, 40f);
 	public Vector2 m_QuestMarkerBoundary = new Vector2(30f, 30f);
 	public float m_QuestMarkerTopBorder = 60f;
-	public float m_QuestMarkerSpacingNormal = 4f;
-	public float m_QuestMarkerSpacingVert = 2f;
-	public float m_QuestMarkerSpacingCorner = 0f;
+	public Vector2 m_QuestMarkerSpacingNormal = new Vector2(4f, 4f);
+	public Vector2 m_QuestMarkerSpacingVert = new Vector2(2f, 2f);
+	public Vector2 m_QuestMarkerSpacingCorner = Vector2.zero;
 	public float m_QuestMarkDropHeight = 4f;
 	public float m_QuestMarkDropStartVel = 0f;
 	public float m_QuestMarkDropAcc = -20f;

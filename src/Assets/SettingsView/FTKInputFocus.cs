@@ -24,7 +24,7 @@ public class FTKInputFocus : MonoBehaviour
     public FTKSelectable m_CurrentSelected;
     public FTKSelectable m_LastDownSelected;
     public bool m_HasInputFocus;
-    public FTKInput.InputMode m_InputMode = FTKInput.InputMode.UI;
+    public FTKInput.InputMode m_InputMode = FTKInput.InputMode.SystemUI;
     private bool m_IsUpdateSelected = false;
 
     public List<FTKSelectable> m_SelectablesBelow = new List<FTKSelectable>();
@@ -400,7 +400,7 @@ public class FTKInputFocus : MonoBehaviour
             m_CurrentSelected = current;
             if (!m_IsMPCharacterSelectMode)
             {
-                FTKInput.SetSelectedReal(m_CurrentSelected, pointerSelected);
+                FTKInput.SetSelectedReal(m_CurrentSelected, pointerSelected, true);
             }
             m_CurrentSelected.Select();
         }
@@ -428,7 +428,7 @@ public class FTKInputFocus : MonoBehaviour
 
 				if (!m_IsMPCharacterSelectMode)
                 {
-                    FTKInput.SetSelectedReal(m_CurrentSelected, pointerSelected);
+                    FTKInput.SetSelectedReal(m_CurrentSelected, pointerSelected, false);
                 }
                 else
                 {
@@ -446,7 +446,7 @@ public class FTKInputFocus : MonoBehaviour
                 {
                     if (!m_IsMPCharacterSelectMode)
                     {
-                        FTKInput.SetSelectedReal(m_CurrentSelected, pointerSelected);
+                        FTKInput.SetSelectedReal(m_CurrentSelected, pointerSelected, true);
                     }
                     m_CurrentSelected.Select();
                 }

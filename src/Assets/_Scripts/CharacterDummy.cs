@@ -1106,7 +1106,7 @@ public class CharacterDummy : FTKNetworkNonMC
 
 	public void StepOut( ContinueFSM _cfsm )
 	{
-		RPCAllSelf("StepOutRPC", new ContinueFSM(delegate { _cfsm.Continue(); }, ContinueFSM.WaitClients.All));
+		RPCAllSelf("StepOutRPC", new ContinueFSM(delegate () { _cfsm.Continue(); }, ContinueFSM.WaitClients.All));
 	}
 
 	[PunRPC]
@@ -1459,8 +1459,8 @@ public class CharacterDummy : FTKNetworkNonMC
 				FTKInput.Instance.m_InputMode = FTKInput.InputMode.InCombatUI;
 
 			m_VictimChanged = true;
-			m_CharacterOverworld.m_UIPlayMainHud.SetInteraction(true);
-			m_CharacterOverworld.m_UIPlayMainHud.SetOtherInteraction(false);
+			m_CharacterOverworld.m_UIPlayMainHud.SetInteraction(true, true);
+			m_CharacterOverworld.m_UIPlayMainHud.SetOtherInteraction(false, false);
 
 			foreach (var fID in EncounterSession.Instance.m_PlayerDummies.Keys)
 			{
@@ -1505,7 +1505,7 @@ public class CharacterDummy : FTKNetworkNonMC
 			foreach( FTKPlayerID playerID in EncounterSession.Instance.m_Players )
 			{
 				CharacterOverworld cow = FTKHub.Instance.GetCharacterOverworldByFID(playerID);
-				cow.m_UIPlayMainHud.SetInteraction(false);
+				cow.m_UIPlayMainHud.SetInteraction(false, false);
 				cow.m_UIPlayMainHud.SetCombatTurnUi(false, true);
 			}
 

@@ -71,7 +71,7 @@ public class SlotControl : SlotSystemBase
 	}
 	
 	[PunRPC]
-	public void SetSlotResults(bool _skip, FTKPlayerID _player, int _spentFocus, string[] _slotResults, int _slotSuccess, string _goodSlot, SlotSystemBase.SlotType _slotType, int _prof)
+	public void SetSlotResults(bool _skip, FTKPlayerID _player, int _spentFocus, string[] _slotResults, int _slotSuccess, string _goodSlot, SlotSystemBase.SlotType _slotType, int _prof = -1)
 	{
         if (_slotType == SlotType.action)
         {
@@ -266,7 +266,7 @@ public class SlotControl : SlotSystemBase
                     AudioManager.Instance.AudioEvent(GridEditor.FTK_slotOutputMeaning.SlotSuccessAudioID.Play_mus_slot_success_neu.ToString());
                 }
                 if (_cow.m_PhotonView.isMine) {
-                    GetDummy(_cow).Flee(perfectSlots);
+                    GetDummy(_cow).Flee(perfectSlots, false);
                 }
 
                 FTKGameStats.Inst.m_CombatFocus += _spentFocus;
@@ -433,7 +433,7 @@ public class SlotControl : SlotSystemBase
             {
                 int XPAmount = GameDefinition.Instance.GetGameStage().GetXpReward(l_output.m_XpReward, l_naturalTeirOfDungeon);
 
-                _cow.m_CharacterStats.UpdateXP(XPAmount); 
+                _cow.m_CharacterStats.UpdateXP(XPAmount, true); 
             }
         }
 
@@ -929,7 +929,7 @@ public class SlotControl : SlotSystemBase
 			GetDummy(_cow).AddProfToDummy(new FTK_proficiencyTable.ID[] { FTK_proficiencyTable.ID.taunt } );
 		}
 
-		GetDummy( _cow ).PlayCharacterAbilityEventRPC(CharacterEventListener.CombatAnimTrigger.Intro, false);
+		GetDummy( _cow ).PlayCharacterAbilityEventRPC(CharacterEventListener.CombatAnimTrigger.Intro, false, string.Empty, string.Empty);
 		GetDummy( _cow ).m_DummyFX.ProficiencyFXOn( FTK_proficiencyTable.ID.taunt );
 		BypassCombatSlotsRPC(GetDummy(_cow).FID, false, false, false);
 	}

@@ -224,6 +224,7 @@ public class FTKInput : BaseBehavior
     [Flags]
     public enum FTKModifierKeyFlags
     {
+        None = 0,
         LeftControl = 0x01,
         RightControl = 0x02,
         LeftAlt = 0x04,

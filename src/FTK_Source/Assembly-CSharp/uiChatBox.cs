@@ -47,8 +47,7 @@ public class uiChatBox : MonoBehaviour
         string line = _msg;
         if (!string.IsNullOrEmpty(_name))
         {
-            Color32 c = _color;
-            line = string.Format("<color=#{0:X2}{1:X2}{2:X2}>{3}</color>: {4}", c.r, c.g, c.b, _name, _msg);
+            line = FTKUI.GetKeyInfoRichText(_color, false, _name) + ": " + _msg;
         }
         m_Messages.Add(line);
         while (m_Messages.Count > m_MaxMessages)

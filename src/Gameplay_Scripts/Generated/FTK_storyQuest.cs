@@ -52,8 +52,8 @@ public class FTK_storyQuest : BaseObject {
 	public bool m_NoCameraPan;
 	public bool m_NoQuestConfirmMsg;
 	public DestinationRealmType m_DestinationRealmType = DestinationRealmType.Specified;
-	private bool m_IsVisitQuest { get { return m_Type == Quest.Type.Action || m_Type == Quest.Type.Bounty || m_Type == Quest.Type.Delivery; } }
-	private bool m_IsMiniEncounterQuest { get { return m_Type == Quest.Type.MiniEncounter || (m_Type == Quest.Type.Action && m_VisitType == Quest.VisitType.RealmMiniEncounter); } }
+	private bool m_IsVisitQuest { get { return m_Type == Quest.Type.Visit || m_Type == Quest.Type.Bounty || m_Type == Quest.Type.Delivery; } }
+	private bool m_IsMiniEncounterQuest { get { return m_Type == Quest.Type.MiniEncounter || (m_Type == Quest.Type.Visit && m_VisitType == Quest.VisitType.RealmMiniEncounter); } }
 	private bool m_IsDungeonQuest { get { return m_Type == Quest.Type.Dungeon; } }
 	private bool m_IsBountyQuest { get { return m_Type == Quest.Type.Bounty; } }
 	private bool m_UseSpecifiedRealm { get { return m_DestinationRealmType == DestinationRealmType.Specified; } }

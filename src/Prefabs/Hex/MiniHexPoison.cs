@@ -36,8 +36,8 @@ public class MiniHexPoison : MiniHexHazard
 	public override void StateDataSerializePrepare()
 	{
 		base.StateDataSerializePrepare();
-		m_PhotonView.instantiationData[(int)InstantiationData.HexlandParentIndex] = m_HexLand.m_ParentIndex;
-		m_PhotonView.instantiationData[(int)InstantiationData.HexlandIndex] = m_HexLand.m_Index;
+		m_PhotonView.instantiationData[(int)InstantiationData.ParentIndex] = m_HexLand.m_ParentIndex;
+		m_PhotonView.instantiationData[(int)InstantiationData.Index] = m_HexLand.m_Index;
 	}
 
     public override void OnPlayerEnter(CharacterOverworld _cow)

@@ -10,6 +10,12 @@ public class MiniHexPortal : MiniHexInfo
 	[FTKSerialize]
 	public HexLandID m_PortalDestinationID;
 
+	// True until the portal at the other end stands: it then shows as a portal still opening.
+	public bool m_IsWaitingForBoot
+	{
+		get { return m_PortalDestination == null || !(m_PortalDestination.m_POI is MiniHexPortal); }
+	}
+
 	public enum InstantiationDataPortal
 	{
 		DestinationID = InstantiationData.COUNT,

@@ -325,9 +325,10 @@ public partial class CharacterOverworld : FTKNetworkNonMC
         }
     }
 
-    public void RemoveItemFromBackpack(FTK_itembase.ID _item)
+    public void RemoveItemFromBackpack(FTK_itembase.ID _item, int _count = 1)
     {
-        RemoveItem(PlayerInventory.ContainerID.Backpack, _item);
+        for (int i = 0; i < _count; i++)
+            RemoveItem(PlayerInventory.ContainerID.Backpack, _item);
 
         if (FTK_itemsDB.GetDB().IsContain(_item) == true && FTK_itemsDB.GetDB().GetEntry(_item).m_BackpackEquip == true)
         {

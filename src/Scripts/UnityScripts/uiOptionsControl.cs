@@ -95,7 +95,7 @@ public class uiOptionsControl : FTKInputFocus
 			FTKRemapButton fTKRemapButton = UnityEngine.Object.Instantiate(m_RemapEntryPrefab);
 			m_RemapList.Add(fTKRemapButton);
 			fTKRemapButton.transform.SetParent(parent, worldPositionStays: false);
-			fTKRemapButton.AssignInput(remappableKey.m_ActionName, remappableKey, isPositive: true);
+			fTKRemapButton.AssignInput(remappableKey.m_ActionName, remappableKey, _isPositive: true);
 			if (!remappableKey.m_HasNegative)
 			{
 				continue;
@@ -103,7 +103,7 @@ public class uiOptionsControl : FTKInputFocus
 			fTKRemapButton = UnityEngine.Object.Instantiate(m_RemapEntryPrefab);
 			m_RemapList.Add(fTKRemapButton);
 			fTKRemapButton.transform.SetParent(parent, worldPositionStays: false);
-			fTKRemapButton.AssignInput(remappableKey.m_ActionName, remappableKey, isPositive: false);
+			fTKRemapButton.AssignInput(remappableKey.m_ActionName, remappableKey, _isPositive: false);
 		}
 		int num = 0;
 		Transform[] array = new Transform[2];

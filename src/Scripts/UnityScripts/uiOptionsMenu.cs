@@ -91,6 +91,7 @@ public class uiOptionsMenu : MonoBehaviour, OnOffManager.ISingleton
 			return;
 		}
 		m_Showing = true;
+		gameObject.SetActive(true);
 		bool inGame = uiStartGame.Instance && uiStartGame.Instance.m_GameStarted;
 		m_PausedByMenu = inGame;
 		if (inGame)

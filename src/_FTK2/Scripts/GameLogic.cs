@@ -488,7 +488,7 @@ public class GameLogic : FTKNetworkMC
 
 		uiGameTrackerHUD.Instance.m_ConveyorBelt.UpdateConveyorBelt();
 	}
-	public void QueueEvent(EventType _t, int _roundFromNow, HexLandID _hexID)
+	public void QueueEvent(EventType _t, int _roundFromNow, HexLandID _hexID = null)
 	{
 		RPCAllSelf("QueueEventRPC", _t, _roundFromNow, _hexID);
 	}
@@ -3199,7 +3199,7 @@ public class GameLogic : FTKNetworkMC
 		string resumeFilename = uiStartGame.Instance.GetResumeFilename();
 		if (string.IsNullOrEmpty(resumeFilename))
 		{
-			resumeFilename = uiStartGame.Instance.GenerateResumeFilename();
+			uiStartGame.Instance.GenerateResumeFilename();
 			resumeFilename = uiStartGame.Instance.GetResumeFilename();
 		}
 
@@ -3510,7 +3510,7 @@ public class GameLogic : FTKNetworkMC
         }
 	}
 
-	public void UnrevealHexLand (HexLand _hl, int _radius)
+	public void UnrevealHexLand (HexLand _hl, int _radius = 1)
 	{
 		RPCAllSelf("UnrevealHexLandRPC", _hl.GetHexLandID(), _radius);
 	}

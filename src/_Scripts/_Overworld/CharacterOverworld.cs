@@ -261,7 +261,7 @@ public partial class CharacterOverworld : FTKNetworkNonMC
     FTKUtil.SetFSMGlobalGameObject("goOverworld", this.gameObject);
     FTKUtil.SetFSMGlobalGameObject("Player", this.gameObject);
     FTKUtil.SetFSMGlobalGameObject("goPlayer", this.gameObject);
-    FTKUtil.SetFSMGlobalObject("compCharacterOverworld", (object) this);
+    FTKUtil.SetFSMGlobalObject("compCharacterOverworld", this);
     foreach (RegisterFSMVar registerFsmVar in this.m_FSMVarsGlobal)
       FTKUtil.SetFSMGlobalObject(registerFsmVar.m_VariableName, registerFsmVar.m_Object);
     if (!EncounterSessionMC.Instance.m_DoKeepDiorama)
@@ -397,7 +397,7 @@ public partial class CharacterOverworld : FTKNetworkNonMC
     this.m_UIPlayMainHud.SetOtherInteraction(false, false);
     this.m_UIPlayMainHud.SetTurnUi(false);
     this.m_UIPlayMainHud.UpdateHud();
-    uiLocationMenuDisplay.Instance.StartShutdown((IEnumerator) null);
+    uiLocationMenuDisplay.Instance.StartShutdown(null);
     FTKUI.Instance.m_PlayerMiniInventory.CloseMiniInventory();
     FTKUI.Instance.m_PlayerInventory.CloseInventory();
     FTKUI.Instance.m_HexStatusOverworld.MouseOff();

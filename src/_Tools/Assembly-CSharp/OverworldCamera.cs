@@ -5,6 +5,17 @@ using UnityEngine.Rendering;
 
 public class OverworldCamera : MonoBehaviour, OnOffManager.ISingleton
 {
+    // Order of the frustum planes in m_Planes (GeometryUtility.CalculateFrustumPlanes).
+    public enum BoundsBorder
+    {
+        LEFT,
+        RIGHT,
+        BOTTOM,
+        TOP,
+        BACK,
+        FRONT,
+    }
+
     // The camera used to view the title set.
     public SelectScreenCamera m_TitleCamera;
 

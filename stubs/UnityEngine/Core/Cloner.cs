@@ -21,7 +21,12 @@ namespace UnityEngine
 			Dictionary<Object, Object> map = new Dictionary<Object, Object>(ReferenceEqualityComparer.Instance);
 			GameObject root = Build(srcGo, map);
 			foreach (KeyValuePair<Object, Object> p in map)
-				if (p.Key is Component && !(p.Key is Transform)) CopyFields(p.Key, p.Value, map);
+				if (p.Key is Component && !(p.Key is Transform))
+				{
+					if (p.Key is ISerializationCallbackReceiver) ((ISerializationCallbackReceiver)p.Key).OnBeforeSerialize();
+					CopyFields(p.Key, p.Value, map);
+					if (p.Value is ISerializationCallbackReceiver) ((ISerializationCallbackReceiver)p.Value).OnAfterDeserialize();
+				}
 				else if (p.Key is Transform) CopyFields(p.Key, p.Value, map, typeof(Transform));
 			root.m_Name = srcGo.m_Name + "(Clone)";
 

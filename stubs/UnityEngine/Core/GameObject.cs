@@ -66,6 +66,11 @@ namespace UnityEngine
 			foreach (Component c in m_Components) if (Matches(c, type)) return c;
 			return null;
 		}
+		public Component GetComponent(string type)
+		{
+			foreach (Component c in m_Components) if (c.GetType().Name == type || c.GetType().FullName == type) return c;
+			return null;
+		}
 		public T GetComponent<T>() { return (T)(object)GetComponent(typeof(T)); }
 		public Component[] GetComponents(Type type)
 		{

@@ -77,6 +77,7 @@ namespace UnityEngine
 		public static string ToJson(object obj, bool prettyPrint)
 		{
 			if (obj == null) return "";
+			if (obj is ISerializationCallbackReceiver) ((ISerializationCallbackReceiver)obj).OnBeforeSerialize();
 			return JsonConvert.SerializeObject(obj, prettyPrint ? Formatting.Indented : Formatting.None, s_Settings);
 		}
 		public static T FromJson<T>(string json) { return (T)FromJson(json, typeof(T)); }
@@ -90,6 +91,7 @@ namespace UnityEngine
 		{
 			if (string.IsNullOrEmpty(json) || objectToOverwrite == null) return;
 			JsonConvert.PopulateObject(json, objectToOverwrite, s_Settings);
+			if (objectToOverwrite is ISerializationCallbackReceiver) ((ISerializationCallbackReceiver)objectToOverwrite).OnAfterDeserialize();
 		}
 	}
 }

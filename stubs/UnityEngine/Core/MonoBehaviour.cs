@@ -13,6 +13,7 @@ namespace UnityEngine
 		public Coroutine StartCoroutine(IEnumerator routine) { return UnityHost.StartCoroutine(this, routine); }
 		public void StopCoroutine(IEnumerator routine) { if (routine != null) UnityHost.StopCoroutines(this, routine, null); }
 		public void StopCoroutine(Coroutine routine) { if (routine != null) UnityHost.StopCoroutines(this, null, routine); }
+		public void StopCoroutine(string methodName) { UnityHost.StopCoroutines(this, methodName); }
 		public void StopAllCoroutines() { UnityHost.StopCoroutines(this, null, null); }
 
 		public void Invoke(string methodName, float time) { UnityHost.AddInvoke(this, methodName, time, -1f); }

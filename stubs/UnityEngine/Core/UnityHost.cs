@@ -37,7 +37,10 @@ namespace UnityEngine
 
 		public static void RunFrames(int n) { for (int i = 0; i < n; i++) RunFrame(); }
 
-		public static void RunFrame()
+		public static void RunFrame() { RunFrame(null); }
+
+		// A frame in which 'input' runs after Update, as the event system delivers clicks and key presses.
+		public static void RunFrame(Action input)
 		{
 			if (s_InFrame) throw new InvalidOperationException("RunFrame called from inside a frame");
 			s_InFrame = true;
@@ -52,6 +55,11 @@ namespace UnityEngine
 				s_Phase = PhaseMain;
 				RunStarts();
 				CallAll("Update");
+				if (input != null)
+				{
+					try { input(); }
+					catch (Exception ex) { Debug.LogException(ex is System.Reflection.TargetInvocationException && ex.InnerException != null ? ex.InnerException : ex); }
+				}
 				RunInvokes();
 				ResumeCoroutines(PhaseMain);
 				CallAll("LateUpdate");
@@ -497,6 +505,13 @@ namespace UnityEngine
 				if (co != null && c != co) continue;
 				Finish(c);
 			}
+		}
+
+		// by the name of the iterator method that made the coroutine
+		internal static void StopCoroutines(MonoBehaviour owner, string methodName)
+		{
+			foreach (Coroutine c in s_Coroutines.ToArray())
+				if (c.m_Owner == (object)owner && c.m_Root.GetType().Name.StartsWith("<" + methodName + ">")) Finish(c);
 		}
 
 		// ---------- Invoke ----------

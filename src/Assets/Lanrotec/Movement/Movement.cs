@@ -187,7 +187,7 @@ public class Movement : MonoBehaviour
         m_UsingThumbStick = true;
     }
 
-    public void StopSpectator( bool _closeGUI )
+    public void StopSpectator( bool _closeGUI = true )
     {
         if (_closeGUI)
         {

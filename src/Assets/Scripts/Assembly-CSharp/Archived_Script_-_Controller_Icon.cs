@@ -22,7 +22,7 @@ public class ControllerGraphic
                 }
 
                 uiButtonPromptTag.ControllerModel model = uiButtonPromptTag.NameToModel(localPlayer.m_RewiredPlayer.controllers.Joysticks[0].name);
-                if (model == uiButtonPromptTag.ControllerModel.PlayStation3)
+                if (model == uiButtonPromptTag.ControllerModel.Sony)
                 {
                     return m_PlayStation;
                 }
@@ -52,7 +52,7 @@ public class ControllerGraphic
             if (FTKInput.Instance.m_SystemPlayer.controllers.Joysticks.Count > 0)
             {
                 uiButtonPromptTag.ControllerModel model = uiButtonPromptTag.NameToModel(FTKInput.Instance.m_SystemPlayer.controllers.Joysticks[0].name);
-                if (model == uiButtonPromptTag.ControllerModel.PlayStation3)
+                if (model == uiButtonPromptTag.ControllerModel.Sony)
                 {
                     return m_PlayStation;
                 }

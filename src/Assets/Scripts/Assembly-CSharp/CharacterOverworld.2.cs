@@ -568,7 +568,7 @@ public partial class CharacterOverworld : FTKNetworkNonMC
 					if (this.m_CurrentDummy && this.m_CurrentDummy.m_EventListener)
 					{
 						bool hasEnemyPower = false;
-						if (EncounterSession.Instance.m_EncounterLocation == EncounterSession.EncounterLocation.overworld)
+						if (EncounterSession.Instance.m_EncounterLocation == EncounterSessionMC.EncounterLocation.Overworld)
 						{
 							hasEnemyPower = true;
 						}
@@ -584,7 +584,7 @@ public partial class CharacterOverworld : FTKNetworkNonMC
 					if (this.m_CurrentDummy && this.m_CurrentDummy.m_EventListener)
 					{
 						bool hasEnemyPower2 = false;
-						if (EncounterSession.Instance.m_EncounterLocation == EncounterSession.EncounterLocation.overworld)
+						if (EncounterSession.Instance.m_EncounterLocation == EncounterSessionMC.EncounterLocation.Overworld)
 						{
 							hasEnemyPower2 = true;
 						}

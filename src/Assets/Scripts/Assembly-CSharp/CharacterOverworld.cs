@@ -662,7 +662,7 @@ public partial class CharacterOverworld : FTKNetworkNonMC
 
 	public void Vibrate()
 	{
-		if (this.m_AssignDevice.m_Type == AssignDevice.Type.Controller && GameLogic.Instance.m_GameMode != GameLogic.GameMode.Hotseat)
+		if (this.m_AssignDevice.m_Type == AssignDevice.Type.Controller && GameLogic.Instance.m_GameMode != GameLogic.GameMode.LocalMultiplayer)
 		{
 			base.StartCoroutine(this.Vibrate(0.5f));
 		}

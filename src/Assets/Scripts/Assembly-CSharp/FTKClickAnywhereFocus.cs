@@ -22,7 +22,7 @@ public class FTKClickAnywhereFocus : MonoBehaviour
         }
     }
 
-    public void Activate(ContinueFSM _cfsm, bool _saveState, bool _canClose = true)
+    public void Activate(ContinueFSM _cfsm, bool _saveState = true, bool _canClose = true)
     {
         UpdateButtonPrompt();
         FTKClickAnywhere.Instance.Activate(this.m_InputMode, _cfsm, m_OkaySound, _saveState, _canClose);

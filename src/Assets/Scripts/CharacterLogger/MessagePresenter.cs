@@ -168,13 +168,13 @@ public class MessagePresenter : MonoBehaviour
 
             m_MessageLoopFSM.enabled = true;
         }
-        else if( _questMsgType == GameEventManager.QuestMessageType.PreReq || 
+        else if( _questMsgType == GameEventManager.QuestMessageType.Pre || 
             _questMsgType == GameEventManager.QuestMessageType.Post ||
             _questMsgType == GameEventManager.QuestMessageType.Engage || 
             _questMsgType == GameEventManager.QuestMessageType.PostReward ||
             _questMsgType == GameEventManager.QuestMessageType.PostStart )
         {
-            if(_questMsgType == GameEventManager.QuestMessageType.PreReq)
+            if(_questMsgType == GameEventManager.QuestMessageType.Pre)
             {
                 m_DialogueMessages = m_Quest.GetPreQuestEvents(); 
             }

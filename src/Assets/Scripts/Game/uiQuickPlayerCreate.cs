@@ -1249,7 +1249,7 @@ public class uiQuickPlayerCreate : FTKNetworkNonMC
         m_RewiredPlayer.controllers.AddController(assignJoystick, false);
     }
 
-    public void AssignPhotonID(int _photonID, AssignDevice.Type _devType, int _devID, bool _showUI)
+    public void AssignPhotonID(int _photonID, AssignDevice.Type _devType, int _devID, bool _showUI = true)
     {
 		RPCAllSelf ("AssignPhotonIDRPC", _photonID, _devType, _devID, _showUI);
     }

@@ -191,9 +191,12 @@ public class HexInfo : MonoBehaviour
 			if (hl.m_Clouds.Count == 0)
 			{
 				MiniCloud[] clouds = hl.GetComponentsInChildren<MiniCloud>(true);
-				if (clouds.Length == 0 && FTKHex.Instance && FTKHex.Instance.m_Clouds)
+				if (clouds.Length == 0)
 				{
-					GameObject cloudGO = Instantiate(FTKHex.Instance.m_Clouds, hl.transform.position, Quaternion.identity);
+					GameObject cloudGO = FTKHex.Instance && FTKHex.Instance.m_Clouds
+						? Instantiate(FTKHex.Instance.m_Clouds, hl.transform.position, Quaternion.identity)
+						: new GameObject("MiniCloud");
+					cloudGO.transform.position = hl.transform.position;
 					cloudGO.transform.SetParent(hl.transform, true);
 					clouds = cloudGO.GetComponentsInChildren<MiniCloud>(true);
 					if (clouds.Length == 0)
@@ -293,23 +296,13 @@ public class HexInfo : MonoBehaviour
 
 	public void EnableRain(bool _on)
 	{
-		GameObject prefab = null;
-		FTK_realm realm = FTK_realmDB.Get(m_Realm);
-		if (realm != null && FTKHex.Instance)
-		{
-			FTKHex.Instance.m_RainPrefabs.TryGetValue(realm.m_RainType, out prefab);
-		}
+		GameObject prefab = _on && m_RainFX == null && FTKHex.Instance ? FTKHex.Instance.GetRainPrefab(m_Realm) : null;
 		m_RainFX = ToggleFX(m_RainFX, prefab, _on);
 	}
 
 	public void EnableStorm(bool _on)
 	{
-		GameObject prefab = null;
-		FTK_realm realm = FTK_realmDB.Get(m_Realm);
-		if (realm != null && FTKHex.Instance)
-		{
-			FTKHex.Instance.m_StormPrefabs.TryGetValue(realm.m_StormType, out prefab);
-		}
+		GameObject prefab = _on && m_StormFX == null && FTKHex.Instance ? FTKHex.Instance.GetStormPrefab(m_Realm) : null;
 		m_StormFX = ToggleFX(m_StormFX, prefab, _on);
 	}
 

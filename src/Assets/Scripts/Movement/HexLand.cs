@@ -859,7 +859,7 @@ public class HexLand : MonoBehaviour
         return liveCount;
     }
 
-    public void CheckReveal(int _rad, bool _findPoi)
+    public void CheckReveal(int _rad, bool _findPoi = false)
     {
         if (gRevealList == null)
         {

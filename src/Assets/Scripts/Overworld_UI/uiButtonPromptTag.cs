@@ -56,7 +56,7 @@ public class uiButtonPromptTag : MonoBehaviour
 
         Rewired.ControllerType type = Rewired.ControllerType.Mouse;
         ControllerModel model = ControllerModel.Unknown;
-        if (GameLogic.Instance.m_GameMode == GameLogic.GameMode.Online)
+        if (GameLogic.Instance.m_GameMode == GameLogic.GameMode.Multiplayer)
         {
             type = uiStartGame.Instance.m_PromptControllerType;
             if (type == Rewired.ControllerType.Joystick)
@@ -88,7 +88,7 @@ public class uiButtonPromptTag : MonoBehaviour
         if (GameLogic.Instance.IsMultiplayer() && !m_AlwaysLocalPrompt)
         {
             MessageCoordinator.CanCloseBy closeBy = MessageCoordinator.CanCloseBy.Anyone;
-            if (MessageCoordinator.Instance.CurrentMessageType() != MessageCoordinator.MsgType.None)
+            if (MessageCoordinator.Instance.CurrentMessageType() != MessageCoordinator.MessageType.None)
                 closeBy = MessageCoordinator.Instance.CurrentMsgCloseBy();
             if (closeBy == MessageCoordinator.CanCloseBy.Anyone)
                 isRemote = false;
@@ -128,7 +128,7 @@ public class uiButtonPromptTag : MonoBehaviour
         Rewired.ControllerType type = Rewired.ControllerType.Mouse;
         bool isRemote = _cow != null && !_cow.m_FTKPlayerID.IsLocal();
         ControllerModel model = ControllerModel.Unknown;
-        if (GameLogic.Instance.m_GameMode == GameLogic.GameMode.Online)
+        if (GameLogic.Instance.m_GameMode == GameLogic.GameMode.Multiplayer)
         {
             type = uiStartGame.Instance.m_PromptControllerType;
             if (type == Rewired.ControllerType.Joystick)

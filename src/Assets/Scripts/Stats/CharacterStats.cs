@@ -1416,7 +1416,7 @@ public class CharacterStats : FTKNetworkNonMC
         UpdateFocusPoints(GameFlow.Instance.GameDifficulty.m_ReviveFocusGain, false);
         SetPoison(-3, false, false);
         RemoveAllActiveCurses(false);
-        GameLogic.Instance.m_SanctumManager.BreakSanctum(m_MySanctumID, true);
+        GameLogic.Instance.m_SanctumManager.BreakSanctum(m_MySanctumID, true, false);
         RemoveSanctum();
         if (_anim != CharacterEventListener.CombatAnimTrigger.None)
         {
@@ -1561,7 +1561,7 @@ public class CharacterStats : FTKNetworkNonMC
     /// A focus can only be spent once, so resetting the focus applies that to the actual FocusPoints
     /// t/f - Refund. Does the spentFocus(s) get returned or renewed.
     /// </summary>
-    public void ResetSpentFocus(bool _refund)
+    public void ResetSpentFocus(bool _refund = false)
     {
         if (m_CharacterOverworld.GetCombatDummy())
         {
@@ -1786,7 +1786,7 @@ public class CharacterStats : FTKNetworkNonMC
     /// <summary>
     /// I have to provide _hud because this isn't known when this stat is polled in player endturnaction
     /// </summary>
-    public void SetPoison(int _lvl, bool _broadcast, bool _hud)
+    public void SetPoison(int _lvl, bool _broadcast = true, bool _hud = true)
     {
         UpdatePoison(_lvl, _hud);
 
@@ -1897,7 +1897,7 @@ public class CharacterStats : FTKNetworkNonMC
     }
 
     #region Xp and Level
-    public void UpdateXP(int _xp, bool _add, bool _broadcastSpawnText = true)
+    public void UpdateXP(int _xp, bool _add = true, bool _broadcastSpawnText = true)
     {
         if (_xp == 0)
         {
@@ -2297,7 +2297,7 @@ public class CharacterStats : FTKNetworkNonMC
         return FTK_itembase.ID.None;
     }
 
-    public void StealPackItem(FTK_itembase.ID _packItem, bool _broadcast)
+    public void StealPackItem(FTK_itembase.ID _packItem, bool _broadcast = true)
     {
         if (_packItem == FTK_itembase.ID.None)
         {

@@ -13,4 +13,11 @@ public class uiPlayerStatEntry : uiToolTipGeneral
     {
         this.m_Text.text = _s;
     }
+
+    public void SetToolTipInfo(string _info, string _detail, bool _followHoriz = false)
+    {
+        this.m_Info = _info;
+        this.m_DetailInfo = _detail;
+        this.m_FollowHoriz = _followHoriz;
+    }
 }

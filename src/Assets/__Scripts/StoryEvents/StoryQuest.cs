@@ -192,7 +192,7 @@ public class StoryQuest : StoryEventBase
             {
                 MiniHexDungeon dung = (MiniHexDungeon)hexInfo;
 
-                if (dung.m_Type == MiniHexDungeon.Type.Dungeon)
+                if (dung.m_Type == MiniHexDungeon.DungeonType.Main)
                 {
                     dungList.Add(dung);
                 }

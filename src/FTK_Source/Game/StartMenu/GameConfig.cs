@@ -423,7 +423,7 @@ namespace StartGameFE
 
         public void RefreshGameType()
         {
-            GameLogic.GameMode gt = (GameLogic.GameMode)PlayerPrefs.GetInt("GameType", (int)GameLogic.GameMode.Offline);
+            GameLogic.GameMode gt = (GameLogic.GameMode)PlayerPrefs.GetInt("GameType", (int)GameLogic.GameMode.SinglePlayer);
             if (uiStartGame.Instance.IsPhotonServerConnected)
             {
                 gt = GameLogic.GameMode.Multiplayer;
@@ -476,7 +476,7 @@ namespace StartGameFE
             GameFlow.Instance.SetGameModeDifficulty(gd);
 
             GameLogic.Instance.m_GameMode = m_GameModes[m_GameType.value];
-            if (GameLogic.Instance.m_GameMode == GameLogic.GameMode.Offline)
+            if (GameLogic.Instance.m_GameMode == GameLogic.GameMode.SinglePlayer)
             {
                 if (uiStartGame.Instance.m_UseOnlineSinglePlayer)
                 {

@@ -222,7 +222,6 @@ public class EncounterSession : FTKNetworkNonMC
 		m_JustFinishedKillVexor = false;
 		if (!m_CombatMusicLevelSet)
 			m_CombatMusicLevel = AudioManager.CombatLevel.Easy;
-		m_CombatMusicLevelSet = false;
 
 		m_IsInCombat = _encounterType == MiniHexDungeon.EncounterType.Enemy;
 		m_AlreadyInDiorama = string.IsNullOrEmpty(_diorama) && FTKHub.Instance.m_ActiveDiorama && FTKHub.Instance.m_ActiveDiorama.gameObject.activeSelf;
@@ -461,6 +460,7 @@ public class EncounterSession : FTKNetworkNonMC
 		}
 
 		m_IsInCombat = false;
+		m_CombatMusicLevelSet = false;
 		m_AlreadyInDiorama = keepDiorama;
 		m_VoteType = EncounterSessionMC.VoteType.None;
 		m_LootItem = string.Empty;

@@ -1886,7 +1886,7 @@ public class EncounterSessionMC : FTKNetworkMC
                     EncounterSession.Instance.m_VoteType = m_VoteType;
                     bool showSelfButtons = m_VoteType != VoteType.None && m_VoteType != VoteType.Loot;
                     cow.m_UIPlayMainHud.SetInteraction(showSelfButtons, showSelfButtons);
-                    cow.m_UIPlayMainHud.SetCombatTurnUi(false);
+                    cow.m_UIPlayMainHud.SetCombatTurnUi(false, false);
 
                     cow.ShowVoteButtons(m_VoteType);
                 }
@@ -2815,7 +2815,7 @@ public class EncounterSessionMC : FTKNetworkMC
             if (pid.PhotonID == otherPlayer.ID)
             {
                 CharacterDummy cd = FTKHub.Instance.GetCharacterOverworldByFID(pid).m_CurrentDummy;
-                cd.RPCAllCombat("Disconnect", final, otherPlayer);
+                cd.RPCAllCombat("Disconnect", final, otherPlayer, null);
             }
         }
 

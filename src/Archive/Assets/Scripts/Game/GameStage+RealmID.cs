@@ -123,7 +123,7 @@ public class PoiLockToggle
 		for (int i = 0; i < _pois.Count; i++)
 		{
 			MiniHexInfo _poi = _pois[i];
-			if (m_GameArea != GameDefinition.GameArea.Overworld && !_realmsInStage.Contains(_poi.m_HexLand.GetRealm()))
+			if (m_GameArea != GameDefinition.GameArea.All && !_realmsInStage.Contains(_poi.m_HexLand.GetRealm()))
 			{
 				continue;
 			}

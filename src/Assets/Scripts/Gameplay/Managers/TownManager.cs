@@ -196,7 +196,7 @@ public class TownManager : GameLogicManagerBase
         }
     }
 
-    public void CreateShopInventory(int _maxItems, TownManager.ShopType _shop, MiniHexInfo _poi, bool _townMarket, bool _nightMarket, bool _dungeonMerch, string _marketLookup="")
+    public void CreateShopInventory(int _maxItems, TownManager.ShopType _shop, MiniHexInfo _poi, bool _townMarket, bool _nightMarket, bool _dungeonMerch = false, string _marketLookup="")
     {
         if (_poi.m_ShopItemStock == null)
         {

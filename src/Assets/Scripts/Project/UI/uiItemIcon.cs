@@ -5,7 +5,6 @@ using UnityEngine.UI;
 using UnityEngine.EventSystems;
 using GridEditor;
 using static PlayerInventory;
-using UI.Yggdrasil;
 
 public class uiItemIcon : uiFTKButton,
 IPointerClickHandler,
@@ -59,7 +58,7 @@ IToolTipInfo
 
 	public static uiItemIcon CreateInstance( uiItemIcon _uiItemIconPrefab, FTK_itembase.ID _itemID
 	                                        , ItemContainer _itemContainer, uiItemContainerBase _uiItemContainer
-	                                        , int _listIndex )
+	                                        , int _listIndex = 0 )
 	{
 		uiItemIcon instance = (uiItemIcon)Instantiate( _uiItemIconPrefab );
 		instance.m_ItemContainer = _itemContainer;

@@ -190,7 +190,7 @@ public class uiPlayerInventory : MonoBehaviour, OnOffManager.ISingleton {
 
     public void OnShowGoldMenu() {
         Canvas c = FTKUI.Instance.m_MainCanvas.GetComponent<Canvas>();
-        Rect r = FTKUtil.GetScreenRect(m_GoldMenuButton.GetComponent<RectTransform>(), c);
+        Rect r = FTKUtil.GetScreenRect(m_GoldMenuButton.GetComponent<RectTransform>(), c, false);
         Vector2 toPos = r.center;
         FTKUI.Instance.m_GoldMenu.Show(toPos, m_InventoryOwner);
     }
@@ -374,7 +374,7 @@ public class uiPlayerInventory : MonoBehaviour, OnOffManager.ISingleton {
         
         ControllerType cons = ControllerType.Mouse;
         uiButtonPromptTag.ControllerModel conmodel = uiButtonPromptTag.ControllerModel.Unknown; 
-        if (GameLogic.Instance.m_GameMode == GameLogic.GameMode.Standard) {
+        if (GameLogic.Instance.m_GameMode != GameLogic.GameMode.LocalMultiplayer) {
             cons = uiStartGame.Instance.m_PromptControllerType;
             conmodel = uiStartGame.Instance.m_PromptControllerModel;
         }
@@ -392,7 +392,7 @@ public class uiPlayerInventory : MonoBehaviour, OnOffManager.ISingleton {
         m_CyclePlayerRight.Set(cons, conmodel, false);
     }
 
-    public void ShowCharacterInventory(CharacterOverworld _cow, bool _fromUICycler /* from left and right direction data*/) {
+    public void ShowCharacterInventory(CharacterOverworld _cow, bool _fromUICycler = false /* from left and right direction data*/) {
         uiItemMenu.Close();
         m_IsShowing = true;
         m_InventoryRoot.gameObject.SetActive(true);
@@ -464,7 +464,7 @@ public class uiPlayerInventory : MonoBehaviour, OnOffManager.ISingleton {
         SetCycler(_fromUICycler);
     }
 
-    public void ShowStats(CharacterOverworld _cow, bool _fromUICycler) {
+    public void ShowStats(CharacterOverworld _cow, bool _fromUICycler = false) {
         m_IsShowing = true;
         m_InventoryRoot.gameObject.SetActive(false);
         m_StatsRoot.gameObject.SetActive(true);
@@ -497,7 +497,7 @@ public class uiPlayerInventory : MonoBehaviour, OnOffManager.ISingleton {
                 m_CategoryInputFocus.AddSelectables(item.gameObject.GetComponent<FTKSelectable>());
             }
             m_CategoryInputFocus.UpdateSelectables();
-            m_CategoryInputFocus.RefreshNavigation();
+            m_CategoryInputFocus.RefreshNavigation(false);
             FTKInput.Instance.SetFocus(m_CategoryInputFocus, GetCatagoryButton(_cat));
         }
     }
@@ -656,7 +656,7 @@ public class uiPlayerInventory : MonoBehaviour, OnOffManager.ISingleton {
                         }
                     }
                     else {
-                        if (GameLogic.Instance.m_GameMode == GameLogic.GameMode.Standard) {
+                        if (GameLogic.Instance.m_GameMode != GameLogic.GameMode.LocalMultiplayer) {
                             favcow = m_InventoryOwner;
                         }
                         else {
@@ -724,7 +724,7 @@ public class uiPlayerInventory : MonoBehaviour, OnOffManager.ISingleton {
 
     private void UpdateBackpackUI() {
         PlayerInventory pl_in = m_InventoryOwner.m_PlayerInventory;
-        m_BackpackUIContainer.GenerateList(pl_in.m_ContainerBackpack);
+        m_BackpackUIContainer.GenerateList(pl_in.m_ContainerBackpack, true);
 
         foreach (uiBackpackCategoryButton b in m_FilterButtons) {
             BackpackCatagory bc = (BackpackCatagory)System.Enum.Parse(typeof(BackpackCatagory), b.name);
@@ -808,7 +808,7 @@ public class uiPlayerInventory : MonoBehaviour, OnOffManager.ISingleton {
                 }
             }
             else if (EncounterSession.Instance.m_VoteType != EncounterSessionMC.VoteType.None) {
-                if (GameLogic.Instance.m_GameMode == GameLogic.GameMode.Standard) {
+                if (GameLogic.Instance.m_GameMode != GameLogic.GameMode.LocalMultiplayer) {
                     FTKSelectable re = FTKInput.Instance.m_CurrentVoteCOW.m_UIPlayMainHud.m_LootCollectionButtons.m_VoteButtonTable[VoteButton.VoteOption.Ready].GetComponent<FTKSelectable>();
                     if (m_InventoryOwner && EncounterSession.Instance.m_VoteInputFocusFirstButtons.ContainsKey(m_InventoryOwner)) {
                         re = EncounterSession.Instance.m_VoteInputFocusFirstButtons[m_InventoryOwner];
@@ -829,7 +829,7 @@ public class uiPlayerInventory : MonoBehaviour, OnOffManager.ISingleton {
 
     public void UpdatePaperDoll() {
         m_OffscreenCamera.Clear();
-        m_OffscreenCamera.SetTargetObject(m_InventoryOwner.m_Avatar, "InventoryCam", CharacterEventListener.DisplayLayer.Inventory);
+        m_OffscreenCamera.SetTargetObject(m_InventoryOwner.m_Avatar, "InventoryCam", CharacterEventListener.DisplayLayer.Inventory, 0, false);
         if (OffscreenCamera.ForceSnapShot) {
             m_PaperDoll.texture = m_OffscreenCamera.StartRenderStream(m_PaperDoll);
         }

@@ -220,7 +220,7 @@ public partial class CharacterOverworld : FTKNetworkNonMC
         m_IsUseController = false;
         if (IsOwner)
         {
-            if (m_AssignDevice.m_Type == AssignDevice.Type.Tab)
+            if (m_AssignDevice.m_Type == AssignDevice.Type.None)
             {
                 // Host get all
                 m_RewiredPlayer = ReInput.players.GetPlayer(0);
@@ -450,9 +450,11 @@ public partial class CharacterOverworld : FTKNetworkNonMC
             && m_CharacterStats.m_CharacterSkills.m_SupportRange == true;
     }
 
-    public void SpawnHudText( string _text, string _audioEvent = "", bool _onlyOnOthers = false )
+    public void SpawnHudText( string _text, string _audioEvent = "", bool _onlyOnOthers = false, bool broadcast = true )
     {
-        if (_onlyOnOthers)
+        if (!broadcast)
+            SpawnHudTextRPC(_text, _audioEvent);
+        else if (_onlyOnOthers)
             RPCAllButSelf("SpawnHudTextRPC", _text, _audioEvent);
         else
             RPCAllSelf("SpawnHudTextRPC", _text, _audioEvent);

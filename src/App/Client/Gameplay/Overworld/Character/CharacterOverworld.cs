@@ -545,7 +545,7 @@ public partial class CharacterOverworld : FTKNetworkNonMC
 			}
 			foreach (CharacterOverworld player2 in playerOnBoat)
 			{
-				m_HexLand.OnPlayerEnter(player2);
+				m_HexLand.OnPlayerEnter(player2, true);
 				Vector3 destPos = m_HexLand.PartyPlacementAdd1();
 				((Component)player2).transform.position = destPos;
 			}
@@ -658,7 +658,7 @@ public partial class CharacterOverworld : FTKNetworkNonMC
 		PlaceAtStart();
 		if (m_PingHex != HexLandID.NullHexLandID)
 		{
-			m_PingHex.GetHexLand().Ping(bounce: true, this);
+			m_PingHex.GetHexLand().Ping(true, this);
 		}
 		if (m_WaitForRespawn)
 		{

@@ -11,7 +11,7 @@ class WaitOrClick : CustomYieldInstruction
     public bool m_Clicked=false;
 
 
-    public WaitOrClick(float _sec, bool _realtime)
+    public WaitOrClick(float _sec, bool _realtime = false)
     {
         m_IsRealTime = _realtime;
         m_Time = _sec;

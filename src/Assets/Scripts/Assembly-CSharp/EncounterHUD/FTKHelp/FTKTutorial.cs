@@ -172,8 +172,8 @@ namespace FTKHelp
 			}
 			uiSystemDialog.Instance.Show(FTKHub.Localized<TextMenu>("STR_gameEnableTutorial"), string.Empty, string.Empty,
 				FTKHub.Localized<TextMenu>("STR_buttonYes"), FTKHub.Localized<TextMenu>("STR_buttonNo"),
-				new ContinueFSM(delegate { SetShowTutorial(true); }, ContinueFSM.WaitClients.Self),
-				new ContinueFSM(delegate { SetShowTutorial(false); }, ContinueFSM.WaitClients.Self), true);
+				new ContinueFSM(() => SetShowTutorial(true), ContinueFSM.WaitClients.Self),
+				new ContinueFSM(() => SetShowTutorial(false), ContinueFSM.WaitClients.Self), true);
 		}
 
 		private FTKTutorialInputFocus GetFlasher(Type _type)

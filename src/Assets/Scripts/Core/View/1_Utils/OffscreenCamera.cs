@@ -399,6 +399,17 @@ public class OffscreenCamera : MonoBehaviour
 
 	}
 
+	// The art of a utility shown in an encounter view (FTK_utilityCombat, by ID name).
+	public void SetTargetObject(string _utilityCombatID, string _camName, CharacterEventListener.DisplayLayer _displayLayer)
+	{
+		GridEditor.FTK_utilityCombat entry = GridEditor.FTK_utilityCombatDB.Get(_utilityCombatID);
+		m_TargetObject = Instantiate(entry.m_ArtAsset);
+		m_TargetObject.transform.parent = transform;
+		FTKHub.SetEncounterLayer(m_TargetObject);
+		SetTargetPosition(_camName, null);
+		m_TargetType = TargetType.Normal;
+	}
+
 	public void SetTargetObject(CharacterEventListener _avatar, string _camName, CharacterEventListener.DisplayLayer _displayLayer, int _layerFlag, bool _IsPortrait)
 	{
 		InstantiateTarget(_avatar, _displayLayer, _layerFlag, _IsPortrait);

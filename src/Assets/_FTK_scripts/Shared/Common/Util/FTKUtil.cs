@@ -570,7 +570,7 @@ public class FTKUtil : MonoBehaviour
 		return (int)(_value >= 0 ? _value + 0.5f : _value - 0.5f);
 	}
 
-	public static int Price(int _basecost, float _multiplier, bool _priceScale)
+	public static int Price(int _basecost, float _multiplier, bool _priceScale = true)
 	{
 		if (_priceScale)
 		{
@@ -1039,6 +1039,31 @@ public static class FTKHelper
 	public static bool IsNullOrEmpty(this Array array)
 	{
 		return (array == null || array.Length == 0);
+	}
+
+	public static bool IsNotNullOrEmpty(this string _s)
+	{
+		return !string.IsNullOrEmpty(_s);
+	}
+
+	public static void Shuffle<T>(this IList<T> _list, FTKRandom _random = null)
+	{
+		FTKUtil.Shuffle(_list, _random);
+	}
+
+	public static List<T> ArrayToList<T>(this T[] _array)
+	{
+		return FTKUtil.ArrayToList(_array);
+	}
+
+	public static int RoundToInt(this float _value)
+	{
+		return FTKUtil.RoundToInt(_value);
+	}
+
+	public static string Localized<T>(this string _s) where T : Google2u.IGoogle2uDB
+	{
+		return FTKHub.Localized<T>(_s);
 	}
 }
 

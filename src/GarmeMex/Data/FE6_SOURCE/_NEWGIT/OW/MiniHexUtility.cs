@@ -82,7 +82,7 @@ public class MiniHexUtility : MiniHexInfo
         {
 				case FTK_utility.ID.Port:
                 Transform transform = null;
-                using (List<HexLand>.Enumerator enumerator = this.m_HexLand.m_Neighbors.GetEnumerator())
+                using (IEnumerator<HexLand> enumerator = ((IEnumerable<HexLand>)this.m_HexLand.m_Neighbors).GetEnumerator())
                 {
                     while (enumerator.MoveNext())
                     {
@@ -245,7 +245,7 @@ public class MiniHexUtility : MiniHexInfo
                             text = FTKHub.Localized<Google2u.TextMisc>("STR_LaunchBoatMessage");
                             UnityEngine.Color32 color = VisualParams.Instance.m_ColorTints.m_StoryQuestColor;
                             string text2 = FTKHub.Localized<Google2u.TextItems>("STR_boatGeneric");
-                            text = string.Format(text, FTKUI.GetKeyInfoRichText(color, true, text2, 0f, 0f));
+                            text = string.Format(text, FTKUI.GetKeyInfoRichText(color, true, text2));
                         }
                         else
                         {
@@ -261,7 +261,7 @@ public class MiniHexUtility : MiniHexInfo
                     {
                         flag = true;
                         text = FTKHub.Localized<Google2u.TextMisc>("STR_KrakenWardRaining");
-                        text = string.Format(text, FTKUI.GetKeyInfoRichText(VisualParams.Instance.m_ColorTints.m_StoryQuestColor, true, this.GetPOIDisplayValue(), 0f, 0f));
+                        text = string.Format(text, FTKUI.GetKeyInfoRichText(VisualParams.Instance.m_ColorTints.m_StoryQuestColor, true, this.GetPOIDisplayValue()));
                     }
                     else
                     {
@@ -269,7 +269,7 @@ public class MiniHexUtility : MiniHexInfo
                         {
                             flag = true;
                             text = FTKHub.Localized<Google2u.TextMisc>("STR_KrakenWardActivated");
-                            text = string.Format(text, FTKUI.GetKeyInfoRichText(VisualParams.Instance.m_ColorTints.m_StoryQuestColor, true, this.GetPOIDisplayValue(), 0f, 0f));
+                            text = string.Format(text, FTKUI.GetKeyInfoRichText(VisualParams.Instance.m_ColorTints.m_StoryQuestColor, true, this.GetPOIDisplayValue()));
                         }
                     }
                     break;
@@ -282,14 +282,14 @@ public class MiniHexUtility : MiniHexInfo
 						flag2 = true;
 						flag = true;
 						text = FTKHub.Localized<Google2u.TextMisc>("STR_PrismaticFish");
-						text = string.Format(text, FTKUI.GetKeyInfoRichText(VisualParams.Instance.m_ColorTints.m_StoryQuestColor, true, FTKHub.Instance.GetItemDisplayName(FTK_itembase.ID.conPrismaticFish), 0f, 0f));
+						text = string.Format(text, FTKUI.GetKeyInfoRichText(VisualParams.Instance.m_ColorTints.m_StoryQuestColor, true, FTKHub.Instance.GetItemDisplayName(FTK_itembase.ID.conPrismaticFish)));
 					}
 				}
 				else
 				{
 					flag = true;
 					text = FTKHub.Localized<Google2u.TextMisc>("STR_ClosedDuringDay");
-					text = string.Format(text, FTKUI.GetKeyInfoRichText(VisualParams.Instance.m_ColorTints.m_StoryQuestColor, true, this.GetPOIDisplayValue(), 0f, 0f));
+					text = string.Format(text, FTKUI.GetKeyInfoRichText(VisualParams.Instance.m_ColorTints.m_StoryQuestColor, true, this.GetPOIDisplayValue()));
 				}
                     break;
             }
@@ -297,7 +297,7 @@ public class MiniHexUtility : MiniHexInfo
             {
                 if (flag2)
                 {
-                    ContinueFSM next = new ContinueFSM(new Action(this.OnAcceptTradePrismaticFish), ContinueFSM.WaitClients.Self, null, null);
+                    ContinueFSM next = new ContinueFSM(new Action(this.OnAcceptTradePrismaticFish), ContinueFSM.WaitClients.Self);
                     this.m_StoredContinueFSM = _cfsm;
                     FTKUI.Instance.m_GlobalMessage.InitializeChoiceMessage(text, next, _cfsm, 0f);
                 }
@@ -305,7 +305,7 @@ public class MiniHexUtility : MiniHexInfo
                 {
                     if (flag3)
                     {
-                        ContinueFSM next2 = new ContinueFSM(new Action(this.OnAcceptBoatLaunch), ContinueFSM.WaitClients.Self, null, null);
+                        ContinueFSM next2 = new ContinueFSM(new Action(this.OnAcceptBoatLaunch), ContinueFSM.WaitClients.Self);
                         this.m_StoredContinueFSM = _cfsm;
                         FTKUI.Instance.m_GlobalMessage.InitializeChoiceMessage(text, next2, _cfsm, 0f);
                     }
@@ -334,7 +334,7 @@ public class MiniHexUtility : MiniHexInfo
     {
         GameLogic.Instance.GetCurrentCOW().RemoveItemFromBackpack(FTK_itembase.ID.conPrismaticFish, 1);
         string strArg = FTKHub.Localized<Google2u.TextMenu>("STR_Choose");
-        ContinueFSM next = new ContinueFSM(new Action<object>(this.ChooseRewardCompleteStoredFSM), ContinueFSM.WaitClients.Self, null, null);
+        ContinueFSM next = new ContinueFSM(new Action<object>(this.ChooseRewardCompleteStoredFSM), ContinueFSM.WaitClients.Self);
         MessageCoordinator.Instance.CoordinateMsg(next, MessageCoordinator.MessageType.ChooseReward, new object[]
         {
             strArg,
@@ -360,7 +360,7 @@ public class MiniHexUtility : MiniHexInfo
         }
         else
         {
-            ContinueFSM next = new ContinueFSM(new Action<object>(this.ChooseRewardCompleteStoredFSM), ContinueFSM.WaitClients.Self, null, null);
+            ContinueFSM next = new ContinueFSM(new Action<object>(this.ChooseRewardCompleteStoredFSM), ContinueFSM.WaitClients.Self);
             FTKUI.Instance.m_ChooseRewardMenu.InitializeLaunchBoat(GameLogic.Instance.GetCurrentCOW(), next);
         }
     }
@@ -407,7 +407,7 @@ public class MiniHexUtility : MiniHexInfo
         });
         uiLocationMenuDisplay.Instance.HideTemporarily();
         string strArg = FTKHub.Localized<Google2u.TextMenu>("STR_Choose");
-        ContinueFSM next = new ContinueFSM(new Action<object>(this.ChooseRewardComplete), ContinueFSM.WaitClients.Self, null, null);
+        ContinueFSM next = new ContinueFSM(new Action<object>(this.ChooseRewardComplete), ContinueFSM.WaitClients.Self);
         MessageCoordinator.Instance.CoordinateMsg(next, MessageCoordinator.MessageType.ChooseReward, new object[]
         {
             strArg,
@@ -417,7 +417,7 @@ public class MiniHexUtility : MiniHexInfo
 
     private void ChooseRewardComplete(object _v)
     {
-        uiChooseRewardMenu.AcceptChooseReward(_v, new ContinueFSM(uiLocationMenuDisplay.Instance.m_FSM.Fsm, "Shutdown", ContinueFSM.WaitClients.Self, null, null));
+        uiChooseRewardMenu.AcceptChooseReward(_v, new ContinueFSM(uiLocationMenuDisplay.Instance.m_FSM.Fsm, "Shutdown", ContinueFSM.WaitClients.Self));
     }
 
     private void ChooseRewardCompleteStoredFSM(object _v)
@@ -522,7 +522,7 @@ public class MiniHexUtility : MiniHexInfo
         return MiniHexUtility.Services;
     }
 
-    public override int GetServiceCost(MiniHexServiceType _serviceType, CharacterOverworld _cow, bool _priceScale)
+    public override int GetServiceCost(MiniHexServiceType _serviceType, CharacterOverworld _cow, bool _priceScale = true)
     {
         if (_serviceType != MiniHexServiceType.BoatRepair)
         {

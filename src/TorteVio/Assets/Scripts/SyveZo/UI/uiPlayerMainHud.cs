@@ -362,7 +362,7 @@ public class uiPlayerMainHud : MonoBehaviour
         }
         else if (m_OpenInventory.interactable && m_QuickUseInput.GetButtonDown("Inventory"))
         {
-            StartCoroutine(m_Cow.InventoryToggleSequence());
+            StartCoroutine(m_Cow.InventoryToggleSequence(!FTKUI.Instance.m_PlayerInventory.gameObject.activeSelf));
         }
 
         //m_HexLand have to be here to keep portrait updated while inventory is on
@@ -849,7 +849,7 @@ public class uiPlayerMainHud : MonoBehaviour
     {
         Canvas c = FTKUI.Instance.m_MainCanvas.GetComponent<Canvas>();
         uiToolTipManager.Instance.CloseToolTip();
-        Rect buttonRect = FTKUtil.GetScreenRect(m_GoldMenuButton.GetComponent<RectTransform>(), c);
+        Rect buttonRect = FTKUtil.GetScreenRect(m_GoldMenuButton.GetComponent<RectTransform>(), c, false);
         Vector2 pos = buttonRect.center;
         FTKUI.Instance.m_GoldMenu.Show(pos, m_Cow);
     }

@@ -454,7 +454,7 @@ public class GameEventManager : GameLogicManagerBase
 			FTKPlayerID[] playerIDArray = playerids.ToArray();
 			{
 				int harazRank = 0;
-				if (_quest.IsStoryQuest() && _quest.m_StoryQuest.m_LoreReward != FTK_progressionTier.ID.None)
+				if (_quest.IsStoryQuest() && _quest.m_StoryQuest.m_LoreReward != GameStage.LoreTier.None)
 				{
 					harazRank = GameDefinition.Instance.GetGameStage().GetLoreAmount(_quest.m_StoryQuest.m_LoreReward);
 				}
@@ -933,7 +933,7 @@ public class GameEventManager : GameLogicManagerBase
 	// finale - sets stats
 	public void FinalQuestCompleted(ContinueFSM _cfsm)
 	{
-		if (GameDefinition.Instance.m_PlayersRankBy != GameDefinition.RankType.None)
+		if (GameDefinition.Instance.m_PlayersRankBy != GameDefinition.RankBy.None)
 		{
 			// get the ranking of players
 			Dictionary<CharacterOverworld, MiniHexStoneHero.StoneHeroType> playerRanks = GameDefinition.Instance.GetPlayersRanking();
@@ -1342,7 +1342,7 @@ public class GameEventManager : GameLogicManagerBase
 			}
 			else
 			{
-				wc = new WaitOrClick(FTKHelp.CreditScreen.Instance.m_CreditWaitBlack);
+				wc = new WaitOrClick(FTKHelp.CreditScreen.Instance.m_CreditWaitBlack, false);
 			}
 			yield return wc;			
 			townIndex--;
@@ -1352,7 +1352,7 @@ public class GameEventManager : GameLogicManagerBase
 			bool waitFade = false;
 			if (skip == false && FTKHelp.CreditScreen.Instance.gameObject.activeSelf)
 			{
-				FTKUI.ScreenFadeInfo[] fadeInfos = new FTKUI.ScreenFadeInfo[1] { new FTKUI.ScreenFadeInfo(1, 0, FTKHelp.CreditScreen.Instance.m_FadeTimeBlackToClear, new ContinueFSM(delegate { waitFade = false; }, ContinueFSM.WaitClients.Self)) };
+				FTKUI.ScreenFadeInfo[] fadeInfos = new FTKUI.ScreenFadeInfo[1] { new FTKUI.ScreenFadeInfo(1, 0, FTKHelp.CreditScreen.Instance.m_FadeTimeBlackToClear, new ContinueFSM(delegate () { waitFade = false; }, ContinueFSM.WaitClients.Self)) };
 				waitFade = true;
 				Coroutine cr = FTKHelp.CreditScreen.Instance.ScreenFade(Color.black, fadeInfos);
 				while (waitFade)
@@ -1362,12 +1362,12 @@ public class GameEventManager : GameLogicManagerBase
 				}
 			}
 
-			wc = new WaitOrClick(FTKHelp.CreditScreen.Instance.m_CreditWaitVisible);
+			wc = new WaitOrClick(FTKHelp.CreditScreen.Instance.m_CreditWaitVisible, false);
 			yield return wc;
 			skip = skip || wc.m_Clicked;
 			if (skip == false && FTKHelp.CreditScreen.Instance.gameObject.activeSelf)
 			{
-				FTKUI.ScreenFadeInfo[] fadeInfos = new FTKUI.ScreenFadeInfo[1] { new FTKUI.ScreenFadeInfo(0, 1, FTKHelp.CreditScreen.Instance.m_FadeTimeClearToBlack, new ContinueFSM(delegate { waitFade = false; }, ContinueFSM.WaitClients.Self)) };
+				FTKUI.ScreenFadeInfo[] fadeInfos = new FTKUI.ScreenFadeInfo[1] { new FTKUI.ScreenFadeInfo(0, 1, FTKHelp.CreditScreen.Instance.m_FadeTimeClearToBlack, new ContinueFSM(delegate () { waitFade = false; }, ContinueFSM.WaitClients.Self)) };
 				waitFade = true;
 				Coroutine cr = FTKHelp.CreditScreen.Instance.ScreenFade(Color.black, fadeInfos);
 				while (waitFade)
@@ -1497,7 +1497,7 @@ public class GameEventManager : GameLogicManagerBase
 		}
 
 		bool waitDone = false;
-		FTKUI.ScreenFadeInfo[] fadeInfos = new FTKUI.ScreenFadeInfo[1] { new FTKUI.ScreenFadeInfo(1, 0, FTKHelp.CreditScreen.Instance.m_FadeTimeBlackToClear, new ContinueFSM(delegate { waitDone = true; }, ContinueFSM.WaitClients.Self)) };
+		FTKUI.ScreenFadeInfo[] fadeInfos = new FTKUI.ScreenFadeInfo[1] { new FTKUI.ScreenFadeInfo(1, 0, FTKHelp.CreditScreen.Instance.m_FadeTimeBlackToClear, new ContinueFSM(delegate () { waitDone = true; }, ContinueFSM.WaitClients.Self)) };
 		Time.timeScale = 0;
 		FTKUI.Instance.ScreenFadeRealtime(Color.black, fadeInfos, true);
 		while (!waitDone)
@@ -1510,7 +1510,7 @@ public class GameEventManager : GameLogicManagerBase
 		FTKHelp.CreditScreen.Instance.m_AfterFinalClick = null;
 		FTKHelp.CreditScreen.Instance.m_FinalClickText.gameObject.SetActive(true);
 
-		if (GameDefinition.Instance.m_PlayersRankBy != GameDefinition.RankType.None)
+		if (GameDefinition.Instance.m_PlayersRankBy != GameDefinition.RankBy.None)
 		{
 			FTKHelp.CreditScreen.Instance.m_WinnerName.gameObject.SetActive(true);
 			FTKHelp.CreditScreen.Instance.m_WinnerName.GetComponentInChildren<UnityEngine.UI.Text>().text = GameLogic.Instance.GetCurrentCOW().m_CharacterStats.m_CharacterName;

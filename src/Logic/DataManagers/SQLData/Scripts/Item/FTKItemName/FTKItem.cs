@@ -32,7 +32,7 @@ namespace FTKItemName
 			}
 			else
 			{
-				FTK_itembase itemBase = _id == FTK_itembase.ID.None ? null : FTK_itembase.GetItemBase(_id);
+				FTK_itembase itemBase = _id == FTK_itembase.ID.None || !TableManager.Instance ? null : FTK_itembase.GetItemBase(_id);
 				if (itemBase != null && itemBase.m_ObjectType == FTK_itembase.ObjectType.orb)
 					item = new OrbItemBase();
 				else

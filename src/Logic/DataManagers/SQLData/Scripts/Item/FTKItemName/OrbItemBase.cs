@@ -11,7 +11,11 @@ namespace FTKItemName
 
 		public override FTK_proficiencyTable.ID ProficiencyToUse
 		{
-			get { return FTK_proficiencyTable.GetEnum(m_ItemID.ToString()); }
+			get
+			{
+				FTK_proficiencyTable.ID prof;
+				return System.Enum.TryParse(m_ItemID.ToString(), out prof) ? prof : FTK_proficiencyTable.ID.None;
+			}
 		}
 
 		public override bool CanUse(CharacterOverworld _cow, bool _voteButton = false)
