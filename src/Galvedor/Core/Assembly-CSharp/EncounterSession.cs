@@ -1411,8 +1411,14 @@ public class EncounterSession : FTKNetworkNonMC
 		}
 	}
 
-	// The slot roll of a vote (door bash, trap, dungeon mini-encounter) is kept where the encounter reads it.
+	// The slot roll of a vote (door bash, trap, dungeon mini-encounter) is kept, on every machine, where the encounter reads it.
 	public void VoteSlotFinished(SlotSystemBase.SlotType _type, FTK_slotOutputMeaning.ID _meaning, int _value, bool _passed, GameStage.GenericRewardTier _xpReward)
+	{
+		RPCAllSelf("SetVoteSlotOutput", _type, _meaning, _value, _passed, _xpReward);
+	}
+
+	[PunRPC]
+	public void SetVoteSlotOutput(SlotSystemBase.SlotType _type, FTK_slotOutputMeaning.ID _meaning, int _value, bool _passed, GameStage.GenericRewardTier _xpReward)
 	{
 		uiSlotLegend.SlotOutput output = new uiSlotLegend.SlotOutput();
 		output.m_Meaning = _meaning;
