@@ -483,7 +483,7 @@ namespace StatsAchievements
                     "WHERE OnAchievementStatistic NOT NULL"
                 );
                 Dictionary<string, sAchievement> unlockables = new Dictionary<string, sAchievement>();
-                foreach (sAchievement achievement in unlockableAchievements)
+                foreach (sAchievement achievement in unlockableAchievements ?? new List<sAchievement>())
                 {
                     unlockables.Add(achievement.Name, achievement);
                 }
@@ -494,7 +494,7 @@ namespace StatsAchievements
                     "WHERE Name IN ('" + String.Join("','", unlockables.Keys.Select(key => key.Replace("'", "''")).ToArray()) + "')"
                 );
 
-                foreach (sPlayerAchievement achievement in existingAchievements)
+                foreach (sPlayerAchievement achievement in existingAchievements ?? new List<sPlayerAchievement>())
                 {
                     sAchievement unlockable = unlockables.ContainsKey(achievement.Name) ? unlockables[achievement.Name] : null;
                     if ((unlockable != null) && (achievement.IsAchieved))

@@ -289,6 +289,7 @@ public class FTKInput : BaseBehavior
     {
         string savestr = SerializationHelpers.SerializeToContent<FullInspector.FullSerializerSerializer>(typeof(List<RemapKeyInfo>), m_RemappableKeys);
         string fullFilePath = GetInputMapFilename();
+        Directory.CreateDirectory(uiStartGame.GetSavePath());
         File.WriteAllText(fullFilePath, savestr);
     }
 
