@@ -1,5 +1,9 @@
 using System;
+using System.Collections;
+using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
+using System.Text.RegularExpressions;
 using UnityEngine;
 
 namespace FTKPlayer
@@ -20,7 +24,8 @@ namespace FTKPlayer
 			string line;
 			while ((line = Console.ReadLine()) != null)
 			{
-				string[] w = line.Trim().Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+				// Words, or "several words" in quotes.
+				string[] w = Regex.Matches(line.Trim(), "\"([^\"]*)\"|\\S+").Cast<Match>().Select(x => x.Groups[1].Success ? x.Groups[1].Value : x.Value).ToArray();
 				if (w.Length == 0 || w[0].StartsWith("#"))
 					continue;
 				Console.WriteLine("> " + line.Trim());
@@ -34,13 +39,15 @@ namespace FTKPlayer
 							break;
 						case "call":
 							object r = Start.Call(w[1], w.Skip(2).ToArray());
-							if (r != null) Console.WriteLine(r);
+							if (r != null) Console.WriteLine(Text(r));
 							break;
 						case "click":
 							Start.Click(rest);
 							break;
 						case "set":
+							// the path may hold spaces (object names do): the first prefix that names an object
 							int sp = rest.IndexOf(' ');
+							while (sp > 0 && rest.IndexOf(' ', sp + 1) > 0 && !Start.Exists(rest.Substring(0, sp))) sp = rest.IndexOf(' ', sp + 1);
 							Start.Set(rest.Substring(0, sp), rest.Substring(sp + 1));
 							break;
 						case "show":
@@ -64,6 +71,21 @@ namespace FTKPlayer
 				PrintErrors(ref seen);
 			}
 			return 0;
+		}
+
+		// What a call returns: a list item by item, a key with its value, an object without a text of its own as its public members.
+		static string Text(object r)
+		{
+			if (r == null) return "null";
+			Type t = r.GetType();
+			if (r is string || t.IsPrimitive || t.IsEnum) return r.ToString();
+			if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(KeyValuePair<,>))
+				return Text(t.GetProperty("Key").GetValue(r)) + ": " + Text(t.GetProperty("Value").GetValue(r));
+			if (r is IEnumerable) return string.Join("\n", ((IEnumerable)r).Cast<object>().Select(Text));
+			if (t.GetMethod("ToString", Type.EmptyTypes).DeclaringType != typeof(object)) return r.ToString();
+			IEnumerable<string> members = t.GetFields(BindingFlags.Public | BindingFlags.Instance).Select(f => f.Name + "=" + f.GetValue(r))
+				.Concat(t.GetProperties(BindingFlags.Public | BindingFlags.Instance).Where(p => p.GetIndexParameters().Length == 0).Select(p => p.Name + "=" + p.GetValue(r)));
+			return "{" + string.Join(", ", members) + "}";
 		}
 
 		static void PrintErrors(ref int seen)

@@ -29,7 +29,12 @@ namespace FTKPlayer
 		static List<Type> s_Inactive;
 		static JObject s_With;
 		static Transform s_Root;
-		static List<GameObject> s_Listed;
+		static HashSet<Component> s_MadeSet;
+		static HashSet<GameObject> s_Listed;
+		static List<Component> s_ListedMade;
+		static HashSet<GameObject> s_Prefabs;
+		static readonly Dictionary<Type, bool> s_Singletons = new Dictionary<Type, bool>();
+		static List<Component> s_Tables;
 
 		public static void Load(string sceneName)
 		{
@@ -42,31 +47,82 @@ namespace FTKPlayer
 			s_With = scene["with"] as JObject ?? new JObject();
 			s_Leave = (scene["leave"] ?? new JArray()).Select(x => (string)x).ToList();
 			s_Inactive = (scene["inactive"] ?? new JArray()).Select(x => FindType((string)x)).ToList();
-			s_Listed = new List<GameObject>();
-			foreach (JObject o in scene["objects"])
+			s_MadeSet = new HashSet<Component>();
+			s_Listed = new HashSet<GameObject>();
+			s_ListedMade = new List<Component>();
+			s_Prefabs = new HashSet<GameObject>();
+			s_Tables = new List<Component>();
+			JObject sceneValues = scene["values"] as JObject ?? new JObject();
+			foreach (JObject o in Like((JArray)scene["objects"], sceneValues))
 			{
 				string path = (string)o["name"];
 				int slash = path.LastIndexOf('/');
 				GameObject go = NewChild(slash < 0 ? s_Root : s_Root.Find(path.Substring(0, slash)), path.Substring(slash + 1));
 				s_Listed.Add(go);
+				if (o["position"] != null)
+					go.transform.localPosition = new Vector3((float)o["position"][0], (float)o["position"][1], (float)o["position"][2]);
+				Dictionary<Type, int> listed = new Dictionary<Type, int>();
 				foreach (JToken c in o["components"])
-					Add(go, FindType((string)c));
+				{
+					Type type = FindType((string)c);
+					int n;
+					listed.TryGetValue(type, out n);
+					listed[type] = ++n;
+					Add(go, type, go.GetComponent(type) != null && go.GetComponents(type).Length < n);
+				}
 				if (go.GetComponent<GridEditor.TableManager>() != null)
 					AddTables(go.GetComponent<GridEditor.TableManager>());
 				if (go.GetComponent<GameDefManager>() != null)
 					AddGameDefs(go.GetComponent<GameDefManager>());
 			}
-			List<KeyValuePair<string, JToken>> values = (scene["values"] as JObject ?? new JObject()).Properties().Select(p => new KeyValuePair<string, JToken>(p.Name, p.Value)).ToList();
+			foreach (JToken x in scene["prefabs"] ?? new JArray())
+				s_Prefabs.Add(s_Root.Find((string)x).gameObject);
+			List<KeyValuePair<string, JToken>> values = sceneValues.Properties().Select(p => new KeyValuePair<string, JToken>(p.Name, p.Value)).ToList();
 			values.RemoveAll(v => SetValues(v.Key, (JObject)v.Value, false));
 			for (int i = 0; i < s_Made.Count; i++)
 				Wire(s_Made[i]);
 			foreach (KeyValuePair<string, JToken> v in values)
 				SetValues(v.Key, (JObject)v.Value, true);
+			foreach (GameObject prefab in s_Prefabs)
+				Resources.Register(prefab.name, prefab);
+			foreach (Component table in s_Tables)
+				ReadTable(table);
 			loader.SetActive(true);
 			foreach (Transform t in loader.transform.Cast<Transform>().ToArray())
 				t.SetParent(null, false);
 			Object.DestroyImmediate(loader);
 			s_Made = null;
+		}
+
+		// "like": a copy of another listed object, its children and their values, under this entry's name (with its own values added).
+		static List<JObject> Like(JArray objects, JObject values)
+		{
+			List<JObject> all = objects.Cast<JObject>().ToList(), r = new List<JObject>();
+			foreach (JObject o in all)
+			{
+				string like = (string)o["like"], name = (string)o["name"];
+				if (like == null) { r.Add(o); continue; }
+				foreach (JObject src in all.Where(x => Under((string)x["name"], like)))
+				{
+					JObject copy = (JObject)src.DeepClone();
+					copy["name"] = name + ((string)src["name"]).Substring(like.Length);
+					if ((string)src["name"] == like && o["position"] != null) copy["position"] = o["position"];
+					r.Add(copy);
+				}
+				foreach (JProperty v in values.Properties().Where(p => Under(p.Name, like)).ToList())
+				{
+					string to = name + v.Name.Substring(like.Length);
+					JObject merged = (JObject)v.Value.DeepClone();
+					if (values[to] != null) merged.Merge(values[to]);
+					values[to] = merged;
+				}
+			}
+			return r;
+		}
+
+		static bool Under(string path, string root)
+		{
+			return path == root || path.StartsWith(root + "/");
 		}
 
 		// A type of the game or of the stand-ins by full or short name.
@@ -89,14 +145,19 @@ namespace FTKPlayer
 			return go;
 		}
 
-		static Component Add(GameObject go, Type type)
+		static Component Add(GameObject go, Type type, bool another = false)
 		{
 			for (Type w = type; w != null && w != typeof(MonoBehaviour); w = w.BaseType)
 				foreach (JToken with in (s_With[w.Name] ?? new JArray()))
 					if (go.GetComponent(FindType((string)with)) == null) Add(go, FindType((string)with));
-			Component c = go.GetComponent(type) ?? go.AddComponent(type);
+			Component c = (another ? null : go.GetComponent(type)) ?? go.AddComponent(type);
 			foreach (Component x in go.GetComponents(typeof(Component)))
-				if (!s_Made.Contains(x)) { Defaults(x, 0); s_Made.Add(x); }
+				if (s_MadeSet.Add(x))
+				{
+					Defaults(x, 0);
+					s_Made.Add(x);
+					if (s_Listed.Contains(go)) s_ListedMade.Add(x);
+				}
 			return c;
 		}
 
@@ -155,16 +216,16 @@ namespace FTKPlayer
 			return d;
 		}
 
-		// Each serialized reference to a component or GameObject left empty gets one: the object of a singleton type (a static
-		// Instance) or a table already made; the one on the scene's objects (data/scenes) named after the field
-		// (m_OverworldCamera: OverworldCamera); the component of that type on the same object or above it; the only one on the
+		// Each serialized reference to a component or GameObject left empty (on the listed objects, and on the made ones to a depth) gets one: the object of a singleton type (a static
+		// Instance) or a table already made; the one on the scene's objects (data/scenes) named after the field, at the top or under the
+		// owner (m_OverworldCamera: OverworldCamera); the component of that type on the same object or above it; the only one on the
 		// scene's objects; else, unless the scene leaves that type or field to the game ("leave": made at run time), a fresh child
 		// named after the field, inactive for the types the game shows itself ("inactive": screens). An array the game sizes
 		// itself (new Slot[9]) gets an object for each entry.
-		// A component is added with the ones its type needs beside it ("with": {"FTKSelectable": ["Button"]}). Fields named *Prefab* hold prefabs.
+		// A component is added with the ones its type needs beside it ("with": {"FTKSelectable": ["Button"]}). Fields named *Prefab* hold prefabs, as do the objects "prefabs" lists.
 		static void Wire(Component c)
 		{
-			if (c == null || Depth(c) > MaxDepth) return;
+			if (c == null || (Depth(c) > MaxDepth && !s_Listed.Contains(c.gameObject))) return;
 			foreach (FieldInfo f in Fields(c.GetType()))
 			{
 				Type t = f.FieldType;
@@ -185,6 +246,7 @@ namespace FTKPlayer
 		{
 			if (t == typeof(GameObject) || typeof(Transform).IsAssignableFrom(t))
 			{
+				if (Leaves(owner.GetType(), field, t)) return null;
 				GameObject go = Child(owner, field);
 				if (t == typeof(GameObject)) return go;
 				return t == typeof(Transform) ? go.transform : Add(go, t);
@@ -196,8 +258,9 @@ namespace FTKPlayer
 				if (found != null) return found;
 			}
 			string name = field.StartsWith("m_") ? field.Substring(2) : field;
-			List<Component> listed = s_Made.Where(m => t.IsInstanceOfType(m) && m != owner && s_Listed.Contains(m.gameObject)).ToList();
-			Component named = listed.FirstOrDefault(m => m.gameObject.name == name);
+			GameObject prefab = PrefabOf(owner.gameObject);
+			List<Component> listed = s_ListedMade.Where(m => t.IsInstanceOfType(m) && m != owner && PrefabOf(m.gameObject) == prefab).ToList();
+			Component named = listed.FirstOrDefault(m => m.gameObject.name == name && (m.transform.parent == s_Root || m.transform.IsChildOf(owner.transform)));
 			if (named != null) return named;
 			foreach (Component up in owner.GetComponentsInParent(t, true))
 				if (up != owner) return up;
@@ -229,7 +292,21 @@ namespace FTKPlayer
 			return go;
 		}
 
+		static GameObject PrefabOf(GameObject go)
+		{
+			for (Transform t = go.transform; t != null; t = t.parent)
+				if (s_Prefabs.Contains(t.gameObject)) return t.gameObject;
+			return null;
+		}
+
 		static bool IsSingleton(Type t)
+		{
+			bool r;
+			if (!s_Singletons.TryGetValue(t, out r)) s_Singletons[t] = r = IsSingletonType(t);
+			return r;
+		}
+
+		static bool IsSingletonType(Type t)
 		{
 			for (Type b = t; b != null && b != typeof(MonoBehaviour); b = b.BaseType)
 			{
@@ -239,9 +316,9 @@ namespace FTKPlayer
 			return false;
 		}
 
-		// "path": {"Component": {serialized fields as JSON; a reference as the path of its object; FullInspector's fields as the JSON
-		// it keeps them in}, "active": false}. Applied before the references are filled where the object is listed, after for the
-		// objects the filling makes.
+		// "path": {"Component": {serialized fields as JSON; a reference as the path of its object, an asset as its name; FullInspector's fields as the JSON
+		// it keeps them in}, "active": false, "layer": "Name"}; "Component#2": the second of that type. Applied before the references are filled where the
+		// object is listed, after for the objects the filling makes.
 		static bool SetValues(string path, JObject v, bool late)
 		{
 			Transform t = s_Root.Find(path);
@@ -250,23 +327,104 @@ namespace FTKPlayer
 			foreach (KeyValuePair<string, JToken> p in v)
 			{
 				if (p.Key == "active") { t.gameObject.SetActive((bool)p.Value); continue; }
-				Type type = FindType(p.Key);
-				Component c = t.GetComponent(type) ?? Add(t.gameObject, type);
+				if (p.Key == "layer") { t.gameObject.layer = LayerMask.NameToLayer((string)p.Value); continue; }
+				int hash = p.Key.IndexOf('#');
+				Type type = FindType(hash < 0 ? p.Key : p.Key.Substring(0, hash));
+				Component[] cs = t.GetComponents(type);
+				int nth = hash < 0 ? 1 : int.Parse(p.Key.Substring(hash + 1));
+				Component c = cs.Length >= nth ? cs[nth - 1] : Add(t.gameObject, type);
 				JObject plain = new JObject();
 				JArray keys = new JArray(), states = new JArray();
 				foreach (JProperty f in ((JObject)p.Value).Properties())
 				{
 					FieldInfo fi = Fields(type).FirstOrDefault(x => x.Name == f.Name);
+					if (fi != null && typeof(UnityEventBase).IsAssignableFrom(fi.FieldType)) { Listen((UnityEventBase)fi.GetValue(c), f.Value); continue; }
+					if (fi != null && c is FullInspector.BaseBehavior && RefDictionary(c, fi, f.Value)) continue;
 					if (fi != null && c is FullInspector.BaseBehavior && !UnitySerializable(fi.FieldType)) { keys.Add(f.Name); states.Add(f.Value.ToString()); continue; }
-					if (fi == null || !typeof(Object).IsAssignableFrom(fi.FieldType) || f.Value.Type != JTokenType.String) { plain.Add(f.Name, f.Value); continue; }
+					// The game's network scripts (Photon.MonoBehaviour) keep theirs through FullInspector as well.
+					if (fi != null && c is Photon.MonoBehaviour && !UnitySerializable(fi.FieldType)) { fi.SetValue(c, FullInspector.SerializationHelpers.DeserializeFromContent<FullInspector.FullSerializerSerializer>(fi.FieldType, f.Value.ToString())); continue; }
+					if (fi == null || !(fi.FieldType == typeof(GameObject) || typeof(Component).IsAssignableFrom(fi.FieldType)) || f.Value.Type != JTokenType.String) { plain.Add(f.Name, f.Value); continue; }
 					Transform r = s_Root.Find((string)f.Value);
 					if (r == null) { Debug.LogError("scene: no object " + f.Value); continue; }
 					fi.SetValue(c, fi.FieldType == typeof(GameObject) ? r.gameObject : fi.FieldType == typeof(Transform) ? r : (object)r.GetComponent(fi.FieldType));
 				}
 				if (keys.Count > 0) { plain["_serializedStateKeys"] = keys; plain["_serializedStateValues"] = states; }
 				JsonUtility.FromJsonOverwrite(plain.ToString(), c);
+				NestedRefs(c, plain, true);
 			}
 			return true;
+		}
+
+		// References inside the lists, arrays and serializable classes a component holds, given as object paths too (PATH#Type: that
+		// component of the object); a text asset as a data file.
+		static void NestedRefs(object o, JToken json, bool top)
+		{
+			IList list = o as IList;
+			if (list != null && json is JArray)
+			{
+				Type e = o.GetType().IsArray ? o.GetType().GetElementType() : o.GetType().GetGenericArguments()[0];
+				for (int i = 0; i < list.Count && i < json.Count(); i++)
+					if (json[i].Type == JTokenType.String && IsRef(e)) list[i] = Ref((string)json[i], e);
+					else if (list[i] != null && !(list[i] is Object)) NestedRefs(list[i], json[i], false);
+				return;
+			}
+			if (!(json is JObject)) return;
+			foreach (JProperty p in ((JObject)json).Properties())
+			{
+				FieldInfo fi = Fields(o.GetType()).FirstOrDefault(x => x.Name == p.Name);
+				if (fi == null) continue;
+				if (!top && p.Value.Type == JTokenType.String && IsRef(fi.FieldType)) fi.SetValue(o, Ref((string)p.Value, fi.FieldType));
+				else if (p.Value.Type == JTokenType.String && fi.FieldType == typeof(TextAsset)) fi.SetValue(o, new TextAsset(File.ReadAllText(Start.DataFile((string)p.Value))));
+				else if (!typeof(Object).IsAssignableFrom(fi.FieldType) && fi.GetValue(o) != null) NestedRefs(fi.GetValue(o), p.Value, false);
+			}
+		}
+
+		// A FullInspector dictionary of scene objects: {"key": "PATH", ...}.
+		static bool RefDictionary(Component c, FieldInfo fi, JToken v)
+		{
+			Type t = fi.FieldType;
+			if (!(v is JObject) || !t.IsGenericType || t.GetGenericTypeDefinition() != typeof(Dictionary<,>) || !IsRef(t.GetGenericArguments()[1])) return false;
+			Type k = t.GetGenericArguments()[0];
+			IDictionary d = (IDictionary)Activator.CreateInstance(t);
+			foreach (JProperty p in ((JObject)v).Properties())
+				d[k.IsEnum ? Enum.Parse(k, p.Name) : System.Convert.ChangeType(p.Name, k, CultureInfo.InvariantCulture)] = Ref((string)p.Value, t.GetGenericArguments()[1]);
+			fi.SetValue(c, d);
+			return true;
+		}
+
+		static bool IsRef(Type t)
+		{
+			return t == typeof(GameObject) || typeof(Component).IsAssignableFrom(t);
+		}
+
+		static object Ref(string path, Type t)
+		{
+			int hash = path.IndexOf('#');
+			if (hash >= 0) { t = FindType(path.Substring(hash + 1)); path = path.Substring(0, hash); }
+			Transform r = s_Root.Find(path);
+			if (r == null) { Debug.LogError("scene: no object " + path); return null; }
+			return t == typeof(GameObject) ? r.gameObject : t == typeof(Transform) ? r : (object)r.GetComponent(t);
+		}
+
+		// A UnityEvent's persistent listeners: "PATH Type.Method [ARGPATH]" (or a list of them): the method of the Type component on
+		// PATH, called with the event's arguments, or with the object at ARGPATH (as the method's parameter type).
+		static void Listen(UnityEventBase e, JToken v)
+		{
+			foreach (string call in v.Type == JTokenType.Array ? v.Select(x => (string)x) : new[] { (string)v })
+			{
+				string[] w = call.Split(' ');
+				int dot = w[1].LastIndexOf('.');
+				Type type = FindType(w[1].Substring(0, dot));
+				Transform t = s_Root.Find(w[0]), a = w.Length > 2 ? s_Root.Find(w[2]) : null;
+				if (t == null || (w.Length > 2 && a == null)) { Debug.LogError("scene: no object in " + call); continue; }
+				Object arg = null;
+				if (a != null)
+				{
+					Type p = type.GetMethods().First(m => m.Name == w[1].Substring(dot + 1) && m.GetParameters().Length == 1).GetParameters()[0].ParameterType;
+					arg = p == typeof(GameObject) ? a.gameObject : (Object)a.GetComponent(p);
+				}
+				e.AddPersistentListener(t.GetComponent(type), w[1].Substring(dot + 1), arg);
+			}
 		}
 
 		// What Unity's serializer keeps; FullInspector keeps the rest (dictionaries, interfaces...) as its own serialized state.
@@ -285,13 +443,13 @@ namespace FTKPlayer
 			foreach (Type t in s_Game.GetTypes().Where(x => !x.IsAbstract && !x.IsGenericTypeDefinition).OrderBy(x => x.Name))
 			{
 				if (typeof(GEDataArrayBase).IsAssignableFrom(t))
-					ReadTable(Add(NewChild(tm.transform, t.Name), t));
+					s_Tables.Add(Add(NewChild(tm.transform, t.Name), t));
 				else if (typeof(FTKDictionary).IsAssignableFrom(t))
 				{
 					GameObject go = NewChild(null, t.Name);
 					go.SetActive(false);
 					Component c = Add(go, t);
-					ReadTable(c);
+					s_Tables.Add(c);
 					UnityHost.MarkAsAsset(go);
 					go.SetActive(true);
 					tm.m_DictionaryPrefabs.Add((FTKDictionary)c);

@@ -49,6 +49,10 @@ namespace FTKPlayer
 		public static void Boot()
 		{
 			UnityHost.Reset();
+			// As in a fresh process, the game's statistics databases (DML) are opened anew under FTK_HOME.
+			VELRALIA.DML.CloseAllConnections();
+			VELRALIA.DML.DBPathUser = Path.Combine(Application.persistentDataPath, "save") + Path.DirectorySeparatorChar;
+			VELRALIA.DML.DBPathSystem = Application.streamingAssetsPath + "//db//";
 			JObject project = JObject.Parse(File.ReadAllText(DataFile("project.json")));
 			QualitySettings.names = project["qualityLevels"].Select(x => (string)x).ToArray();
 			CopyFolder(Path.Combine(DataFolder, "StreamingAssets"), Application.streamingAssetsPath);
@@ -100,13 +104,22 @@ namespace FTKPlayer
 					yield return t.gameObject;
 		}
 
-		// An object by hierarchy path (a/b/c) or by its name when that is unique (active ones first).
+		// An object by hierarchy path (a/b/c) or by its name when that is unique (active ones first); PATH#N: the Nth of several.
 		public static GameObject Find(string path)
 		{
+			int hash = path.LastIndexOf('#'), nth;
+			if (hash < 0 || !int.TryParse(path.Substring(hash + 1), out nth)) nth = 0;
+			else path = path.Substring(0, hash);
 			List<GameObject> hits = All().Where(g => path.Contains("/") ? (PathOf(g.transform) == path || PathOf(g.transform).EndsWith("/" + path)) : g.name == path).ToList();
 			if (hits.Count > 1 && hits.Count(g => g.activeInHierarchy) > 0) hits = hits.Where(g => g.activeInHierarchy).ToList();
-			if (hits.Count == 1) return hits[0];
-			throw new ArgumentException(hits.Count == 0 ? "no object " + path : hits.Count + " objects named " + path + ": give more of the path");
+			if (nth == 0 ? hits.Count == 1 : nth <= hits.Count) return hits[Math.Max(nth, 1) - 1];
+			throw new ArgumentException(hits.Count == 0 ? "no object " + path : hits.Count + " objects named " + path + ": give more of the path, or #N");
+		}
+
+		public static bool Exists(string path)
+		{
+			try { Find(path); return true; }
+			catch (ArgumentException) { return false; }
 		}
 
 		// The active (else any) component of the type, for a component type; else the type's static Instance.
@@ -144,14 +157,20 @@ namespace FTKPlayer
 			if (dot < 0) throw new ArgumentException("Type.Method expected: " + typeAndMethod);
 			Type type = SceneLoader.FindType(typeAndMethod.Substring(0, dot));
 			string name = typeAndMethod.Substring(dot + 1);
-			MethodInfo m = type.GetMethods(BindingFlags.Public | BindingFlags.Instance | BindingFlags.Static)
-				.FirstOrDefault(x => x.Name == name && !x.IsGenericMethodDefinition && x.GetParameters().Length == args.Length);
-			if (m == null) throw new ArgumentException("no method " + typeAndMethod + " taking " + args.Length + " arguments");
+			// The first overload whose parameters the arguments convert to; optional parameters left out take their defaults.
+			MethodInfo m = null;
+			object[] values = null;
+			Exception failed = null;
+			foreach (MethodInfo x in type.GetMethods(BindingFlags.Public | BindingFlags.Instance | BindingFlags.Static).Where(x => x.Name == name && !x.IsGenericMethodDefinition))
+			{
+				ParameterInfo[] ps = x.GetParameters();
+				if (args.Length > ps.Length || args.Length < ps.Count(p => !p.IsOptional)) continue;
+				try { values = ps.Select((p, i) => i < args.Length ? Convert(args[i], p.ParameterType) : p.DefaultValue).ToArray(); m = x; break; }
+				catch (Exception e) when (e is FormatException || e is InvalidCastException || e is ArgumentException || e is OverflowException) { failed = e; }
+			}
+			if (m == null) throw failed ?? new ArgumentException("no method " + typeAndMethod + " taking " + args.Length + " arguments");
 			object target = m.IsStatic ? null : Target(type);
 			if (!m.IsStatic && target == null) throw new ArgumentException("no " + type.Name + " in the scene");
-			ParameterInfo[] ps = m.GetParameters();
-			object[] values = new object[ps.Length];
-			for (int i = 0; i < ps.Length; i++) values[i] = Convert(args[i], ps[i].ParameterType);
 			return () =>
 			{
 				try { return m.Invoke(target, values); }

@@ -14,7 +14,7 @@ namespace FullInspector
 		[SerializeField]
 		List<string> _serializedStateValues;
 
-		static readonly fsSerializer s_Serializer = new fsSerializer();
+		static readonly fsSerializer s_Serializer = new fsSerializer(true);
 		static readonly Dictionary<Type, FieldInfo[]> s_Fields = new Dictionary<Type, FieldInfo[]>();
 
 		protected virtual void Awake() { }

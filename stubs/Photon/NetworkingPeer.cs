@@ -2,6 +2,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 using System.Runtime.ExceptionServices;
 using UnityEngine;
@@ -411,7 +412,10 @@ public class NetworkingPeer
 		if (view == null) return;
 		PhotonMessageInfo info = new PhotonMessageInfo(LocalPlayer, Environment.TickCount, view);
 		int receivers = 0, found = 0;
-		foreach (MonoBehaviour mb in view.GetComponents<MonoBehaviour>())
+		// The game gives each network script of an object its own view (observing that script): such a view takes that script's RPCs.
+		IEnumerable<MonoBehaviour> scripts = view.GetComponents<PhotonView>().Length > 1 && view.ObservedComponents != null && view.ObservedComponents.Count > 0
+			? view.ObservedComponents.OfType<MonoBehaviour>() : view.GetComponents<MonoBehaviour>();
+		foreach (MonoBehaviour mb in scripts)
 		{
 			if (mb == null) continue;
 			foreach (MethodInfo m in RpcMethods(mb.GetType()))

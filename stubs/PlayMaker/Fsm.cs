@@ -12,6 +12,7 @@ namespace HutongGames.PlayMaker
 		// Every event sent to any Fsm, newest last; the start plays the graphs' part through OnEventSent.
 		public static readonly List<FsmEventRecord> EventLog = new List<FsmEventRecord>();
 		public static Action<Fsm, string> OnEventSent;
+		static Fsm() { UnityHost.Resetting += () => EventLog.Clear(); }
 
 		public string Name { get; set; }
 		public string ActiveStateName { get; set; } = string.Empty;

@@ -101,7 +101,7 @@ public class uiTownServiceMenu : GeneralMenuBase
 			Button button = Instantiate(m_ServiceButtonPrefab);
 			button.transform.SetParent(m_ListRoot, false);
 			button.gameObject.SetActive(true);
-			Text text = button.GetComponentInChildren<Text>();
+			Text text = button.GetComponentInChildren<Text>(true);
 			if ((bool)text)
 			{
 				text.text = GetServiceTitle(serviceType) + " (" + cost + ")";

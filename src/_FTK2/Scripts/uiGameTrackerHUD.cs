@@ -55,7 +55,7 @@ public class uiGameTrackerHUD : MonoBehaviour, OnOffManager.ISingleton
 	// Coming into view during a game, it shows the game as it is.
 	private void OnEnable()
 	{
-		if (uiStartGame.Instance && uiStartGame.Instance.m_GameStarted && GameEventManager.Instance)
+		if (uiStartGame.Instance && uiStartGame.Instance.m_GameStarted && GameEventManager.Instance && GameEventManager.Instance.m_GameDefData != null)
 		{
 			SetChaosMeter();
 			SetLifeMeter();

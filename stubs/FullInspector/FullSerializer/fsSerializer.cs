@@ -15,8 +15,19 @@ namespace FullSerializer
 	{
 		static readonly fsContractResolver s_Resolver = new fsContractResolver();
 
-		readonly JsonSerializer m_Json = JsonSerializer.Create(new JsonSerializerSettings
+		readonly JsonSerializer m_Json;
+
+		public fsSerializer() : this(false) { }
+
+		// Stand-in-only: keepUnityReferences (a behaviour's own state, copied with it by Instantiate) keeps references to Unity objects.
+		public fsSerializer(bool keepUnityReferences)
 		{
+			m_Json = JsonSerializer.Create(Settings(keepUnityReferences));
+		}
+
+		static JsonSerializerSettings Settings(bool keepUnityReferences) => new JsonSerializerSettings
+		{
+			Context = new System.Runtime.Serialization.StreamingContext(keepUnityReferences ? System.Runtime.Serialization.StreamingContextStates.Clone : System.Runtime.Serialization.StreamingContextStates.All),
 			ContractResolver = s_Resolver,
 			TypeNameHandling = TypeNameHandling.Auto,
 			ObjectCreationHandling = ObjectCreationHandling.Replace,
@@ -24,7 +35,7 @@ namespace FullSerializer
 			DateParseHandling = DateParseHandling.None,
 			ReferenceLoopHandling = ReferenceLoopHandling.Ignore,
 			Converters = { new StringEnumConverter() },
-		});
+		};
 
 		public string Serialize(Type storageType, object value)
 		{
@@ -191,17 +202,35 @@ namespace FullSerializer
 		}
 	}
 
-	// Unity objects are scene state, not data: written as null, read as null.
+	// Unity objects are scene state, not data: written as null, read as null (a behaviour's own state keeps them as {"instanceID":N});
+	// an asset given by name is the one registered at that path, else that art asset.
 	class fsUnityObjectConverter : JsonConverter
 	{
+		readonly Dictionary<int, WeakReference<UnityEngine.Object>> m_Written = new Dictionary<int, WeakReference<UnityEngine.Object>>();
+
 		public override bool CanConvert(Type objectType) { return typeof(UnityEngine.Object).IsAssignableFrom(objectType); }
 
-		public override void WriteJson(JsonWriter writer, object value, JsonSerializer serializer) { writer.WriteNull(); }
+		public override void WriteJson(JsonWriter writer, object value, JsonSerializer serializer)
+		{
+			UnityEngine.Object o = value as UnityEngine.Object;
+			if (serializer.Context.State != System.Runtime.Serialization.StreamingContextStates.Clone || !o) { writer.WriteNull(); return; }
+			lock (m_Written) m_Written[o.GetInstanceID()] = new WeakReference<UnityEngine.Object>(o);
+			writer.WriteStartObject();
+			writer.WritePropertyName("instanceID");
+			writer.WriteValue(o.GetInstanceID());
+			writer.WriteEndObject();
+		}
 
 		public override object ReadJson(JsonReader reader, Type objectType, object existingValue, JsonSerializer serializer)
 		{
-			reader.Skip();
-			return null;
+			if (reader.TokenType == JsonToken.String) return UnityEngine.Resources.Load((string)reader.Value, objectType) ?? UnityEngine.Resources.Art((string)reader.Value, objectType);
+			if (reader.TokenType != JsonToken.StartObject) { reader.Skip(); return null; }
+			JToken id = JObject.Load(reader)["instanceID"];
+			WeakReference<UnityEngine.Object> w;
+			UnityEngine.Object o;
+			lock (m_Written)
+				if (id == null || !m_Written.TryGetValue((int)id, out w) || !w.TryGetTarget(out o) || !o || !objectType.IsInstanceOfType(o)) return null;
+			return o;
 		}
 	}
 }

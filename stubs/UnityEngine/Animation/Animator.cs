@@ -1,5 +1,5 @@
 // Stand-in for Unity (UnityEngine.Animator, AnimatorStateInfo, AnimatorClipInfo): inert; keeps parameters, layer weights and the current state,
-// whose normalized time runs with Time.time. The controller's state graph is an asset that is not here: see the stand-in-only routes below.
+// whose normalized time runs with Time.time. The controller's state graph and clips are assets that are not here: see the stand-in-only routes below.
 using System;
 using System.Collections.Generic;
 using System.Text;
@@ -43,6 +43,11 @@ namespace UnityEngine
 		[SerializeField] string m_EntryState = "";
 		[SerializeField] List<string> m_RouteTriggers = new List<string>();
 		[SerializeField] List<string> m_RouteStates = new List<string>();
+		// Stand-in only: the clips' animation events, as state -> normalized time -> function sent to the object (SendMessage).
+		[SerializeField] List<string> m_EventStates = new List<string>();
+		[SerializeField] List<float> m_EventTimes = new List<float>();
+		[SerializeField] List<string> m_EventFunctions = new List<string>();
+		float m_EventsFiredTo;
 
 		readonly Dictionary<int, object> m_Params = new Dictionary<int, object>();
 		readonly Dictionary<int, float> m_LayerWeights = new Dictionary<int, float>();
@@ -61,6 +66,7 @@ namespace UnityEngine
 
 		public string entryState { get { return m_EntryState; } set { m_EntryState = value ?? ""; } }
 		public void AddTriggerRoute(string trigger, string state) { m_RouteTriggers.Add(trigger); m_RouteStates.Add(state); }
+		public void AddEventRoute(string state, float normalizedTime, string function) { m_EventStates.Add(state); m_EventTimes.Add(normalizedTime); m_EventFunctions.Add(function); }
 
 		public void SetTrigger(string name)
 		{
@@ -101,6 +107,7 @@ namespace UnityEngine
 			m_State = dot >= 0 ? stateName.Substring(dot + 1) : stateName;
 			m_StateStart = Time.time;
 			m_StateOffset = float.IsNegativeInfinity(normalizedTime) ? 0f : normalizedTime;
+			m_EventsFiredTo = m_StateOffset;
 		}
 
 		AnimationClip ClipOf(string state)
@@ -110,14 +117,21 @@ namespace UnityEngine
 			return null;
 		}
 		float Length(AnimationClip c) { return c != null && c.length > 0f ? c.length : 1f; }
-		// Brings the current state up to Time.time: a state whose clip has run out returns to the entry state.
+		// Brings the current state up to Time.time: its events passed are sent; a state whose clip has run out returns to the entry state.
 		void Advance()
 		{
-			if (m_State == null) { m_State = m_EntryState; m_StateStart = Time.time; m_StateOffset = 0f; }
+			if (m_State == null) { m_State = m_EntryState; m_StateStart = Time.time; m_StateOffset = 0f; m_EventsFiredTo = 0f; }
 			AnimationClip c = ClipOf(m_State);
+			float now = m_StateOffset + (Time.time - m_StateStart) * m_Speed / Length(c);
+			string state = m_State;
+			for (int i = 0; i < m_EventStates.Count; i++)
+				if (m_EventStates[i] == state && m_EventTimes[i] >= m_EventsFiredTo && m_EventTimes[i] < Math.Min(now, 1f) && m_State == state)
+					gameObject.SendMessage(m_EventFunctions[i], SendMessageOptions.DontRequireReceiver);
+			if (m_State != state) return;
+			m_EventsFiredTo = Math.Max(m_EventsFiredTo, now);
 			if (m_State == m_EntryState || m_EntryState == "" || (c != null && c.isLooping)) return;
 			float end = m_StateStart + (1f - m_StateOffset) * Length(c) / Math.Max(1e-4f, Math.Abs(m_Speed));
-			if (Time.time >= end) { m_State = m_EntryState; m_StateStart = end; m_StateOffset = 0f; }
+			if (Time.time >= end) { m_State = m_EntryState; m_StateStart = end; m_StateOffset = 0f; m_EventsFiredTo = 0f; }
 		}
 
 		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)

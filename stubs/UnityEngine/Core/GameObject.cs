@@ -85,9 +85,18 @@ namespace UnityEngine
 			foreach (Component c in m_Components) if (Matches(c, typeof(T))) results.Add((T)(object)c);
 		}
 
+		// A prefab asset is searched as the active hierarchy it holds.
+		bool ActiveForSearch()
+		{
+			if (m_Destroyed) return false;
+			for (Transform t = transform; t != null; t = t.m_Parent)
+				if (!t.m_GameObject.m_ActiveSelf || t.m_GameObject.m_Building) return false;
+			return true;
+		}
+
 		void Collect(Type type, bool includeInactive, bool first, List<Component> r)
 		{
-			if (!includeInactive && !activeInHierarchy) return;
+			if (!includeInactive && !ActiveForSearch()) return;
 			foreach (Component c in m_Components)
 				if (Matches(c, type)) { r.Add(c); if (first) return; }
 			foreach (Transform ch in transform.m_Children.ToArray())

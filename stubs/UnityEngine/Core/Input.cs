@@ -11,6 +11,7 @@ namespace UnityEngine
 		static readonly Dictionary<string, float> s_Axes = new Dictionary<string, float>();
 		static readonly List<KeyCode> s_PendingDown = new List<KeyCode>(), s_PendingUp = new List<KeyCode>();
 		static Vector3 s_MousePosition;
+		static bool s_MouseMoved;
 		static Vector2 s_Scroll;
 		static string s_InputString = "", s_PendingString = "";
 
@@ -29,7 +30,7 @@ namespace UnityEngine
 			if (held) { s_ButtonHeld.Add(name); s_ButtonDown.Add(name); } else { s_ButtonHeld.Remove(name); s_ButtonUp.Add(name); }
 		}
 		public static void SetAxis(string name, float value) { s_Axes[name] = value; }
-		public static void SetMousePosition(Vector3 position) { s_MousePosition = position; }
+		public static void SetMousePosition(Vector3 position) { s_MousePosition = position; s_MouseMoved = true; }
 		public static void SetMouseScrollDelta(Vector2 delta) { s_Scroll = delta; }
 		public static void TypeString(string text) { s_PendingString += text; }
 
@@ -54,7 +55,7 @@ namespace UnityEngine
 		{
 			s_Held.Clear(); s_Down.Clear(); s_Up.Clear(); s_PendingDown.Clear(); s_PendingUp.Clear();
 			s_ButtonHeld.Clear(); s_ButtonDown.Clear(); s_ButtonUp.Clear(); s_Axes.Clear();
-			s_MousePosition = Vector3.zero; s_Scroll = Vector2.zero; s_InputString = s_PendingString = "";
+			s_MousePosition = Vector3.zero; s_MouseMoved = false; s_Scroll = Vector2.zero; s_InputString = s_PendingString = "";
 		}
 
 		public static bool GetKey(KeyCode key) { return s_Held.Contains(key); }
@@ -70,7 +71,8 @@ namespace UnityEngine
 		public static bool GetMouseButtonUp(int button) { return GetKeyUp(KeyCode.Mouse0 + button); }
 		public static string[] GetJoystickNames() { return (string[])JoystickNames.Clone(); }
 
-		public static Vector3 mousePosition { get { return s_MousePosition; } }
+		// The pointer rests in the middle of the window until it is moved.
+		public static Vector3 mousePosition { get { return s_MouseMoved ? s_MousePosition : new Vector3(Screen.width / 2f, Screen.height / 2f, 0f); } }
 		public static Vector2 mouseScrollDelta { get { return s_Scroll; } }
 		public static bool anyKey { get { return s_Held.Count > 0 || s_ButtonHeld.Count > 0; } }
 		public static bool anyKeyDown { get { return s_Down.Count > 0 || s_ButtonDown.Count > 0; } }

@@ -35,7 +35,8 @@ namespace UnityEngine
 			}
 		}
 
-		// A reference to a Unity object is written as {"instanceID":N}, as Unity does, and read back to the same live object.
+		// A reference to a Unity object is written as {"instanceID":N}, as Unity does, and read back to the same live object;
+		// an asset written as a name is the one registered at that path (a prefab), else a sprite or texture of that name (Resources.Art).
 		class RefConverter : JsonConverter
 		{
 			readonly Dictionary<int, WeakReference<Object>> m_Written = new Dictionary<int, WeakReference<Object>>();
@@ -53,6 +54,7 @@ namespace UnityEngine
 			public override object ReadJson(JsonReader reader, Type objectType, object existingValue, JsonSerializer serializer)
 			{
 				if (reader.TokenType == JsonToken.Null) return null;
+				if (reader.TokenType == JsonToken.String) return Resources.Load((string)reader.Value, objectType) ?? Resources.Art((string)reader.Value, objectType);
 				JToken id = JObject.Load(reader)["instanceID"];
 				WeakReference<Object> w;
 				Object o;

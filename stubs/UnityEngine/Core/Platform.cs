@@ -1,4 +1,5 @@
-// Stand-in for Unity (Screen, Resolution, Cursor, QualitySettings, SystemInfo, Display, Profiler, Analytics): state kept, machine values where .NET gives them.
+// Stand-in for Unity (Screen, Resolution, Cursor, QualitySettings, SystemInfo, Display, Profiler, Analytics): state kept, machine values where .NET gives them;
+// the resolution and quality level kept in PlayerPrefs between runs, as the Unity player keeps them.
 using System;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
@@ -26,13 +27,18 @@ namespace UnityEngine
 		public static float dpi { get { return 96f; } }
 		public static Resolution currentResolution { get { return new Resolution { width = width, height = height, refreshRate = 60 }; } }
 		public static Resolution[] resolutions { get { return (Resolution[])s_Resolutions.Clone(); } }
+		const string PrefWidth = "Screenmanager Resolution Width", PrefHeight = "Screenmanager Resolution Height", PrefFullScreen = "Screenmanager Is Fullscreen mode";
 		internal static void ResetState()
 		{
-			width = 1920; height = 1080; fullScreen = true;
+			width = PlayerPrefs.GetInt(PrefWidth, 1920); height = PlayerPrefs.GetInt(PrefHeight, 1080); fullScreen = PlayerPrefs.GetInt(PrefFullScreen, 1) != 0;
 			Cursor.visible = true; Cursor.lockState = CursorLockMode.None;
-			QualitySettings.SetQualityLevel(3);
+			QualitySettings.ResetState();
 		}
-		public static void SetResolution(int width, int height, bool fullscreen) { Screen.width = width; Screen.height = height; fullScreen = fullscreen; }
+		public static void SetResolution(int width, int height, bool fullscreen)
+		{
+			Screen.width = width; Screen.height = height; fullScreen = fullscreen;
+			PlayerPrefs.SetInt(PrefWidth, width); PlayerPrefs.SetInt(PrefHeight, height);
+		}
 		public static void SetResolution(int width, int height, bool fullscreen, int preferredRefreshRate) { SetResolution(width, height, fullscreen); }
 	}
 
@@ -52,7 +58,13 @@ namespace UnityEngine
 		public static string[] names { get; set; } = new string[] { "Fastest", "Fast", "Simple", "Good", "Beautiful", "Fantastic" };
 		public static int GetQualityLevel() { return s_Level; }
 		public static void SetQualityLevel(int index) { SetQualityLevel(index, true); }
-		public static void SetQualityLevel(int index, bool applyExpensiveChanges) { s_Level = Math.Max(0, Math.Min(index, names.Length - 1)); }
+		public static void SetQualityLevel(int index, bool applyExpensiveChanges)
+		{
+			s_Level = Math.Max(0, Math.Min(index, names.Length - 1));
+			PlayerPrefs.SetInt(PrefLevel, s_Level);
+		}
+		const string PrefLevel = "UnityGraphicsQuality";
+		internal static void ResetState() { s_Level = PlayerPrefs.GetInt(PrefLevel, 3); }
 		public static int vSyncCount { get; set; } = 1;
 		public static int antiAliasing { get; set; }
 		public static float shadowDistance { get; set; } = 150f;

@@ -1,4 +1,4 @@
-// Stand-in for Unity (UnityEngine.Resources, TextAsset): assets registered by path (stand-in-only Register), else files under FTK_RESOURCES or <FTK_HOME>/Resources as TextAsset.
+// Stand-in for Unity (UnityEngine.Resources, TextAsset): assets registered by path (stand-in-only Register), else files under FTK_RESOURCES or <FTK_HOME>/Resources as TextAsset; art named in data as blank sprites, textures, materials and animator controllers.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -30,6 +30,20 @@ namespace UnityEngine
 			s_Assets[Norm(path)] = asset;
 		}
 		internal static void ResetState() { s_Assets.Clear(); }
+
+		// Stand-in-only: a sprite, texture, material or animator controller that data names (the art is not here) as a blank one of that name.
+		internal static Object Art(string name, Type type)
+		{
+			if (type == typeof(Material)) { Material m = new Material((Shader)null); m.name = name; return m; }
+			if (type == typeof(RuntimeAnimatorController)) { RuntimeAnimatorController c = new RuntimeAnimatorController(); c.name = name; return c; }
+			if (type != typeof(Sprite) && !type.IsAssignableFrom(typeof(Texture2D))) return null;
+			Texture2D tex = new Texture2D(1, 1);
+			tex.name = name;
+			if (type != typeof(Sprite)) return tex;
+			Sprite sprite = Sprite.Create(tex, new Rect(0, 0, 1, 1), Vector2.zero);
+			sprite.name = name;
+			return sprite;
+		}
 		static string Norm(string path) { return path.Replace('\\', '/').Trim('/'); }
 
 		static IEnumerable<string> Folders()

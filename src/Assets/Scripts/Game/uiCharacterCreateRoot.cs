@@ -125,6 +125,19 @@ public class uiCharacterCreateRoot : FTKInputFocus
         }
     }
 
+    // The start button (single player): readies the characters and enters Fahrul.
+    public void OnStart()
+    {
+        foreach (uiQuickPlayerCreate ui in uiStartGame.Instance.m_CreateUIs)
+        {
+            if (!ui.m_IsReady)
+            {
+                ui.SetPlayerReady();
+            }
+        }
+        uiStartGame.Instance.EnterFahrul();
+    }
+
     public void OnRandomizeParty()
     {
         foreach (uiQuickPlayerCreate ui in uiStartGame.Instance.m_CreateUIs)

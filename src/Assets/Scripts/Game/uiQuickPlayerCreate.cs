@@ -272,12 +272,12 @@ public class uiQuickPlayerCreate : FTKNetworkNonMC
 		string keyName = gPlayerPrefix + m_PrefIndex.ToString() + gKeyName;
 		if(m_SerializedData != null)
 		{
-			m_PlayerNameStr = (string)m_SerializedData.m_InstData[(int)InstantiationDataQuickPlayerCreate.PlayerName];
-			m_ClassID = (int)m_SerializedData.m_InstData[(int)InstantiationDataQuickPlayerCreate.Class];
+			m_PlayerNameStr = (string)m_SerializedData.m_InstData[3];
+			m_ClassID = (int)m_SerializedData.m_InstData[4];
 			
-			m_ImageColorMain.color = (Color)m_SerializedData.m_InstData[(int)InstantiationDataQuickPlayerCreate.MainColorIndex];
-			m_ImageColorSkin.color = (Color)m_SerializedData.m_InstData[(int)InstantiationDataQuickPlayerCreate.SkinColorIndex];
-			m_ImageColorHair.color = (Color)m_SerializedData.m_InstData[(int)InstantiationDataQuickPlayerCreate.HairColorIndex];
+			m_ImageColorMain.color = (Color)m_SerializedData.m_InstData[7];
+			m_ImageColorSkin.color = (Color)m_SerializedData.m_InstData[8];
+			m_ImageColorHair.color = (Color)m_SerializedData.m_InstData[9];
 
 			int i = 0;
 			foreach(Color c in m_MainColorArray)

@@ -10,12 +10,6 @@ public static class QuestGenerator
 {
 	public const int DEFAULT_DIST_SCALE = 8;
 
-	static readonly string[] DeliveryItems = new string[]
-	{
-		"questLoveLetter", "questSealedLetter", "questSealedScroll", "questLocalMap", "questSupplyList", "questLockedBox",
-		"questLeatherPouch", "questMysteriousPotion", "questDiary", "questLedger", "questCaseMead",
-	};
-
 	#region Places
 
 	static HexLand GetHexLand(HexLandID _id)
@@ -203,12 +197,11 @@ public static class QuestGenerator
 			return _item;
 		}
 		List<FTK_itembase.ID> items = new List<FTK_itembase.ID>();
-		foreach (string name in DeliveryItems)
+		foreach (FTK_questDelivery delivery in FTK_questDeliveryDB.GetDB().m_Array)
 		{
-			FTK_itembase.ID id;
-			if (Enum.TryParse(name, out id))
+			if (delivery.m_Delivery != FTK_itembase.ID.None)
 			{
-				items.Add(id);
+				items.Add(delivery.m_Delivery);
 			}
 		}
 		return items.Count > 0 ? items[UnityEngine.Random.Range(0, items.Count)] : FTK_itembase.ID.None;
@@ -326,6 +319,11 @@ public static class QuestGenerator
 	public static void GenerateDeliveryQuest(Quest _q, int _destDistScale, bool _removeGivenItems, List<int> _currentQuests, GameStage _stage, FTK_itembase.ID _item)
 	{
 		GenerateVisitQuest(_q, _destDistScale, _currentQuests, _stage);
+		// the package comes from the quest giver's town
+		if (_q.m_GeneratedProperly)
+		{
+			_q.SetDestinations(GetHexLand(_q.m_Destination), GetHexLand(_q.m_StartHex));
+		}
 		_q.m_Type = Quest.Type.Delivery;
 		_q.m_DeliveryItem = PickDeliveryItem(_item);
 		_q.m_DeliveryType = Quest.DeliveryType.None;

@@ -74,7 +74,7 @@ public class uiBuyMenuHud : GeneralMenuBase, IuiItemContainerList, ILocationSubM
         if (m_IsSellingToShop == false)
             cost = GetShopItemCost(_itemIcon.m_ItemName);
         else
-            cost = 1;
+            cost = _itemIcon.m_ItemInfo.GetSellValue(m_CurrentCow, m_ShopPOI);
 
         int count = 0;
         if (m_IsSellingToShop)
@@ -300,12 +300,14 @@ public class uiBuyMenuHud : GeneralMenuBase, IuiItemContainerList, ILocationSubM
     {
         m_IsSellingToShop = true;
         m_IsStockListChanged = true;
+        m_IsStockListFullRefresh = true;
     }
 
     public void OnSwitchToBuy()
     {
         m_IsSellingToShop = false;
         m_IsStockListChanged = true;
+        m_IsStockListFullRefresh = true;
     }
 
     public override void Refresh()

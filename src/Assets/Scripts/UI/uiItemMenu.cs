@@ -4,7 +4,7 @@ using GridEditor;
 using UnityEngine;
 using UnityEngine.UI;
 
-// The menu opened on an item icon: use, equip, unequip, add to or take off the quick list, discard, buy.
+// The menu opened on an item icon: use, equip, unequip, add to or take off the quick list, discard, buy, sell.
 // One menu is shared, made from FTKHub's prefab; only the buttons that apply are shown under m_ActiveRoot.
 public class uiItemMenu : MonoBehaviour
 {
@@ -16,6 +16,7 @@ public class uiItemMenu : MonoBehaviour
 	public Button m_DiscardButton;
 	public Button m_BuyButton;
 	public Button m_BuyEquipButton;
+	public Button m_SellButton;
 
 	[NonSerialized]
 	public Transform m_NavigationNext;
@@ -47,6 +48,7 @@ public class uiItemMenu : MonoBehaviour
 		Hook(m_DiscardButton, OnDiscard);
 		Hook(m_BuyButton, OnBuy);
 		Hook(m_BuyEquipButton, OnBuyEquip);
+		Hook(m_SellButton, OnSell);
 	}
 
 	static void Hook(Button _b, UnityEngine.Events.UnityAction _a)
@@ -95,8 +97,10 @@ public class uiItemMenu : MonoBehaviour
 		bool useable = itemBase != null && itemBase.m_Useable;
 		bool keep = itemBase == null || itemBase.m_ItemRarity == FTK_itemRarityLevel.ID.quest || GameLogic.Instance.m_CantSellOrDiscardItems.Contains(id);
 
-		ShowButton(m_BuyButton, buying);
-		ShowButton(m_BuyEquipButton, buying && itemBase != null && itemBase.m_Equippable);
+		bool selling = buying && ((uiBuyMenuHud)_container).m_IsSellingToShop;
+		ShowButton(m_BuyButton, buying && !selling);
+		ShowButton(m_BuyEquipButton, buying && !selling && itemBase != null && itemBase.m_Equippable);
+		ShowButton(m_SellButton, selling && mine && !keep);
 		ShowButton(m_UseButton, mine && !buying && _useInMenu && useable && FTKItem.Get(id).CanUse(_cow, false));
 		ShowButton(m_EquipButton, mine && !buying && !slot && itemBase != null && itemBase.m_Equippable);
 		ShowButton(m_UnequipButton, mine && slot && id != FTK_itembase.ID.unarmed);
@@ -169,6 +173,18 @@ public class uiItemMenu : MonoBehaviour
 	{
 		if (uiBuyMenuHud.Instance)
 			uiBuyMenuHud.Instance.BuyCurrentItem();
+		Done();
+	}
+
+	// Sold to the shop: the item leaves the backpack for its sell value in gold.
+	void OnSell()
+	{
+		if (m_ItemIcon && uiBuyMenuHud.Instance)
+		{
+			int gold = m_ItemIcon.m_ItemInfo.GetSellValue(m_Cow, uiBuyMenuHud.Instance.m_ThisHex);
+			m_Cow.RemoveItemFromBackpack(m_ItemIcon.m_ItemName);
+			m_Cow.m_CharacterStats.ChangeGold(gold, true);
+		}
 		Done();
 	}
 

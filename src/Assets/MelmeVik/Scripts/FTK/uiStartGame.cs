@@ -1564,6 +1564,7 @@ public class uiStartGame : FTKNetworkMC, OnOffManager.ISingleton
         {
             GameStart.Instance.CreateGameBoardNoMap();
             Debug.Log("Resuming game " + m_LoadFileName);
+            GameDefinition.Instance.StartGame(null);
             GameSerialize.Load(m_LoadFileName, _callOnFinished);
         }
     }

@@ -76,6 +76,7 @@ namespace StartGameFE
 					continue;
 				}
 				Button button = Instantiate(m_CategoryButtonPrefab);
+				button.name = category.m_ID;
 				button.transform.SetParent(m_CategoryRoot, false);
 				button.gameObject.SetActive(true);
 				button.GetComponentInChildren<Text>().text = FTKHub.Localized<TextMisc>(category.m_DisplayName);
@@ -110,6 +111,7 @@ namespace StartGameFE
 			foreach (FTK_loreItem item in GetItems(_category))
 			{
 				uiLoreCard card = Instantiate(m_LoreCardPrefab);
+				card.name = item.m_ID;
 				card.transform.SetParent(m_CardRoot, false);
 				card.gameObject.SetActive(true);
 				card.m_LoreItem = item;

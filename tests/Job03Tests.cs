@@ -1,0 +1,77 @@
+using System;
+using System.IO;
+using System.Linq;
+using FTKPlayer;
+using Rewired;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+// Options: audio volumes, display and quality settings, control remapping; kept (PlayerPrefs, save/custominput.bin) and read back on the next boot.
+public class Job03Tests
+{
+	static readonly string s_Home = Path.Combine(Path.GetTempPath(), "ftk-job03-" + Guid.NewGuid().ToString("N"));
+
+	public Job03Tests()
+	{
+		Environment.SetEnvironmentVariable("FTK_HOME", s_Home);
+	}
+
+	static T Get<T>(string path) where T : Component { return Start.Find(path).GetComponent<T>(); }
+
+	static void OpenPage(string button)
+	{
+		Start.Call("MainScreen.OnOptionsMenu");
+		Start.Click("MainOptions/" + button);
+	}
+
+	[Fact]
+	public void Job03_OptionsAreKeptInPlayerPrefs()
+	{
+		Start.Boot();
+		OpenPage("Audio");
+		Start.Set("m_AudioOptions/m_MusicVolume", "40");
+		Start.Set("m_AudioOptions/m_FXVolume", "70");
+		Start.Call("uiOptionsAudio.Close");
+		Start.Click("MainOptions/Display");
+		Assert.Equal("High", Get<Dropdown>("m_GFXSettingDropDown").captionText.text);
+		Assert.True(Get<Toggle>("m_DOFToggle").isOn);
+		Start.Set("m_GFXSettingDropDown", "Low");
+		Assert.False(Get<Toggle>("m_DOFToggle").isOn);
+		Start.Set("m_WindowedMode", "true");
+		Start.Set("m_VSyncDropDown", "0");
+		Start.Click("m_DisplayOptions/m_BackButton");
+		Start.Click("MainOptions/Controls");
+		// "End Turn" (the second entry): its first key button, then the new key.
+		Start.Click("RemapEntryPrefab(Clone)/m_KeyButtons0#2");
+		Start.Frames(1);
+		Input.PressKey(KeyCode.K);
+		Start.Frames(3);
+		Assert.Equal("K", Get<Text>("RemapEntryPrefab(Clone)/m_KeyButtons0/m_Text#2").text);
+		Assert.Empty(Start.Errors);
+
+		Start.Boot();
+		Assert.Equal(40f, AudioManager.Instance.m_MusicVolume);
+		Assert.Equal(70f, AudioManager.Instance.m_FXVolume);
+		OpenPage("Audio");
+		Assert.Equal(40f, Get<Slider>("m_AudioOptions/m_MusicVolume").value);
+		Start.Call("uiOptionsAudio.Close");
+		Start.Click("MainOptions/Display");
+		Assert.Equal("Low", Get<Dropdown>("m_GFXSettingDropDown").captionText.text);
+		Assert.Equal("low", GridEditor.FTK_hwSettingDB.m_CurrentSetting.m_ID);
+		Assert.True(Get<Toggle>("m_WindowedMode").isOn);
+		Assert.False(Screen.fullScreen);
+		Assert.Equal(0, QualitySettings.vSyncCount);
+		Start.Click("m_DisplayOptions/m_BackButton");
+		Start.Click("MainOptions/Controls");
+		Assert.Equal("End Turn", Get<Text>("RemapEntryPrefab(Clone)/m_DisplayName#2").text);
+		Assert.Equal("K", Get<Text>("RemapEntryPrefab(Clone)/m_KeyButtons0/m_Text#2").text);
+		Assert.Equal(KeyCode.K, FTKInput.Instance.GetRemapKeyInfo("EndTurn").m_PosKeys[0]);
+		// The players' in-game keyboard maps end the turn on K.
+		ControllerMap[] maps = ReInput.players.AllPlayers.SelectMany(p => p.controllers.maps.GetAllMaps())
+			.Where(m => m.categoryId == ReInput.mapping.GetMapCategoryId("InGame") && m.controllerType == ControllerType.Keyboard).ToArray();
+		Assert.NotEmpty(maps);
+		Assert.All(maps, m => Assert.Equal(KeyCode.K, m.GetElementMapsWithAction("EndTurn")[0].keyCode));
+		Assert.Empty(Start.Errors);
+	}
+}

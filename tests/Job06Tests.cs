@@ -1,0 +1,52 @@
+using System;
+using System.IO;
+using System.Linq;
+using FTKPlayer;
+using GridEditor;
+using UnityEngine.UI;
+using Xunit;
+
+// Game start: the map generated from the adventure's layout, its points of interest placed, the heroes placed at the start town
+// and the first hero's turn begun.
+public class Job06Tests
+{
+	static readonly string s_Home = Path.Combine(Path.GetTempPath(), "ftk-job06-" + Guid.NewGuid().ToString("N"));
+
+	public Job06Tests()
+	{
+		Environment.SetEnvironmentVariable("FTK_HOME", s_Home);
+	}
+
+	static int Count(MiniHexInfo.MiniHexType _type) { return GameLogic.Instance.GetPOIList(_type).Count; }
+
+	[Fact]
+	public void Job06_TheMapIsMadeTheHeroesPlacedAndTheFirstTurnBegins()
+	{
+		Play.NewGame(3, "Ada");
+
+		// Both realms of the adventure with their size and towns, ocean around, a border beyond.
+		Assert.Equal(8, GameLogic.Instance.m_BigHexInRealm[FTK_realm.ID.GoldenPlains].Count);
+		Assert.Equal(8, GameLogic.Instance.m_BigHexInRealm[FTK_realm.ID.GuardianForest].Count);
+		Assert.True(GameLogic.Instance.m_BigHexInRealm[FTK_realm.ID.Ocean].Count > 0);
+		Assert.NotEmpty(GameFlowMC.Instance.m_BorderHexInfos);
+		Assert.Equal(4, Count(MiniHexInfo.MiniHexType.Town));
+		Assert.Equal(2, Count(MiniHexInfo.MiniHexType.Dungeon));
+		Assert.Equal(2, Count(MiniHexInfo.MiniHexType.Sanctum));
+		Assert.True(Count(MiniHexInfo.MiniHexType.Enemy) + Count(MiniHexInfo.MiniHexType.EnemyCamp) > 0);
+		foreach (HexLand hl in GameLogic.Instance.m_AllLandHexes)
+			Assert.InRange(hl.m_NeighborCount, 1, 6);
+
+		// The heroes stand in the start town; the first one's turn has begun.
+		MiniHexTown start = (MiniHexTown)FTKHub.Instance.m_StartPOI;
+		Assert.Equal(3, FTKHub.Instance.m_CharacterOverworlds.Count);
+		foreach (CharacterOverworld cow in FTKHub.Instance.m_CharacterOverworlds)
+			Assert.Same(start.m_HexLand, cow.m_HexLand);
+		CharacterOverworld ada = FTKHub.Instance.GetCharacterOverworldByFID(GameFlowMC.Instance.m_PlayerCurrentTurn);
+		Assert.Equal("Ada", ada.m_CharacterStats.m_CharacterName);
+		Assert.True(ada.m_CharacterStats.m_IsMyTurn);
+		Assert.Equal(0, GameFlow.Instance.m_RoundCount);
+		Assert.Equal("Ada", ada.m_UIPlayMainHud.m_NameText.text);
+		Assert.Contains(ada.m_TurnEngage.Fsm.SentEvents, e => e.EventName == "Activate");
+		Assert.Empty(Start.Errors);
+	}
+}

@@ -1,0 +1,91 @@
+using System;
+using System.IO;
+using System.Linq;
+using FTKPlayer;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+using Xunit;
+
+// Inventory: the backpack and what the hero wears, an item's card and its menu (equip, unequip), a tooltip, a herb used from the
+// belt on the hud, gold given to another hero.
+public class Job11Tests
+{
+	static readonly string s_Home = Path.Combine(Path.GetTempPath(), "ftk-job11-" + Guid.NewGuid().ToString("N"));
+	const string Backpack = "FTKUI/PlayerInventory/BackpackUIContainer/m_ItemTarget(Clone)";
+	const string Armour = "FTKUI/PlayerInventory/Equipped/ArmourUIContainer/m_Target/ItemIconPrefab(Clone)";
+	const string Menu = "ItemMenuPrefab(Clone)/ActiveRoot/";
+
+	public Job11Tests()
+	{
+		Environment.SetEnvironmentVariable("FTK_HOME", s_Home);
+	}
+
+	static string Text(string path) { return Start.Find(path).GetComponent<Text>().text; }
+
+	static string[] Shown(string path) { return Start.Find(path).transform.Cast<Transform>().Where(t => t.gameObject.activeSelf).Select(t => t.Find("NameText").GetComponent<Text>().text).ToArray(); }
+
+	[Fact]
+	public void Job11_ItemsAreEquippedUsedFromTheBeltAndGoldIsGiven()
+	{
+		Play.NewGame(2, "Ada");
+		CharacterOverworld ada = GameLogic.Instance.GetCurrentCOW();
+		CharacterOverworld other = FTKHub.Instance.m_CharacterOverworlds.First(c => c != ada);
+
+		// Ada's inventory from her hud: name, gold, the backpack and what she wears.
+		Start.Click("PlayerHudPrefab(Clone)/OpenInventory#1");
+		Start.Frames(30);
+		Assert.Equal("Ada", Text("FTKUI/PlayerInventory/m_playerNameDisplay"));
+		Assert.Equal("20", Text("FTKUI/PlayerInventory/m_playerGoldDisplay"));
+		Assert.Equal(new[] { "Godsbeard (1)", "Town Teleport (1)" }, Shown(Backpack));
+		Assert.Equal("Cloth Armor", Text(Armour + "/NameText"));
+
+		// The armor's card, then Unequip from its menu: it goes to the backpack and her armor drops.
+		Start.Click(Armour);
+		Start.Frames(5);
+		Assert.Equal("Cloth Armor", Text("FTKUI/m_ItemCardDisplay/m_ItemDetail/m_ItemTitle"));
+		Assert.Equal("+1 Armor\n+1 Resistance", Text("FTKUI/m_ItemCardDisplay/m_ItemDetail/m_EquippableProperties"));
+		Start.Click(Menu + "UnequipButton");
+		Start.Frames(5);
+		Assert.Equal(new[] { "Godsbeard (1)", "Cloth Armor (1)", "Town Teleport (1)" }, Shown(Backpack));
+		Assert.Equal("1", Text("FTKUI/PlayerInventory/m_playerDefensePhysical"));
+
+		// Equip it again from the backpack; pointing at the herb shows its name.
+		Start.Click(Backpack + "/ItemIconPrefab(Clone)#2");
+		Start.Frames(5);
+		Assert.Equal("Equip", Text(Menu + "EquipButton/Label"));
+		Start.Click(Menu + "EquipButton");
+		Start.Frames(5);
+		Assert.Equal("Cloth Armor", Text(Armour + "/NameText"));
+		Assert.Equal("2", Text("FTKUI/PlayerInventory/m_playerDefensePhysical"));
+		GameObject herb = Start.Find(Backpack + "/ItemIconPrefab(Clone)#1");
+		UnityHost.RunFrame(() => ExecuteEvents.Execute(herb, new PointerEventData(EventSystem.current), ExecuteEvents.pointerEnterHandler));
+		Start.Frames(5);
+		Assert.Equal("Godsbeard", Text("FTKUI/uiToolTipManager/m_ToolTipText"));
+		Start.Click("PlayerHudPrefab(Clone)/OpenInventory#1");
+		Start.Frames(30);
+		Assert.False(uiPlayerInventory.Instance.gameObject.activeSelf);
+
+		// Hurt, Ada uses her Godsbeard from the belt on her hud: healed, the herb spent.
+		UnityHost.RunFrame(() => ada.m_CharacterStats.TakeSecondaryDamageNonCombat(10, CharacterStats.SecondayDamageType.Default));
+		Start.Frames(10);
+		Assert.Equal("14 / 24", Text("PlayerHudPrefab(Clone)/m_HealthText#1"));
+		Start.Click("PlayerHudPrefab(Clone)/BeltIcons/QuickItemMaster(Clone)#1");
+		Start.Frames(10);
+		Assert.Equal("24 / 24", Text("PlayerHudPrefab(Clone)/m_HealthText#1"));
+		Assert.Equal(0, ada.m_PlayerInventory.m_ContainerBackpack.GetItemCount(GridEditor.FTK_itembase.ID.herbGodsbeard1, null));
+
+		// 5 of her 20 gold to the other hero.
+		Start.Click("PlayerHudPrefab(Clone)/GoldMenuButton#1");
+		Start.Frames(5);
+		Assert.Equal("20", Text("FTKUI/GoldMenu/GoldCount"));
+		Start.Set("FTKUI/GoldMenu/Entries/FirstEntry/InputField/m_InputField", "5");
+		Assert.Equal("15", Text("FTKUI/GoldMenu/GoldCount"));
+		Start.Click("FTKUI/GoldMenu/ButtonsRoot/GiveButton");
+		Start.Frames(5);
+		Assert.Equal(15, ada.m_CharacterStats.m_Gold);
+		Assert.Equal(25, other.m_CharacterStats.m_Gold);
+		Assert.Equal("25", Text("PlayerHudPrefab(Clone)/m_GoldValueDisplay#2"));
+		Assert.Empty(Start.Errors);
+	}
+}

@@ -1,0 +1,61 @@
+using System;
+using System.IO;
+using FTKPlayer;
+using GridEditor;
+using StartGameFE;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+// Lore: points earned in a run, spent in the lore store (from the main menu) on revealed unlocks; kept between runs.
+public class Job14Tests
+{
+	static readonly string s_Home = Path.Combine(Path.GetTempPath(), "ftk-job14-" + Guid.NewGuid().ToString("N"));
+
+	public Job14Tests()
+	{
+		Environment.SetEnvironmentVariable("FTK_HOME", s_Home);
+	}
+
+	static string Text(string path) { return Start.Find(path).GetComponent<Text>().text; }
+
+	static uiLoreStore OpenStore()
+	{
+		Start.Boot();
+		Start.Call("MainScreen.ShowLoreStore");
+		Start.Click("m_CardRoot/Herbalist");
+		return uiStartGame.Instance.m_LoreStore;
+	}
+
+	[Fact]
+	public void Job14_LoreIsEarnedSpentInTheStoreAndKept()
+	{
+		uiLoreStore store = OpenStore();
+		Assert.Equal("0", store.m_LoreText.text);
+		Assert.Equal("Class", Text("m_CategoryRoot/classes/Label"));
+		Assert.Equal("Locked", store.m_CostText.text);
+		Assert.False(store.m_UnlockButton.interactable);
+
+		// A run: entering Fahrul opens the first act's unlocks; lore found is committed when a turn begins.
+		GameDefManager.Instance.m_GameDefinitions[GameDefinition.KILLVEXOR].GetStageByIndex(0).UnlockProgress();
+		LorePersistence.Instance.m_PendingLorePoints += 50;
+		LorePersistence.Instance.CommitPendingLores();
+
+		store = OpenStore();
+		Assert.Equal("50", store.m_LoreText.text);
+		Assert.Equal("Herbalist", Text("m_CardRoot/Herbalist/Title"));
+		Assert.Equal("30", store.m_CostText.text);
+		Start.Call("uiLoreStore.OnUnlock");
+		Assert.Equal("20", store.m_LoreText.text);
+		Assert.False(store.m_UnlockButton.interactable);
+
+		store = OpenStore();
+		Assert.Equal("20", store.m_LoreText.text);
+		Assert.True(FTK_loreItemDB.Get(FTK_loreItem.ID.Herbalist).IsUnlock());
+		Assert.Equal("", store.m_CostText.text);
+		Start.Click("m_CardRoot/Trapper");
+		Assert.StartsWith("40 - ", store.m_CostText.text);
+		Assert.False(store.m_UnlockButton.interactable);
+		Assert.Empty(Start.Errors);
+	}
+}

@@ -1,0 +1,71 @@
+using System;
+using System.IO;
+using System.Linq;
+using FTKPlayer;
+using UnityEngine;
+using Xunit;
+
+// FTK Maker (its own scene, data/scenes/FTKMaker.json): a new project, its game definition and story events edited,
+// saved and opened again; publishing to the workshop waits on Steam, which is not running.
+public class Job18Tests
+{
+	static readonly string s_Home = Path.Combine(Path.GetTempPath(), "ftk-job18-" + Guid.NewGuid().ToString("N"));
+
+	public Job18Tests()
+	{
+		Environment.SetEnvironmentVariable("FTK_HOME", s_Home);
+	}
+
+	static FTKDataUIInput Field(string name)
+	{
+		return FTKMaker.Instance.m_GameDefTabRoot.GetComponentsInChildren<FTKDataUIInput>(true).First(f => f.m_FieldName == name);
+	}
+
+	static void ChooseFolder(string path)
+	{
+		Start.Set("m_FolderDialog(Clone)/pathInput", path);
+		Start.Click("m_FolderDialog(Clone)/buttonsContainer/Select");
+	}
+
+	[Fact]
+	public void Job18_AProjectIsMadeEditedSavedAndOpened()
+	{
+		Start.Boot();
+		int bootErrors = Start.Errors.Count;
+		Start.Call("SceneManager.LoadScene", "FTKMaker");
+		Start.Frames(2);
+		string projects = Path.Combine(s_Home, "projects"), project = Path.Combine(projects, "KrakenHunt");
+		Directory.CreateDirectory(projects);
+		Start.Click("m_ButtonNew");
+		ChooseFolder(projects);
+		Start.Set("m_NewProjectDialog(Clone)/m_InputField", "KrakenHunt");
+		Start.Click("m_NewProjectDialog(Clone)/buttonsContainer/Create");
+		Start.Frames(2);
+		Assert.Equal("KrakenHunt", FTKMaker.Instance.m_ProjectName.text);
+		Assert.True(File.Exists(Path.Combine(project, "GameDefinition.ftk")));
+
+		Assert.Equal("Display Name", Start.Find("m_Content/m_InputPrefab(Clone)/m_Label#1").GetComponent<UnityEngine.UI.Text>().text);
+		Start.Set(Start.PathOf(Field("m_DisplayName").m_ComboBox.transform) + "#1", "Kraken Hunt");
+		Start.Click("GameStages/m_ListView/Container/ListItemPrefab(Clone)/m_InputFieldPrefab(Clone)/m_SelectButton");
+		Start.Set("StoryEvents/m_ComboBox", "Quest1");
+		Start.Click("StoryEvents/m_AddButton");
+		Start.Click("m_ChooseTypeDialog(Clone)/buttonsContainer/StoryQuest");
+		Start.Frames(2);
+		Start.Click("m_ButtonSave");
+		string saved = File.ReadAllText(Path.Combine(project, "GameDefinition.ftk"));
+		Assert.Contains("Kraken Hunt", saved);
+		Assert.Contains("Quest1", saved);
+
+		Start.Click("m_ButtonOpen");
+		ChooseFolder(project);
+		Start.Frames(2);
+		Assert.Equal("Kraken Hunt", Field("m_DisplayName").m_ComboBox.InputValue);
+		GameDefinition def = FTKMaker.Instance.m_GameDefinitionGO.GetComponent<GameDefinition>();
+		Assert.Equal("Quest1", def.transform.GetChild(0).GetChild(0).name);
+
+		Start.Click("m_ButtonWorkshop");
+		Start.Frames(5);
+		Assert.Equal("Connecting To Workshop", Start.Find("m_WaitDialog(Clone)/contentText").GetComponent<UnityEngine.UI.Text>().text);
+		Assert.Equal(bootErrors, Start.Errors.Count);
+	}
+}

@@ -1,0 +1,93 @@
+using System;
+using System.IO;
+using System.Linq;
+using FTKPlayer;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+// Help: the encyclopedia (options, Help), credits, tutorial, overworld help, did-you-know tips.
+public class Job21Tests
+{
+	static readonly string s_Home = Path.Combine(Path.GetTempPath(), "ftk-job21-" + Guid.NewGuid().ToString("N"));
+
+	public Job21Tests()
+	{
+		Environment.SetEnvironmentVariable("FTK_HOME", s_Home);
+	}
+
+	static string[] Shown(string path, string name = null)
+	{
+		return Start.Find(path).GetComponentsInChildren<Text>().Where(t => name == null || t.name == name).Select(t => t.text).ToArray();
+	}
+
+	// As Play.EnterFahrul, answering yes when the first game asks for the tutorial.
+	static void EnterFahrulWithTutorial()
+	{
+		Start.Click("GUIStart/uiStartGame/m_CreateCharacterRoot/StartButton");
+		Start.Frames(30);
+		Start.Click("GUIStart/uiStartGame/m_StoryIntroCycle/m_Button");
+		Start.Frames(30);
+		Start.Call("uiStartGame.StartGame");
+		Start.Frames(60);
+		Start.Call("GameLogic.InitializeGame", "false");
+		Start.Call("GameFlowMC.SyncBoardFirst");
+		Assert.Equal("Tutorial", uiSystemDialog.Instance.m_TitleText.text);
+		Start.Click("GUIStart/uiSystemDialog/m_Button1");
+		Start.Frames(60);
+	}
+
+	[Fact]
+	public void Job21_HelpIsShownFromTheMenuAndInTheGame()
+	{
+		Start.Boot();
+		Start.Call("MainScreen.OnOptionsMenu");
+		Start.Click("MainOptions/Help");
+		Assert.Equal(new[] { "Health", "Chaos", "EndTurn" }, Shown("Encyclopedia/Contents", "ContentName"));
+		Assert.Equal(new[] { "Health: when it reaches zero, the hero falls." }, Shown("Encyclopedia/Pages", "PageText"));
+		Start.Click("Contents/FirstButton(Clone)#1");
+		Assert.Equal(new[] { "When chaos fills, the land falls to ruin." }, Shown("Encyclopedia/Pages", "PageText"));
+		Start.Click("Encyclopedia/Back");
+		Assert.False(FTKHelp.Encyclopedia.Instance.gameObject.activeSelf);
+		Assert.True(uiOptionsMenu.Instance.m_MainOptions.gameObject.activeInHierarchy);
+
+		// The credits (shown as the credits button's FSM state would): headings from the text tables, names from their files;
+		// they scroll up and close at the end.
+		Start.Call("FTKHelp.CreditScreen.Show");
+		FTKHelp.CreditScreen credits = FTKHelp.CreditScreen.Instance;
+		Assert.Equal(new[] { "Created by", "IronOak Games\n\n", "Published by", "Curve Digital\n\n" },
+			credits.m_ContentRoot.GetComponentsInChildren<Text>().Select(t => t.text));
+		for (int i = 0; i < 50 && credits.gameObject.activeSelf; i++)
+			Start.Frames(10);
+		Assert.False(credits.gameObject.activeSelf);
+
+		// A did-you-know tip while the heroes are made.
+		Start.Call("uiOptionsMenu.OnResume");
+		Play.ToCharacterCreation();
+		Assert.Contains(uiStartGame.Instance.m_CreateCharacterRoot.m_DidyYouKnow.m_Text.text,
+			Enum.GetValues(typeof(Google2u.TextDidYouKnow.rowIds)).Cast<Enum>().Select(id => FTKHub.Localized<Google2u.TextDidYouKnow>(id)));
+
+		// The first game asks for the tutorial: yes; its flashers show one at a time, each once.
+		EnterFahrulWithTutorial();
+		Assert.Equal(1, PlayerPrefs.GetInt("ShowTutorial"));
+		FTKHelp.FTKTutorial tutorial = FTKHelp.FTKTutorial.Instance;
+		FTKHelp.FTKTutorial.Type shown = tutorial.m_CurrentFlasherType;
+		Assert.NotEqual(FTKHelp.FTKTutorial.Type.None, shown);
+		Assert.Equal(FTKHub.Localized<Google2u.TextInfo>(tutorial.m_CurrentFlasher.m_Text.GetComponent<FTKLocalizationUI>().m_StringID), tutorial.m_CurrentFlasher.m_Text.text);
+		Start.Click(Start.PathOf(tutorial.m_CurrentFlasher.m_CloseButton.transform));
+		Start.Frames(1);
+		Assert.NotEqual(shown, tutorial.m_CurrentFlasherType);
+		Assert.Contains(shown.ToString(), File.ReadAllText(Path.Combine(s_Home, "save", "tutorial.bin")));
+		while (tutorial.m_CurrentFlasher != null)
+			Start.Call("FTKHelp.FTKTutorial.CloseCurrentTutorial");
+
+		// The overworld help (the HUD's help button).
+		Start.Call("uiOverworldHelp.Show");
+		Start.Frames(30);
+		Assert.Equal(new[] { "Pan Up", "Zoom In", "Center Camera", "End Turn", "Inventory" }, Shown("FTKUI/OverworldHelp"));
+		Start.Call("uiOverworldHelp.Hide");
+		Start.Frames(30);
+		Assert.False(Start.Find("FTKUI/OverworldHelp").activeSelf);
+		Assert.Empty(Start.Errors);
+	}
+}
