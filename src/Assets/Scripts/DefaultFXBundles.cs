@@ -1,8 +1,8 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-// The effects every character plays by name ("Dodge", "Jump", "Death"...) unless it has its own.
-public class DefaultFXBundles : MonoBehaviour
+// The effects every character plays by name ("Dodge", "Jump", "Death"...) unless it has its own; the table is kept by Full Inspector.
+public class DefaultFXBundles : FullInspector.BaseBehavior
 {
 	private static DefaultFXBundles gDefaultFXBundles;
 
@@ -18,8 +18,9 @@ public class DefaultFXBundles : MonoBehaviour
 		}
 	}
 
-	void Awake()
+	protected override void Awake()
 	{
+		base.Awake();
 		gDefaultFXBundles = this;
 	}
 }
