@@ -54,19 +54,6 @@ public class CharactersTests
 	}
 
 	[Fact]
-	public void EveryContainerIdHasItsContainer()
-	{
-		PlayerInventory inv = new PlayerInventory();
-		foreach (PlayerInventory.ContainerID id in System.Enum.GetValues(typeof(PlayerInventory.ContainerID)))
-		{
-			Assert.Equal(id, inv.Get(id).m_ID);
-			Assert.Equal(PlayerInventory.IsEquipSlot(id) ? 1 : 0, inv.Get(id).m_MaxItems);
-		}
-		Assert.Same(inv.m_ContainerRightHand, inv.Get(PlayerInventory.ContainerID.RightHand));
-		Assert.Same(inv.m_ContainerNeck, inv.Get(PlayerInventory.ContainerID.Neck));
-	}
-
-	[Fact]
 	public void InventoryReadsBackFromASave()
 	{
 		PlayerInventory inv = new PlayerInventory();

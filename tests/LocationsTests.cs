@@ -192,6 +192,7 @@ public class MiniEncounterTests
 	[Fact]
 	public void UseSpendsItOncePerTurnAndCoinsHelpTheWell()
 	{
+		UnityHost.Reset();
 		List<GameObject> made = new List<GameObject>();
 		bool wasOffline = PhotonNetwork.offlineMode;
 		PhotonNetwork.offlineMode = true;

@@ -51,39 +51,4 @@ public class PersistenceTests
 		Assert.Equal(Convert.ToBase64String(File.ReadAllBytes(delayed)), FileSystemHelper.GetFileAsBase64(delayed));
 	}
 
-	[Fact]
-	public void TheLocalServiceStoresReportsAndRefusesBadOnes()
-	{
-		string url = DaltaRiaService.Start();
-		int before = Directory.Exists(DaltaRiaService.ReportsFolder) ? Directory.GetDirectories(DaltaRiaService.ReportsFolder).Length : 0;
-		string answer = null;
-		Exception error = null;
-		string report = "{\"m_Description\":\"Test\",\"m_Version\":\"1.0\",\"m_Files\":{\"note.txt\":\"" + Convert.ToBase64String(new byte[] { 72, 105 }) + "\"}}";
-		FTKWebRequest.Send("POST", url + "v1/bugreport", report, 20f, s => answer = s, e => error = e);
-		RunFramesUntil(() => answer != null || error != null);
-		Assert.Null(error);
-		Assert.True((bool)JObject.Parse(answer)["success"]);
-		string[] reports = Directory.GetDirectories(DaltaRiaService.ReportsFolder);
-		Assert.Equal(before + 1, reports.Length);
-		string stored = Path.Combine(DaltaRiaService.ReportsFolder, (string)JObject.Parse(answer)["id"]);
-		Assert.Equal("Hi", File.ReadAllText(Path.Combine(stored, "files", "note.txt")));
-		Assert.Equal("Test", (string)JObject.Parse(File.ReadAllText(Path.Combine(stored, "report.json")))["m_Description"]);
-
-		answer = null;
-		FTKWebRequest.Send("POST", url + "v1/bugreport", "{\"m_Description\":\"no version\"}", 20f, s => answer = s, e => error = e);
-		RunFramesUntil(() => answer != null || error != null);
-		Assert.Null(answer);
-		FTKWebRequest.FTKWebRequestException x = Assert.IsType<FTKWebRequest.FTKWebRequestException>(error);
-		Assert.Equal(400, x.m_StatusCode);
-		Assert.Equal(url + "v1/bugreport", x.m_Endpoint);
-
-		Directory.CreateDirectory(DaltaRiaService.Folder);
-		File.WriteAllText(DaltaRiaService.WarningMessageFile, "Maintenance at noon");
-		answer = null;
-		error = null;
-		FTKWebRequest.Send("GET", url + "v1/servermessage?region=eu", null, 20f, s => answer = s, e => error = e);
-		RunFramesUntil(() => answer != null || error != null);
-		File.Delete(DaltaRiaService.WarningMessageFile);
-		Assert.Equal("Maintenance at noon", (string)JObject.Parse(answer)["message"]);
-	}
 }

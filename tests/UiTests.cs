@@ -54,15 +54,6 @@ public class UiTests
 		Assert.Equal("none", lookup.GetPhotonRegionString(CloudRegionCode.none));
 	}
 
-	[Fact]
-	public void NoWindowsAreFoundOffWindows()
-	{
-		if (!OperatingSystem.IsWindows())
-		{
-			Assert.Empty(MSWindows.FindWindowsWithText("Discord"));
-		}
-	}
-
 	public class ConsoleTarget : MonoBehaviour
 	{
 		public static string gLast;

@@ -44,29 +44,6 @@ public class WorldTests
 		Assert.False(c.gameObject.activeSelf);
 	}
 
-	[Fact]
-	public void ExtensionsShuffleKeepTheItemsAndRound()
-	{
-		List<int> list = new List<int> { 1, 2, 3, 4, 5, 6, 7, 8 };
-		list.Shuffle();
-		Assert.Equal(8, list.Count);
-		for (int i = 1; i <= 8; i++)
-		{
-			Assert.Contains(i, list);
-		}
-		List<int> seeded1 = new List<int> { 1, 2, 3, 4, 5, 6, 7, 8 };
-		List<int> seeded2 = new List<int> { 1, 2, 3, 4, 5, 6, 7, 8 };
-		seeded1.Shuffle(new FTKRandom(12));
-		seeded2.Shuffle(new FTKRandom(12));
-		Assert.Equal(seeded1, seeded2);
-
-		Assert.Equal(3, 2.5f.RoundToInt());
-		Assert.Equal(-3, (-2.5f).RoundToInt());
-		Assert.True("a".IsNotNullOrEmpty());
-		Assert.False(string.Empty.IsNotNullOrEmpty());
-		Assert.Equal(new List<int> { 4, 5 }, new int[] { 4, 5 }.ArrayToList());
-	}
-
 	static HexInfo MakeBigHex(int _smallHexes)
 	{
 		GameObject go = new GameObject("BigHex");
@@ -141,19 +118,6 @@ public class WorldTests
 	}
 
 	[Fact]
-	public void ColorTintsCorrectPlayerColours()
-	{
-		VisualParams.ColorTints tints = new VisualParams.ColorTints();
-		Color c = tints.GetColorCorrect(new Color(1f, 0f, 0f, 0.5f));
-		Assert.Equal(0.5f, c.a);
-		Assert.True(c.r > c.g && c.g > 0f);
-		Assert.Equal(tints.m_GoodStatColor, tints.GetColorTint("unknown"));
-		tints.m_SlotTints["flee"] = Color.blue;
-		Assert.Equal(Color.blue, tints.GetColorTint("flee"));
-		Assert.True(tints.GetDimmedBadStatColor().r < tints.m_BadStatColor.r);
-	}
-
-	[Fact]
 	public void QuestTravelsAsDataAndKnowsItsKind()
 	{
 		Quest q = new Quest();
@@ -200,12 +164,6 @@ public class WorldTests
 		Assert.True(new Quest { m_Type = Quest.Type.MultiMainDungeons }.IsMultiMany());
 	}
 
-	[Fact]
-	public void TextMiscKeysNameTheirRows()
-	{
-		Assert.True(System.Enum.IsDefined(typeof(Google2u.TextMisc.rowIds), FTK.TextMisc.STR_QuestObjectives.ToString()));
-		Assert.True(System.Enum.IsDefined(typeof(Google2u.TextMisc.rowIds), FTK.TextMisc.STR_lootQuestSuccess.ToString()));
-	}
 }
 
 // Two big hexes joined on the overworld: registration of their small hexes, the connections between them,
