@@ -7,7 +7,8 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// Lore: points earned in a run, spent in the lore store (from the main menu) on revealed unlocks; kept between runs.
+// Lore: points earned in a run, spent in the lore store (from the main menu) on revealed unlocks; kept between runs; lore found
+// playing (a quest's reward) reaches the store.
 public class Job14Tests
 {
 	static readonly string s_Home = Path.Combine(Path.GetTempPath(), "ftk-job14-" + Guid.NewGuid().ToString("N"));
@@ -56,6 +57,26 @@ public class Job14Tests
 		Start.Click("m_CardRoot/Trapper");
 		Assert.StartsWith("40 - ", store.m_CostText.text);
 		Assert.False(store.m_UnlockButton.interactable);
+		Assert.Empty(Start.Errors);
+	}
+
+	// A real run (its own lore file): the first quest's reward, taken on the loot screen, holds lore, shown on the HUD and pending
+	// until the next turn begins, which commits it; the store shows it after a new boot.
+	[Fact]
+	public void Job14_LoreEarnedInARunShowsInTheStore()
+	{
+		Environment.SetEnvironmentVariable("FTK_HOME", Path.Combine(s_Home, "run"));
+		Play.NewGame(1);
+		Story story = new Story();
+		Quest quest = story.Begin();
+		story.Reach(quest);
+		int found = LorePersistence.Instance.m_PendingLorePoints;
+		Assert.True(found > 0);
+		Assert.Equal(GameDefinition.Instance.GetGameStage().GetLoreAmount(quest.m_StoryQuest.m_LoreReward), found);
+		Assert.Equal(found.ToString(), uiGameTrackerHUD.Instance.m_LoreText.text);
+		Play.EndTurn();
+		Assert.Equal(0, LorePersistence.Instance.m_PendingLorePoints);
+		Assert.Equal(found.ToString(), OpenStore().m_LoreText.text);
 		Assert.Empty(Start.Errors);
 	}
 }

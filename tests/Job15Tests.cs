@@ -2,12 +2,14 @@ using System;
 using System.IO;
 using System.Linq;
 using FTKPlayer;
+using GridEditor;
 using Rewired;
 using UnityEngine;
 using Xunit;
 
 // Multiplayer: online rooms need a Steam sign-in, which this machine cannot give (the game says so and goes no further);
-// local co-op (hotseat) runs in an offline room, each seat claimed by a device: the keyboard and mouse, or a gamepad.
+// local co-op (hotseat) runs in an offline room, each seat claimed by a device: the keyboard and mouse, or a gamepad; in the game
+// the RPCs reach the [PunRPC] methods on this machine.
 public class Job15Tests
 {
 	static readonly string s_Home = Path.Combine(Path.GetTempPath(), "ftk-job15-" + Guid.NewGuid().ToString("N"));
@@ -17,22 +19,15 @@ public class Job15Tests
 		Environment.SetEnvironmentVariable("FTK_HOME", s_Home);
 	}
 
-	[Fact]
-	public void Job15_OnlineNeedsSteamAndLocalSeatsAreClaimedByDevices()
+	// Local co-op from the main menu to character creation, the keyboard and mouse claiming the first seat and a gamepad the second;
+	// returns the gamepad.
+	static Joystick TwoSeats()
 	{
-		Start.Boot();
-		Start.Call("MainScreen.OnJoinGame");
-		Assert.Equal("Failed to Authenticate", uiSystemDialog.Instance.m_TitleText.text);
-		Assert.StartsWith("Could not sign in with Steam", uiSystemDialog.Instance.m_QuestionText.text);
-		Assert.False(PhotonNetwork.connected);
-
 		Start.Boot();
 		Start.Call("MainScreen.OnNewGame");
 		Start.Call("uiStartGame.ShowGameConfig");
 		Start.Set("m_GameConfig/m_GameType", "Local Co-op");
 		Start.Call("GameConfig.OnStartGame");
-		Assert.NotNull(PhotonNetwork.room);
-		Assert.True(PhotonNetwork.offlineMode);
 		// The graph's states after "PHOTON / JOINED ROOM": the room joined, the unlocks synced, character creation shown.
 		Start.Call("uiStartGame._OnJoinedRoom");
 		Start.Call("uiStartGame.SyncStats");
@@ -46,12 +41,77 @@ public class Job15Tests
 		pad.SetButton("A", true);
 		padPlayer.SetButton("SelectSlot", true);
 		Start.Frames(3);
+		pad.SetButton("A", false);
+		padPlayer.SetButton("SelectSlot", false);
+		Start.Frames(1);
+		return pad;
+	}
 
+	static bool Mapped(CharacterOverworld _cow, int _category)
+	{
+		return _cow.m_RewiredPlayer.controllers.maps.GetAllMaps().Any(m => m.categoryId == _category && m.enabled);
+	}
+
+	[Fact]
+	public void Job15_OnlineNeedsSteamAndLocalSeatsAreClaimedByDevices()
+	{
+		Start.Boot();
+		Start.Call("MainScreen.OnJoinGame");
+		Assert.Equal("Failed to Authenticate", uiSystemDialog.Instance.m_TitleText.text);
+		Assert.StartsWith("Could not sign in with Steam", uiSystemDialog.Instance.m_QuestionText.text);
+		Assert.False(PhotonNetwork.connected);
+
+		Joystick pad = TwoSeats();
+		Assert.NotNull(PhotonNetwork.room);
+		Assert.True(PhotonNetwork.offlineMode);
 		Assert.Equal(2, uiStartGame.Instance.m_CreateUIs.Count);
 		Assert.Equal(AssignDevice.Type.Mouse, uiStartGame.Instance.m_CreateUIs[0].m_ClaimDevice.m_Type);
 		Assert.Equal(AssignDevice.Type.Controller, uiStartGame.Instance.m_CreateUIs[1].m_ClaimDevice.m_Type);
 		Assert.Equal(pad.id, uiStartGame.Instance.m_CreateUIs[1].m_ClaimDevice.ControllerID);
 		Assert.Equal("Player 2", Start.Find("CreatePlayerUI 1/m_PlayerNameInput/m_ButtonText").GetComponent<UnityEngine.UI.Text>().text);
+		Assert.Empty(Start.Errors);
+	}
+
+	// The two seats ready, the game started: turns pass between the heroes by the game's RPCs (GameFlowMC's EndTurn,
+	// SetPlayerCurrentTurn, BeginTurn), the turn's input going to its hero's device; the reward of the quest that the gamepad's hero
+	// completes is put to that hero's vote (EncounterSession's ShowVoteButton, EncounterSessionMC's VoteButtonClick), cast on the gamepad.
+	[Fact]
+	public void Job15_HotseatTurnsAndVotesGoToEachHerosDevice()
+	{
+		Joystick pad = TwoSeats();
+		Start.Click("CreatePlayerUI 0/InputFocus/ReadyButton");
+		Start.Click("CreatePlayerUI 1/InputFocus/ReadyButton");
+		Input.PressKey(KeyCode.Return);                   // all seats ready: Enter starts
+		Play.IntoFahrul();
+		CharacterOverworld first = Play.CurrentHero;
+		CharacterOverworld second = FTKHub.Instance.m_CharacterOverworlds.Single(c => c != first);
+		Assert.True(second.m_RewiredPlayer.controllers.ContainsController<Joystick>(pad.id));
+		Story story = new Story();
+		Quest visit = story.Begin();
+
+		Play.EndTurn();
+		Assert.Same(second, Play.CurrentHero);
+		Play.Roll();
+		Assert.True(Mapped(second, FTKInput.Instance.m_MapIngame));
+		Assert.False(Mapped(first, FTKInput.Instance.m_MapIngame));
+
+		int herbs = second.m_PlayerInventory.GetItemCount(PlayerInventory.ContainerID.Backpack, FTK_itembase.ID.herbGodsbeard1);
+		story.Press = b =>
+		{
+			Assert.Same(second, b.m_Hud.m_Cow);
+			Assert.False(second.m_UIPlayMainHud.m_VoteButtonCanvasGroup.blocksRaycasts);    // not for the mouse
+			Assert.Equal(EncounterSessionMC.VoteType.None, first.m_UIPlayMainHud.m_LootCollectionButtons.m_VoteType);
+			Start.Frames(2);
+			pad.SetButton("A", true);
+			Start.Frames(1);
+			pad.SetButton("A", false);
+		};
+		story.Reach(visit);
+		Assert.True(visit.m_IsCompleted);
+		Assert.Equal(herbs + 1, second.m_PlayerInventory.GetItemCount(PlayerInventory.ContainerID.Backpack, FTK_itembase.ID.herbGodsbeard1));
+
+		Play.EndTurn();
+		Assert.Same(first, Play.CurrentHero);
 		Assert.Empty(Start.Errors);
 	}
 }

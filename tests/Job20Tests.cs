@@ -1,11 +1,13 @@
 using System;
 using System.IO;
 using FTKPlayer;
+using GridEditor;
 using UnityEngine;
 using Xunit;
 
 // Developer tools: the developer console (development builds only) running command lines through CommandLine with
-// aliases; the debug options setting cheats and edge scrolling (kept in PlayerPrefs).
+// aliases; the debug options setting cheats and edge scrolling (kept in PlayerPrefs); in a game, the debug options and the
+// GameCheat object's settings (set in its inspector) change what the heroes have and see.
 public class Job20Tests
 {
 	static readonly string s_Home = Path.Combine(Path.GetTempPath(), "ftk-job20-" + Guid.NewGuid().ToString("N"));
@@ -40,6 +42,36 @@ public class Job20Tests
 
 		Start.Boot();
 		Assert.False(OverworldCamera.Instance.GetComponent<RtsCameraMouse>().AllowScreenEdgeMove);
+		Assert.Empty(Start.Errors);
+	}
+
+	[Fact]
+	public void Job20_CheatsChangeARunningGame()
+	{
+		Play.NewGame(2);
+		CharacterOverworld hero = Play.CurrentHero;
+		CharacterStats stats = hero.m_CharacterStats;
+		int gold = stats.m_Gold;
+		Start.Call("DebugOptionMenu.CurrentPlayerAddGold");
+		Start.Call("DebugOptionMenu.AddTeleportScrolls");
+		Assert.Equal(gold + 100, stats.m_Gold);
+		Assert.Equal(10, hero.m_PlayerInventory.GetItemCount(PlayerInventory.ContainerID.Backpack, FTK_itembase.ID.scrollteleport));
+		Assert.Contains(GameLogic.Instance.m_AllLandHexes, h => !h.m_IsRevealed);
+		Start.Call("DebugOptionMenu.RevealMap");
+		Assert.DoesNotContain(GameLogic.Instance.m_AllLandHexes, h => !h.m_IsRevealed);
+
+		// God mode: a blow leaves the hero at the cheat's least health; the party heal makes it whole.
+		GameCheat.Instance.m_IsGodMode = true;
+		UnityHost.RunFrame(() => stats.TakeSecondaryDamageNonCombat(stats.m_HealthCurrent - 1, CharacterStats.SecondayDamageType.Default));
+		Assert.Equal(GameCheat.Instance.m_GodModeMinHealth, stats.m_HealthCurrent);
+		Start.Call("DebugOptionMenu.PartyFullHeal");
+		Assert.Equal(stats.MaxHealth, stats.m_HealthCurrent);
+
+		// Skip round: the next hero's turn begins a new round, the rounds advanced by the cheat's count.
+		GameCheat.Instance.m_AdvanceRoundCount = 3;
+		Play.EndTurn("DebugOptionMenu.SkipRound");
+		Assert.NotSame(hero, Play.CurrentHero);
+		Assert.Equal(3, GameFlow.Instance.m_RoundCount);
 		Assert.Empty(Start.Errors);
 	}
 }

@@ -32,10 +32,16 @@ public static class Play
 		Start.Frames(60);
 	}
 
-	// The start button of character creation, the adventure's intro, the heroes placed and the first turn begun.
+	// The start button of character creation, then as IntoFahrul.
 	public static void EnterFahrul()
 	{
 		Start.Click("GUIStart/uiStartGame/m_CreateCharacterRoot/StartButton");
+		IntoFahrul();
+	}
+
+	// The party ready and gone into Fahrul: the adventure's intro, the heroes placed and the first turn begun.
+	public static void IntoFahrul()
+	{
 		Start.Frames(30);
 		Start.Click("GUIStart/uiStartGame/m_StoryIntroCycle/m_Button");
 		Start.Frames(30);                                  // fsm event Continue
@@ -116,12 +122,15 @@ public static class Play
 		return Fsm.EventLog.Skip(Fsm.EventLog.IndexOf(_mark) + 1).Select(e => e.EventName).ToList();
 	}
 
-	// The end turn button while the hero is free to move, and the turn FSM's end of turn: the hero's end-of-turn actions, then the
-	// next turn (the next hero, or a new round) until it begins.
-	public static void EndTurn()
+	// The end turn button (or _call, e.g. the debug options' skip round) while the hero is free to move, and the turn FSM's end of
+	// turn: the hero's end-of-turn actions, then the next turn (the next hero, or a new round) until it begins.
+	public static void EndTurn(string _call = null)
 	{
 		Track();
-		Start.Click("GUIMain/uiEndTurnButton");       // fsm event Movement forceEndTurn
+		if (_call == null)
+			Start.Click("GUIMain/uiEndTurnButton");   // fsm event Movement forceEndTurn
+		else
+			Start.Call(_call);
 		CharacterOverworld cow = CurrentHero;
 		FsmEventRecord mark = Mark();
 		UnityHost.RunFrame(() => cow.m_CharacterStats.CheckEndTurnAction(new ContinueFSM(cow.m_TurnEngage.Fsm, "actionComplete")));

@@ -1247,8 +1247,7 @@ public class EncounterSession : FTKNetworkNonMC
 		}
 		else if (item.Contains("_lore_"))
 		{
-			LorePersistence.Instance.m_PendingLorePoints += amount;
-			uiGameTrackerHUD.Instance.SetLoreDisplay();
+			// The party's lore was given when the loot screen showed it (uiRewardWindowHUD.ToggleLootPanel, the lore book).
 		}
 		else if (item.Contains("_life_"))
 		{
