@@ -7,7 +7,7 @@ using UnityEngine;
 using UnityEngine.UI;
 
 // A fight played as the person and the combat graphs would: the encounter menu of an enemy the hero walked onto, then each turn of the
-// timeline as EncounterSessionMC's and the dummies' FSMs take it (BattleEngage: an enemy's attack, or the hero's battle buttons; the
+// timeline as EncounterSessionMC's and the dummies' FSMs take it (BattleEngage: the dummy steps out, then an enemy's attack, or the hero's battle buttons; the
 // dummy's Wait For Stance / WaitForSlots states; AnimationFinished, FleeFinished, SkipFinished: the cycle's end), then the loot screen.
 public static class Fight
 {
@@ -82,11 +82,14 @@ public static class Fight
 			switch (e.Value)
 			{
 				case "BattleEngage":
+					UnityHost.RunFrame(() => d.StepOut(new ContinueFSM(e.Key, "Continue")));
+					break;
+				case "StepOut":
 					d.m_CharacterDummyFSM.Fsm.ActiveStateName = "Wait For Stance";
 					if (d is EnemyDummy)
 						UnityHost.RunFrame(d.EngageAttack);
 					else
-						HeroTurn(d, _choose(d));
+						HeroTurn(d, _choose);
 					break;
 				case "FleeSelected":
 					d.m_CharacterDummyFSM.Fsm.ActiveStateName = "WaitForSlots";
@@ -108,9 +111,10 @@ public static class Fight
 	}
 
 	// The hero's turn FSM shows the battle buttons; the one chosen is pressed (Revive: the first fallen hero of the menu).
-	static void HeroTurn(CharacterDummy _d, uiBattleButton _button)
+	static void HeroTurn(CharacterDummy _d, Func<CharacterDummy, uiBattleButton> _choose)
 	{
 		Start.Call("FTKUI.EnableBattleStanceButtons");
+		uiBattleButton _button = _choose(_d);
 		Press(_button);
 		if (_button == Buttons.m_ReviveButton)
 			Press(FTKUI.Instance.m_ChooseRewardMenu.m_DisplayRoot.GetChild(0));

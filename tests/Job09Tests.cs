@@ -1,0 +1,91 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using FTKPlayer;
+using UnityEngine;
+using Xunit;
+
+// Combat: a hero walks onto an enemy and fights it from the encounter menu; turns follow the timeline (attacks chosen on the battle
+// buttons, slots rolled, damage dealt, the enemies' turns), the win ends with the loot taken; in a harder fight a fallen hero is
+// revived by the other and then flees.
+public class Job09Tests
+{
+	static readonly string s_Home = Path.Combine(Path.GetTempPath(), "ftk-job09-" + Guid.NewGuid().ToString("N"));
+
+	public Job09Tests()
+	{
+		Environment.SetEnvironmentVariable("FTK_HOME", s_Home);
+	}
+
+	static HexLand FreeNeighbor(HexLand _hex)
+	{
+		return _hex.m_Neighbors.Take(_hex.m_NeighborCount).First(h => h.m_Type == HexLand.Type.Land && !h.HasPOI() && h.CanTravel());
+	}
+
+	// The hero whose turn it is walks onto an enemy of _type put next to him (a new turn first when he cannot move).
+	static CharacterOverworld WalkOnto(string _type)
+	{
+		if (Play.CurrentHero.m_CharacterStats.m_ActionPoints == 0)
+		{
+			Play.EndTurn();
+			Play.Roll();
+		}
+		CharacterOverworld cow = Play.CurrentHero;
+		HexLand hex = FreeNeighbor(cow.m_HexLand);
+		Fight.Spawn(_type, hex);
+		Assert.Contains("Arrive_EnemyPOI", Play.MoveTo(hex));
+		return cow;
+	}
+
+	[Fact]
+	public void Job09_HeroesFightWinTheLootReviveAFallenHeroAndFlee()
+	{
+		UnityEngine.Random.InitState(int.Parse(Environment.GetEnvironmentVariable("FTK_SEED") ?? "1"));
+		Play.NewGame(2, "Ada");
+		Play.Roll();
+		CharacterOverworld ada = WalkOnto("batA");
+		uiEncounterMenu menu = Fight.OpenEnemyMenu(ada);
+		Assert.Equal("Bat", menu.m_PoiName.text);
+		Assert.Equal("Fight", menu.m_EnemyPanel.m_Buttons[SubPanelBaseBase.ButtonID.Fight].m_ButtonText.text);
+		HexLand batHex = ada.m_HexLand;
+		int gold = FTKHub.Instance.m_CharacterOverworlds.Sum(c => c.m_CharacterStats.m_Gold);
+
+		Fight.Engage();
+		Assert.True(Fight.MC.m_IsInCombat);
+		Assert.Equal(2, EncounterSession.Instance.m_PlayerDummies.Count);
+		Fight.Run(d => Fight.Buttons.m_AttackButton);
+		Assert.False(Fight.MC.m_IsInCombat);
+		Assert.Null(batHex.m_POI);
+		Assert.Contains(Fight.Loot, l => l.StartsWith("_gold_"));
+		Assert.True(FTKHub.Instance.m_CharacterOverworlds.Sum(c => c.m_CharacterStats.m_Gold) > gold);
+		Assert.True(ada.m_CharacterStats.m_PlayerXP > 0);
+
+		// A bear: whoever falls is revived by the other (a life of the pool spent), and flees on his next turn.
+		WalkOnto("bearmanA");
+		Fight.OpenEnemyMenu(Play.CurrentHero);
+		Fight.Engage();
+		int lives = GameFlow.Instance.m_LifePool;
+		HashSet<CharacterDummy> revived = new HashSet<CharacterDummy>();
+		bool fled = false;
+		Fight.Run(d =>
+		{
+			if (Fight.Buttons.m_ReviveButton.gameObject.activeSelf)
+			{
+				revived.UnionWith(EncounterSession.Instance.m_PlayerDummies.Values.Where(x => !x.m_IsAlive));
+				return Fight.Buttons.m_ReviveButton;
+			}
+			if (revived.Contains(d))
+			{
+				fled = true;
+				return Fight.Buttons.m_FleeButton;
+			}
+			return Fight.Buttons.m_AttackButton;
+		});
+		Assert.NotEmpty(revived);
+		Assert.True(fled);
+		Assert.True(GameFlow.Instance.m_LifePool < lives);
+		Assert.False(Fight.MC.m_IsInCombat);
+		Assert.Empty(Start.Errors);
+	}
+}
