@@ -59,4 +59,37 @@ public class Job07Tests
 		Assert.NotEqual(clock, weather.m_GlobalWeatherClock);
 		Assert.Empty(Start.Errors);
 	}
+
+	// The hazards of a turn: a poison hex stepped on poisons the hero (and fades), and the turn's end takes the poison and the
+	// realm's cold (an adventure's environment health) from what the hero regains.
+	[Fact]
+	public void Job07_PoisonAndColdHurtAtTheTurnsEnd()
+	{
+		UnityEngine.Random.InitState(7);
+		Play.NewGame(1, "Ada");
+		foreach (FTK_realm realm in FTK_realmDB.GetDB().m_Array)
+			realm.m_EncounterChance = 0f;
+		CharacterOverworld ada = Play.CurrentHero;
+		CharacterStats stats = ada.m_CharacterStats;
+		GameDefinition.Instance.GetRealmProperties(ada.m_HexLand.GetRealm()).m_EnvironmentHealth = new EnviroHealthProperties { m_EnviroType = WeatherManager.EnviroDamageType.Cold, m_EndTurnHealthMod = -2 };
+		// A poison hex as the bog's hazard manager places it.
+		HexLand bog = ada.m_HexLand.m_Neighbors.First(h => h.m_Type == HexLand.Type.Land && !h.HasPOI() && h.GetRealm() == ada.m_HexLand.GetRealm());
+		UnityEngine.UnityHost.RunFrame(() => PhotonNetwork.InstantiateSceneObject("MMpoison", bog.transform.position, UnityEngine.Quaternion.identity, 0, new object[] { false, bog.m_ParentIndex, bog.m_Index, 5 })
+			.GetComponent<MiniHexInfo>().RPCAllSelf("StateDataDeserialize", string.Empty, true));
+		Start.Frames(5);
+		MiniHexPoison poison = (MiniHexPoison)bog.m_POI;
+
+		Play.Roll();
+		UnityEngine.UnityHost.RunFrame(() => stats.TakeSecondaryDamageNonCombat(15, CharacterStats.SecondayDamageType.Default));
+		Play.MoveTo(bog);
+		Assert.Same(bog, ada.m_HexLand);
+		Assert.Equal(1, stats.m_PoisonLvl);
+		Assert.True(poison.m_Decaying);
+
+		int health = stats.m_HealthCurrent;
+		int regen = stats.HealthRegen + (GameFlow.Instance.GameDifficulty.m_EndTurnHealthGain ? stats.m_ActionPoints : 0);
+		Play.EndTurn();
+		Assert.Equal(health + regen - GameLogic.Instance.m_PoisonDmgPerLvl - 2, stats.m_HealthCurrent);
+		Assert.Empty(Start.Errors);
+	}
 }
