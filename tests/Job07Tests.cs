@@ -78,6 +78,7 @@ public class Job07Tests
 			.GetComponent<MiniHexInfo>().RPCAllSelf("StateDataDeserialize", string.Empty, true));
 		Start.Frames(5);
 		MiniHexPoison poison = (MiniHexPoison)bog.m_POI;
+		Assert.Equal("Poison Cloud: Poisons whoever steps in", poison.GetPOIProfile().m_Title + ": " + poison.GetPOIProfile().m_Effect);
 
 		Play.Roll();
 		UnityEngine.UnityHost.RunFrame(() => stats.TakeSecondaryDamageNonCombat(15, CharacterStats.SecondayDamageType.Default));
