@@ -5,10 +5,9 @@ using FTKPlayer;
 using GridEditor;
 using HutongGames.PlayMaker;
 using UnityEngine;
-using UnityEngine.UI;
 using Xunit;
 
-// Places met on the way: a dead adventurer looted once, and a cliff's skill test, failed then passed.
+// Places met on the way: a dead adventurer looted once, a cliff's skill test failed then passed, a wishing well's coin and drink.
 public class Job08PlacesTests
 {
 	static readonly string s_Home = Path.Combine(Path.GetTempPath(), "ftk-job08p-" + Guid.NewGuid().ToString("N"));
@@ -37,13 +36,12 @@ public class Job08PlacesTests
 		return hex;
 	}
 
-	// The cliff's Attempt button: its toughness slots rolled, then the outcome's message clicked away; the menu FSM closes the menu.
-	static void ClimbCliff(MiniEncounter _cliff)
+	// A roll of a mini-encounter's slots (the cliff's Attempt, the well's Drink), then its outcome's message clicked away; the menu FSM
+	// closes the menu.
+	static void RollSlots(MiniEncounterMenuBase _panel, SubPanelBaseBase.ButtonID _button)
 	{
-		uiEncounterMenu menu = OpenEncounterMenu(Play.CurrentHero);
-		Assert.Equal("Cliff", menu.m_PoiName.text);
-		Fight.Press(menu.m_SkillTestPanel.m_Buttons[SubPanelBaseBase.ButtonID.Attempt]);
-		for (int f = 0; f < 600 && !_cliff.m_HasBeenConsumed; f++)
+		Fight.Press(_panel.m_Buttons[_button]);
+		for (int f = 0; f < 600 && !_panel.ThisHex().m_HasBeenConsumed; f++)
 			Start.Frames(1);
 		Start.Frames(60);
 		Start.Call("uiGlobalMessageHUD.UseOkayButton");
@@ -52,7 +50,7 @@ public class Job08PlacesTests
 	}
 
 	[Fact]
-	public void Job08_ADeadAdventurerIsLootedOnceAndACliffTestsToughness()
+	public void Job08_OnTheWayADeadAdventurerACliffAndAWishingWell()
 	{
 		UnityEngine.Random.InitState(8);
 		Play.NewGame(1, "Ada");
@@ -96,7 +94,9 @@ public class Job08PlacesTests
 		Assert.Equal(FTK_weaponStats2.SkillType.toughness, cliff.m_SkillRoll);
 		int health = stats.m_HealthCurrent;
 		GameCheat.Instance.m_FailSkillRoll = true;
-		ClimbCliff(cliff);
+		menu = OpenEncounterMenu(ada);
+		Assert.Equal("Cliff", menu.m_PoiName.text);
+		RollSlots(menu.m_SkillTestPanel, SubPanelBaseBase.ButtonID.Attempt);
 		GameCheat.Instance.m_FailSkillRoll = false;
 		Assert.True(stats.m_HealthCurrent < health);
 		Assert.True(cliff.m_Decaying);
@@ -105,9 +105,29 @@ public class Job08PlacesTests
 		GameCheat.Instance.m_ForceMiniEncounter = FTK_miniEncounter.ID.None;
 		int xp = stats.m_PlayerXP;
 		GameCheat.Instance.m_AceSkillRoll = true;
-		ClimbCliff((MiniEncounter)step.m_POI);
+		RollSlots(OpenEncounterMenu(ada).m_SkillTestPanel, SubPanelBaseBase.ButtonID.Attempt);
 		GameCheat.Instance.m_AceSkillRoll = false;
 		Assert.True(stats.m_PlayerXP > xp);
+
+		// Next turn a wishing well: a coin thrown in costs the well's price, then a drink (every slot a success) pays gold, once a turn.
+		Play.EndTurn();
+		Play.Roll();
+		GameCheat.Instance.m_ForceMiniEncounter = FTK_miniEncounter.ID.WishingWell;
+		step = StepFrom(step);
+		GameCheat.Instance.m_ForceMiniEncounter = FTK_miniEncounter.ID.None;
+		MiniEncounter well = (MiniEncounter)step.m_POI;
+		menu = OpenEncounterMenu(ada);
+		Assert.Equal("Wishing Well", menu.m_PoiName.text);
+		gold = stats.m_Gold;
+		Fight.Press(menu.m_WishingWellPanel.m_Buttons[SubPanelBaseBase.ButtonID.ThrowCoins]);
+		Assert.Equal(gold - well.GetWellCost(), stats.m_Gold);
+		Assert.Equal(1, well.m_Secondary);
+		GameCheat.Instance.m_AceSkillRoll = true;
+		RollSlots(menu.m_WishingWellPanel, SubPanelBaseBase.ButtonID.Drink);
+		GameCheat.Instance.m_AceSkillRoll = false;
+		Assert.True(stats.m_Gold > gold - well.GetWellCost());
+		Assert.False(OpenEncounterMenu(ada).m_WishingWellPanel.m_Buttons[SubPanelBaseBase.ButtonID.Drink].m_Button.interactable);
+		Start.Call("uiEncounterMenu.DisableMenu");
 		Assert.Empty(Start.Errors);
 	}
 }
