@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using FTKPlayer;
@@ -37,8 +38,9 @@ public class Job08Tests
 	static void ClickEntry(string _text)
 	{
 		int i = Array.IndexOf(Entries(), _text);
+		FsmEventRecord mark = Play.Mark();
 		Start.Click("GUIMain/uiLocationMenuDisplay/m_MenuPanel/m_EntryPrefab(Clone)#" + (i + 1));
-		if (uiLocationMenuDisplay.Instance.m_SubMenu != null)
+		if (Play.Since(mark).Contains("ShowSubMenu"))
 			Start.Call("uiLocationMenuDisplay.SlideOutMainMenu");
 		Start.Frames(5);
 	}
@@ -50,6 +52,43 @@ public class Job08Tests
 		Start.Frames(5);
 		uiLocationMenuDisplay.Instance.m_FSM.Fsm.ActiveStateName = "Showing";
 	}
+
+	// The movement FSM's stop at a hex, after a walk or a click on the hero's own hex: the place's menu when it has one to show.
+	static void StopAtHex(CharacterOverworld _cow)
+	{
+		UnityHost.RunFrame(() => _cow.OnStopAtHex(new ContinueFSM(Movement.Instance.m_MovementFSM.Fsm, "Continue")));
+		UnityHost.RunFrame(() => _cow.OnStopAtHex2(new ContinueFSM(Movement.Instance.m_MovementFSM.Fsm, "Continue")));
+		Start.Frames(5);
+		if (uiLocationMenuDisplay.Instance.IsShowing())
+			uiLocationMenuDisplay.Instance.m_FSM.Fsm.ActiveStateName = "Showing";
+	}
+
+	// A click on the hero's own hex (fsm event Movement reengageMovement), then the stop there.
+	static void ClickOwnHex(CharacterOverworld _cow)
+	{
+		Input.SetMousePosition(Vector3.zero);
+		Play.Track();
+		FsmEventRecord mark = Play.Mark();
+		Play.ClickHex(_cow.m_HexLand);
+		Assert.Contains("reengageMovement", Play.Since(mark));
+		StopAtHex(_cow);
+	}
+
+	// The menu's FSM on Shutdown: the menu slides away and the FSM waiting on it goes on; returns the event it got.
+	static string ShutMenu()
+	{
+		Start.Call("uiLocationMenuDisplay.Shutdown");
+		Start.Frames(3);
+		Start.Call("uiLocationMenuDisplay.ShutdownComplete");
+		return Fsm.EventLog.Last().EventName;
+	}
+
+	static HexLand Free(HexLand _hex, Func<HexLand, bool> _ok)
+	{
+		return _hex.m_Neighbors.Take(_hex.m_NeighborCount).FirstOrDefault(h => h && !h.HasPOI() && h.m_PlayersInHex.Count == 0 && _ok(h));
+	}
+
+	static bool Land(HexLand _hex) { return _hex.m_Type == HexLand.Type.Land && _hex.CanTravel(); }
 
 	static void ClickIcon(string _name)
 	{
@@ -192,6 +231,184 @@ public class Job08Tests
 		GameCheat.Instance.m_AceSkillRoll = false;
 		Assert.Equal(gold - stake + 3 * stake, ada.m_CharacterStats.m_Gold);
 		Assert.Equal(1, den.m_Secondary);
+		Assert.Empty(Start.Errors);
+	}
+
+	// A tinderbox lights a safe camp: its hero meditates there (full focus) and rests there (healed at the end of the turn), each ending
+	// the turn; the fire burns out after its turns. A pair of magic portals: the hero walks onto one and enters, and stands at the other.
+	[Fact]
+	public void Job08_ACampIsRestedAtAndBurnsOutAndAPortalLeadsAcross()
+	{
+		UnityEngine.Random.InitState(1);
+		Play.NewGame(1, "Ada");
+		CharacterOverworld ada = Play.CurrentHero;
+		Play.Roll();
+		Play.MoveTo(Free(ada.m_HexLand, Land));
+		StopAtHex(ada);
+
+		UnityHost.RunFrame(() => ada.AddItemToBackpack(FTK_itembase.ID.conTinderbox, true));
+		Start.Click("PlayerHudPrefab(Clone)/OpenInventory#1");
+		Start.Frames(30);
+		Start.Click("FTKUI/PlayerInventory/BackpackUIContainer/m_ItemTarget(Clone)/ItemIconPrefab(Clone)#2");
+		Start.Frames(5);
+		Start.Click("ItemMenuPrefab(Clone)/ActiveRoot/UseButton");
+		Start.Frames(30);
+		Start.Click("PlayerHudPrefab(Clone)/OpenInventory#1");
+		Start.Frames(30);
+		MiniHexSafeCamp camp = Assert.IsType<MiniHexSafeCamp>(ada.m_HexLand.m_POI);
+		Assert.Equal(0, Backpack(ada, FTK_itembase.ID.conTinderbox));
+		Assert.Same(ada, camp.m_Owner);
+		Assert.Equal("3", camp.m_MarkerTimer.m_TimerText.text);
+
+		ClickOwnHex(ada);
+		Assert.Equal("Safe Camp", uiLocationMenuDisplay.Instance.m_Title.text);
+		Assert.Equal("The fire burns out after 3 turns.", uiLocationMenuDisplay.Instance.m_LoreText.text);
+		Assert.Equal(new[] { "Rest", "Meditate", "Leave" }, Entries());
+		UnityHost.RunFrame(() => ada.m_CharacterStats.UpdateFocusPoints(-2, true));
+		ClickEntry("Meditate");
+		Assert.Equal(ada.m_CharacterStats.MaxFocus, ada.m_CharacterStats.m_FocusPoints);
+		Assert.Equal("Continue", ShutMenu());
+		Play.EndOfTurn();
+		Assert.Equal("2", camp.m_MarkerTimer.m_TimerText.text);
+
+		// The next turn, hurt, the hero rests by the fire: the end of the turn heals as an inn does.
+		Play.Roll();
+		UnityHost.RunFrame(() => ada.m_CharacterStats.TakeSecondaryDamageNonCombat(10, CharacterStats.SecondayDamageType.Default));
+		ClickOwnHex(ada);
+		ClickEntry("Rest");
+		Assert.Equal(1, ada.m_CharacterStats.m_InnQue);
+		ShutMenu();
+		Play.EndOfTurn();
+		Assert.Equal(ada.m_CharacterStats.MaxHealth, ada.m_CharacterStats.m_HealthCurrent);
+		Assert.Equal(0, ada.m_CharacterStats.m_InnQue);
+		Assert.Equal("1", camp.m_MarkerTimer.m_TimerText.text);
+		Play.EndTurn();
+		Start.Frames(200);
+		Assert.True(camp == null);
+		Assert.Null(ada.m_HexLand.m_POI);
+
+		// Two portals opened (as the game's MiscManager.CreateTwoPortals does), one beside the hero, the other 6 hexes away.
+		Play.Roll();
+		HexLand near = Free(ada.m_HexLand, Land);
+		List<HexLand> range = new List<HexLand>();
+		ada.m_HexLand.GetRange(6, HexLand.SelectType.Land, range);
+		HexLand far = range.Last(h => !h.HasPOI() && h.CanTravel() && h.m_PlayersInHex.Count == 0);
+		UnityHost.RunFrame(() => GameLogic.Instance.m_MiscManager.CreateTwoPortals(near, far, new ContinueFSM(ada.m_TurnEngage.Fsm, "Continue")));
+		Start.Frames(10);
+		MiniHexPortal portal = Assert.IsType<MiniHexPortal>(near.m_POI);
+		Assert.Same(far, portal.m_PortalDestination);
+		Assert.Same(near, ((MiniHexPortal)far.m_POI).m_PortalDestination);
+		Assert.Equal("5", portal.m_MarkerTimer.m_TimerText.text);
+		Play.MoveTo(near);
+		StopAtHex(ada);
+		Assert.Equal("Magic Portal", uiLocationMenuDisplay.Instance.m_Title.text);
+		Assert.Equal(new[] { "Enter", "Leave" }, Entries());
+		int points = ada.m_CharacterStats.m_ActionPoints;
+		ClickEntry("Enter");
+		Start.Frames(60);
+		Assert.Contains("PortalMoveComplete", Fsm.EventLog.Select(e => e.EventName).Reverse().Take(3));
+		Assert.Equal("EnterPortal", ShutMenu());
+		Assert.Same(far, ada.m_HexLand);
+		Assert.Equal(points, ada.m_CharacterStats.m_ActionPoints);
+		Assert.Empty(Start.Errors);
+	}
+
+	// A rowboat bought at a port is launched beside it; a hero boards it and embarks the other, they sail a hex and go ashore. An airship
+	// (a quest's reward) beside them: one hero walks on, picks up the other, launches, flies a hex and lands.
+	[Fact]
+	public void Job08_ABoatIsBoughtSailedAndLeftAndAnAirshipFliesTheParty()
+	{
+		UnityEngine.Random.InitState(1);
+		Play.NewGame(2, "Ada");
+		CharacterOverworld ada = Play.CurrentHero;
+		CharacterOverworld bo = FTKHub.Instance.m_CharacterOverworlds.First(c => c != ada);
+		MiniHexUtility port = GameLogic.Instance.GetPOIList(MiniHexInfo.MiniHexType.Utility).Cast<MiniHexUtility>().First(u => u.m_ID == FTK_utility.ID.Port);
+		UnityHost.RunFrame(() => { ada.SnapTo(port.m_HexLand, false, true); bo.SnapTo(port.m_HexLand, false, true); });
+		Start.Call("DebugOptionMenu.CurrentPlayerAddGold");
+		int gold = ada.m_CharacterStats.m_Gold;
+		Play.Roll();
+
+		ClickOwnHex(ada);
+		Assert.Equal(port.m_AlternativeDisplayName, uiLocationMenuDisplay.Instance.m_Title.text);
+		Assert.Equal(new[] { "Buy", "Services", "Leave" }, Entries());
+		ClickEntry("Buy");
+		Assert.Equal(new[] { "Godsbeard", "Rowboat", "Sailboat" }, uiBuyMenuHud.Instance.m_ItemGrid.GetComponentsInChildren<uiItemIcon>().Select(i => i.m_NameText.text));
+		ClickIcon("Rowboat");
+		Start.Click("ItemMenuPrefab(Clone)/ActiveRoot/BuyButton");
+		Start.Frames(10);
+		Assert.Equal(gold - FTK_itemsDB.GetDB().GetEntry(FTK_itembase.ID.boatA).GetCost(ada, port), ada.m_CharacterStats.m_Gold);
+		Assert.Equal(0, Backpack(ada, FTK_itembase.ID.boatA));
+		ShutMenu();
+		MiniHexBoat boat = (MiniHexBoat)GameLogic.Instance.GetPOIList(MiniHexInfo.MiniHexType.Boat).Single();
+		Assert.Contains(boat.m_HexLand, port.m_HexLand.m_Neighbors);
+		Assert.True(boat.m_HexLand.IsWater());
+		Assert.Equal(20f, boat.m_Health);
+
+		// Aboard, the boat's menu embarks the hero still at the port; the party sails with the boat.
+		Assert.Contains("Arrive_EndWalk", Play.MoveTo(boat.m_HexLand));
+		Assert.True(ada.IsInBoat());
+		StopAtHex(ada);
+		Assert.Equal("Rowboat", uiLocationMenuDisplay.Instance.m_Title.text);
+		Assert.Equal("Sail over water hexes", boat.GetPOIProfile().m_Effect);
+		Assert.Equal(new[] { "Embark", "Leave" }, Entries());
+		ClickEntry("Embark");
+		Start.Frames(60);
+		ShutMenu();
+		Assert.True(bo.IsInBoat());
+		Assert.Equal(2, boat.m_CarryingPlayers.Count);
+		HexLand sea = Free(boat.m_HexLand, h => h.IsWater() && Free(h, Land) != null);
+		Play.MoveTo(sea);
+		Assert.Same(sea, boat.m_HexLand);
+		Assert.Same(sea, bo.m_HexLand);
+
+		// Ashore: the boat stays on the water with the other hero aboard until his turn takes him ashore too.
+		HexLand shore = Free(sea, Land);
+		Play.MoveTo(shore);
+		Assert.False(ada.IsInBoat());
+		Assert.Same(sea, boat.m_HexLand);
+		Assert.Equal(new[] { bo }, boat.m_CarryingPlayers);
+		Play.EndTurn();
+		Play.Roll();
+		Play.MoveTo(shore);
+		Assert.Empty(boat.m_CarryingPlayers);
+
+		HexLand field = Free(shore, Land);
+		UnityHost.RunFrame(() => GameFlowMC.Instance.RPC("SpawnAirShipMiniHex", field.m_ParentIndex, field.m_Index, Color.white, MiniHexAirShip.State.Landed));
+		Start.Frames(10);
+		MiniHexAirShip ship = Assert.IsType<MiniHexAirShip>(field.m_POI);
+		Play.EndTurn();
+		Play.Roll();
+		Play.MoveTo(field);
+		StopAtHex(ada);
+		Assert.Equal("Airship", uiLocationMenuDisplay.Instance.m_Title.text);
+		Assert.Equal(new[] { "Pick Up Party", "Embark", "Launch", "Leave" }, Entries());
+		ClickEntry("Pick Up Party");
+		Start.Frames(30);
+		ShutMenu();
+		Assert.Same(field, bo.m_HexLand);
+		Assert.Equal(2, ship.m_CarryingPlayers.Count);
+
+		ClickOwnHex(ada);
+		Assert.Equal(new[] { "Launch", "Leave" }, Entries());
+		ClickEntry("Launch");
+		Start.Frames(200);
+		Assert.Equal("Launched", ShutMenu());
+		Assert.Equal(MiniHexAirShip.State.InAir, ship.m_State);
+		Assert.True(ada.IsInAir());
+		Assert.Same(ship, field.m_AirPOI);
+
+		HexLand dest = Free(field, Land);
+		Play.MoveTo(dest);
+		Assert.Same(dest, ship.m_HexLand);
+		Assert.Same(dest, bo.m_HexLand);
+		ClickOwnHex(ada);
+		Assert.Equal(new[] { "Land", "Leave" }, Entries());
+		ClickEntry("Land");
+		Start.Frames(200);
+		Assert.Equal("Landed", ShutMenu());
+		Assert.Equal(MiniHexAirShip.State.Landed, ship.m_State);
+		Assert.False(ada.IsInAir());
+		Assert.Same(ship, dest.m_POI);
 		Assert.Empty(Start.Errors);
 	}
 }

@@ -131,6 +131,12 @@ public static class Play
 			Start.Click("GUIMain/uiEndTurnButton");   // fsm event Movement forceEndTurn
 		else
 			Start.Call(_call);
+		EndOfTurn();
+	}
+
+	// The turn FSM's end of turn, once the hero's turn is ended (e.g. by a place's menu).
+	public static void EndOfTurn()
+	{
 		CharacterOverworld cow = CurrentHero;
 		FsmEventRecord mark = Mark();
 		UnityHost.RunFrame(() => cow.m_CharacterStats.CheckEndTurnAction(new ContinueFSM(cow.m_TurnEngage.Fsm, "actionComplete")));
