@@ -23,7 +23,7 @@ public class DataTablesTests
 		Assert.Equal("{0} has gained", row.GetStringData("en"));
 		Assert.Equal("{0} a gagné", row.GetStringData("fr"));
 		Assert.Equal("{0} has gained", FTKHub.Localized<Google2u.TextMisc>("STR_YouHaveGained"));
-		Assert.Equal("STR_LaunchBoatError", FTKHub.Localized<Google2u.TextMisc>("STR_LaunchBoatError"));
+		Assert.Equal("STR_Percentage", FTKHub.Localized<Google2u.TextMisc>("STR_Percentage"));
 	}
 
 	[Fact]

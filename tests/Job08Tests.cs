@@ -10,8 +10,8 @@ using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
-// Places: the start town's menu (market, services, quest board), a sanctum's devotion and the gambling den's luck roll,
-// opened the way the hero's turn FSM opens them and played through their buttons.
+// Places: the start town's menu (market, services, quest board), a sanctum's devotion, the gambling den's luck roll, a safe camp,
+// portals, a port's boats and an airship, opened the way the hero's turn and movement FSMs open them and played through their buttons.
 public class Job08Tests
 {
 	static readonly string s_Home = Path.Combine(Path.GetTempPath(), "ftk-job08-" + Guid.NewGuid().ToString("N"));
@@ -64,14 +64,15 @@ public class Job08Tests
 	}
 
 	// A click on the hero's own hex (fsm event Movement reengageMovement), then the stop there.
-	static void ClickOwnHex(CharacterOverworld _cow)
+	static void ClickOwnHex(CharacterOverworld _cow, bool _stop = true)
 	{
 		Input.SetMousePosition(Vector3.zero);
 		Play.Track();
 		FsmEventRecord mark = Play.Mark();
 		Play.ClickHex(_cow.m_HexLand);
 		Assert.Contains("reengageMovement", Play.Since(mark));
-		StopAtHex(_cow);
+		if (_stop)
+			StopAtHex(_cow);
 	}
 
 	// The menu's FSM on Shutdown: the menu slides away and the FSM waiting on it goes on; returns the event it got.
@@ -409,6 +410,32 @@ public class Job08Tests
 		Assert.Equal(MiniHexAirShip.State.Landed, ship.m_State);
 		Assert.False(ada.IsInAir());
 		Assert.Same(ship, dest.m_POI);
+		Assert.Empty(Start.Errors);
+	}
+
+	// A hero stopping at a port with a boat in her backpack is asked to launch it: yes puts it on the water beside the port.
+	[Fact]
+	public void APortLaunchesTheBoatAHeroCarries()
+	{
+		Play.NewGame(1, "Ada");
+		CharacterOverworld ada = Play.CurrentHero;
+		MiniHexUtility port = GameLogic.Instance.GetPOIList(MiniHexInfo.MiniHexType.Utility).Cast<MiniHexUtility>().First(u => u.m_ID == FTK_utility.ID.Port);
+		UnityHost.RunFrame(() => { ada.SnapTo(port.m_HexLand, false, true); ada.AddItemToBackpack(FTK_itembase.ID.boatB, true); });
+		int gold = ada.m_CharacterStats.m_Gold;
+		Play.Roll();
+		ClickOwnHex(ada, false);
+		UnityHost.RunFrame(() => ada.OnStopAtHex(new ContinueFSM(Movement.Instance.m_MovementFSM.Fsm, "Continue")));
+		Start.Frames(10);
+		Assert.Matches("^Launch your .*Boat.* from this port\\?$", FTKUI.Instance.m_GlobalMessage.m_Message.text);
+		FsmEventRecord mark = Play.Mark();
+		Start.Click(Start.PathOf(FTKUI.Instance.m_GlobalMessage.m_YesButton.transform));
+		Start.Frames(10);
+		Assert.Contains("Continue", Play.Since(mark));
+		MiniHexBoat boat = (MiniHexBoat)GameLogic.Instance.GetPOIList(MiniHexInfo.MiniHexType.Boat).Single();
+		Assert.Equal(FTK_itembase.ID.boatB, boat.m_BoatItemID);
+		Assert.Contains(boat.m_HexLand, port.m_HexLand.m_Neighbors);
+		Assert.Equal(0, Backpack(ada, FTK_itembase.ID.boatB));
+		Assert.Equal(gold, ada.m_CharacterStats.m_Gold);
 		Assert.Empty(Start.Errors);
 	}
 }
