@@ -345,6 +345,18 @@ public class Job08Tests
 		Assert.True(boat.m_HexLand.IsWater());
 		Assert.Equal(20f, boat.m_Health);
 
+		// Damaged (as a hit in a fight at sea does), the boat is mended by the port's service for its price.
+		boat.m_Health = 8f;
+		gold = ada.m_CharacterStats.m_Gold;
+		ClickOwnHex(ada);
+		ClickEntry("Services");
+		Assert.Equal("Ship Repair (20)", uiTownServiceMenu.Instance.m_ListRoot.GetChild(0).GetComponentInChildren<Text>().text);
+		Start.Click("uiTownServiceMenu/m_ListRoot/ServiceButtonPrefab(Clone)");
+		Assert.Equal(20f, boat.m_Health);
+		Assert.Equal(gold - 20, ada.m_CharacterStats.m_Gold);
+		UnityHost.RunFrame(uiTownServiceMenu.Instance.DisableMenu);
+		ShutMenu();
+
 		// Aboard, the boat's menu embarks the hero still at the port; the party sails with the boat.
 		Assert.Contains("Arrive_EndWalk", Play.MoveTo(boat.m_HexLand));
 		Assert.True(ada.IsInBoat());
