@@ -434,7 +434,12 @@ public class NetworkingPeer
 					call = new object[ps.Length];
 					if (Fit(ps, args, call)) call[args.Length] = info; else call = null;
 				}
-				else if (ps.Length == 1 && ps[0].ParameterType.IsArray) call = new object[] { args };
+				else if (ps.Length == 1 && ps[0].ParameterType.IsArray)
+				{
+					Array all = Array.CreateInstance(ps[0].ParameterType.GetElementType(), args.Length);
+					Array.Copy(args, all, args.Length);
+					call = new object[] { all };
+				}
 				if (call == null) continue;
 				receivers++;
 				object r;

@@ -450,6 +450,8 @@ public class EncounterSession : FTKNetworkNonMC
 			}
 		}
 
+		foreach (CharacterDummy pd in m_PlayerDummies.Values)
+			pd.m_IsAttacking = false;
 		foreach (EnemyDummy ed in m_EnemyDummies.Values)
 			m_Dummies.Remove(ed.FID);
 		m_EnemyDummies.Clear();
