@@ -49,6 +49,14 @@ public class Job10Tests
 		return Play.Since(mark).ToArray();
 	}
 
+	// The avatar's animator controller (an asset not here) tells the dummy when a state is entered: back to idle after a hit.
+	static void BackToIdle(CharacterDummy _d)
+	{
+		Animator a = _d.m_EventListener.m_Animator;
+		if (_d.m_RunHit && !_d.m_BackToIdle && a.GetCurrentAnimatorStateInfo(0).IsName("IDLE"))
+			UnityHost.RunFrame(() => _d.m_EventListener.OnAnimStateEnter(CharacterEventListener.CombatAnimTrigger.Idle, a, a.GetCurrentAnimatorStateInfo(0), 0));
+	}
+
 	[Fact]
 	public void Job10_ThePartyEntersTheCryptGoesThroughItsRoomsAndLeaves()
 	{
@@ -85,6 +93,53 @@ public class Job10Tests
 		Assert.NotEmpty(Fight.Loot);
 		Assert.Equal(1, crypt.m_RoomIndex);
 		Assert.True(ada.IsInDungeon());
+
+		// Bob's turn, the next room: a trap of axes. Each hero in turn proceeds on a slot roll and runs past it, hit when he fails.
+		NextTurn();
+		Assert.Contains("Trap", NextRoom(crypt));
+		DungeonTrap trap = FTKHub.Instance.GetDioramaDungeon().m_ActiveTrap;
+		Assert.Equal(FTK_dungeonTrap.ID.axesGeneric, trap.m_ID);
+		Start.Call("EncounterSessionMC.VotePrepare");
+		int health = ada.m_CharacterStats.m_HealthCurrent + bob.m_CharacterStats.m_HealthCurrent;
+		int hits = 0;
+		string left = "true";
+		while (left == "true")
+		{
+			Start.Call("EncounterSessionMC.VoteShowButtons");
+			CharacterOverworld voter = FTKInput.Instance.m_CurrentVoteCOW;
+			VoteButton proceed = voter.m_UIPlayMainHud.m_LootCollectionButtons.m_VoteButtonTable[VoteButton.VoteOption.Proceed];
+			UnityHost.RunFrame(() => UnityEngine.EventSystems.ExecuteEvents.Execute(proceed.gameObject, new UnityEngine.EventSystems.PointerEventData(UnityEngine.EventSystems.EventSystem.current), UnityEngine.EventSystems.ExecuteEvents.pointerEnterHandler));
+			Assert.True(uiSlotLegend.Instance.m_LegendOn);
+			FsmEventRecord mark = Play.Mark();
+			Fight.Press(proceed);
+			Start.Frames(3);
+			Assert.Contains("trapProceed", Play.Since(mark));
+			Start.Call("EncounterSessionMC.SetVoteClientCount");
+			UnityHost.RunFrame(() => voter.StartDungeonSlots("TrapProceed"));
+			for (int f = 0; f < 600 && !Play.Since(mark).Contains("slotsFinished"); f++)
+				Start.Frames(1);
+			if (!trap.m_TrapOutput.m_Passed)
+				hits++;
+			mark = Play.Mark();
+			UnityHost.RunFrame(() => Fight.MC.SendVotePlayerRunning(new ContinueFSM(Fight.MC.m_VoteFSM.Fsm, "runFinished")));
+			for (int f = 0; f < 900 && !Play.Since(mark).Contains("runFinished"); f++)
+			{
+				Start.Frames(1);
+				BackToIdle(voter.m_CurrentDummy);
+			}
+			Assert.Equal(trap.m_TrapOutput.m_Passed ? "runFinished" : "takeDamage", Play.Since(mark).First());
+			Start.Call("EncounterSessionMC.WaitForTrapReset");
+			Start.Frames(60);
+			Start.Call("EncounterSessionMC.AnyPlayerLeft");
+			left = Story.Last(Fight.MC.m_VoteFSM);
+		}
+		Assert.Equal("false", left);
+		FsmEventRecord done = Play.Mark();
+		Start.Call("EncounterSessionMC.VoteComplete");
+		Start.Frames(120);
+		Assert.Contains("encounterFinish", Play.Since(done));
+		Assert.Equal(hits > 0, ada.m_CharacterStats.m_HealthCurrent + bob.m_CharacterStats.m_HealthCurrent < health);
+		Assert.Equal(2, crypt.m_RoomIndex);
 		Assert.Empty(Start.Errors);
 	}
 }

@@ -2,6 +2,7 @@
 // whose normalized time runs with Time.time. The controller's state graph and clips are assets that are not here: see the stand-in-only routes below.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Text;
 
 namespace UnityEngine
@@ -108,6 +109,18 @@ namespace UnityEngine
 			m_StateStart = Time.time;
 			m_StateOffset = float.IsNegativeInfinity(normalizedTime) ? 0f : normalizedTime;
 			m_EventsFiredTo = m_StateOffset;
+			if (m_EventStates.Contains(m_State) && !s_Playing.Contains(this)) s_Playing.Add(this);
+		}
+
+		// A state with animation events plays on each frame, as Unity's animator does, until its events have been sent.
+		internal static readonly List<Animator> s_Playing = new List<Animator>();
+		internal static void AdvancePlaying()
+		{
+			foreach (Animator a in s_Playing.ToArray())
+			{
+				if (a != null && a.isActiveAndEnabled) a.Advance();
+				if (a == null || !a.isActiveAndEnabled || !a.m_EventStates.Where((st, i) => st == a.m_State && a.m_EventTimes[i] >= a.m_EventsFiredTo).Any()) s_Playing.Remove(a);
+			}
 		}
 
 		AnimationClip ClipOf(string state)

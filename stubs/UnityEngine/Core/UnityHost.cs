@@ -55,6 +55,7 @@ namespace UnityEngine
 				s_Phase = PhaseMain;
 				RunStarts();
 				CallAll("Update");
+				Animator.AdvancePlaying();
 				if (input != null)
 				{
 					try { input(); }
@@ -77,7 +78,7 @@ namespace UnityEngine
 			foreach (Transform t in s_AssetRoots.ToArray()) DestroyNow(t.m_GameObject);
 			foreach (ScriptableObject so in s_ScriptableObjects.ToArray()) DestroyNow(so);
 			s_Roots.Clear(); s_AssetRoots.Clear(); s_Behaviours.Clear(); s_PendingStart.Clear(); s_Coroutines.Clear();
-			s_Invokes.Clear(); s_Destroy.Clear(); s_DontDestroy.Clear(); s_ScriptableObjects.Clear();
+			s_Invokes.Clear(); s_Destroy.Clear(); s_DontDestroy.Clear(); s_ScriptableObjects.Clear(); Animator.s_Playing.Clear();
 			Errors.Clear();
 			Time.ResetTime();
 			Input.ResetState();
