@@ -121,7 +121,7 @@ public static class Fight
 	}
 
 	// The loot FSM: XP and gold handed out to each hero, then each loot shown and taken by the hero the vote asks; the session ends.
-	static void LootScreen()
+	public static void LootScreen()
 	{
 		int xp = MC.m_LootCollectionFSM.FsmVariables.GetFsmInt("xpCount").Value, gold = MC.m_LootCollectionFSM.FsmVariables.GetFsmInt("goldCount").Value;
 		for (int i = 0; i < 3 && MC.m_LootCollectionFSM.Fsm.SentEvents.Last().EventName != "Continue"; i++)

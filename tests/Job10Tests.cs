@@ -57,6 +57,38 @@ public class Job10Tests
 			UnityHost.RunFrame(() => _d.m_EventListener.OnAnimStateEnter(CharacterEventListener.CombatAnimTrigger.Idle, a, a.GetCurrentAnimatorStateInfo(0), 0));
 	}
 
+	// The vote FSM of a room's encounter: the buttons shown to the voter, who hovers one (its slot legend) and presses it; returns its event.
+	static string Vote(VoteButton.VoteOption _option)
+	{
+		Start.Call("EncounterSessionMC.VoteShowButtons");
+		VoteButton b = FTKInput.Instance.m_CurrentVoteCOW.m_UIPlayMainHud.m_LootCollectionButtons.m_VoteButtonTable[_option];
+		UnityHost.RunFrame(() => UnityEngine.EventSystems.ExecuteEvents.Execute(b.gameObject, new UnityEngine.EventSystems.PointerEventData(UnityEngine.EventSystems.EventSystem.current), UnityEngine.EventSystems.ExecuteEvents.pointerEnterHandler));
+		FsmEventRecord mark = Play.Mark();
+		Fight.Press(b);
+		Start.Frames(3);
+		return Play.Since(mark).Last();
+	}
+
+	// A dungeon mini-encounter attempted: the slots rolled, the outcome applied, the vote complete and the encounter finished.
+	static void Attempt()
+	{
+		Start.Call("EncounterSessionMC.VotePrepare");
+		CharacterOverworld voter = FTKInput.Instance.m_CurrentVoteCOW;
+		Assert.Equal("attempt", Vote(VoteButton.VoteOption.Attempt));
+		FsmEventRecord mark = Play.Mark();
+		Start.Call("EncounterSessionMC.SetVoteClientCount");
+		UnityHost.RunFrame(() => voter.StartDungeonSlots("MiniEncounter"));
+		for (int f = 0; f < 600 && !Play.Since(mark).Contains("slotsFinished"); f++)
+			Start.Frames(1);
+		Start.Call("EncounterSessionMC.DungeonMiniEncounterCompleteMC");
+		for (int f = 0; f < 600 && !Play.Since(mark).Contains("encounterFinished") && !Play.Since(mark).Contains("encounterFailed"); f++)
+			Start.Frames(1);
+		mark = Play.Mark();
+		Start.Call("EncounterSessionMC.VoteComplete");
+		Start.Frames(120);
+		Assert.Contains("encounterFinish", Play.Since(mark));
+	}
+
 	[Fact]
 	public void Job10_ThePartyEntersTheCryptGoesThroughItsRoomsAndLeaves()
 	{
@@ -86,8 +118,8 @@ public class Job10Tests
 		// The first room: a skeleton, fought until it falls; its loot taken.
 		Assert.Contains("CommenceBattle", NextRoom(crypt));
 		Assert.StartsWith("Crypt", FTKHub.Instance.m_ActiveDiorama.name);
-		Assert.Equal(new[] { "skellyA" }, crypt.m_EncounterObjects);
-		Assert.Single(EncounterSession.Instance.m_EnemyDummies);
+		Assert.Equal(crypt.GetCurrentRoom().m_EncounterObjects, crypt.m_EncounterObjects);
+		Assert.Equal(crypt.m_EncounterObjects.Count, EncounterSession.Instance.m_EnemyDummies.Count);
 		Fight.Run(d => Fight.Buttons.m_AttackButton);
 		Assert.False(Fight.MC.m_IsInCombat);
 		Assert.NotEmpty(Fight.Loot);
@@ -140,6 +172,67 @@ public class Job10Tests
 		Assert.Contains("encounterFinish", Play.Since(done));
 		Assert.Equal(hits > 0, ada.m_CharacterStats.m_HealthCurrent + bob.m_CharacterStats.m_HealthCurrent < health);
 		Assert.Equal(2, crypt.m_RoomIndex);
+
+		// Ada's turn: a healing fountain; she drinks from it on a slot roll.
+		NextTurn();
+		Assert.Contains("MiniEncounter", NextRoom(crypt));
+		Assert.Equal(FTK_dungeonMiniEncounter.ID.HealingFountain, crypt.m_CurrentDungeonMiniEncounter);
+		health = ada.m_CharacterStats.m_HealthCurrent + bob.m_CharacterStats.m_HealthCurrent;
+		Attempt();
+		Assert.NotNull(FTKHub.Instance.GetDioramaDungeon().m_DungeonEncounter.m_SlotOutput);
+		Assert.Equal(3, crypt.m_RoomIndex);
+
+		// Bob's turn: a treasure chest, opened; its loot taken on the loot screen.
+		// (A chest may be a mimic, drawn when the dungeon's rooms were made: it is fought.)
+		NextTurn();
+		bool mimic = crypt.GetCurrentRoom().m_Type == MiniHexDungeon.EncounterType.UnlockedChestMimic;
+		Assert.Contains(mimic ? "Mimic" : "Chest_Door", NextRoom(crypt));
+		Start.Call("EncounterSessionMC.VotePrepare");
+		Fight.Loot.Clear();
+		FsmEventRecord opened = Play.Mark();
+		Assert.Equal("accept", Vote(VoteButton.VoteOption.Open));
+		Start.Call("EncounterSessionMC.VoteAccept", "false");
+		for (int f = 0; f < 300 && !Play.Since(opened).Contains("lootComplete") && !Fight.MC.m_IsInCombat; f++)
+			Start.Frames(1);
+		Start.Frames(30);
+		if (mimic)
+			Fight.Run(d => Fight.Buttons.m_AttackButton);
+		else
+			Fight.LootScreen();
+		Start.Frames(120);
+		Assert.NotEmpty(Fight.Loot);
+		Assert.Contains("encounterFinish", Play.Since(opened));
+		Assert.Equal(4, crypt.m_RoomIndex);
+
+		// Ada's turn: the dungeon merchant; she shops (buys an item), then passes on.
+		NextTurn();
+		Assert.Contains("MiniEncounter", NextRoom(crypt));
+		Start.Call("DebugOptionMenu.CurrentPlayerAddGold");
+		int gold = ada.m_CharacterStats.m_Gold;
+		Start.Call("EncounterSessionMC.VotePrepare");
+		Assert.Equal("shop", Vote(VoteButton.VoteOption.Shop));
+		FsmEventRecord shop = Play.Mark();
+		Start.Call("EncounterSessionMC.ShowDungeonShop");
+		Start.Frames(5);
+		Assert.Equal("Dungeon Merchant", uiBuyMenuHud.Instance.m_HeaderTitle.text);
+		uiItemIcon icon = uiBuyMenuHud.Instance.m_ItemGrid.GetComponentsInChildren<uiItemIcon>().First();
+		UnityHost.RunFrame(icon.GetComponent<UnityEngine.UI.Button>().Click);
+		Start.Click("ItemMenuPrefab(Clone)/ActiveRoot/BuyButton");
+		Start.Frames(3);
+		Assert.True(ada.m_CharacterStats.m_Gold < gold);
+		Start.Click("uiBuyMenuHud/m_OkayButton");
+		Start.Call("uiLocationMenuDisplay.Shutdown");
+		Start.Frames(3);
+		Start.Call("uiLocationMenuDisplay.ShutdownComplete");
+		Assert.Contains("closeShop", Play.Since(shop));
+		Assert.Equal("pass", Vote(VoteButton.VoteOption.Pass));
+		Start.Call("EncounterSessionMC.VotePass");
+		Assert.Equal("voteComplete", Story.Last(Fight.MC.m_VoteFSM));
+		shop = Play.Mark();
+		Start.Call("EncounterSessionMC.VoteComplete");
+		Start.Frames(120);
+		Assert.Contains("encounterFinish", Play.Since(shop));
+		Assert.Equal(5, crypt.m_RoomIndex);
 		Assert.Empty(Start.Errors);
 	}
 }

@@ -212,6 +212,8 @@ public class EncounterSession : FTKNetworkNonMC
 			if (_location == EncounterSessionMC.EncounterLocation.Dungeon)
 				m_DungeonPOI = poi as MiniHexDungeon;
 		}
+		if (m_DungeonPOI && _encounterType == MiniHexDungeon.EncounterType.DungeonMiniEncounter && m_EncounterObjects.Length > 0)
+			m_DungeonPOI.m_CurrentDungeonMiniEncounter = FTK_dungeonMiniEncounter.GetEnum(m_EncounterObjects[0]);
 
 		m_PreviousAttacker = FTKPlayerID.Null;
 		m_CurrentEnemy = FTKPlayerID.DefaultEnemy;
@@ -1474,13 +1476,8 @@ public class EncounterSession : FTKNetworkNonMC
 	[PunRPC]
 	public void ShowDungeonShopRPC(ContinueFSM _cfsm, FTKPlayerID _pid)
 	{
-		MiniHexDungeon dungeon = m_DungeonPOI;
-		if (dungeon == null)
-		{
-			CharacterOverworld cow = FTKHub.Instance.GetCharacterOverworldByFID(_pid);
-			dungeon = cow ? cow.m_HexLand.GetPOI() as MiniHexDungeon : null;
-		}
-		uiBuyMenuHud.Instance.EnableMenu(dungeon ? dungeon.GetPOIDisplayValue() : string.Empty, _cfsm, dungeon, _pid);
+		CharacterOverworld cow = FTKHub.Instance.GetCharacterOverworldByFID(_pid);
+		uiLocationMenuDisplay.Instance.OpenSubMenu(uiBuyMenuHud.Instance, cow, _cfsm);
 	}
 
 	#endregion
