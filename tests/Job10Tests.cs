@@ -183,24 +183,30 @@ public class Job10Tests
 		Assert.Equal(3, crypt.m_RoomIndex);
 
 		// Bob's turn: a treasure chest, opened; its loot taken on the loot screen.
-		// (A chest may be a mimic, drawn when the dungeon's rooms were made: it is fought.)
+		// (A chest may be a mimic, drawn when the dungeon's rooms were made: it is passed by.)
 		NextTurn();
 		bool mimic = crypt.GetCurrentRoom().m_Type == MiniHexDungeon.EncounterType.UnlockedChestMimic;
 		Assert.Contains(mimic ? "Mimic" : "Chest_Door", NextRoom(crypt));
 		Start.Call("EncounterSessionMC.VotePrepare");
 		Fight.Loot.Clear();
 		FsmEventRecord opened = Play.Mark();
-		Assert.Equal("accept", Vote(VoteButton.VoteOption.Open));
-		Start.Call("EncounterSessionMC.VoteAccept", "false");
-		for (int f = 0; f < 300 && !Play.Since(opened).Contains("lootComplete") && !Fight.MC.m_IsInCombat; f++)
-			Start.Frames(1);
-		Start.Frames(30);
 		if (mimic)
-			Fight.Run(d => Fight.Buttons.m_AttackButton);
+		{
+			Assert.Equal("pass", Vote(VoteButton.VoteOption.Pass));
+			Start.Call("EncounterSessionMC.VotePass");
+			Start.Call("EncounterSessionMC.VoteComplete");
+		}
 		else
+		{
+			Assert.Equal("accept", Vote(VoteButton.VoteOption.Open));
+			Start.Call("EncounterSessionMC.VoteAccept", "false");
+			for (int f = 0; f < 300 && !Play.Since(opened).Contains("lootComplete"); f++)
+				Start.Frames(1);
+			Start.Frames(30);
 			Fight.LootScreen();
+			Assert.NotEmpty(Fight.Loot);
+		}
 		Start.Frames(120);
-		Assert.NotEmpty(Fight.Loot);
 		Assert.Contains("encounterFinish", Play.Since(opened));
 		Assert.Equal(4, crypt.m_RoomIndex);
 
@@ -233,6 +239,24 @@ public class Job10Tests
 		Start.Frames(120);
 		Assert.Contains("encounterFinish", Play.Since(shop));
 		Assert.Equal(5, crypt.m_RoomIndex);
+
+		// Bob's turn: a dead adventurer, whose belongings he takes.
+		NextTurn();
+		Assert.Contains("MiniEncounter", NextRoom(crypt));
+		Assert.Equal(FTK_dungeonMiniEncounter.ID.DeadAdventurer, crypt.m_CurrentDungeonMiniEncounter);
+		Start.Call("EncounterSessionMC.VotePrepare");
+		Fight.Loot.Clear();
+		opened = Play.Mark();
+		Assert.Equal("accept", Vote(VoteButton.VoteOption.Open));
+		Start.Call("EncounterSessionMC.VoteAccept", "false");
+		for (int f = 0; f < 300 && !Play.Since(opened).Contains("lootComplete"); f++)
+			Start.Frames(1);
+		Start.Frames(30);
+		Fight.LootScreen();
+		Start.Frames(120);
+		Assert.NotEmpty(Fight.Loot);
+		Assert.Contains("encounterFinish", Play.Since(opened));
+		Assert.Equal(6, crypt.m_RoomIndex);
 		Assert.Empty(Start.Errors);
 	}
 }
