@@ -257,6 +257,27 @@ public class Job10Tests
 		Assert.NotEmpty(Fight.Loot);
 		Assert.Contains("encounterFinish", Play.Since(opened));
 		Assert.Equal(6, crypt.m_RoomIndex);
+
+		// Ada's turn: the stairwell. The explore menu's ready vote (a time to use the inventory), then down the stair: the dungeon
+		// flow fades out, the next level's first room comes on the same turn (the turn FSM's stairEncounter).
+		NextTurn();
+		Assert.Contains("CommenceStair", NextRoom(crypt));
+		Assert.True(FTKUI.Instance.m_ExploreDungeonMenu.gameObject.activeSelf);
+		Assert.Equal("startReadyVote", Story.Last(Fight.MC.m_EncounterSessionMCFSM));
+		Start.Call("EncounterSessionMC.VotePrepare");
+		Assert.Equal("pass", Vote(VoteButton.VoteOption.Ready));
+		Start.Call("EncounterSessionMC.VotePass");
+		FsmEventRecord stair = Play.Mark();
+		Start.Call("EncounterSessionMC.VoteComplete");
+		Start.Frames(5);
+		Assert.Contains("fadeTransition", Play.Since(stair));
+		Start.Call("DungeonScroller.ScrollToDarkness");
+		for (int f = 0; f < 300 && !Play.Since(stair).Contains("fadeOutFinished"); f++)
+			Start.Frames(1);
+		Start.Call("DungeonScroller.StairAnotherEncounter");
+		Assert.Contains("stairEncounter", Play.Since(stair));
+		Assert.Equal(1, crypt.m_Level);
+		Assert.Equal(0, crypt.m_RoomIndex);
 		Assert.Empty(Start.Errors);
 	}
 }
