@@ -278,6 +278,22 @@ public class Job10Tests
 		Assert.Contains("stairEncounter", Play.Since(stair));
 		Assert.Equal(1, crypt.m_Level);
 		Assert.Equal(0, crypt.m_RoomIndex);
+
+		// Still Ada's turn: a sanctum in the crypt; she devotes to it.
+		Assert.Contains("MiniEncounter", NextRoom(crypt));
+		Assert.Equal(FTK_dungeonMiniEncounter.ID.Sanctum, crypt.m_CurrentDungeonMiniEncounter);
+		DungeonSanctum sanctum = (DungeonSanctum)FTKHub.Instance.GetDioramaDungeon().m_DungeonEncounter.m_EncounterObject;
+		Start.Call("EncounterSessionMC.VotePrepare");
+		FsmEventRecord devote = Play.Mark();
+		Assert.Equal("accept", Vote(VoteButton.VoteOption.Open));
+		Start.Call("EncounterSessionMC.VoteAccept", "false");
+		for (int f = 0; f < 300 && !Play.Since(devote).Contains("encounterFinished"); f++)
+			Start.Frames(1);
+		Assert.Equal(sanctum.m_SanctumID, ada.m_CharacterStats.m_MySanctumID);
+		Start.Call("EncounterSessionMC.VoteComplete");
+		Start.Frames(120);
+		Assert.Contains("encounterFinish", Play.Since(devote));
+		Assert.Equal(1, crypt.m_RoomIndex);
 		Assert.Empty(Start.Errors);
 	}
 }
