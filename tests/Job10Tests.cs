@@ -294,6 +294,24 @@ public class Job10Tests
 		Start.Frames(120);
 		Assert.Contains("encounterFinish", Play.Since(devote));
 		Assert.Equal(1, crypt.m_RoomIndex);
+
+		// Bob's turn: a stone hero, to whom he pays tribute (his focus refilled).
+		NextTurn();
+		Assert.Contains("MiniEncounter", NextRoom(crypt));
+		Assert.Equal(FTK_dungeonMiniEncounter.ID.StoneHero, crypt.m_CurrentDungeonMiniEncounter);
+		int tributes = MiniHexStoneHero.GetStoneHeroTributeCount();
+		Start.Call("EncounterSessionMC.VotePrepare");
+		FsmEventRecord tribute = Play.Mark();
+		Assert.Equal("accept", Vote(VoteButton.VoteOption.Open));
+		Start.Call("EncounterSessionMC.VoteAccept", "false");
+		for (int f = 0; f < 300 && !Play.Since(tribute).Contains("encounterFinished"); f++)
+			Start.Frames(1);
+		Assert.Equal(tributes + 1, MiniHexStoneHero.GetStoneHeroTributeCount());
+		Assert.Equal(bob.m_CharacterStats.MaxFocus, bob.m_CharacterStats.m_FocusPoints);
+		Start.Call("EncounterSessionMC.VoteComplete");
+		Start.Frames(120);
+		Assert.Contains("encounterFinish", Play.Since(tribute));
+		Assert.Equal(2, crypt.m_RoomIndex);
 		Assert.Empty(Start.Errors);
 	}
 }
