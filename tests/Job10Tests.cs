@@ -312,6 +312,32 @@ public class Job10Tests
 		Start.Frames(120);
 		Assert.Contains("encounterFinish", Play.Since(tribute));
 		Assert.Equal(2, crypt.m_RoomIndex);
+
+		// Ada's turn: a wooden door, bashed down on a slot roll (a failed bash hurts, and she tries again).
+		NextTurn();
+		Assert.Contains("Chest_Door", NextRoom(crypt));
+		Start.Call("EncounterSessionMC.VotePrepare");
+		FsmEventRecord door = Play.Mark();
+		string bashed = "false";
+		for (int i = 0; i < 8 && bashed == "false"; i++)
+		{
+			Assert.Equal("bashDoor", Vote(VoteButton.VoteOption.Knockdown));
+			CharacterOverworld voter = FTKInput.Instance.m_CurrentVoteCOW;
+			FsmEventRecord mark = Play.Mark();
+			Start.Call("EncounterSessionMC.SetVoteClientCount");
+			UnityHost.RunFrame(() => voter.StartDungeonSlots("DoorBash"));
+			for (int f = 0; f < 600 && !Play.Since(mark).Contains("slotsFinished"); f++)
+				Start.Frames(1);
+			Start.Call("EncounterSessionMC.VoteDoorBash");
+			bashed = Story.Last(Fight.MC.m_VoteFSM);
+			UnityHost.RunFrame(() => voter.DoorOpen(bashed == "true", true));
+			Start.Frames(90);
+		}
+		Assert.Equal("true", bashed);
+		Assert.True(FTKHub.Instance.GetDioramaDungeon().m_DoorToBash.m_IsOpen);
+		Start.Frames(60);
+		Assert.Contains("encounterFinish", Play.Since(door));
+		Assert.Equal(3, crypt.m_RoomIndex);
 		Assert.Empty(Start.Errors);
 	}
 }

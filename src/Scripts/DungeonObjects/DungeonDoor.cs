@@ -70,7 +70,7 @@ public class DungeonDoor : MonoBehaviour
 
         if (_cow && _cow.m_CurrentDummy)
         {
-            _cow.m_CurrentDummy.PlayAnimRPC(_isBash ? CharacterEventListener.CombatAnimTrigger.Attack : CharacterEventListener.CombatAnimTrigger.ItemUse);
+            _cow.m_CurrentDummy.PlayAnimRPC(CharacterEventListener.CombatAnimTrigger.ItemUse);
         }
 
         StartCoroutine(OpenSequence());
