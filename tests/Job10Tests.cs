@@ -338,6 +338,50 @@ public class Job10Tests
 		Start.Frames(60);
 		Assert.Contains("encounterFinish", Play.Since(door));
 		Assert.Equal(3, crypt.m_RoomIndex);
+
+		// Bob's turn: two skeletons and a hag, fought (a fallen hero revived by the other).
+		NextTurn();
+		Assert.Contains("CommenceBattle", NextRoom(crypt));
+		Assert.Equal(3, EncounterSession.Instance.m_EnemyDummies.Count);
+		Fight.Run(d => Fight.Buttons.m_ReviveButton.gameObject.activeSelf ? Fight.Buttons.m_ReviveButton : Fight.Buttons.m_AttackButton);
+		Assert.False(Fight.MC.m_IsInCombat);
+		Assert.Empty(crypt.m_EncounterObjects);
+		Assert.Equal(4, crypt.m_RoomIndex);
+
+		// Ada's turn, the last room: the chaos generator, destroyed on a slot roll; the dungeon is cleared and the party back out.
+		NextTurn();
+		Assert.Contains("MiniEncounter", NextRoom(crypt));
+		Assert.Equal(FTK_dungeonMiniEncounter.ID.VexorGenerator, crypt.m_CurrentDungeonMiniEncounter);
+		Start.Call("EncounterSessionMC.VotePrepare");
+		FsmEventRecord generator = Play.Mark();
+		string outcome = "encounterFailed";
+		for (int i = 0; i < 8 && outcome == "encounterFailed"; i++)
+		{
+			Assert.Equal("attempt", Vote(VoteButton.VoteOption.Attempt));
+			CharacterOverworld voter = FTKInput.Instance.m_CurrentVoteCOW;
+			FsmEventRecord mark = Play.Mark();
+			Start.Call("EncounterSessionMC.SetVoteClientCount");
+			UnityHost.RunFrame(() => voter.StartDungeonSlots("MiniEncounter"));
+			for (int f = 0; f < 600 && !Play.Since(mark).Contains("slotsFinished"); f++)
+				Start.Frames(1);
+			Start.Call("EncounterSessionMC.DungeonMiniEncounterCompleteMC");
+			for (int f = 0; f < 600 && !Play.Since(mark).Contains("encounterFinished") && !Play.Since(mark).Contains("encounterFailed"); f++)
+				Start.Frames(1);
+			outcome = Play.Since(mark).Last(e => e == "encounterFinished" || e == "encounterFailed");
+		}
+		Assert.Equal("encounterFinished", outcome);
+		Assert.False(ada.IsInDungeon() || bob.IsInDungeon());
+		Assert.True(crypt.m_Deactivated);
+		Start.Call("EncounterSessionMC.VoteComplete");
+		Start.Frames(300);
+		Assert.Contains("encounterFinish", Play.Since(generator));
+
+		// Back on the overworld: the next turn is a walk again; the cleared crypt is shut.
+		NextTurn();
+		Assert.True(FTKHub.Instance.m_OverworldCamera.enabled);
+		Assert.False(Play.CurrentHero.IsInDungeon());
+		Assert.True(Play.Roll() > 0);
+		Assert.False(crypt.ShowLocationMenu());
 		Assert.Empty(Start.Errors);
 	}
 }

@@ -434,7 +434,7 @@ public class NetworkingPeer
 					call = new object[ps.Length];
 					if (Fit(ps, args, call)) call[args.Length] = info; else call = null;
 				}
-				else if (ps.Length == 1 && ps[0].ParameterType.IsArray)
+				if (call == null && ps.Length == 1 && ps[0].ParameterType.IsArray && args.All(x => x == null || ps[0].ParameterType.GetElementType().IsInstanceOfType(x)))
 				{
 					Array all = Array.CreateInstance(ps[0].ParameterType.GetElementType(), args.Length);
 					Array.Copy(args, all, args.Length);
