@@ -7,8 +7,10 @@ using HutongGames.PlayMaker;
 using UnityEngine;
 using Xunit;
 
-// Dungeons: a hero walks onto the Crypt and enters it from its location menu with the party; its rooms come one a turn (the
-// dungeon scroller brings the party into each), an enemy room fought, a trap passed on a slot roll, ... until the party leaves.
+// Dungeons: a hero walks onto the Crypt and enters it from its location menu with the party; its rooms come one a turn (the dungeon
+// scroller brings the party into each, the encounter session and its vote FSM played as their graphs would): foes fought, a trap passed
+// on slot rolls, a fountain, a chest, the merchant's shop, a dead adventurer, the stair down, a sanctum, a stone hero, a door bashed,
+// and the chaos generator destroyed, which clears the dungeon: the party is back on the overworld.
 public class Job10Tests
 {
 	static readonly string s_Home = Path.Combine(Path.GetTempPath(), "ftk-job10-" + Guid.NewGuid().ToString("N"));
@@ -38,7 +40,7 @@ public class Job10Tests
 	}
 
 	// The turn FSM's Dungeon Encounter state for the hero whose turn it is: the next room; returns the encounter session's events.
-	static string[] NextRoom(MiniHexDungeon _dungeon)
+	static string[] NextRoom()
 	{
 		Fight.Listen();
 		FsmEventRecord mark = Play.Mark();
@@ -69,24 +71,48 @@ public class Job10Tests
 		return Play.Since(mark).Last();
 	}
 
-	// A dungeon mini-encounter attempted: the slots rolled, the outcome applied, the vote complete and the encounter finished.
-	static void Attempt()
+	// The vote FSM's slots state: the voter's slots rolled for the encounter (_slot as CharacterOverworld.StartDungeonSlots names it).
+	static void Roll(CharacterOverworld _voter, string _slot)
 	{
-		Start.Call("EncounterSessionMC.VotePrepare");
-		CharacterOverworld voter = FTKInput.Instance.m_CurrentVoteCOW;
-		Assert.Equal("attempt", Vote(VoteButton.VoteOption.Attempt));
 		FsmEventRecord mark = Play.Mark();
 		Start.Call("EncounterSessionMC.SetVoteClientCount");
-		UnityHost.RunFrame(() => voter.StartDungeonSlots("MiniEncounter"));
+		UnityHost.RunFrame(() => _voter.StartDungeonSlots(_slot));
 		for (int f = 0; f < 600 && !Play.Since(mark).Contains("slotsFinished"); f++)
 			Start.Frames(1);
+	}
+
+	// A dungeon mini-encounter attempted on a slot roll, its outcome applied; returns encounterFinished, or encounterFailed.
+	static string Attempt()
+	{
+		Assert.Equal("attempt", Vote(VoteButton.VoteOption.Attempt));
+		FsmEventRecord mark = Play.Mark();
+		Roll(FTKInput.Instance.m_CurrentVoteCOW, "MiniEncounter");
 		Start.Call("EncounterSessionMC.DungeonMiniEncounterCompleteMC");
 		for (int f = 0; f < 600 && !Play.Since(mark).Contains("encounterFinished") && !Play.Since(mark).Contains("encounterFailed"); f++)
 			Start.Frames(1);
-		mark = Play.Mark();
+		return Play.Since(mark).Last(e => e == "encounterFinished" || e == "encounterFailed");
+	}
+
+	// The room's encounter opened by the voter (the vote FSM's accept: VoteAccept), until the event _until.
+	static void Open(string _until)
+	{
+		Start.Call("EncounterSessionMC.VotePrepare");
+		FsmEventRecord mark = Play.Mark();
+		Assert.Equal("accept", Vote(VoteButton.VoteOption.Open));
+		Start.Call("EncounterSessionMC.VoteAccept", "false");
+		for (int f = 0; f < 300 && !Play.Since(mark).Contains(_until); f++)
+			Start.Frames(1);
+	}
+
+	// The vote over: the encounter finished and the turn FSM told (encounterFinish).
+	static void VoteComplete()
+	{
+		FsmEventRecord mark = Play.Mark();
 		Start.Call("EncounterSessionMC.VoteComplete");
-		Start.Frames(120);
+		for (int f = 0; f < 600 && !Play.Since(mark).Contains("encounterFinish"); f++)
+			Start.Frames(1);
 		Assert.Contains("encounterFinish", Play.Since(mark));
+		Start.Frames(30);
 	}
 
 	[Fact]
@@ -116,7 +142,7 @@ public class Job10Tests
 		Assert.Same(ada, Play.CurrentHero);
 
 		// The first room: a skeleton, fought until it falls; its loot taken.
-		Assert.Contains("CommenceBattle", NextRoom(crypt));
+		Assert.Contains("CommenceBattle", NextRoom());
 		Assert.StartsWith("Crypt", FTKHub.Instance.m_ActiveDiorama.name);
 		Assert.Equal(crypt.GetCurrentRoom().m_EncounterObjects, crypt.m_EncounterObjects);
 		Assert.Equal(crypt.m_EncounterObjects.Count, EncounterSession.Instance.m_EnemyDummies.Count);
@@ -128,7 +154,7 @@ public class Job10Tests
 
 		// Bob's turn, the next room: a trap of axes. Each hero in turn proceeds on a slot roll and runs past it, hit when he fails.
 		NextTurn();
-		Assert.Contains("Trap", NextRoom(crypt));
+		Assert.Contains("Trap", NextRoom());
 		DungeonTrap trap = FTKHub.Instance.GetDioramaDungeon().m_ActiveTrap;
 		Assert.Equal(FTK_dungeonTrap.ID.axesGeneric, trap.m_ID);
 		Start.Call("EncounterSessionMC.VotePrepare");
@@ -137,22 +163,13 @@ public class Job10Tests
 		string left = "true";
 		while (left == "true")
 		{
-			Start.Call("EncounterSessionMC.VoteShowButtons");
-			CharacterOverworld voter = FTKInput.Instance.m_CurrentVoteCOW;
-			VoteButton proceed = voter.m_UIPlayMainHud.m_LootCollectionButtons.m_VoteButtonTable[VoteButton.VoteOption.Proceed];
-			UnityHost.RunFrame(() => UnityEngine.EventSystems.ExecuteEvents.Execute(proceed.gameObject, new UnityEngine.EventSystems.PointerEventData(UnityEngine.EventSystems.EventSystem.current), UnityEngine.EventSystems.ExecuteEvents.pointerEnterHandler));
+			Assert.Equal("trapProceed", Vote(VoteButton.VoteOption.Proceed));
 			Assert.True(uiSlotLegend.Instance.m_LegendOn);
-			FsmEventRecord mark = Play.Mark();
-			Fight.Press(proceed);
-			Start.Frames(3);
-			Assert.Contains("trapProceed", Play.Since(mark));
-			Start.Call("EncounterSessionMC.SetVoteClientCount");
-			UnityHost.RunFrame(() => voter.StartDungeonSlots("TrapProceed"));
-			for (int f = 0; f < 600 && !Play.Since(mark).Contains("slotsFinished"); f++)
-				Start.Frames(1);
+			CharacterOverworld voter = FTKInput.Instance.m_CurrentVoteCOW;
+			Roll(voter, "TrapProceed");
 			if (!trap.m_TrapOutput.m_Passed)
 				hits++;
-			mark = Play.Mark();
+			FsmEventRecord mark = Play.Mark();
 			UnityHost.RunFrame(() => Fight.MC.SendVotePlayerRunning(new ContinueFSM(Fight.MC.m_VoteFSM.Fsm, "runFinished")));
 			for (int f = 0; f < 900 && !Play.Since(mark).Contains("runFinished"); f++)
 			{
@@ -166,42 +183,37 @@ public class Job10Tests
 			left = Story.Last(Fight.MC.m_VoteFSM);
 		}
 		Assert.Equal("false", left);
-		FsmEventRecord done = Play.Mark();
-		Start.Call("EncounterSessionMC.VoteComplete");
-		Start.Frames(120);
-		Assert.Contains("encounterFinish", Play.Since(done));
+		VoteComplete();
 		Assert.Equal(hits > 0, ada.m_CharacterStats.m_HealthCurrent + bob.m_CharacterStats.m_HealthCurrent < health);
 		Assert.Equal(2, crypt.m_RoomIndex);
 
 		// Ada's turn: a healing fountain; she drinks from it on a slot roll.
 		NextTurn();
-		Assert.Contains("MiniEncounter", NextRoom(crypt));
+		Assert.Contains("MiniEncounter", NextRoom());
 		Assert.Equal(FTK_dungeonMiniEncounter.ID.HealingFountain, crypt.m_CurrentDungeonMiniEncounter);
-		health = ada.m_CharacterStats.m_HealthCurrent + bob.m_CharacterStats.m_HealthCurrent;
+		Start.Call("EncounterSessionMC.VotePrepare");
 		Attempt();
 		Assert.NotNull(FTKHub.Instance.GetDioramaDungeon().m_DungeonEncounter.m_SlotOutput);
+		VoteComplete();
 		Assert.Equal(3, crypt.m_RoomIndex);
 
 		// Bob's turn: a treasure chest, opened; its loot taken on the loot screen.
 		// (A chest may be a mimic, drawn when the dungeon's rooms were made: it is passed by.)
 		NextTurn();
 		bool mimic = crypt.GetCurrentRoom().m_Type == MiniHexDungeon.EncounterType.UnlockedChestMimic;
-		Assert.Contains(mimic ? "Mimic" : "Chest_Door", NextRoom(crypt));
-		Start.Call("EncounterSessionMC.VotePrepare");
+		Assert.Contains(mimic ? "Mimic" : "Chest_Door", NextRoom());
 		Fight.Loot.Clear();
 		FsmEventRecord opened = Play.Mark();
 		if (mimic)
 		{
+			Start.Call("EncounterSessionMC.VotePrepare");
 			Assert.Equal("pass", Vote(VoteButton.VoteOption.Pass));
 			Start.Call("EncounterSessionMC.VotePass");
 			Start.Call("EncounterSessionMC.VoteComplete");
 		}
 		else
 		{
-			Assert.Equal("accept", Vote(VoteButton.VoteOption.Open));
-			Start.Call("EncounterSessionMC.VoteAccept", "false");
-			for (int f = 0; f < 300 && !Play.Since(opened).Contains("lootComplete"); f++)
-				Start.Frames(1);
+			Open("lootComplete");
 			Start.Frames(30);
 			Fight.LootScreen();
 			Assert.NotEmpty(Fight.Loot);
@@ -212,7 +224,7 @@ public class Job10Tests
 
 		// Ada's turn: the dungeon merchant; she shops (buys an item), then passes on.
 		NextTurn();
-		Assert.Contains("MiniEncounter", NextRoom(crypt));
+		Assert.Contains("MiniEncounter", NextRoom());
 		Start.Call("DebugOptionMenu.CurrentPlayerAddGold");
 		int gold = ada.m_CharacterStats.m_Gold;
 		Start.Call("EncounterSessionMC.VotePrepare");
@@ -234,23 +246,16 @@ public class Job10Tests
 		Assert.Equal("pass", Vote(VoteButton.VoteOption.Pass));
 		Start.Call("EncounterSessionMC.VotePass");
 		Assert.Equal("voteComplete", Story.Last(Fight.MC.m_VoteFSM));
-		shop = Play.Mark();
-		Start.Call("EncounterSessionMC.VoteComplete");
-		Start.Frames(120);
-		Assert.Contains("encounterFinish", Play.Since(shop));
+		VoteComplete();
 		Assert.Equal(5, crypt.m_RoomIndex);
 
 		// Bob's turn: a dead adventurer, whose belongings he takes.
 		NextTurn();
-		Assert.Contains("MiniEncounter", NextRoom(crypt));
+		Assert.Contains("MiniEncounter", NextRoom());
 		Assert.Equal(FTK_dungeonMiniEncounter.ID.DeadAdventurer, crypt.m_CurrentDungeonMiniEncounter);
-		Start.Call("EncounterSessionMC.VotePrepare");
 		Fight.Loot.Clear();
 		opened = Play.Mark();
-		Assert.Equal("accept", Vote(VoteButton.VoteOption.Open));
-		Start.Call("EncounterSessionMC.VoteAccept", "false");
-		for (int f = 0; f < 300 && !Play.Since(opened).Contains("lootComplete"); f++)
-			Start.Frames(1);
+		Open("lootComplete");
 		Start.Frames(30);
 		Fight.LootScreen();
 		Start.Frames(120);
@@ -261,7 +266,7 @@ public class Job10Tests
 		// Ada's turn: the stairwell. The explore menu's ready vote (a time to use the inventory), then down the stair: the dungeon
 		// flow fades out, the next level's first room comes on the same turn (the turn FSM's stairEncounter).
 		NextTurn();
-		Assert.Contains("CommenceStair", NextRoom(crypt));
+		Assert.Contains("CommenceStair", NextRoom());
 		Assert.True(FTKUI.Instance.m_ExploreDungeonMenu.gameObject.activeSelf);
 		Assert.Equal("startReadyVote", Story.Last(Fight.MC.m_EncounterSessionMCFSM));
 		Start.Call("EncounterSessionMC.VotePrepare");
@@ -280,42 +285,28 @@ public class Job10Tests
 		Assert.Equal(0, crypt.m_RoomIndex);
 
 		// Still Ada's turn: a sanctum in the crypt; she devotes to it.
-		Assert.Contains("MiniEncounter", NextRoom(crypt));
+		Assert.Contains("MiniEncounter", NextRoom());
 		Assert.Equal(FTK_dungeonMiniEncounter.ID.Sanctum, crypt.m_CurrentDungeonMiniEncounter);
 		DungeonSanctum sanctum = (DungeonSanctum)FTKHub.Instance.GetDioramaDungeon().m_DungeonEncounter.m_EncounterObject;
-		Start.Call("EncounterSessionMC.VotePrepare");
-		FsmEventRecord devote = Play.Mark();
-		Assert.Equal("accept", Vote(VoteButton.VoteOption.Open));
-		Start.Call("EncounterSessionMC.VoteAccept", "false");
-		for (int f = 0; f < 300 && !Play.Since(devote).Contains("encounterFinished"); f++)
-			Start.Frames(1);
+		Open("encounterFinished");
 		Assert.Equal(sanctum.m_SanctumID, ada.m_CharacterStats.m_MySanctumID);
-		Start.Call("EncounterSessionMC.VoteComplete");
-		Start.Frames(120);
-		Assert.Contains("encounterFinish", Play.Since(devote));
+		VoteComplete();
 		Assert.Equal(1, crypt.m_RoomIndex);
 
 		// Bob's turn: a stone hero, to whom he pays tribute (his focus refilled).
 		NextTurn();
-		Assert.Contains("MiniEncounter", NextRoom(crypt));
+		Assert.Contains("MiniEncounter", NextRoom());
 		Assert.Equal(FTK_dungeonMiniEncounter.ID.StoneHero, crypt.m_CurrentDungeonMiniEncounter);
 		int tributes = MiniHexStoneHero.GetStoneHeroTributeCount();
-		Start.Call("EncounterSessionMC.VotePrepare");
-		FsmEventRecord tribute = Play.Mark();
-		Assert.Equal("accept", Vote(VoteButton.VoteOption.Open));
-		Start.Call("EncounterSessionMC.VoteAccept", "false");
-		for (int f = 0; f < 300 && !Play.Since(tribute).Contains("encounterFinished"); f++)
-			Start.Frames(1);
+		Open("encounterFinished");
 		Assert.Equal(tributes + 1, MiniHexStoneHero.GetStoneHeroTributeCount());
 		Assert.Equal(bob.m_CharacterStats.MaxFocus, bob.m_CharacterStats.m_FocusPoints);
-		Start.Call("EncounterSessionMC.VoteComplete");
-		Start.Frames(120);
-		Assert.Contains("encounterFinish", Play.Since(tribute));
+		VoteComplete();
 		Assert.Equal(2, crypt.m_RoomIndex);
 
 		// Ada's turn: a wooden door, bashed down on a slot roll (a failed bash hurts, and she tries again).
 		NextTurn();
-		Assert.Contains("Chest_Door", NextRoom(crypt));
+		Assert.Contains("Chest_Door", NextRoom());
 		Start.Call("EncounterSessionMC.VotePrepare");
 		FsmEventRecord door = Play.Mark();
 		string bashed = "false";
@@ -323,11 +314,7 @@ public class Job10Tests
 		{
 			Assert.Equal("bashDoor", Vote(VoteButton.VoteOption.Knockdown));
 			CharacterOverworld voter = FTKInput.Instance.m_CurrentVoteCOW;
-			FsmEventRecord mark = Play.Mark();
-			Start.Call("EncounterSessionMC.SetVoteClientCount");
-			UnityHost.RunFrame(() => voter.StartDungeonSlots("DoorBash"));
-			for (int f = 0; f < 600 && !Play.Since(mark).Contains("slotsFinished"); f++)
-				Start.Frames(1);
+			Roll(voter, "DoorBash");
 			Start.Call("EncounterSessionMC.VoteDoorBash");
 			bashed = Story.Last(Fight.MC.m_VoteFSM);
 			UnityHost.RunFrame(() => voter.DoorOpen(bashed == "true", true));
@@ -341,7 +328,7 @@ public class Job10Tests
 
 		// Bob's turn: two skeletons and a hag, fought (a fallen hero revived by the other).
 		NextTurn();
-		Assert.Contains("CommenceBattle", NextRoom(crypt));
+		Assert.Contains("CommenceBattle", NextRoom());
 		Assert.Equal(3, EncounterSession.Instance.m_EnemyDummies.Count);
 		Fight.Run(d => Fight.Buttons.m_ReviveButton.gameObject.activeSelf ? Fight.Buttons.m_ReviveButton : Fight.Buttons.m_AttackButton);
 		Assert.False(Fight.MC.m_IsInCombat);
@@ -350,31 +337,16 @@ public class Job10Tests
 
 		// Ada's turn, the last room: the chaos generator, destroyed on a slot roll; the dungeon is cleared and the party back out.
 		NextTurn();
-		Assert.Contains("MiniEncounter", NextRoom(crypt));
+		Assert.Contains("MiniEncounter", NextRoom());
 		Assert.Equal(FTK_dungeonMiniEncounter.ID.VexorGenerator, crypt.m_CurrentDungeonMiniEncounter);
 		Start.Call("EncounterSessionMC.VotePrepare");
-		FsmEventRecord generator = Play.Mark();
 		string outcome = "encounterFailed";
 		for (int i = 0; i < 8 && outcome == "encounterFailed"; i++)
-		{
-			Assert.Equal("attempt", Vote(VoteButton.VoteOption.Attempt));
-			CharacterOverworld voter = FTKInput.Instance.m_CurrentVoteCOW;
-			FsmEventRecord mark = Play.Mark();
-			Start.Call("EncounterSessionMC.SetVoteClientCount");
-			UnityHost.RunFrame(() => voter.StartDungeonSlots("MiniEncounter"));
-			for (int f = 0; f < 600 && !Play.Since(mark).Contains("slotsFinished"); f++)
-				Start.Frames(1);
-			Start.Call("EncounterSessionMC.DungeonMiniEncounterCompleteMC");
-			for (int f = 0; f < 600 && !Play.Since(mark).Contains("encounterFinished") && !Play.Since(mark).Contains("encounterFailed"); f++)
-				Start.Frames(1);
-			outcome = Play.Since(mark).Last(e => e == "encounterFinished" || e == "encounterFailed");
-		}
+			outcome = Attempt();
 		Assert.Equal("encounterFinished", outcome);
 		Assert.False(ada.IsInDungeon() || bob.IsInDungeon());
 		Assert.True(crypt.m_Deactivated);
-		Start.Call("EncounterSessionMC.VoteComplete");
-		Start.Frames(300);
-		Assert.Contains("encounterFinish", Play.Since(generator));
+		VoteComplete();
 
 		// Back on the overworld: the next turn is a walk again; the cleared crypt is shut.
 		NextTurn();
