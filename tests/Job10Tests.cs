@@ -123,6 +123,8 @@ public class Job10Tests
 		Play.Roll();
 		CharacterOverworld ada = Play.CurrentHero, bob = FTKHub.Instance.m_CharacterOverworlds.First(c => c != ada);
 		MiniHexDungeon crypt = (MiniHexDungeon)GameLogic.Instance.GetPOIList(MiniHexInfo.MiniHexType.Dungeon).First(d => ((MiniHexDungeon)d).m_ID == FTK_dungeonEncounter.ID.Crypt);
+		// The rooms are drawn by the dungeon's own unseeded random: its chest is made no mimic, so that the run is always the same.
+		crypt.GetDungeonDefinition().m_MimicChance = 0f;
 
 		// Ada walks onto the Crypt; the turn FSM opens its location menu, whose Enter takes the party in and ends her turn.
 		UnityHost.RunFrame(() => ada.SnapTo(FreeNeighbor(crypt.m_HexLand), false, true));
@@ -198,26 +200,14 @@ public class Job10Tests
 		Assert.Equal(3, crypt.m_RoomIndex);
 
 		// Bob's turn: a treasure chest, opened; its loot taken on the loot screen.
-		// (A chest may be a mimic, drawn when the dungeon's rooms were made: it is passed by.)
 		NextTurn();
-		bool mimic = crypt.GetCurrentRoom().m_Type == MiniHexDungeon.EncounterType.UnlockedChestMimic;
-		Assert.Contains(mimic ? "Mimic" : "Chest_Door", NextRoom());
+		Assert.Contains("Chest_Door", NextRoom());
 		Fight.Loot.Clear();
 		FsmEventRecord opened = Play.Mark();
-		if (mimic)
-		{
-			Start.Call("EncounterSessionMC.VotePrepare");
-			Assert.Equal("pass", Vote(VoteButton.VoteOption.Pass));
-			Start.Call("EncounterSessionMC.VotePass");
-			Start.Call("EncounterSessionMC.VoteComplete");
-		}
-		else
-		{
-			Open("lootComplete");
-			Start.Frames(30);
-			Fight.LootScreen();
-			Assert.NotEmpty(Fight.Loot);
-		}
+		Open("lootComplete");
+		Start.Frames(30);
+		Fight.LootScreen();
+		Assert.NotEmpty(Fight.Loot);
 		Start.Frames(120);
 		Assert.Contains("encounterFinish", Play.Since(opened));
 		Assert.Equal(4, crypt.m_RoomIndex);
