@@ -78,4 +78,40 @@ public class Job12Tests
 		Assert.True(Start.MainMenuUp());
 		Assert.Empty(Start.Errors);
 	}
+
+	[Fact]
+	public void Job12_ClearingTheCryptWinsTheGame()
+	{
+		Play.NewGame(2, "Ada");
+		Quest visit = m_Story.Begin();
+		m_Story.Reach(visit);
+		m_Story.CheckQuests();
+		Quest crypt = Events.m_CurrentQuest;
+		Assert.True(crypt.m_IsLastQuest);
+
+		// The party in the crypt's last room (its rooms made as on entering, Job10 plays them): the chaos generator destroyed, the
+		// dungeon set clear and its last room cleared (the calls the generator's destruction and the return to the overworld make);
+		// the quests are checked on the crypt's hex.
+		MiniHexDungeon dungeon = (MiniHexDungeon)crypt.m_Destination.GetHexLand().GetPOI();
+		UnityHost.RunFrame(() =>
+		{
+			dungeon.m_DungeonEncounters = MiniHexDungeon.GenerateDungeonEncounters(dungeon, new FTKRandom());
+			dungeon.m_Level = dungeon.GetLevelCount() - 1;
+			dungeon.m_RoomIndex = dungeon.GetRoomCount(dungeon.m_Level) - 1;
+			dungeon.SetClear();
+			dungeon.RPCAllSelf("ClearedRoom");
+		});
+		Assert.True(dungeon.IsDungeonCleared());
+		m_Story.Reach(crypt);
+		Assert.True(crypt.m_IsCompleted);
+		Assert.Contains(m_Story.Seen, s => s.Contains("The crypt is clear and the generator broken."));
+		Assert.Equal("Congratulations! Fahrul is saved and the adventure is complete.", m_Story.Seen.Last());
+
+		// Closing the end game message ends the game: back at the title; the win's achievement and statistic are kept.
+		Start.Call("uiStartGame.ShowStartPage");
+		Assert.True(Start.MainMenuUp());
+		Assert.True(StatsAchievements.StatsAchievements.GetPlayerAchievement(GridEditor.FTK_achievement.ID.ACH_STORY_KILL_VEXOR_EASY).IsAchieved);
+		Assert.Equal(1, StatsAchievements.StatsAchievements.GetPlayerStatistic(GridEditor.FTK_statistic.ID.STAT_GAMEWIN_KV_1).Value);
+		Assert.Empty(Start.Errors);
+	}
 }

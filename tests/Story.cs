@@ -118,12 +118,32 @@ public class Story
 		while (Run("CheckGetFetchItem") == "next") { }
 		while (Run("CheckGetFetchStatus") == "next") { }
 		while (Run("CheckShowDeliveryItems") == "next") { }
-		Run("CheckQuestComplete");
+		if (Run("CheckQuestComplete") == "complete" && EndGameMessage())
+			return;
 		Run("CheckShowLoots");
 		while (Run("CheckShowPostRewardMessage") == "next") { }
 		Run("CheckShowPostQuestMessage");
 		Run("CheckShowPostStartMessage");
 		Start.Call("GameEventManager.CheckQuestStatusDone");
+	}
+
+	// The check's "complete" state (the last quest done): the final quest's stats, then GameFlow's end game display, its message
+	// read and closed; true when closing it ended the game (the fade, then the title scene loaded).
+	bool EndGameMessage()
+	{
+		int n = Events.m_CheckQuestStatusFSM.Fsm.SentEvents.Count;
+		UnityHost.RunFrame(() => Events.FinalQuestCompleted(new ContinueFSM(() => { }, ContinueFSM.WaitClients.Self)));
+		Start.Call("GameFlow.ShowEndGame");
+		Seen.Add(Start.Find("FTKUI/SystemCanvas/TutorialEndGame/TutorialText").GetComponent<Text>().text);
+		Start.Click("FTKUI/SystemCanvas/TutorialEndGame/TutorialClose");
+		if (GameDefinition.Instance.m_EndGameAfterLastQuest)
+		{
+			Start.Frames(60);
+			return true;
+		}
+		for (int i = 0; i < 60 && Events.m_CheckQuestStatusFSM.Fsm.SentEvents.Count == n; i++)
+			Start.Frames(1);
+		return false;
 	}
 
 	// The quest loop's Start Game: the first story quest taken and checked (its start message read).
