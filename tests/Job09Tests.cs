@@ -18,11 +18,6 @@ public class Job09Tests
 		Environment.SetEnvironmentVariable("FTK_HOME", s_Home);
 	}
 
-	static HexLand FreeNeighbor(HexLand _hex)
-	{
-		return _hex.m_Neighbors.Take(_hex.m_NeighborCount).First(h => h.m_Type == HexLand.Type.Land && !h.HasPOI() && h.CanTravel());
-	}
-
 	// The hero whose turn it is walks onto an enemy of _type put next to him (a new turn first when he cannot move).
 	static CharacterOverworld WalkOnto(string _type)
 	{
@@ -32,7 +27,7 @@ public class Job09Tests
 			Play.Roll();
 		}
 		CharacterOverworld cow = Play.CurrentHero;
-		HexLand hex = FreeNeighbor(cow.m_HexLand);
+		HexLand hex = Play.FreeNeighbor(cow.m_HexLand);
 		Fight.Spawn(_type, hex);
 		Assert.Contains("Arrive_EnemyPOI", Play.MoveTo(hex));
 		return cow;

@@ -20,11 +20,6 @@ public class Job10Tests
 		Environment.SetEnvironmentVariable("FTK_HOME", s_Home);
 	}
 
-	static HexLand FreeNeighbor(HexLand _hex)
-	{
-		return _hex.m_Neighbors.Take(_hex.m_NeighborCount).First(h => h.m_Type == HexLand.Type.Land && !h.HasPOI() && h.CanTravel());
-	}
-
 	// The turn FSM on encounterFinish in a dungeon: the hero's end of turn, then the next hero's turn begins (Activate).
 	static void NextTurn()
 	{
@@ -127,7 +122,7 @@ public class Job10Tests
 		crypt.GetDungeonDefinition().m_MimicChance = 0f;
 
 		// Ada walks onto the Crypt; the turn FSM opens its location menu, whose Enter takes the party in and ends her turn.
-		UnityHost.RunFrame(() => ada.SnapTo(FreeNeighbor(crypt.m_HexLand), false, true));
+		UnityHost.RunFrame(() => ada.SnapTo(Play.FreeNeighbor(crypt.m_HexLand), false, true));
 		Assert.Contains("Arrive_NothingHappened", Play.MoveTo(crypt.m_HexLand));
 		UnityHost.RunFrame(() => ada.OnEncounterLocation(new ContinueFSM(ada.m_TurnEngage.Fsm, "Continue")));
 		Start.Frames(5);

@@ -115,6 +115,12 @@ public static class Play
 	}
 
 	// The FSM events sent after the one marked (Fsm.EventLog keeps the last ones).
+	// A land hex beside _hex with no place on it, that a hero can walk to.
+	public static HexLand FreeNeighbor(HexLand _hex)
+	{
+		return _hex.m_Neighbors.Take(_hex.m_NeighborCount).First(h => h.m_Type == HexLand.Type.Land && !h.HasPOI() && h.CanTravel());
+	}
+
 	public static FsmEventRecord Mark() { return Fsm.EventLog.LastOrDefault(); }
 
 	public static List<string> Since(FsmEventRecord _mark)
