@@ -56,8 +56,11 @@ namespace FTKPlayer
 			JObject project = JObject.Parse(File.ReadAllText(DataFile("project.json")));
 			QualitySettings.names = project["qualityLevels"].Select(x => (string)x).ToArray();
 			CopyFolder(Path.Combine(DataFolder, "StreamingAssets"), Application.streamingAssetsPath);
+			// Steam's client files for the game: its stats schema.
+			CopyFolder(Path.Combine(DataFolder, "steam"), Path.Combine(Application.persistentDataPath, "steam"));
 			UnityHost.SceneBuilder = SceneLoader.Load;
 			SceneLoader.Load(MainScene);
+			VELRALIA.MigrationAssistant.WriteMasterDatabases();
 			UnityHost.RunFrame(StatsAchievements.StatsAchievements.Initialize);
 			for (int i = 0; i < 100 && !MainMenuUp(); i++)
 			{

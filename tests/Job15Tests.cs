@@ -7,8 +7,7 @@ using Rewired;
 using UnityEngine;
 using Xunit;
 
-// Multiplayer: online rooms need a Steam sign-in, which this machine cannot give (the game says so and goes no further);
-// local co-op (hotseat) runs in an offline room, each seat claimed by a device: the keyboard and mouse, or a gamepad; in the game
+// Multiplayer: online co-op through the lobby, signed in with Steam (the game's own error where Steam is not running); local co-op (hotseat) runs in an offline room, each seat claimed by a device: the keyboard and mouse, or a gamepad; in the game
 // the RPCs reach the [PunRPC] methods on this machine.
 public class Job15Tests
 {
@@ -55,11 +54,19 @@ public class Job15Tests
 	[Fact]
 	public void Job15_OnlineNeedsSteamAndLocalSeatsAreClaimedByDevices()
 	{
-		Start.Boot();
-		Start.Call("MainScreen.OnJoinGame");
-		Assert.Equal("Failed to Authenticate", uiSystemDialog.Instance.m_TitleText.text);
-		Assert.StartsWith("Could not sign in with Steam", uiSystemDialog.Instance.m_QuestionText.text);
-		Assert.False(PhotonNetwork.connected);
+		Steamworks.SteamAPI.Running = false;
+		try
+		{
+			Start.Boot();
+			Start.Call("MainScreen.OnJoinGame");
+			Assert.Equal("Failed to Authenticate", uiSystemDialog.Instance.m_TitleText.text);
+			Assert.StartsWith("Could not sign in with Steam", uiSystemDialog.Instance.m_QuestionText.text);
+			Assert.False(PhotonNetwork.connected);
+		}
+		finally
+		{
+			Steamworks.SteamAPI.Running = true;
+		}
 
 		Joystick pad = TwoSeats();
 		Assert.NotNull(PhotonNetwork.room);

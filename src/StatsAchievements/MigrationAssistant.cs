@@ -92,8 +92,9 @@ namespace VELRALIA
 				DML.Insert(pDatabase, pRecords);
 		}
 
-		// Rewrites main.db and player_template.db from the loaded tables; false when the tables are not loaded.
-		static bool WriteMasterDatabases()
+		// Rewrites main.db and player_template.db from the loaded tables; false when the tables are not loaded. The game ships them:
+		// the start writes them before Steam's statistics are checked against main.db.
+		public static bool WriteMasterDatabases()
 		{
 			TableManager tables = TableManager.Instance;
 			if (tables == null)
@@ -102,6 +103,7 @@ namespace VELRALIA
 			FTK_achievementDB achievementDB = tables.Get<FTK_achievementDB>();
 			if (statisticDB == null || statisticDB.m_Array == null || achievementDB == null || achievementDB.m_Array == null)
 				return false;
+			Directory.CreateDirectory(DML.DBPathSystem);
 
 			List<sObject> statistics = new List<sObject>();
 			List<sObject> playerStatistics = new List<sObject>();

@@ -1,4 +1,4 @@
-// Stand-in for Photon PUN (NetworkingPeer): the client with its actors and the in-process local server (rooms, lobby) whose answers PhotonHandler delivers on a later frame; view ids, instantiation and RPC delivery on this machine.
+// Stand-in for Photon PUN (NetworkingPeer): the client with its actors and the in-process local server (custom authentication, rooms, lobby) whose answers PhotonHandler delivers on a later frame; view ids, instantiation and RPC delivery on this machine.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -107,11 +107,30 @@ public class NetworkingPeer
 		State = ClientState.Connecting;
 		Post(delegate
 		{
+			string failed = CustomAuthentication(PhotonNetwork.AuthValues);
+			if (failed != null)
+			{
+				State = ClientState.Disconnected;
+				SendMonoMessage("OnCustomAuthenticationFailed", failed);
+				SendMonoMessage("OnDisconnectedFromPhoton");
+				return;
+			}
 			State = ClientState.ConnectedToMaster;
 			SendMonoMessage("OnConnectedToPhoton");
 			Post(JoinLobby);
 		});
 		return true;
+	}
+
+	// The app's custom authentication service: a Steam auth session ticket ("authticket") checked with Steam, as its web API would;
+	// null when the client may connect, else why not.
+	static string CustomAuthentication(AuthenticationValues auth)
+	{
+		if (auth == null || auth.AuthType != CustomAuthenticationType.Custom) return null;
+		string ticket = null;
+		foreach (string kv in auth.AuthGetParameters.Split('&'))
+			if (kv.StartsWith("authticket=")) ticket = Uri.UnescapeDataString(kv.Substring("authticket=".Length));
+		return Steamworks.SteamUser.TicketOwner(ticket) != 0 ? null : "Custom authentication failed: the Steam ticket is not valid";
 	}
 
 	// PhotonNetwork.autoJoinLobby: on the master server the client goes into the default lobby.

@@ -3,8 +3,9 @@ using GridEditor;
 using Steamworks;
 using UnityEngine;
 
-// The store platform the game runs on (Steam when its client is running); without one the game runs as a local, DRM-free copy:
-// a local persona and user id, the system language, no subscribed mods, nothing owned.
+// The store platform the game runs on (Steam when its client is running): the signed-in user's persona and id, signed in by an auth
+// session ticket when first asked; without one the game runs as a local, DRM-free copy: a local persona and user id, the system
+// language, no subscribed mods, nothing owned.
 public class PublishPlatform
 {
     const string LOCAL_USER_ID_KEY = "PublishPlatform_LocalUserID";
@@ -24,6 +25,27 @@ public class PublishPlatform
     // True while a platform sign-in is under way; there is none without a platform.
     public static bool IsAuthenticating { get; private set; }
 
+    Callback<GetAuthSessionTicketResponse_t> m_SignedIn;
+    HAuthTicket m_Ticket;
+
+    PublishPlatform()
+    {
+        if (!IsInitialized())
+            return;
+        IsAuthenticating = true;
+        m_SignedIn = Callback<GetAuthSessionTicketResponse_t>.Create(OnSignedIn);
+        uint size;
+        m_Ticket = SteamUser.GetAuthSessionTicket(new byte[1024], 1024, out size);
+    }
+
+    void OnSignedIn(GetAuthSessionTicketResponse_t _response)
+    {
+        if (_response.m_hAuthTicket != m_Ticket)
+            return;
+        IsAuthenticating = false;
+        m_SignedIn.Dispose();
+    }
+
     public bool IsInitialized()
     {
         return SteamManager.Initialized;
@@ -31,6 +53,8 @@ public class PublishPlatform
 
     public string GetPersonaName()
     {
+        if (IsInitialized())
+            return SteamFriends.GetPersonaName();
         string name = Environment.UserName;
         return string.IsNullOrEmpty(name) ? "Player" : name;
     }

@@ -39,7 +39,10 @@ public class SteamHelper
         {
             Instance.m_callbackMethod = _callbackMethod;
 
-            Callback<GetAuthSessionTicketResponse_t> m_GetAuthSessionTicketResponse = Callback<GetAuthSessionTicketResponse_t>.Create(Instance.GetSteamAuthSessionTicketString_callback);
+            // the callback of an earlier request would take this ticket's answer too
+            if (Instance.m_GetAuthSessionTicketResponse != null)
+                Instance.m_GetAuthSessionTicketResponse.Dispose();
+            Instance.m_GetAuthSessionTicketResponse = Callback<GetAuthSessionTicketResponse_t>.Create(Instance.GetSteamAuthSessionTicketString_callback);
 
             byte[] ticket = new byte[1024];
             uint ticketSize;
@@ -169,6 +172,7 @@ public class SteamHelper
 
     #region Properties
     private Action<AuthSessionTicketStringResponse> m_callbackMethod = null;
+    private Callback<GetAuthSessionTicketResponse_t> m_GetAuthSessionTicketResponse = null;
     private string m_steamAuthSessionTicketString = string.Empty;
     #endregion
 
