@@ -79,6 +79,51 @@ public class Job15Tests
 		Assert.Empty(Start.Errors);
 	}
 
+	// Online co-op, as Join Game and then the lobby's Create Game: Steam's ticket taken by the server's custom authentication, the lobby
+	// (a room that is not there: the game's error), a room made with a message and a password, the waiting room, two heroes claimed
+	// by the keyboard, the game started online and its turn passing from the one hero to the other.
+	[Fact]
+	public void Job15_OnlineCoopThroughTheLobby()
+	{
+		Start.Boot();
+		Start.Call("MainScreen.OnJoinGame");
+		Start.Frames(3);                                      // fsm event PHOTON / JOINED LOBBY
+		Start.Call("uiStartGame._OnJoinedLobby");             // fsm event ShowLobby
+		Start.Call("uiStartGame.ShowLobby");
+		Start.Call("PhotonNetwork.JoinRoom", "Nowhere");
+		Start.Frames(3);
+		Assert.StartsWith("32758 Game does not exist", uiStartGame.Instance.m_Lobby.m_ErrorText.text);
+		Start.Click("m_Lobby/m_CreateGame");                  // fsm event HostGame
+		Start.Call("uiStartGame.ShowGameConfig");
+		Start.Set("m_GameConfig/RoomMessageRow/RoomMessage/m_InputField", "Kraken hunters");
+		Start.Set("m_GameConfig/PasswordRow/Password/m_InputField", "sesame");
+		Start.Click("m_GameConfig/m_CreateGame");
+		Start.Frames(3);                                      // fsm event PHOTON / JOINED ROOM
+		Assert.Equal("sesame", PhotonNetwork.room.CustomProperties["pw"]);
+		Start.Call("uiStartGame._OnJoinedRoom");              // fsm event ShowWaitingRoom
+		Start.Call("uiStartGame.ShowWaitingRoom");
+		Assert.Equal("Europe Kraken hunters", uiStartGame.Instance.m_WaitRoom.m_GameRoomName.text);
+		Start.Click("m_WaitRoom/m_StartGameButton");          // fsm event Continue
+		Start.Call("uiStartGame.SyncStats");
+		Start.Call("uiStartGame.ShowCreateCharacterMC");
+		Start.Frames(60);
+		for (int i = 0; i < 2; i++)
+		{
+			Input.PressKey(KeyCode.Space);
+			Start.Frames(3);
+		}
+		Start.Click("CreatePlayerUI 0/InputFocus/ReadyButton");
+		Start.Click("CreatePlayerUI 1/InputFocus/ReadyButton");
+		Input.PressKey(KeyCode.Return);
+		Play.IntoFahrul();
+		Assert.True(GameLogic.Instance.IsMultiplayer() && !PhotonNetwork.offlineMode);
+		CharacterOverworld first = Play.CurrentHero;
+		Play.Roll();
+		Play.EndTurn();
+		Assert.NotSame(first, Play.CurrentHero);
+		Assert.Empty(Start.Errors);
+	}
+
 	// The two seats ready, the game started: turns pass between the heroes by the game's RPCs (GameFlowMC's EndTurn,
 	// SetPlayerCurrentTurn, BeginTurn), the turn's input going to its hero's device; the reward of the quest that the gamepad's hero
 	// completes is put to that hero's vote (EncounterSession's ShowVoteButton, EncounterSessionMC's VoteButtonClick), cast on the gamepad.
