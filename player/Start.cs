@@ -244,6 +244,7 @@ namespace FTKPlayer
 				else if (c is Slider) mine.Append(" [slider " + ((Slider)c).value.ToString(CultureInfo.InvariantCulture) + "]");
 				else if (c is Dropdown) { Dropdown d = (Dropdown)c; mine.Append(" [dropdown " + d.value + (d.options.Count > d.value ? " " + d.options[d.value].text : "") + "]"); }
 				else if (c is Button) mine.Append(((Button)c).interactable ? " [button]" : " [button, off]");
+				else if (c is UIWidgets.ListView && ((UIWidgets.ListView)c).DataSource.Count > 0) mine.Append(" [list \"" + string.Join("\", \"", ((UIWidgets.ListView)c).DataSource) + "\"]");
 			}
 			int at = sb.Length;
 			sb.Append(new string(' ', depth * 2) + g.name + mine + "\n");

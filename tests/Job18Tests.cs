@@ -6,7 +6,8 @@ using UnityEngine;
 using Xunit;
 
 // FTK Maker (its own scene, data/scenes/FTKMaker.json): a new project, its game definition and story events edited,
-// saved and opened again; publishing to the workshop waits on Steam, which is not running.
+// saved and opened again, published to the Steam Workshop (the Steamworks stand-in's, under FTK_HOME) with a title, description
+// and preview image, and listed again.
 public class Job18Tests
 {
 	static readonly string s_Home = Path.Combine(Path.GetTempPath(), "ftk-job18-" + Guid.NewGuid().ToString("N"));
@@ -63,9 +64,30 @@ public class Job18Tests
 		GameDefinition def = FTKMaker.Instance.m_GameDefinitionGO.GetComponent<GameDefinition>();
 		Assert.Equal("Quest1", def.transform.GetChild(0).GetChild(0).name);
 
+		string image = Path.Combine(s_Home, "kraken.png");
+		File.WriteAllBytes(image, new Texture2D(4, 4).EncodeToPNG());
+		Start.Click("GameDefTabs/buttonsContainer/Image");
+		Start.Call("ImageTab.Browse", "Preview");
+		Start.Set("m_FileDialog(Clone)/pathInput", image);
+		Start.Click("m_FileDialog(Clone)/buttonsContainer/Select");
 		Start.Click("m_ButtonWorkshop");
-		Start.Frames(5);
-		Assert.Equal("Connecting To Workshop", Start.Find("m_WaitDialog(Clone)/contentText").GetComponent<UnityEngine.UI.Text>().text);
+		Start.Frames(3);
+		Start.Set("m_WorkshopDialog(Clone)/m_DialogRoot/m_InputPrefab(Clone)/m_ComboBox#1", "Kraken Hunt");
+		Start.Set("m_WorkshopDialog(Clone)/m_DialogRoot/m_InputPrefab(Clone)/m_ComboBox#2", "Hunt the kraken.");
+		Start.Frames(1);
+		Start.Click("m_WorkshopDialog(Clone)/m_UploadButton");
+		Start.Frames(3);
+		Assert.Equal("Upload Complete", Start.Find("m_WaitDialog(Clone)/contentText").GetComponent<UnityEngine.UI.Text>().text);
+		string item = Directory.GetDirectories(Path.Combine(s_Home, "steam", "workshop")).Single();
+		Assert.Contains("Hunt the kraken.", File.ReadAllText(Path.Combine(item, "item.json")));
+		Assert.True(File.Exists(Path.Combine(item, "content", "GameDefinition.ftk")));
+		Assert.True(File.Exists(Path.Combine(item, "preview.png")));
+
+		Start.Click("m_WaitDialog(Clone)/buttonsContainer/Close");
+		Start.Click("m_WorkshopDialog(Clone)/buttonsContainer/Close");
+		Start.Click("m_ButtonWorkshop");
+		Start.Frames(3);
+		Assert.Equal(new[] { "Kraken Hunt" }, Start.Find("m_WorkshopDialog(Clone)/m_ExistingItemsCombo").GetComponent<UIWidgets.Combobox>().ListView.DataSource);
 		Assert.Equal(bootErrors, Start.Errors.Count);
 	}
 }

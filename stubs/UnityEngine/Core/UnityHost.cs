@@ -154,7 +154,8 @@ namespace UnityEngine
 		internal static void DontDestroy(Object target)
 		{
 			GameObject g = target as GameObject ?? (target is Component ? ((Component)target).gameObject : null);
-			if (g != null) s_DontDestroy.Add(g.transform.root.m_GameObject);
+			// the object itself too: in its Awake a scene object still sits under the holder the start builds the scene in
+			if (g != null) { s_DontDestroy.Add(g); s_DontDestroy.Add(g.transform.root.m_GameObject); }
 		}
 		internal static void UnloadScene()
 		{
