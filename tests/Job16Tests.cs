@@ -6,7 +6,8 @@ using UnityEngine;
 using Xunit;
 using SA = StatsAchievements.StatsAchievements;
 
-// Achievements and statistics: kept locally (save/player.db), their triggers fire when the game updates a statistic.
+// Achievements and statistics: kept locally (save/player.db) and sent to Steam (the stand-in keeps them under FTK_HOME/steam), their
+// triggers fire when the game updates a statistic.
 public class Job16Tests
 {
 	static readonly string s_Home = Path.Combine(Path.GetTempPath(), "ftk-job16-" + Guid.NewGuid().ToString("N"));
@@ -42,6 +43,11 @@ public class Job16Tests
 		Start.Boot();
 		Assert.Equal(5, SA.GetPlayerStatistic(FTK_statistic.ID.STAT_SIDE_QUESTS_COMPLETED).Value);
 		Assert.True(Achieved(FTK_achievement.ID.ACH_COMPLETE_SIDEQUEST_T1));
+		int onSteam;
+		bool achievedOnSteam;
+		Assert.True(StatsAchievements.SteamStatsAndAchievements.GetStatValue("STAT_SIDE_QUESTS_COMPLETED", out onSteam));
+		Assert.Equal(5, onSteam);
+		Assert.True(StatsAchievements.SteamStatsAndAchievements.GetAchievementValue("ACH_COMPLETE_SIDEQUEST_T1", out achievedOnSteam) && achievedOnSteam);
 		Assert.True(uiStartGame.Instance.m_MainScreen.m_NewLore.gameObject.activeSelf);
 		Assert.True(FTK_loreItemDB.Get(FTK_loreItem.ID.StoneHeroBronze).IsReveal());
 		Assert.Empty(Start.Errors);
