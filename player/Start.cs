@@ -56,6 +56,9 @@ namespace FTKPlayer
 			JObject project = JObject.Parse(File.ReadAllText(DataFile("project.json")));
 			QualitySettings.names = project["qualityLevels"].Select(x => (string)x).ToArray();
 			CopyFolder(Path.Combine(DataFolder, "StreamingAssets"), Application.streamingAssetsPath);
+			// The game's web service cannot be had: as the host, the start runs the local stand-in and points the game's client at it.
+			if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable(DaltaRiaApi.WEB_API_SETTING)))
+				Environment.SetEnvironmentVariable(DaltaRiaApi.WEB_API_SETTING, DaltaRiaService.Start());
 			UnityHost.SceneBuilder = SceneLoader.Load;
 			SceneLoader.Load(MainScene);
 			UnityHost.RunFrame(StatsAchievements.StatsAchievements.Initialize);

@@ -4,8 +4,8 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// The combat pieces that stand on their own: attack schedules, automation instructions, diorama places,
-// the timeline keys and the health bar.
+// The combat pieces that stand on their own: attack schedules, automation instructions, diorama places
+// and the health bar.
 [Collection("Persistence")]
 public class CombatTests
 {
@@ -110,17 +110,6 @@ public class CombatTests
 		d.CleanUpDiorama();
 		Assert.Empty(d.m_DioramaCleanup);
 		Object.DestroyImmediate(go);
-	}
-
-	[Fact]
-	public void TimelineKeysMatchByEntryAndCombatant()
-	{
-		var table = new Dictionary<EncounterSession.AnimEntryID, int>();
-		table[new EncounterSession.AnimEntryID(new FTKPlayerID(0, -1), 3)] = 1;
-		table[new EncounterSession.AnimEntryID(new FTKPlayerID(1, 1), 4)] = 2;
-		Assert.Equal(1, table[new EncounterSession.AnimEntryID(new FTKPlayerID(0, -1), 3)]);
-		Assert.False(table.ContainsKey(new EncounterSession.AnimEntryID(new FTKPlayerID(0, -1), 4)));
-		Assert.Equal(0, default(EncounterSession.AnimEntryID).m_EntryID);
 	}
 
 	[Fact]

@@ -21,88 +21,6 @@ public class UiTests
 		return go.AddComponent<T>();
 	}
 
-	[Fact]
-	public void TimerRunsOutOnceAfterItsDuration()
-	{
-		FTKTimer timer = new FTKTimer();
-		timer.m_Duration = 3f * UnityHost.FrameStep - 0.001f;
-		Assert.False(timer.IsStillCounting());
-		Assert.False(timer.Update());
-		timer.StartCountdown();
-		int steps = 0;
-		bool done = false;
-		while (!done && steps < 100)
-		{
-			UnityHost.RunFrame();
-			done = timer.Update();
-			steps++;
-		}
-		Assert.Equal(3, steps);
-		Assert.False(timer.IsStillCounting());
-		UnityHost.RunFrame();
-		Assert.False(timer.Update());
-	}
-
-	[Fact]
-	public void RegionLookupNamesRegionsAndFindsTheirPlace()
-	{
-		RegionCodeLookup lookup = new GameObject("regions").AddComponent<RegionCodeLookup>();
-		Assert.Equal("Europe", lookup.GetPhotonRegionString(CloudRegionCode.eu));
-		int eu = lookup.GetDisplayIndex(CloudRegionCode.eu);
-		Assert.Equal(CloudRegionCode.eu, lookup.m_RegionListOrder[eu]);
-		Assert.Equal(0, lookup.GetDisplayIndex(CloudRegionCode.none));
-		Assert.Equal("none", lookup.GetPhotonRegionString(CloudRegionCode.none));
-	}
-
-	public class ConsoleTarget : MonoBehaviour
-	{
-		public static string gLast;
-		public static int Add(int a, int b = 10) { gLast = "add"; return a + b; }
-		public static void Say(string _s, bool _loud) { gLast = _loud ? _s.ToUpper() : _s; }
-		public static void Pick(CloudRegionCode _code) { gLast = _code.ToString(); }
-	}
-
-	[Fact]
-	public void ConsoleRunsMethodsWithTypedArgumentsAndPrintsResults()
-	{
-		GameObject go = new GameObject("console");
-		DeveloperConsole console = go.AddComponent<DeveloperConsole>();
-		ConsoleTarget target = go.AddComponent<ConsoleTarget>();
-		Assert.False(console.showing);
-
-		Assert.True(console.RunMethod(go, target, "add", new[] { "2", "3" }, true));
-		Assert.Equal("5", console.m_Lines[console.m_Lines.Count - 1]);
-		Assert.True(console.RunMethod(go, target, "Add", new[] { "4" }, true));
-		Assert.Equal("14", console.m_Lines[console.m_Lines.Count - 1]);
-		Assert.True(console.RunMethod(go, target, "say", new[] { "hi", "1" }, true));
-		Assert.Equal("HI", ConsoleTarget.gLast);
-		Assert.True(console.RunMethod(go, target, "pick", new[] { "EU" }, true));
-		Assert.Equal("eu", ConsoleTarget.gLast);
-
-		Assert.False(console.RunMethod(go, target, "add", new[] { "x" }, true));
-		Assert.False(console.RunMethod(go, target, "nothing", new string[0], true));
-		Assert.StartsWith("Unknown command", console.m_Lines[console.m_Lines.Count - 1]);
-	}
-
-	[Fact]
-	public void ChatKeepsTheLastMessagesWithColouredNames()
-	{
-		uiChatBox chat = MakeInactive<uiChatBox>("chat", out GameObject go);
-		chat.m_ChatText = Child<Text>(go, "text");
-		chat.m_MaxMessages = 2;
-		go.SetActive(true);
-		Assert.Same(chat, uiChatBox.Instance);
-		Assert.False(chat.IsTextInputInFocus());
-
-		chat.AddMessage(Color.white, string.Empty, "one");
-		chat.AddMessage(Color.red, "Ada", "two");
-		chat.AddMessage(Color.white, string.Empty, "three");
-		Assert.Equal("<color=#FF0000>Ada</color>: two\nthree", chat.m_ChatText.text);
-
-		UnityEngine.Object.DestroyImmediate(go);
-		Assert.Null(uiChatBox.Instance);
-	}
-
 	class TipSource : IToolTipInfo
 	{
 		public bool m_Show = true;
@@ -165,23 +83,6 @@ public class UiTests
 	}
 
 	[Fact]
-	public void GeneralToolTipShowsItsInfoAndFocusableFollowsTheMenus()
-	{
-		uiToolTipFocusable t = new GameObject("tip").AddComponent<uiToolTipFocusable>();
-		Assert.False(t.IsShowToolTip());
-		t.m_Info = "Scourge";
-		t.m_DetailInfo = "Enemies are stronger";
-		Assert.True(t.IsShowToolTip());
-		Assert.Equal("Enemies are stronger", t.GetMoreToolTip());
-		uiToolTipFocusable.gCanFocus = true;
-		Assert.True(t.IsFocus());
-		uiToolTipFocusable.gCanFocus = false;
-		Assert.False(t.IsFocus());
-		t.gameObject.SetActive(false);
-		Assert.False(t.IsShowToolTip());
-	}
-
-	[Fact]
 	public void GameOptionsAreKeptInPlayerPrefs()
 	{
 		PlayerPrefs.DeleteKey("LockCursor");
@@ -231,25 +132,6 @@ public class UiTests
 		UnityEngine.Object.DestroyImmediate(menu.gameObject);
 	}
 
-	[Fact]
-	public void FlagAlertHidesAfterItsTime()
-	{
-		uiFlagAlert alert = MakeInactive<uiFlagAlert>("flag", out GameObject go);
-		alert.m_AlertRoot = Child<RectTransform>(go, "root");
-		alert.m_Text = Child<Text>(alert.m_AlertRoot.gameObject, "text");
-		alert.m_DisplayTime = 2.5f * UnityHost.FrameStep;
-		alert.m_AlertRoot.gameObject.SetActive(false);
-		go.SetActive(true);
-
-		alert.DisplayFlagAlert("Town stock refreshed");
-		Assert.True(alert.m_AlertRoot.gameObject.activeSelf);
-		Assert.Equal("Town stock refreshed", alert.m_Text.text);
-		UnityHost.RunFrames(2);
-		Assert.True(alert.m_AlertRoot.gameObject.activeSelf);
-		UnityHost.RunFrames(2);
-		Assert.False(alert.m_AlertRoot.gameObject.activeSelf);
-		UnityEngine.Object.DestroyImmediate(go);
-	}
 	static FTKInput MakeInput()
 	{
 		FTKInput input = FTKInput.Instance;

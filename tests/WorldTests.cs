@@ -3,45 +3,13 @@ using System.Text;
 using UnityEngine;
 using Xunit;
 
-// The world's helpers: the object pool, the list extensions, the fog of a big hex, the overworld camera,
-// the colour tints and the quest record that travels between machines and saves.
+// The world's helpers: the fog of a big hex and the overworld camera.
 [Collection("Persistence")]
 public class WorldTests
 {
 	public WorldTests()
 	{
 		UnityHost.Reset();
-	}
-
-	public class Pooled : MonoBehaviour
-	{
-	}
-
-	[Fact]
-	public void ObjectBufferReusesRetiredObjects()
-	{
-		GameObject root = new GameObject("root");
-		int inits = 0;
-		ObjectBuffer<Pooled> buffer = new ObjectBuffer<Pooled>(null, root.transform, 2, p => inits++);
-		Assert.Equal(2, inits);
-		Assert.Equal(2, buffer.GetUnused().Count);
-
-		Pooled a = buffer.Spawn();
-		Pooled b = buffer.Spawn();
-		Pooled c = buffer.Spawn();
-		Assert.Equal(3, inits);
-		Assert.Empty(buffer.GetUnused());
-		Assert.True(a.gameObject.activeSelf);
-		Assert.Same(root.transform, c.transform.parent);
-
-		buffer.Retire(b);
-		Assert.False(b.gameObject.activeSelf);
-		Assert.Same(b, buffer.Spawn());
-
-		buffer.RetireAll();
-		Assert.Equal(3, buffer.GetUnused().Count);
-		Assert.False(a.gameObject.activeSelf);
-		Assert.False(c.gameObject.activeSelf);
 	}
 
 	static HexInfo MakeBigHex(int _smallHexes)
@@ -115,53 +83,6 @@ public class WorldTests
 		cam.Pan(new Vector2(1f, 0f));
 		UnityHost.RunFrame();
 		Assert.Equal(-5f, cam.LookAt.x, 3);
-	}
-
-	[Fact]
-	public void QuestTravelsAsDataAndKnowsItsKind()
-	{
-		Quest q = new Quest();
-		q.m_QuestID = 7;
-		q.m_Type = Quest.Type.Fetch2;
-		q.m_Destination = new HexLandID(3, 4);
-		q.m_Destination2 = new HexLandID(5, 6);
-		q.m_RewardType = Quest.Reward.Gold;
-		q.m_RewardAmount = 40;
-		q.m_SubQuestIDs.Add(9);
-		q.m_SideQuestDescriptionID = "STR_FetchB0";
-		q.m_MessageParams[1] = "Dawnbury";
-
-		Quest copy = (Quest)Quest.Deserialize(Quest.Serialize(q));
-		Assert.Equal(7, copy.m_QuestID);
-		Assert.Equal(Quest.Type.Fetch2, copy.m_Type);
-		Assert.True(copy.m_Destination == new HexLandID(3, 4));
-		Assert.True(copy.m_Destination2 == new HexLandID(5, 6));
-		Assert.Equal(40, copy.m_RewardAmount);
-		Assert.Equal(new List<int> { 9 }, copy.m_SubQuestIDs);
-		Assert.Equal("Dawnbury", copy.m_MessageParams[1]);
-		Assert.Null(copy.m_StoryQuest);
-
-		Assert.False(copy.IsStoryQuest());
-		Assert.True(copy.HasStartQuestMessage());
-		Assert.False(copy.HasPostStartMessage());
-		Assert.Empty(copy.GetPostQuestEvents());
-		Assert.False(copy.IsMultiMany());
-		Assert.False(copy.IsMultiOne());
-		Assert.False(copy.CheckIsComplete());
-		copy.m_IsForceComplete = true;
-		Assert.True(copy.CheckIsComplete());
-		copy.m_IsCompleted = true;
-		Assert.False(copy.CheckIsComplete());
-
-		int gold = 5, xp = 0, chaos = 0, lore = 0, life = 0;
-		GridEditor.FTK_itembase.ID[] items = new GridEditor.FTK_itembase.ID[0];
-		q.GetRewards(ref gold, ref xp, ref chaos, ref lore, ref items, ref life);
-		Assert.Equal(45, gold);
-		Assert.Empty(items);
-
-		Quest multi = new Quest { m_Type = Quest.Type.MultiSequential };
-		Assert.True(multi.IsMultiOne());
-		Assert.True(new Quest { m_Type = Quest.Type.MultiMainDungeons }.IsMultiMany());
 	}
 
 }

@@ -1,5 +1,5 @@
 // Stand-in for the game's web service (bug reports, the server warning message), which cannot be had: a small HTTP service on
-// 127.0.0.1, started on demand, that keeps each report under <FTK_HOME>/DaltaRia/BugReports and answers as the game's client expects.
+// 127.0.0.1, started by the start (player/), that keeps each report under <FTK_HOME>/DaltaRia/BugReports and answers as the game's client expects.
 using System;
 using System.IO;
 using System.Linq;

@@ -3,8 +3,7 @@ using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
 
-// Client of the game's web service (bug reports, server warning message). Its address is the setting FTK_WEB_API;
-// without it, the local stand-in service of this machine.
+// Client of the game's web service (bug reports, server warning message). Its address is the setting FTK_WEB_API.
 public class DaltaRiaApi
 {
     public const string WEB_API_SETTING = "FTK_WEB_API";
@@ -16,9 +15,7 @@ public class DaltaRiaApi
     {
         get
         {
-            string url = Environment.GetEnvironmentVariable(WEB_API_SETTING);
-            if (string.IsNullOrEmpty(url))
-                url = DaltaRiaService.Start();
+            string url = Environment.GetEnvironmentVariable(WEB_API_SETTING) ?? string.Empty;
             return url.EndsWith("/") ? url : url + "/";
         }
     }
