@@ -58,6 +58,9 @@ namespace FTKPlayer
 			CopyFolder(Path.Combine(DataFolder, "StreamingAssets"), Application.streamingAssetsPath);
 			// Steam's client files for the game: its stats schema.
 			CopyFolder(Path.Combine(DataFolder, "steam"), Path.Combine(Application.persistentDataPath, "steam"));
+			// The game's web service cannot be had: as the host, the start runs the local stand-in and points the game's client at it.
+			if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable(DaltaRiaApi.WEB_API_SETTING)))
+				Environment.SetEnvironmentVariable(DaltaRiaApi.WEB_API_SETTING, DaltaRiaService.Start());
 			UnityHost.SceneBuilder = SceneLoader.Load;
 			SceneLoader.Load(MainScene);
 			VELRALIA.MigrationAssistant.WriteMasterDatabases();
