@@ -44,7 +44,10 @@ namespace Steamworks
 		{
 			ulong id;
 			foreach (string d in Directory.GetDirectories(SteamAPI.Folder("workshop")))
-				if (ulong.TryParse(Path.GetFileName(d), out id) && Load(id) != null) yield return Load(id);
+			{
+				Item item = ulong.TryParse(Path.GetFileName(d), out id) ? Load(id) : null;
+				if (item != null) yield return item;
+			}
 		}
 
 		static uint Account { get { return SteamUser.GetSteamID().GetAccountID().m_AccountID; } }
@@ -119,7 +122,11 @@ namespace Steamworks
 						File.Copy(f, to);
 					}
 				}
-				if (u.Preview != null && File.Exists(u.Preview)) File.Copy(u.Preview, Path.Combine(folder, item.Preview = "preview" + Path.GetExtension(u.Preview)), true);
+				if (u.Preview != null && File.Exists(u.Preview))
+				{
+					item.Preview = "preview" + Path.GetExtension(u.Preview);
+					File.Copy(u.Preview, Path.Combine(folder, item.Preview), true);
+				}
 				List<string> previews = new List<string>();
 				for (int i = 0; i < u.Previews.Count; i++)
 				{
