@@ -14,6 +14,7 @@ public class Job11Tests
 	static readonly string s_Home = Path.Combine(Path.GetTempPath(), "ftk-job11-" + Guid.NewGuid().ToString("N"));
 	const string Backpack = "FTKUI/PlayerInventory/BackpackUIContainer/m_ItemTarget(Clone)";
 	const string Armour = "FTKUI/PlayerInventory/Equipped/ArmourUIContainer/m_Target/ItemIconPrefab(Clone)";
+	const string RightHand = "FTKUI/PlayerInventory/Equipped/RightHandUIContainer/m_Target/ItemIconPrefab(Clone)";
 	const string Menu = "ItemMenuPrefab(Clone)/ActiveRoot/";
 
 	public Job11Tests()
@@ -44,7 +45,7 @@ public class Job11Tests
 		Start.Click(Armour);
 		Start.Frames(5);
 		Assert.Equal("Cloth Armor", Text("FTKUI/m_ItemCardDisplay/m_ItemDetail/m_ItemTitle"));
-		Assert.Equal("+1 Armor\n+1 Resistance", Text("FTKUI/m_ItemCardDisplay/m_ItemDetail/m_EquippableProperties"));
+		Assert.Equal("+1 Armor\n+1 Resistance", Text("FTKUI/m_ItemCardDisplay/m_ItemDetail/m_ArmorPanel/m_EquippableProperties"));
 		Start.Click(Menu + "UnequipButton");
 		Start.Frames(5);
 		Assert.Equal(new[] { "Godsbeard (1)", "Cloth Armor (1)", "Town Teleport (1)" }, Shown(Backpack));
@@ -58,6 +59,18 @@ public class Job11Tests
 		Start.Frames(5);
 		Assert.Equal("Cloth Armor", Text(Armour + "/NameText"));
 		Assert.Equal("2", Text("FTKUI/PlayerInventory/m_playerDefensePhysical"));
+
+		// Her hammer's card, then unequipped and equipped again from the backpack.
+		Start.Click(RightHand);
+		Start.Frames(5);
+		Assert.Equal("Smithing Hammer", Text("FTKUI/m_ItemCardDisplay/m_ItemDetail/m_ItemTitle"));
+		Start.Click(Menu + "UnequipButton");
+		Start.Frames(5);
+		Start.Click(Backpack + "/ItemIconPrefab(Clone)#2");
+		Start.Frames(5);
+		Start.Click(Menu + "EquipButton");
+		Start.Frames(5);
+		Assert.Equal("Smithing Hammer", Text(RightHand + "/NameText"));
 		GameObject herb = Start.Find(Backpack + "/ItemIconPrefab(Clone)#1");
 		UnityHost.RunFrame(() => ExecuteEvents.Execute(herb, new PointerEventData(EventSystem.current), ExecuteEvents.pointerEnterHandler));
 		Start.Frames(5);
