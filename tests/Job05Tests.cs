@@ -32,7 +32,10 @@ public class Job05Tests
 		Start.Click(Hero + "m_ClassButtons0");
 		Assert.Equal("Hunter", Text(Hero + "m_PlayerClass"));
 		Start.Click(Hero + "InputFocus/CustomizeButton");
+		Start.Click(Hero + "m_HelmetButtons1");
+		Assert.Equal("None", Text(Hero + "m_HelmetText"));
 		Start.Click(Hero + "m_ArmorButtons0");
+		Start.Click(Hero + "m_HelmetButtons0");
 		Start.Click(Hero + "m_HelmetButtons0");
 		Start.Click(Hero + "m_BackPackButtons0");
 		Start.Click(Hero + "m_SkinButtons0");
