@@ -51,6 +51,7 @@ public class Job13Tests
 		Start.Call("uiStartGame.ShowResumeBrowser");
 		Assert.Equal("For The King - Easy\nSolo", Text("m_ResumeRoot/ResumeEntryPrefab(Clone)/MainText"));
 		Assert.Contains("Ada - Blacksmith, Level 0", Text("GUIStart/uiStartGame/m_ResumeBrowser/m_InfoText"));
+		Start.Click("m_ResumeRoot/ResumeEntryPrefab(Clone)/Button");
 		Start.Click("GUIStart/uiStartGame/m_ResumeBrowser/m_BackButton");
 		Start.Call("uiStartGame.ShowStartPage");           // fsm event Back
 
