@@ -44,6 +44,7 @@ public class Job08PlacesTests
 		for (int f = 0; f < 600 && !_panel.ThisHex().m_HasBeenConsumed; f++)
 			Start.Frames(1);
 		Start.Frames(60);
+		Assert.False(FTKUI.Instance.m_GlobalMessage.m_YesButton.gameObject.activeInHierarchy);
 		Start.Call("uiGlobalMessageHUD.UseOkayButton");
 		Start.Call("uiEncounterMenu.DisableMenu");
 		Start.Frames(5);
