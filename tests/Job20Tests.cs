@@ -56,6 +56,11 @@ public class Job20Tests
 		Start.Call("DebugOptionMenu.AddTeleportScrolls");
 		Assert.Equal(gold + 100, stats.m_Gold);
 		Assert.Equal(10, hero.m_PlayerInventory.GetItemCount(PlayerInventory.ContainerID.Backpack, FTK_itembase.ID.scrollteleport));
+		Start.Click("PlayerHudPrefab(Clone)/OpenInventory#1");
+		Start.Frames(30);
+		Assert.Contains(Start.Find("BackpackUIContainer/m_ItemTarget(Clone)").GetComponentsInChildren<UnityEngine.UI.Text>(), t => t.text == "Teleport Scroll (10)");
+		Start.Click("PlayerHudPrefab(Clone)/OpenInventory#1");
+		Start.Frames(30);
 		Assert.Contains(GameLogic.Instance.m_AllLandHexes, h => !h.m_IsRevealed);
 		Start.Call("DebugOptionMenu.RevealMap");
 		Assert.DoesNotContain(GameLogic.Instance.m_AllLandHexes, h => !h.m_IsRevealed);
