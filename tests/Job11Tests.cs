@@ -7,8 +7,8 @@ using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
-// Inventory: the backpack and what the hero wears, an item's card and its menu (equip, unequip), a tooltip, a herb used from the
-// belt on the hud, gold given to another hero.
+// Inventory: the backpack and what the hero wears, an item's card and its menu (equip, unequip, use), a tooltip, a herb used from the
+// belt on the hud, herbs used from the backpack, gold given to another hero.
 public class Job11Tests
 {
 	static readonly string s_Home = Path.Combine(Path.GetTempPath(), "ftk-job11-" + Guid.NewGuid().ToString("N"));
@@ -87,6 +87,30 @@ public class Job11Tests
 		Start.Frames(10);
 		Assert.Equal("24 / 24", Text("PlayerHudPrefab(Clone)/m_HealthText#1"));
 		Assert.Equal(0, ada.m_PlayerInventory.m_ContainerBackpack.GetItemCount(GridEditor.FTK_itembase.ID.herbGodsbeard1, null));
+
+		// Poisoned and a focus point spent, she uses a Panax and a Focus Herb from her backpack: cured, the focus back.
+		UnityHost.RunFrame(() =>
+		{
+			ada.m_CharacterStats.SetPoison(1);
+			ada.m_CharacterStats.UpdateFocusPoints(-1, true);
+			ada.AddItemToBackpack(GridEditor.FTK_itembase.ID.herbPanax1, true);
+			ada.AddItemToBackpack(GridEditor.FTK_itembase.ID.herbFocus1, true);
+		});
+		int focus = ada.m_CharacterStats.m_FocusPoints;
+		Start.Click("PlayerHudPrefab(Clone)/OpenInventory#1");
+		Start.Frames(30);
+		foreach (string used in new[] { "Panax (1)", "Focus Herb (1)" })
+		{
+			Assert.Equal(used, Shown(Backpack)[0]);
+			Start.Click(Backpack + "/ItemIconPrefab(Clone)#1");
+			Start.Frames(5);
+			Start.Click(Menu + "UseButton");
+			Start.Frames(30);
+		}
+		Assert.False(ada.m_CharacterStats.IsPoisoned);
+		Assert.Equal(focus + 1, ada.m_CharacterStats.m_FocusPoints);
+		Start.Click("PlayerHudPrefab(Clone)/OpenInventory#1");
+		Start.Frames(30);
 
 		// 5 of her 20 gold to the other hero.
 		Start.Click("PlayerHudPrefab(Clone)/GoldMenuButton#1");
