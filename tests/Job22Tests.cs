@@ -59,6 +59,13 @@ public class Job22Tests
 		uint cloth;
 		Assert.Equal(AKRESULT.AK_Success, AkSoundEngine.GetSwitch(AK.SWITCHES.FLY_MV_HUMAN.GROUP, avatar.m_WwiseObject, out cloth));
 		Assert.True(AkSoundEngine.RTPCValues.ContainsKey("AMB_DAY_VOLUME"));
+
+		// Each slot of the movement roll sounds a hit or a miss.
+		before = AkSoundEngine.PostedEvents.Count;
+		Play.Roll();
+		AkPostedEvent[] roll = AkSoundEngine.PostedEvents.Skip(before).ToArray();
+		Assert.Contains(roll, e => e.eventId == AK.EVENTS.PLAY_GUI_EX_SLOT_HIT || e.eventId == AK.EVENTS.PLAY_GUI_EX_SLOT_MISS);
+		Assert.DoesNotContain(roll, e => e.eventId == 0);
 		Assert.Empty(Start.Errors);
 	}
 }
