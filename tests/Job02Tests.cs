@@ -24,7 +24,7 @@ public class Job02Tests
 		Start.Boot();
 		Assert.Equal("Language", Text("m_MainScreen/m_LanguageText"));
 
-		Start.Call("MainScreen.OnOptionsMenu");
+		Start.Click("m_MainScreen/Options");
 		Start.Click("MainOptions/Language");
 		Start.Click("LanguageOptions/fr");
 		// The game reloads its scene and greets again; the greeting's continue leads (through the FSM graph) to the start page.
@@ -37,7 +37,7 @@ public class Job02Tests
 		Start.Call("uiStartGame.ShowStartPage");
 		Assert.True(Start.MainMenuUp());
 		Assert.Equal("Langue", Text("m_MainScreen/m_LanguageText"));
-		Start.Call("MainScreen.OnOptionsMenu");
+		Start.Click("m_MainScreen/Options");
 		Start.Click("MainOptions/Display");
 		Assert.Equal("Chaque image", Start.Find("m_VSyncDropDown").GetComponent<Dropdown>().captionText.text);
 		Assert.Equal("_fr", PlayerPrefs.GetString("Language"));

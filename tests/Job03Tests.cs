@@ -21,7 +21,7 @@ public class Job03Tests
 
 	static void OpenPage(string button)
 	{
-		Start.Call("MainScreen.OnOptionsMenu");
+		Start.Click("m_MainScreen/Options");
 		Start.Click("MainOptions/" + button);
 	}
 

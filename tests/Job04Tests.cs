@@ -20,7 +20,7 @@ public class Job04Tests
 
 	static void OpenSetup()
 	{
-		Start.Call("MainScreen.OnNewGame");
+		Start.Click("m_MainScreen/NewGame");
 		Start.Call("uiStartGame.ShowGameConfig");
 	}
 

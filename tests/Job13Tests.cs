@@ -47,7 +47,7 @@ public class Job13Tests
 		// A fresh start: Resume is offered; the load browser lists the save with its heroes.
 		Start.Boot();
 		Assert.True(Start.Find("GUIStart/uiStartGame/m_MainScreen/m_ResumeButton").activeInHierarchy);
-		Start.Call("MainScreen.OnLoad");                   // fsm event LoadGame
+		Start.Click("m_MainScreen/Load");                  // fsm event LoadGame
 		Start.Call("uiStartGame.ShowResumeBrowser");
 		Assert.Equal("For The King - Easy\nSolo", Text("m_ResumeRoot/ResumeEntryPrefab(Clone)/MainText"));
 		Assert.Contains("Ada - Blacksmith, Level 0", Text("GUIStart/uiStartGame/m_ResumeBrowser/m_InfoText"));

@@ -23,7 +23,7 @@ public class Job14Tests
 	static uiLoreStore OpenStore()
 	{
 		Start.Boot();
-		Start.Call("MainScreen.ShowLoreStore");
+		Start.Click("m_MainScreen/LoreStore");
 		Start.Click("m_CardRoot/Herbalist");
 		return uiStartGame.Instance.m_LoreStore;
 	}

@@ -24,7 +24,7 @@ public class Job15Tests
 	static Joystick TwoSeats()
 	{
 		Start.Boot();
-		Start.Call("MainScreen.OnNewGame");
+		Start.Click("m_MainScreen/NewGame");
 		Start.Call("uiStartGame.ShowGameConfig");
 		Start.Set("m_GameConfig/m_GameType", "Local Co-op");
 		Start.Call("GameConfig.OnStartGame");
@@ -56,7 +56,7 @@ public class Job15Tests
 	public void Job15_OnlineNeedsSteamAndLocalSeatsAreClaimedByDevices()
 	{
 		Start.Boot();
-		Start.Call("MainScreen.OnJoinGame");
+		Start.Click("m_MainScreen/JoinGame");
 		Assert.Equal("Failed to Authenticate", uiSystemDialog.Instance.m_TitleText.text);
 		Assert.StartsWith("Could not sign in with Steam", uiSystemDialog.Instance.m_QuestionText.text);
 		Assert.False(PhotonNetwork.connected);

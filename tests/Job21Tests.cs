@@ -41,7 +41,7 @@ public class Job21Tests
 	public void Job21_HelpIsShownFromTheMenuAndInTheGame()
 	{
 		Start.Boot();
-		Start.Call("MainScreen.OnOptionsMenu");
+		Start.Click("m_MainScreen/Options");
 		Start.Click("MainOptions/Help");
 		Assert.Equal(new[] { "Health", "Chaos", "EndTurn" }, Shown("Encyclopedia/Contents", "ContentName"));
 		Assert.Equal(new[] { "Health: when it reaches zero, the hero falls." }, Shown("Encyclopedia/Pages", "PageText"));

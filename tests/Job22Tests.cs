@@ -26,7 +26,7 @@ public class Job22Tests
 		Assert.Contains(AkSoundEngine.PostedEvents, e => TitleMusic(e) && e.gameObject == AudioManager.Instance.gameObject);
 		Assert.Equal(100f, Rtpc("MUSIC_MASTER_VOLUME"));
 
-		Start.Call("MainScreen.OnOptionsMenu");
+		Start.Click("m_MainScreen/Options");
 		Start.Click("MainOptions/Audio");
 		Assert.Equal("Play_gui_main_menu_click", AkSoundEngine.PostedEvents.Last().eventName);
 		Start.Set("m_AudioOptions/m_MusicVolume", "25");

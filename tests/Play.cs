@@ -23,7 +23,7 @@ public static class Play
 	// Main menu -> new game -> game setup (its defaults) -> the character creation screen with the map generated.
 	public static void ToCharacterCreation()
 	{
-		Start.Call("MainScreen.OnNewGame");               // fsm event NewGame
+		Start.Click("m_MainScreen/NewGame");              // fsm event NewGame
 		Start.Call("uiStartGame.ShowGameConfig");
 		Start.Call("GameConfig.OnStartGame");             // fsm event PHOTON / JOINED ROOM
 		Start.Call("uiStartGame._OnJoinedRoom");          // fsm event Continue

@@ -50,7 +50,7 @@ public class StartTests
 		Assert.True(ResumeOffered());
 		Assert.Equal(PublishPlatform.Instance.GetPersonaName(), uiStartGame.Instance.m_MainScreen.m_SteamNameText.text);
 
-		Start.Call("MainScreen.OnOptionsMenu");
+		Start.Click("m_MainScreen/Options");
 		Assert.True(uiOptionsMenu.Instance.m_MainOptions.gameObject.activeInHierarchy);
 		Assert.Empty(Start.Errors);
 	}
