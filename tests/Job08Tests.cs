@@ -137,6 +137,9 @@ public class Job08Tests
 		Start.Frames(3);
 		Assert.Equal(gold - cost + value, ada.m_CharacterStats.m_Gold);
 		Assert.Equal(had, Backpack(ada, FTK_itembase.ID.herbGodsbeard1));
+		Start.Click("uiBuyMenuHud/m_BuyTab");
+		Start.Frames(2);
+		Assert.Contains("Godsbeard", uiBuyMenuHud.Instance.m_ItemGrid.GetComponentsInChildren<uiItemIcon>().Select(i => i.m_NameText.text));
 		Start.Click("uiBuyMenuHud/m_OkayButton");
 		BackToMenu();
 
@@ -149,6 +152,10 @@ public class Job08Tests
 		Start.Click("uiTownServiceMenu/m_ListRoot/ServiceButtonPrefab(Clone)#2");
 		Assert.Equal(ada.m_CharacterStats.MaxHealth, ada.m_CharacterStats.m_HealthCurrent);
 		Assert.Equal(gold - town.GetServiceCost(MiniHexServiceType.Healer, ada), ada.m_CharacterStats.m_Gold);
+		// At full health the healer takes no gold.
+		gold = ada.m_CharacterStats.m_Gold;
+		Start.Click("uiTownServiceMenu/m_ListRoot/ServiceButtonPrefab(Clone)#2");
+		Assert.Equal(gold, ada.m_CharacterStats.m_Gold);
 		UnityHost.RunFrame(uiTownServiceMenu.Instance.DisableMenu);
 		BackToMenu();
 

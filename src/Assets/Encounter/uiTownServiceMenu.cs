@@ -121,7 +121,20 @@ public class uiTownServiceMenu : GeneralMenuBase
 		{
 			return false;
 		}
-		return m_CurrentCow.m_CharacterStats.CanAfford(m_ThisHex.GetServiceCost(_service, m_CurrentCow, true));
+		CharacterStats stats = m_CurrentCow.m_CharacterStats;
+		switch (_service)
+		{
+		case MiniHexServiceType.Healer:
+			if (stats.m_HealthCurrent >= stats.MaxHealth && !stats.IsPoisoned) return false;
+			break;
+		case MiniHexServiceType.Priest:
+			if (stats.m_ActiveCurses.Count == 0) return false;
+			break;
+		case MiniHexServiceType.Meditation:
+			if (stats.m_FocusPoints >= stats.MaxFocus) return false;
+			break;
+		}
+		return stats.CanAfford(m_ThisHex.GetServiceCost(_service, m_CurrentCow, true));
 	}
 
 	public void UseService(MiniHexServiceType _service)
