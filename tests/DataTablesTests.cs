@@ -23,7 +23,7 @@ public class DataTablesTests
 		Assert.Equal("{0} has gained", row.GetStringData("en"));
 		Assert.Equal("{0} a gagné", row.GetStringData("fr"));
 		Assert.Equal("{0} has gained", FTKHub.Localized<Google2u.TextMisc>("STR_YouHaveGained"));
-		Assert.Equal("STR_Percentage", FTKHub.Localized<Google2u.TextMisc>("STR_Percentage"));
+		Assert.Equal("STR_charModShockImmuntiy", FTKHub.Localized<Google2u.TextMisc>("STR_charModShockImmuntiy"));
 	}
 
 	[Fact]
