@@ -43,7 +43,7 @@ public class Job21Tests
 		Start.Boot();
 		Start.Click("m_MainScreen/Options");
 		Start.Click("MainOptions/Help");
-		Assert.Equal(new[] { "Health", "Chaos", "EndTurn" }, Shown("Encyclopedia/Contents", "ContentName"));
+		Assert.Equal(new[] { "Health", "Chaos", "End Turn" }, Shown("Encyclopedia/Contents", "ContentName"));
 		Assert.Equal(new[] { "Health: when it reaches zero, the hero falls." }, Shown("Encyclopedia/Pages", "PageText"));
 		Start.Click("Contents/FirstButton(Clone)#1");
 		Assert.Equal(new[] { "When chaos fills, the land falls to ruin." }, Shown("Encyclopedia/Pages", "PageText"));
