@@ -112,6 +112,11 @@ public class Job12Tests
 		Assert.True(Start.MainMenuUp());
 		Assert.True(StatsAchievements.StatsAchievements.GetPlayerAchievement(GridEditor.FTK_achievement.ID.ACH_STORY_KILL_VEXOR_EASY).IsAchieved);
 		Assert.Equal(1, StatsAchievements.StatsAchievements.GetPlayerStatistic(GridEditor.FTK_statistic.ID.STAT_GAMEWIN_KV_1).Value);
+		// The game setup crowns the difficulty won.
+		Start.Click("m_MainScreen/NewGame");
+		Start.Call("uiStartGame.ShowGameConfig");
+		Assert.True(Start.Find("m_GameConfig/Trophy1/Crown").activeInHierarchy);
+		Assert.False(Start.Find("m_GameConfig/Trophy2/Crown").activeInHierarchy);
 		Assert.Empty(Start.Errors);
 	}
 }
