@@ -406,8 +406,9 @@ namespace FTKPlayer
 			return t == typeof(GameObject) ? r.gameObject : t == typeof(Transform) ? r : (object)r.GetComponent(t);
 		}
 
-		// A UnityEvent's persistent listeners: "PATH Type.Method [ARGPATH]" (or a list of them): the method of the Type component on
-		// PATH, called with the event's arguments, or with the object at ARGPATH (as the method's parameter type).
+		// A UnityEvent's persistent listeners: "PATH Type.Method [ARG]" (or a list of them): the method of the Type component on
+		// PATH, called with the event's arguments, or with ARG: the object at that path (as the method's parameter type), or the
+		// text itself for a string parameter.
 		static void Listen(UnityEventBase e, JToken v)
 		{
 			foreach (string call in v.Type == JTokenType.Array ? v.Select(x => (string)x) : new[] { (string)v })
@@ -415,15 +416,14 @@ namespace FTKPlayer
 				string[] w = call.Split(' ');
 				int dot = w[1].LastIndexOf('.');
 				Type type = FindType(w[1].Substring(0, dot));
-				Transform t = s_Root.Find(w[0]), a = w.Length > 2 ? s_Root.Find(w[2]) : null;
-				if (t == null || (w.Length > 2 && a == null)) { Debug.LogError("scene: no object in " + call); continue; }
+				Type p = w.Length > 2 ? type.GetMethods().First(m => m.Name == w[1].Substring(dot + 1) && m.GetParameters().Length == 1).GetParameters()[0].ParameterType : null;
+				string text = p == typeof(string) ? w[2] : null;
+				Transform t = s_Root.Find(w[0]), a = w.Length > 2 && text == null ? s_Root.Find(w[2]) : null;
+				if (t == null || (w.Length > 2 && text == null && a == null)) { Debug.LogError("scene: no object in " + call); continue; }
 				Object arg = null;
 				if (a != null)
-				{
-					Type p = type.GetMethods().First(m => m.Name == w[1].Substring(dot + 1) && m.GetParameters().Length == 1).GetParameters()[0].ParameterType;
 					arg = p == typeof(GameObject) ? a.gameObject : (Object)a.GetComponent(p);
-				}
-				e.AddPersistentListener(t.GetComponent(type), w[1].Substring(dot + 1), arg);
+				e.AddPersistentListener(t.GetComponent(type), w[1].Substring(dot + 1), arg, text);
 			}
 		}
 

@@ -13,13 +13,15 @@ namespace UnityEngine.Events
 	public delegate void UnityAction<T0, T1, T2>(T0 arg0, T1 arg1, T2 arg2);
 	public delegate void UnityAction<T0, T1, T2, T3>(T0 arg0, T1 arg1, T2 arg2, T3 arg3);
 
-	// A listener the scene sets (Unity's persistent call): the target's method, given the event's arguments, the argument object, or none.
+	// A listener the scene sets (Unity's persistent call): the target's method, given the event's arguments, the argument object or
+	// string, or none.
 	[Serializable]
 	public class PersistentCall
 	{
 		public Object m_Target;
 		public string m_MethodName;
 		public Object m_Argument;
+		public string m_StringArgument;
 	}
 
 	// Listeners added at runtime are not serialized, so Instantiate does not copy them (as in Unity); persistent ones are, and run first.
@@ -30,9 +32,9 @@ namespace UnityEngine.Events
 		[SerializeField] List<PersistentCall> m_PersistentCalls = new List<PersistentCall>();
 
 		// Stand-in only: what the scene file holds.
-		public void AddPersistentListener(Object target, string methodName, Object argument)
+		public void AddPersistentListener(Object target, string methodName, Object argument, string stringArgument = null)
 		{
-			m_PersistentCalls.Add(new PersistentCall { m_Target = target, m_MethodName = methodName, m_Argument = argument });
+			m_PersistentCalls.Add(new PersistentCall { m_Target = target, m_MethodName = methodName, m_Argument = argument, m_StringArgument = stringArgument });
 		}
 
 		protected void InvokePersistent(params object[] args)
@@ -41,7 +43,7 @@ namespace UnityEngine.Events
 			foreach (PersistentCall c in m_PersistentCalls.ToArray())
 			{
 				if (!c.m_Target) continue;
-				object[] values = c.m_Argument ? new object[] { c.m_Argument } : args;
+				object[] values = c.m_Argument ? new object[] { c.m_Argument } : c.m_StringArgument != null ? new object[] { c.m_StringArgument } : args;
 				MethodInfo m = c.m_Target.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).FirstOrDefault(x => x.Name == c.m_MethodName && Fits(x.GetParameters(), values))
 					?? c.m_Target.GetType().GetMethod(c.m_MethodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null);
 				if (m == null) { Debug.LogError("Invalid method " + c.m_MethodName + " on " + c.m_Target.name); continue; }
