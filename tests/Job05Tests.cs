@@ -40,6 +40,8 @@ public class Job05Tests
 		Assert.Equal("Bucket", Text(Hero + "m_HelmetText"));
 		Assert.Equal("Merchant Pack", Text(Hero + "m_BackpackText"));
 		Assert.Equal("Undead", Text(Hero + "m_SkinText"));
+		Start.Click(Hero + "m_ButtonMainColor");
+		Start.Click(Hero + "m_ImageColorMain/m_PalettePrefab(Clone)/m_SwatchRoot/m_SwatchPrefab(Clone)#2");
 		Start.Click(Hero + "m_CustomizeBackButton");
 
 		// Two heroes: the last one is removed.
@@ -55,6 +57,7 @@ public class Job05Tests
 		Assert.Equal(FTK_customizeArmor.ID.cultist, ada.m_CustomOutfit.m_ArmorID);
 		Assert.Equal(FTK_customizeHelmet.ID.helmetBucket, ada.m_CustomOutfit.m_HelmetID);
 		Assert.Equal(FTK_customizeBackpack.ID.backpackMerchant, ada.m_CustomOutfit.m_BackpackID);
+		Assert.Equal(uiStartGame.Instance.m_CreateUIs[0].m_MainColorArray[1], ada.m_CharacterStats.m_ColorMain);
 		Assert.Empty(Start.Errors);
 
 		// The next game starts from the same hero.
