@@ -408,7 +408,7 @@ namespace FTKPlayer
 
 		// A UnityEvent's persistent listeners: "PATH Type.Method [ARG]" (or a list of them): the method of the Type component on
 		// PATH, called with the event's arguments, or with ARG: the object at that path (as the method's parameter type), or the
-		// text itself for a string parameter.
+		// value itself for a string, bool or number parameter.
 		static void Listen(UnityEventBase e, JToken v)
 		{
 			foreach (string call in v.Type == JTokenType.Array ? v.Select(x => (string)x) : new[] { (string)v })
@@ -417,7 +417,7 @@ namespace FTKPlayer
 				int dot = w[1].LastIndexOf('.');
 				Type type = FindType(w[1].Substring(0, dot));
 				Type p = w.Length > 2 ? type.GetMethods().First(m => m.Name == w[1].Substring(dot + 1) && m.GetParameters().Length == 1).GetParameters()[0].ParameterType : null;
-				string text = p == typeof(string) ? w[2] : null;
+				string text = p == typeof(string) || (p != null && p.IsPrimitive) ? w[2] : null;
 				Transform t = s_Root.Find(w[0]), a = w.Length > 2 && text == null ? s_Root.Find(w[2]) : null;
 				if (t == null || (w.Length > 2 && text == null && a == null)) { Debug.LogError("scene: no object in " + call); continue; }
 				Object arg = null;

@@ -62,6 +62,11 @@ public class Job11Tests
 		UnityHost.RunFrame(() => ExecuteEvents.Execute(herb, new PointerEventData(EventSystem.current), ExecuteEvents.pointerEnterHandler));
 		Start.Frames(5);
 		Assert.Equal("Godsbeard", Text("FTKUI/uiToolTipManager/m_ToolTipText"));
+		// The arrows show the other hero's inventory, then hers again.
+		Start.Click("FTKUI/PlayerInventory/CyclePlayerRight");
+		Assert.Equal(other.m_CharacterStats.m_CharacterName, Text("FTKUI/PlayerInventory/m_playerNameDisplay"));
+		Start.Click("FTKUI/PlayerInventory/CyclePlayerLeft");
+		Assert.Equal("Ada", Text("FTKUI/PlayerInventory/m_playerNameDisplay"));
 		Start.Click("PlayerHudPrefab(Clone)/OpenInventory#1");
 		Start.Frames(30);
 		Assert.False(uiPlayerInventory.Instance.gameObject.activeSelf);

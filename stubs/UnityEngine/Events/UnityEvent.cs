@@ -13,8 +13,8 @@ namespace UnityEngine.Events
 	public delegate void UnityAction<T0, T1, T2>(T0 arg0, T1 arg1, T2 arg2);
 	public delegate void UnityAction<T0, T1, T2, T3>(T0 arg0, T1 arg1, T2 arg2, T3 arg3);
 
-	// A listener the scene sets (Unity's persistent call): the target's method, given the event's arguments, the argument object or
-	// string, or none.
+	// A listener the scene sets (Unity's persistent call): the target's method, given the event's arguments, the argument object, a
+	// string, bool or number argument (kept as its text), or none.
 	[Serializable]
 	public class PersistentCall
 	{
@@ -43,8 +43,10 @@ namespace UnityEngine.Events
 			foreach (PersistentCall c in m_PersistentCalls.ToArray())
 			{
 				if (!c.m_Target) continue;
-				object[] values = c.m_Argument ? new object[] { c.m_Argument } : c.m_StringArgument != null ? new object[] { c.m_StringArgument } : args;
-				MethodInfo m = c.m_Target.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).FirstOrDefault(x => x.Name == c.m_MethodName && Fits(x.GetParameters(), values))
+				object[] values = c.m_Argument ? new object[] { c.m_Argument } : args;
+				MethodInfo m = c.m_StringArgument != null ? c.m_Target.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).FirstOrDefault(x => x.Name == c.m_MethodName && x.GetParameters().Length == 1) : null;
+				if (m != null) values = new object[] { Convert.ChangeType(c.m_StringArgument, m.GetParameters()[0].ParameterType, System.Globalization.CultureInfo.InvariantCulture) };
+				else m = c.m_Target.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).FirstOrDefault(x => x.Name == c.m_MethodName && Fits(x.GetParameters(), values))
 					?? c.m_Target.GetType().GetMethod(c.m_MethodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null);
 				if (m == null) { Debug.LogError("Invalid method " + c.m_MethodName + " on " + c.m_Target.name); continue; }
 				try { m.Invoke(c.m_Target, m.GetParameters().Length == 0 ? null : values); }
