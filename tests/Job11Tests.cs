@@ -7,13 +7,14 @@ using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
-// Inventory: the backpack and what the hero wears, an item's card and its menu (equip, unequip), a tooltip, a herb used from the
-// belt on the hud, gold given to another hero.
+// Inventory: the backpack and what the hero wears, an item's card and its menu (equip, unequip, use), a tooltip, a herb used from the
+// belt on the hud, herbs used from the backpack, gold given to another hero.
 public class Job11Tests
 {
 	static readonly string s_Home = Path.Combine(Path.GetTempPath(), "ftk-job11-" + Guid.NewGuid().ToString("N"));
 	const string Backpack = "FTKUI/PlayerInventory/BackpackUIContainer/m_ItemTarget(Clone)";
 	const string Armour = "FTKUI/PlayerInventory/Equipped/ArmourUIContainer/m_Target/ItemIconPrefab(Clone)";
+	const string RightHand = "FTKUI/PlayerInventory/Equipped/RightHandUIContainer/m_Target/ItemIconPrefab(Clone)";
 	const string Menu = "ItemMenuPrefab(Clone)/ActiveRoot/";
 
 	public Job11Tests()
@@ -44,7 +45,7 @@ public class Job11Tests
 		Start.Click(Armour);
 		Start.Frames(5);
 		Assert.Equal("Cloth Armor", Text("FTKUI/m_ItemCardDisplay/m_ItemDetail/m_ItemTitle"));
-		Assert.Equal("+1 Armor\n+1 Resistance", Text("FTKUI/m_ItemCardDisplay/m_ItemDetail/m_EquippableProperties"));
+		Assert.Equal("+1 Armor\n+1 Resistance", Text("FTKUI/m_ItemCardDisplay/m_ItemDetail/m_ArmorPanel/m_EquippableProperties"));
 		Start.Click(Menu + "UnequipButton");
 		Start.Frames(5);
 		Assert.Equal(new[] { "Godsbeard (1)", "Cloth Armor (1)", "Town Teleport (1)" }, Shown(Backpack));
@@ -58,10 +59,27 @@ public class Job11Tests
 		Start.Frames(5);
 		Assert.Equal("Cloth Armor", Text(Armour + "/NameText"));
 		Assert.Equal("2", Text("FTKUI/PlayerInventory/m_playerDefensePhysical"));
+
+		// Her hammer's card, then unequipped and equipped again from the backpack.
+		Start.Click(RightHand);
+		Start.Frames(5);
+		Assert.Equal("Smithing Hammer", Text("FTKUI/m_ItemCardDisplay/m_ItemDetail/m_ItemTitle"));
+		Start.Click(Menu + "UnequipButton");
+		Start.Frames(5);
+		Start.Click(Backpack + "/ItemIconPrefab(Clone)#2");
+		Start.Frames(5);
+		Start.Click(Menu + "EquipButton");
+		Start.Frames(5);
+		Assert.Equal("Smithing Hammer", Text(RightHand + "/NameText"));
 		GameObject herb = Start.Find(Backpack + "/ItemIconPrefab(Clone)#1");
 		UnityHost.RunFrame(() => ExecuteEvents.Execute(herb, new PointerEventData(EventSystem.current), ExecuteEvents.pointerEnterHandler));
 		Start.Frames(5);
 		Assert.Equal("Godsbeard", Text("FTKUI/uiToolTipManager/m_ToolTipText"));
+		// The arrows show the other hero's inventory, then hers again.
+		Start.Click("FTKUI/PlayerInventory/CyclePlayerRight");
+		Assert.Equal(other.m_CharacterStats.m_CharacterName, Text("FTKUI/PlayerInventory/m_playerNameDisplay"));
+		Start.Click("FTKUI/PlayerInventory/CyclePlayerLeft");
+		Assert.Equal("Ada", Text("FTKUI/PlayerInventory/m_playerNameDisplay"));
 		Start.Click("PlayerHudPrefab(Clone)/OpenInventory#1");
 		Start.Frames(30);
 		Assert.False(uiPlayerInventory.Instance.gameObject.activeSelf);
@@ -74,6 +92,30 @@ public class Job11Tests
 		Start.Frames(10);
 		Assert.Equal("24 / 24", Text("PlayerHudPrefab(Clone)/m_HealthText#1"));
 		Assert.Equal(0, ada.m_PlayerInventory.m_ContainerBackpack.GetItemCount(GridEditor.FTK_itembase.ID.herbGodsbeard1, null));
+
+		// Poisoned and a focus point spent, she uses a Panax and a Focus Herb from her backpack: cured, the focus back.
+		UnityHost.RunFrame(() =>
+		{
+			ada.m_CharacterStats.SetPoison(1);
+			ada.m_CharacterStats.UpdateFocusPoints(-1, true);
+			ada.AddItemToBackpack(GridEditor.FTK_itembase.ID.herbPanax1, true);
+			ada.AddItemToBackpack(GridEditor.FTK_itembase.ID.herbFocus1, true);
+		});
+		int focus = ada.m_CharacterStats.m_FocusPoints;
+		Start.Click("PlayerHudPrefab(Clone)/OpenInventory#1");
+		Start.Frames(30);
+		foreach (string used in new[] { "Panax (1)", "Focus Herb (1)" })
+		{
+			Assert.Equal(used, Shown(Backpack)[0]);
+			Start.Click(Backpack + "/ItemIconPrefab(Clone)#1");
+			Start.Frames(5);
+			Start.Click(Menu + "UseButton");
+			Start.Frames(30);
+		}
+		Assert.False(ada.m_CharacterStats.IsPoisoned);
+		Assert.Equal(focus + 1, ada.m_CharacterStats.m_FocusPoints);
+		Start.Click("PlayerHudPrefab(Clone)/OpenInventory#1");
+		Start.Frames(30);
 
 		// 5 of her 20 gold to the other hero.
 		Start.Click("PlayerHudPrefab(Clone)/GoldMenuButton#1");

@@ -23,7 +23,7 @@ public class Job15Tests
 	static Joystick TwoSeats()
 	{
 		Start.Boot();
-		Start.Call("MainScreen.OnNewGame");
+		Start.Click("m_MainScreen/NewGame");
 		Start.Call("uiStartGame.ShowGameConfig");
 		Start.Set("m_GameConfig/m_GameType", "Local Co-op");
 		Start.Call("GameConfig.OnStartGame");
@@ -58,7 +58,7 @@ public class Job15Tests
 		try
 		{
 			Start.Boot();
-			Start.Call("MainScreen.OnJoinGame");
+			Start.Click("m_MainScreen/JoinGame");
 			Assert.Equal("Failed to Authenticate", uiSystemDialog.Instance.m_TitleText.text);
 			Assert.StartsWith("Could not sign in with Steam", uiSystemDialog.Instance.m_QuestionText.text);
 			Assert.False(PhotonNetwork.connected);

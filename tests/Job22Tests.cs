@@ -26,7 +26,7 @@ public class Job22Tests
 		Assert.Contains(AkSoundEngine.PostedEvents, e => TitleMusic(e) && e.gameObject == AudioManager.Instance.gameObject);
 		Assert.Equal(100f, Rtpc("MUSIC_MASTER_VOLUME"));
 
-		Start.Call("MainScreen.OnOptionsMenu");
+		Start.Click("m_MainScreen/Options");
 		Start.Click("MainOptions/Audio");
 		Assert.Equal("Play_gui_main_menu_click", AkSoundEngine.PostedEvents.Last().eventName);
 		Start.Set("m_AudioOptions/m_MusicVolume", "25");
@@ -59,6 +59,13 @@ public class Job22Tests
 		uint cloth;
 		Assert.Equal(AKRESULT.AK_Success, AkSoundEngine.GetSwitch(AK.SWITCHES.FLY_MV_HUMAN.GROUP, avatar.m_WwiseObject, out cloth));
 		Assert.True(AkSoundEngine.RTPCValues.ContainsKey("AMB_DAY_VOLUME"));
+
+		// Each slot of the movement roll sounds a hit or a miss.
+		before = AkSoundEngine.PostedEvents.Count;
+		Play.Roll();
+		AkPostedEvent[] roll = AkSoundEngine.PostedEvents.Skip(before).ToArray();
+		Assert.Contains(roll, e => e.eventId == AK.EVENTS.PLAY_GUI_EX_SLOT_HIT || e.eventId == AK.EVENTS.PLAY_GUI_EX_SLOT_MISS);
+		Assert.DoesNotContain(roll, e => e.eventId == 0);
 		Assert.Empty(Start.Errors);
 	}
 }
