@@ -86,7 +86,7 @@ public class Job15Tests
 	public void Job15_OnlineCoopThroughTheLobby()
 	{
 		Start.Boot();
-		Start.Call("MainScreen.OnJoinGame");
+		Start.Click("m_MainScreen/JoinGame");
 		Start.Frames(3);                                      // fsm event PHOTON / JOINED LOBBY
 		Start.Call("uiStartGame._OnJoinedLobby");             // fsm event ShowLobby
 		Start.Call("uiStartGame.ShowLobby");

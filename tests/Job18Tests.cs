@@ -67,7 +67,7 @@ public class Job18Tests
 		string image = Path.Combine(s_Home, "kraken.png");
 		File.WriteAllBytes(image, new Texture2D(4, 4).EncodeToPNG());
 		Start.Click("GameDefTabs/buttonsContainer/Image");
-		Start.Call("ImageTab.Browse", "Preview");
+		Start.Click("ImageTabPanelPrefab(Clone)/BrowsePreview");
 		Start.Set("m_FileDialog(Clone)/pathInput", image);
 		Start.Click("m_FileDialog(Clone)/buttonsContainer/Select");
 		Start.Click("m_ButtonWorkshop");
