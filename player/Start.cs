@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
@@ -7,6 +8,7 @@ using System.Reflection;
 using System.Runtime.CompilerServices;
 using System.Runtime.ExceptionServices;
 using System.Text;
+using System.Text.RegularExpressions;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -20,6 +22,54 @@ namespace FTKPlayer
 	public static class Start
 	{
 		public const string MainScene = "FTK_main";
+		public const string Usage = "commands: frames N | call [PATH:]Type.Method args... | click PATH | set PATH value | set [PATH:]Type.field value | fsm PATH [STATE | NAME = value...] | show [PATH] | errors | quit";
+
+		// One typed command line, as the start reads them from standard input; returns what it prints.
+		public static string Run(string line)
+		{
+			// Words, or "several words" in quotes.
+			string[] w = Regex.Matches(line.Trim(), "\"([^\"]*)\"|\\S+").Cast<Match>().Select(x => x.Groups[1].Success ? x.Groups[1].Value : x.Value).ToArray();
+			if (w.Length == 0 || w[0].StartsWith("#"))
+				return "";
+			string rest = line.Trim().Substring(w[0].Length).Trim();
+			switch (w[0])
+			{
+				case "frames":
+					Frames(w.Length > 1 ? int.Parse(w[1]) : 1);
+					return "";
+				case "call":
+					object r = Call(w[1], w.Skip(2).ToArray());
+					return r == null ? "" : Text(r) + "\n";
+				case "click":
+					Click(rest);
+					return "";
+				case "set":
+					if (w.Length > 2 && Member(w[1], false) != null)
+					{
+						SetMember(w[1], string.Join(" ", w.Skip(2)));
+						return "";
+					}
+					// the path may hold spaces (object names do): the first prefix that names an object
+					int sp = rest.IndexOf(' ');
+					while (sp > 0 && rest.IndexOf(' ', sp + 1) > 0 && !Exists(rest.Substring(0, sp))) sp = rest.IndexOf(' ', sp + 1);
+					Set(rest.Substring(0, sp), rest.Substring(sp + 1));
+					return "";
+				case "fsm":
+					if (w.Length == 3) UnityHost.RunFrame(() => FsmOf(w[1]).ActiveStateName = w[2]);
+					else if (w.Length > 3 && w[3] == "=") SetFsmValue(w[1], w[2], w.Skip(4).ToArray());
+					else if (w.Length != 2) throw new ArgumentException("fsm PATH [STATE | NAME = value...]");
+					return ShowFsm(w[1]);
+				case "show":
+					return Show(w.Length > 1 ? rest : null);
+				case "errors":
+					return string.Concat(Errors.Select(e => e + "\n"));
+				case "quit":
+					UnityHost.Quit();
+					return "";
+				default:
+					throw new ArgumentException("unknown command: " + w[0] + ". " + Usage);
+			}
+		}
 
 		// data/ beside the source tree, or FTK_DATA.
 		public static string DataFolder
@@ -135,8 +185,8 @@ namespace FTKPlayer
 			return All().Select(g => g.GetComponent(type)).FirstOrDefault(c => c != null);
 		}
 
-		// Calls Type.Method with the arguments converted to its parameters, in a frame after Update as the event system or an FSM
-		// state would; returns what it returns.
+		// Calls [PATH:]Type.Method with the arguments converted to its parameters, in a frame after Update as the event system or an FSM
+		// state would; returns what it returns. With no such method, returns the value of that field or property.
 		public static object Call(string typeAndMethod, params string[] args)
 		{
 			Func<object> call = Bind(typeAndMethod, args);
@@ -150,13 +200,31 @@ namespace FTKPlayer
 			return Bind(typeAndMethod, args)();
 		}
 
+		// [PATH:]Type.Name: the type and the member's name; the object it is called on is the component of that type on PATH when given.
+		static Type Split(string spec, out string name, out string path)
+		{
+			int colon = spec.IndexOf(':');
+			path = colon < 0 ? null : spec.Substring(0, colon);
+			spec = spec.Substring(colon + 1);
+			int dot = spec.LastIndexOf('.');
+			if (dot < 0) throw new ArgumentException("Type.Method expected: " + spec);
+			name = spec.Substring(dot + 1);
+			return SceneLoader.FindType(spec.Substring(0, dot));
+		}
+
+		static object TargetOn(Type type, string path)
+		{
+			if (path == null) return Target(type);
+			Component c = Find(path).GetComponent(type);
+			if (c == null) throw new ArgumentException(path + " has no " + type.Name);
+			return c;
+		}
+
 		// The method, its target and its arguments, found and converted before anything runs.
 		static Func<object> Bind(string typeAndMethod, string[] args)
 		{
-			int dot = typeAndMethod.LastIndexOf('.');
-			if (dot < 0) throw new ArgumentException("Type.Method expected: " + typeAndMethod);
-			Type type = SceneLoader.FindType(typeAndMethod.Substring(0, dot));
-			string name = typeAndMethod.Substring(dot + 1);
+			string name, path;
+			Type type = Split(typeAndMethod, out name, out path);
 			// The first overload whose parameters the arguments convert to; optional parameters left out take their defaults.
 			MethodInfo m = null;
 			object[] values = null;
@@ -168,8 +236,14 @@ namespace FTKPlayer
 				try { values = ps.Select((p, i) => i < args.Length ? Convert(args[i], p.ParameterType) : p.DefaultValue).ToArray(); m = x; break; }
 				catch (Exception e) when (e is FormatException || e is InvalidCastException || e is ArgumentException || e is OverflowException) { failed = e; }
 			}
+			if (m == null && args.Length == 0 && Member(typeAndMethod, false) != null)
+			{
+				object on;
+				MemberInfo field = Member(typeAndMethod, true, out on);
+				return () => field is FieldInfo ? ((FieldInfo)field).GetValue(on) : ((PropertyInfo)field).GetValue(on);
+			}
 			if (m == null) throw failed ?? new ArgumentException("no method " + typeAndMethod + " taking " + args.Length + " arguments");
-			object target = m.IsStatic ? null : Target(type);
+			object target = m.IsStatic ? null : TargetOn(type, path);
 			if (!m.IsStatic && target == null) throw new ArgumentException("no " + type.Name + " in the scene");
 			return () =>
 			{
@@ -178,10 +252,62 @@ namespace FTKPlayer
 			};
 		}
 
+		// The field or property [PATH:]Type.Name and the object it is on; null when the spec names none (or throws, when _required).
+		static MemberInfo Member(string spec, bool required) { object on; return Member(spec, required, out on); }
+
+		static MemberInfo Member(string spec, bool required, out object target)
+		{
+			target = null;
+			try
+			{
+				string name, path;
+				Type type = Split(spec, out name, out path);
+				MemberInfo member = (MemberInfo)type.GetField(name, BindingFlags.Public | BindingFlags.Instance | BindingFlags.Static)
+					?? type.GetProperty(name, BindingFlags.Public | BindingFlags.Instance | BindingFlags.Static);
+				if (member == null) throw new ArgumentException("no field " + spec);
+				bool isStatic = member is FieldInfo ? ((FieldInfo)member).IsStatic : ((PropertyInfo)member).GetMethod.IsStatic;
+				target = isStatic ? null : TargetOn(type, path);
+				if (!isStatic && target == null) throw new ArgumentException("no " + type.Name + " in the scene");
+				return member;
+			}
+			catch (ArgumentException) when (!required) { return null; }
+		}
+
+		// A field set where an FSM action would set it, in a frame.
+		public static void SetMember(string spec, string value)
+		{
+			object target;
+			MemberInfo member = Member(spec, true, out target);
+			FieldInfo f = member as FieldInfo;
+			PropertyInfo p = member as PropertyInfo;
+			object v = Convert(value, f != null ? f.FieldType : p.PropertyType);
+			UnityHost.RunFrame(() => { if (f != null) f.SetValue(target, v); else p.SetValue(target, v); });
+		}
+
+		// A word as a value of the type: an enum name, an object path for an object or component, PATH:EVENT for a ContinueFSM (the event
+		// sent to the FSM on PATH when the action is done), a hex's path for a HexLandID, x,y,z for a Vector3.
 		static object Convert(string s, Type t)
 		{
 			if (t == typeof(string)) return s;
 			if (t.IsEnum) return Enum.Parse(t, s, true);
+			if (t == typeof(ContinueFSM))
+			{
+				int colon = s.LastIndexOf(':');
+				if (colon < 0) throw new ArgumentException("PATH:EVENT expected: " + s);
+				return new ContinueFSM(FsmOf(s.Substring(0, colon)), s.Substring(colon + 1));
+			}
+			if (t == typeof(HexLandID))
+			{
+				HexLand hex = Find(s).GetComponent<HexLand>();
+				if (hex == null) throw new ArgumentException(s + " is no hex");
+				return new HexLandID(hex);
+			}
+			if (t == typeof(Vector3))
+			{
+				float[] xyz = s.Split(',').Select(x => float.Parse(x, CultureInfo.InvariantCulture)).ToArray();
+				if (xyz.Length != 3) throw new FormatException("x,y,z expected: " + s);
+				return new Vector3(xyz[0], xyz[1], xyz[2]);
+			}
 			if (typeof(Object).IsAssignableFrom(t))
 			{
 				GameObject go = Find(s);
@@ -190,10 +316,75 @@ namespace FTKPlayer
 			return System.Convert.ChangeType(s, t, CultureInfo.InvariantCulture);
 		}
 
-		// A mouse click on the Button/Selectable.
+		// The FSM on the object at the path.
+		public static Fsm FsmOf(string path)
+		{
+			PlayMakerFSM fsm = Find(path).GetComponent<PlayMakerFSM>();
+			if (fsm == null) throw new ArgumentException(path + " has no FSM");
+			return fsm.Fsm;
+		}
+
+		// The FSMs on the object at the path, each with its active state and variables, and the object's lists (PlayMaker's array lists).
+		public static string ShowFsm(string path)
+		{
+			GameObject go = Find(path);
+			StringBuilder sb = new StringBuilder();
+			foreach (PlayMakerFSM fsm in go.GetComponents<PlayMakerFSM>())
+			{
+				sb.Append(fsm.FsmName + " [" + fsm.ActiveStateName + "]\n");
+				foreach (NamedVariable v in fsm.FsmVariables.GetAllNamedVariables())
+					sb.Append("  " + v.Name + " = " + Text(v.RawValue) + "\n");
+			}
+			foreach (PlayMakerArrayListProxy list in go.GetComponents<PlayMakerArrayListProxy>())
+				sb.Append(list.referenceName + ": " + string.Join(" ", list.arrayList.Cast<object>().Select(x => Quoted(Text(x)))) + "\n");
+			return sb.ToString();
+		}
+
+		static string Quoted(string s) { return s.Contains(" ") ? "\"" + s + "\"" : s; }
+
+		// An FSM variable, or a list of the object, set as an FSM action would, in a frame: a list's items converted to the kind it holds.
+		public static void SetFsmValue(string path, string name, string[] values)
+		{
+			GameObject go = Find(path);
+			PlayMakerArrayListProxy list = go.GetComponents<PlayMakerArrayListProxy>().FirstOrDefault(l => l.referenceName == name);
+			if (list != null)
+			{
+				Type kind = list.arrayList.Count > 0 ? list.arrayList[0].GetType() : typeof(string);
+				object[] items = values.Select(v => Convert(v, kind)).ToArray();
+				UnityHost.RunFrame(() => { list.arrayList.Clear(); list.arrayList.AddRange(items); });
+				return;
+			}
+			FsmVariables vars = FsmOf(path).Variables;
+			string value = string.Join(" ", values);
+			int i;
+			float f;
+			bool b;
+			NamedVariable var = vars.FindVariable(name) ?? (int.TryParse(value, out i) ? vars.GetFsmInt(name) : float.TryParse(value, NumberStyles.Float, CultureInfo.InvariantCulture, out f) ? vars.GetFsmFloat(name)
+				: bool.TryParse(value, out b) ? vars.GetFsmBool(name) : (NamedVariable)vars.GetFsmString(name));
+			PropertyInfo p = var.GetType().GetProperty("Value");
+			object v = Convert(value, p.PropertyType);
+			UnityHost.RunFrame(() => p.SetValue(var, v));
+		}
+
+		// A mouse click on the Button/Selectable; on an object of the world, through the camera that shows it (the mouse moved there, then
+		// its button pressed).
 		public static void Click(string path)
 		{
-			Selectable s = Find(path).GetComponent<Selectable>();
+			GameObject go = Find(path);
+			Selectable s = go.GetComponent<Selectable>();
+			if (s == null && !(go.transform is RectTransform))
+			{
+				Vector3 at = go.transform.position;
+				// a canvas's camera draws the UI
+				HashSet<Camera> ui = new HashSet<Camera>(Object.FindObjectsOfType<Canvas>().Select(c => c.worldCamera).Where(c => c != null));
+				Camera cam = Camera.allCameras.Where(c => !ui.Contains(c) && (c.cullingMask & (1 << go.layer)) != 0 && Shows(c, at)).OrderByDescending(c => c.depth).FirstOrDefault();
+				if (cam == null) throw new ArgumentException("no camera shows " + path);
+				Input.SetMousePosition(cam.WorldToScreenPoint(at));
+				Frames(2);
+				Input.PressKey(KeyCode.Mouse0);
+				Frames(2);
+				return;
+			}
 			if (s == null) throw new ArgumentException(path + " has no Button or Selectable");
 			if (!s.gameObject.activeInHierarchy) throw new ArgumentException(path + " is not shown");
 			UnityHost.RunFrame(s.Click);
@@ -250,6 +441,29 @@ namespace FTKPlayer
 			return any;
 		}
 
+		static bool Shows(Camera c, Vector3 at)
+		{
+			Vector3 v = c.WorldToViewportPoint(at);
+			return v.z > c.nearClipPlane && v.z < c.farClipPlane && v.x >= 0f && v.x <= 1f && v.y >= 0f && v.y <= 1f;
+		}
+
 		public static List<string> Errors { get { return UnityHost.Errors; } }
+
+		// What a call returns: a list item by item, a key with its value, an object by its path, an object without a text of its own as
+		// its public members.
+		public static string Text(object r)
+		{
+			if (r == null) return "null";
+			Type t = r.GetType();
+			if (r is string || t.IsPrimitive || t.IsEnum) return r.ToString();
+			if (r is Component || r is GameObject) return PathOf(r is GameObject ? ((GameObject)r).transform : ((Component)r).transform);
+			if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(KeyValuePair<,>))
+				return Text(t.GetProperty("Key").GetValue(r)) + ": " + Text(t.GetProperty("Value").GetValue(r));
+			if (r is IEnumerable) return string.Join("\n", ((IEnumerable)r).Cast<object>().Select(Text));
+			if (t.GetMethod("ToString", Type.EmptyTypes).DeclaringType != typeof(object)) return r.ToString();
+			IEnumerable<string> members = t.GetFields(BindingFlags.Public | BindingFlags.Instance).Select(f => f.Name + "=" + f.GetValue(r))
+				.Concat(t.GetProperties(BindingFlags.Public | BindingFlags.Instance).Where(p => p.GetIndexParameters().Length == 0).Select(p => p.Name + "=" + p.GetValue(r)));
+			return "{" + string.Join(", ", members) + "}";
+		}
 	}
 }

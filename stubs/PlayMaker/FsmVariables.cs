@@ -16,6 +16,8 @@ namespace HutongGames.PlayMaker
 		public FsmGameObject GetFsmGameObject(string name) { return Get<FsmGameObject>(name); }
 		public FsmObject GetFsmObject(string name) { return Get<FsmObject>(name); }
 
+		public NamedVariable[] GetAllNamedVariables() { return m_Variables.ToArray(); }
+
 		public NamedVariable FindVariable(string name)
 		{
 			foreach (NamedVariable v in m_Variables)
