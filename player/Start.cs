@@ -27,8 +27,7 @@ namespace FTKPlayer
 		// One typed command line, as the start reads them from standard input; returns what it prints.
 		public static string Run(string line)
 		{
-			// Words, or "several words" in quotes.
-			string[] w = Regex.Matches(line.Trim(), "\"([^\"]*)\"|\\S+").Cast<Match>().Select(x => x.Groups[1].Success ? x.Groups[1].Value : x.Value).ToArray();
+			string[] w = Words(line);
 			if (w.Length == 0 || w[0].StartsWith("#"))
 				return "";
 			string rest = line.Trim().Substring(w[0].Length).Trim();
@@ -160,10 +159,25 @@ namespace FTKPlayer
 			int hash = path.LastIndexOf('#'), nth;
 			if (hash < 0 || !int.TryParse(path.Substring(hash + 1), out nth)) nth = 0;
 			else path = path.Substring(0, hash);
-			List<GameObject> hits = All().Where(g => path.Contains("/") ? (PathOf(g.transform) == path || PathOf(g.transform).EndsWith("/" + path)) : g.name == path).ToList();
-			if (hits.Count > 1 && hits.Count(g => g.activeInHierarchy) > 0) hits = hits.Where(g => g.activeInHierarchy).ToList();
+			List<GameObject> hits = Hits(path);
 			if (nth == 0 ? hits.Count == 1 : nth <= hits.Count) return hits[Math.Max(nth, 1) - 1];
 			throw new ArgumentException(hits.Count == 0 ? "no object " + path : hits.Count + " objects named " + path + ": give more of the path, or #N");
+		}
+
+		static List<GameObject> Hits(string path)
+		{
+			List<GameObject> hits = All().Where(g => path.Contains("/") ? (PathOf(g.transform) == path || PathOf(g.transform).EndsWith("/" + path)) : g.name == path).ToList();
+			if (hits.Count > 1 && hits.Count(g => g.activeInHierarchy) > 0) hits = hits.Where(g => g.activeInHierarchy).ToList();
+			return hits;
+		}
+
+		// The path that finds the object (PATH#N when several objects have its path).
+		public static string NameOf(GameObject g)
+		{
+			string path = PathOf(g.transform);
+			List<GameObject> hits = Hits(path);
+			int n = hits.IndexOf(g);
+			return n < 0 || hits.Count == 1 ? path : path + "#" + (n + 1);
 		}
 
 		public static bool Exists(string path)
@@ -316,6 +330,12 @@ namespace FTKPlayer
 			return System.Convert.ChangeType(s, t, CultureInfo.InvariantCulture);
 		}
 
+		// Words, or "several words" in quotes.
+		public static string[] Words(string line)
+		{
+			return Regex.Matches(line.Trim(), "\"([^\"]*)\"|\\S+").Cast<Match>().Select(x => x.Groups[1].Success ? x.Groups[1].Value : x.Value).ToArray();
+		}
+
 		// The FSM on the object at the path.
 		public static Fsm FsmOf(string path)
 		{
@@ -456,7 +476,7 @@ namespace FTKPlayer
 			if (r == null) return "null";
 			Type t = r.GetType();
 			if (r is string || t.IsPrimitive || t.IsEnum) return r.ToString();
-			if (r is Component || r is GameObject) return PathOf(r is GameObject ? ((GameObject)r).transform : ((Component)r).transform);
+			if (r is Component || r is GameObject) return NameOf(r is GameObject ? (GameObject)r : ((Component)r).gameObject);
 			if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(KeyValuePair<,>))
 				return Text(t.GetProperty("Key").GetValue(r)) + ": " + Text(t.GetProperty("Value").GetValue(r));
 			if (r is IEnumerable) return string.Join("\n", ((IEnumerable)r).Cast<object>().Select(Text));
