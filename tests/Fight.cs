@@ -20,9 +20,7 @@ public static class Fight
 	// A click on a shown button (the encounter menu's and vote buttons share one name).
 	public static void Press(Component _c)
 	{
-		if (!_c.gameObject.activeInHierarchy)
-			throw new InvalidOperationException(_c.name + " is not shown");
-		UnityHost.RunFrame(_c.GetComponent<Selectable>().Click);
+		Start.Run("click " + Start.NameOf(_c.gameObject));
 	}
 
 	// The enemy _type put on _hex as a quest or the debug spawn does (GameFlowMC's RPC).
@@ -35,12 +33,11 @@ public static class Fight
 	// The movement FSM on Arrive_EnemyPOI: the enemy mode set and the encounter menu opened; the menu FSM's initialize (EnableMenu).
 	public static uiEncounterMenu OpenEnemyMenu(CharacterOverworld _cow)
 	{
-		Fsm movement = FTKHub.Instance.m_Movement.Fsm;
-		UnityHost.RunFrame(() => GameLogic.Instance.SetEnemyPOIMode("Arrive_EnemyPOI", _cow));
-		UnityHost.RunFrame(() => FTKUI.Instance.EnableEncounterMenu(false, new ContinueFSM(movement, "Continue")));
+		Start.Run("call GameLogic.SetEnemyPOIMode Arrive_EnemyPOI " + Play.Q(_cow));
+		Start.Run("call FTKUI.EnableEncounterMenu false Movement:Continue");
 		Start.Frames(5);
 		Start.Call("uiEncounterMenu.EnableMenu");
-		FTKUI.Instance.m_EncounterMenu.m_MenuFSM.Fsm.ActiveStateName = "EnableMenu";
+		Start.Run("fsm " + Play.Q(FTKUI.Instance.m_EncounterMenu.m_MenuFSM) + " EnableMenu");
 		Start.Frames(30);
 		return FTKUI.Instance.m_EncounterMenu;
 	}
@@ -48,12 +45,11 @@ public static class Fight
 	// The Fight button; the menu FSM closes the menu on menuFinished, the movement FSM starts the combat on menuFight.
 	public static void Engage()
 	{
-		Fsm movement = FTKHub.Instance.m_Movement.Fsm;
 		Press(FTKUI.Instance.m_EncounterMenu.m_EnemyPanel.m_Buttons[SubPanelBaseBase.ButtonID.Fight]);
 		Start.Frames(10);
 		Start.Call("uiEncounterMenu.DisableMenu");
 		Listen();
-		UnityHost.RunFrame(() => GameFlow.Instance.LocalInitCombatSession("fight", new ContinueFSM(movement, "Continue")));
+		Start.Run("call GameFlow.LocalInitCombatSession fight Movement:Continue");
 	}
 
 	// The FSM events from now on, in order (Fsm.EventLog keeps only the last ones).
@@ -82,23 +78,23 @@ public static class Fight
 			switch (e.Value)
 			{
 				case "BattleEngage":
-					UnityHost.RunFrame(() => d.StepOut(new ContinueFSM(e.Key, "Continue")));
+					Start.Run("call " + Play.Q(d, "CharacterDummy.StepOut") + " " + Play.Q(e.Key.FsmComponent, "Continue"));
 					break;
 				case "StepOut":
-					d.m_CharacterDummyFSM.Fsm.ActiveStateName = "Wait For Stance";
+					Start.Run("fsm " + Play.Q(d.m_CharacterDummyFSM) + " \"Wait For Stance\"");
 					if (d is EnemyDummy)
-						UnityHost.RunFrame(d.EngageAttack);
+						Start.Run("call " + Play.Q(d, "CharacterDummy.EngageAttack"));
 					else
 						HeroTurn(d, _choose);
 					break;
 				case "FleeSelected":
-					d.m_CharacterDummyFSM.Fsm.ActiveStateName = "WaitForSlots";
+					Start.Run("fsm " + Play.Q(d.m_CharacterDummyFSM) + " WaitForSlots");
 					break;
 				case "FleeFinished":
 					if (!d.m_DidFlee)
 						Start.Call("FTKHub.TempCombatCycleEnd");
 					else if (d.m_EventListener.gameObject.activeSelf)
-						UnityHost.RunFrame(d.FleeDisappear);
+						Start.Run("call " + Play.Q(d, "CharacterDummy.FleeDisappear"));
 					break;
 				case "AnimationFinished":
 				case "SkipFinished":
@@ -123,16 +119,16 @@ public static class Fight
 	// The loot FSM: XP and gold handed out to each hero, then each loot shown and taken by the hero the vote asks; the session ends.
 	public static void LootScreen()
 	{
-		int xp = MC.m_LootCollectionFSM.FsmVariables.GetFsmInt("xpCount").Value, gold = MC.m_LootCollectionFSM.FsmVariables.GetFsmInt("goldCount").Value;
+		string xp = Play.Shown(Play.Q(MC.m_LootCollectionFSM), "xpCount")[0], gold = Play.Shown(Play.Q(MC.m_LootCollectionFSM), "goldCount")[0];
 		for (int i = 0; i < 3 && MC.m_LootCollectionFSM.Fsm.SentEvents.Last().EventName != "Continue"; i++)
 		{
-			Start.Call("EncounterSessionMC.CheckShowXPGold", xp.ToString(), gold.ToString());
+			Start.Run("call EncounterSessionMC.CheckShowXPGold " + xp + " " + gold);
 			Start.Frames(30);
 		}
-		foreach (string loot in FTKUtil.GetPlaymakerListByName(MC.gameObject, "lootDropItems").arrayList.Cast<string>().ToList())
+		foreach (string loot in Play.Shown(Play.Q(MC), "lootDropItems"))
 		{
 			Loot.Add(loot);
-			UnityHost.RunFrame(() => EncounterSession.Instance.m_LootItem = loot);
+			Start.Run("set EncounterSession.m_LootItem " + loot);
 			Start.Call("EncounterSessionMC.VotePrepare");
 			Start.Call("EncounterSessionMC.VoteShowButtons");
 			CharacterOverworld voter = FTKInput.Instance.m_CurrentVoteCOW;

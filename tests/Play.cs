@@ -58,11 +58,25 @@ public static class Play
 
 	public static CharacterOverworld CurrentHero { get { return GameLogic.Instance.GetCurrentCOW(); } }
 
+	// The object of _c as typed in a line, quoted (names hold spaces); with _then: PATH:Type.Method, or PATH:EVENT (a ContinueFSM).
+	public static string Q(Component _c, string _then = null)
+	{
+		return "\"" + Start.NameOf(_c.gameObject) + (_then == null ? "" : ":" + _then) + "\"";
+	}
+
+	// What `fsm _path` shows of a variable (NAME = value) or a list (NAME: items), word by word.
+	public static string[] Shown(string _path, string _name)
+	{
+		string line = Start.Run("fsm " + _path).Split('\n').Select(l => l.Trim()).First(l => l.StartsWith(_name + " = ") || l.StartsWith(_name + ":"));
+		return Start.Words(line.Substring(_name.Length + 1).TrimStart('=', ' '));
+	}
+
 	// The turn's movement roll (the hero's turn FSM, on Activate): the slots are rolled and shown; returns the movement points.
 	public static int Roll()
 	{
 		CharacterOverworld cow = CurrentHero;
-		UnityHost.RunFrame(() => { cow.OnStartTurn(); cow.StartMovementSlots(); });
+		Start.Run("call " + Q(cow, "CharacterOverworld.OnStartTurn"));
+		Start.Run("call " + Q(cow, "CharacterOverworld.StartMovementSlots"));
 		for (int i = 0; i < 300 && !FTKUI.Instance.m_MovementSlots.m_HasSlotRolled; i++)
 			Start.Frames(1);
 		Start.Frames(10);
@@ -72,19 +86,15 @@ public static class Play
 	// The movement FSM's Tracking state: the hero picks where to go.
 	public static void Track()
 	{
-		Movement.Instance.m_MovementFSM.Fsm.ActiveStateName = "Tracking";
-		CharacterOverworld cow = CurrentHero;
-		UnityHost.RunFrame(() => Movement.Instance.StartTracking(cow, false));
+		Start.Run("fsm Movement Tracking");
+		Start.Run("call Movement.StartTracking " + Q(CurrentHero) + " false");
 		Start.Frames(5);
 	}
 
 	// A mouse click on a hex of the map (through the overworld camera).
 	public static void ClickHex(HexLand _hex)
 	{
-		Input.SetMousePosition(FTKHub.Instance.m_OverworldCamera.WorldToScreenPoint(_hex.transform.position));
-		Start.Frames(2);
-		Input.PressKey(KeyCode.Mouse0);
-		Start.Frames(2);
+		Start.Run("click " + Start.NameOf(_hex.gameObject));
 	}
 
 	// Picks _hex as the destination and walks the path there (the movement FSM's walk on mouseUp), hex by hex until the hero
@@ -96,14 +106,13 @@ public static class Play
 		ClickHex(_hex);                                   // fsm event Movement mouseUp
 		List<string> events = Since(mark);
 		CharacterOverworld cow = CurrentHero;
-		List<HexLand> path = FTKUtil.GetPlaymakerListByName(Movement.Instance.gameObject, "Move Path").arrayList.Cast<HexLand>().ToList();
-		Movement.Instance.m_MovementFSM.Fsm.ActiveStateName = "Walk";
-		UnityHost.RunFrame(cow.StartMovementCycle);
-		for (int i = 0; i < path.Count; i++)
+		string[] path = Shown("Movement", "Move Path");
+		Start.Run("fsm Movement Walk");
+		Start.Run("call " + Q(cow, "CharacterOverworld.StartMovementCycle"));
+		for (int i = 0; i < path.Length; i++)
 		{
-			int step = i;
 			mark = Mark();
-			UnityHost.RunFrame(() => cow.MoveTo(path[step], step, path.Count, true));
+			Start.Run("call " + Q(cow, "CharacterOverworld.MoveTo") + " \"" + path[i] + "\" " + i + " " + path.Length + " true");
 			for (int f = 0; f < 300 && !Since(mark).Any(e => e.StartsWith("Arrive")); f++)
 				Start.Frames(1);
 			events.AddRange(Since(mark));
@@ -145,7 +154,7 @@ public static class Play
 	{
 		CharacterOverworld cow = CurrentHero;
 		FsmEventRecord mark = Mark();
-		UnityHost.RunFrame(() => cow.m_CharacterStats.CheckEndTurnAction(new ContinueFSM(cow.m_TurnEngage.Fsm, "actionComplete")));
+		Start.Run("call " + Q(cow, "CharacterStats.CheckEndTurnAction") + " " + Q(cow.m_TurnEngage, "actionComplete"));
 		for (int f = 0; f < 300 && !Since(mark).Contains("actionComplete"); f++)
 			Start.Frames(1);
 		mark = Mark();

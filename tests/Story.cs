@@ -62,17 +62,11 @@ public class Story
 	{
 		EncounterSessionMC mc = EncounterSessionMC.Instance;
 		uiRewardWindowHUD hud = FTKUI.Instance.m_RewardWindow.GetComponent<uiRewardWindowHUD>();
-		foreach (string loot in FTKUtil.GetPlaymakerListByName(mc.gameObject, "lootDropItems").arrayList.Cast<string>().ToList())
+		foreach (string loot in Play.Shown(Play.Q(mc), "lootDropItems"))
 		{
 			Start.Call("EncounterSessionMC.VotePrepare");
-			UnityHost.RunFrame(() =>
-			{
-				EncounterSession.Instance.m_LootItem = loot;
-				if (loot.StartsWith("_lore_"))
-					hud.ToggleLootPanel(GridEditor.FTK_itembase.ID.lorebook.ToString(), int.Parse(loot.Substring(6)));
-				else
-					hud.ToggleLootPanel(loot, 1);
-			});
+			Start.Run("set EncounterSession.m_LootItem " + loot);
+			Start.Run("call " + Play.Q(hud, "uiRewardWindowHUD.ToggleLootPanel") + (loot.StartsWith("_lore_") ? " lorebook " + loot.Substring(6) : " " + loot + " 1"));
 			string next = "nextPlayer";
 			while (next == "nextPlayer")
 			{
@@ -131,8 +125,8 @@ public class Story
 	// read and closed; true when closing it ended the game (the fade, then the title scene loaded).
 	bool EndGameMessage()
 	{
+		Start.Run("call GameEventManager.FinalQuestCompleted " + Play.Q(Events.m_CheckQuestStatusFSM, "FINISHED"));
 		int n = Events.m_CheckQuestStatusFSM.Fsm.SentEvents.Count;
-		UnityHost.RunFrame(() => Events.FinalQuestCompleted(new ContinueFSM(() => { }, ContinueFSM.WaitClients.Self)));
 		Start.Call("GameFlow.ShowEndGame");
 		Seen.Add(Start.Find("FTKUI/SystemCanvas/TutorialEndGame/TutorialText").GetComponent<Text>().text);
 		Start.Click("FTKUI/SystemCanvas/TutorialEndGame/TutorialClose");
@@ -158,8 +152,8 @@ public class Story
 	public void Reach(Quest _quest)
 	{
 		CharacterOverworld cow = Play.CurrentHero;
-		UnityHost.RunFrame(() => cow.RPCAllSelf("TownTeleport", _quest.m_Destination));
-		UnityHost.RunFrame(() => cow.CheckDiscoverHex(new ContinueFSM(() => { }, ContinueFSM.WaitClients.Self)));
+		Start.Run("call " + Play.Q(cow, "CharacterOverworld.TownTeleport") + " " + Play.Q(_quest.m_Destination.GetHexLand()));
+		Start.Run("call " + Play.Q(cow, "CharacterOverworld.CheckDiscoverHex") + " Movement:Continue");
 		CheckQuests();
 	}
 }
