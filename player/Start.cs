@@ -54,7 +54,8 @@ namespace FTKPlayer
 					Set(rest.Substring(0, sp), rest.Substring(sp + 1));
 					return "";
 				case "fsm":
-					if (w.Length == 3) UnityHost.RunFrame(() => FsmOf(w[1]).ActiveStateName = w[2]);
+					// the state (or value) that the FSM's next action, a call, finds: no frame runs
+					if (w.Length == 3) FsmOf(w[1]).ActiveStateName = w[2];
 					else if (w.Length > 3 && w[3] == "=") SetFsmValue(w[1], w[2], w.Skip(4).ToArray());
 					else if (w.Length != 2) throw new ArgumentException("fsm PATH [STATE | NAME = value...]");
 					return ShowFsm(w[1]);
@@ -362,7 +363,7 @@ namespace FTKPlayer
 
 		static string Quoted(string s) { return s.Contains(" ") ? "\"" + s + "\"" : s; }
 
-		// An FSM variable, or a list of the object, set as an FSM action would, in a frame: a list's items converted to the kind it holds.
+		// An FSM variable, or a list of the object, set as an FSM action would: a list's items converted to the kind it holds.
 		public static void SetFsmValue(string path, string name, string[] values)
 		{
 			GameObject go = Find(path);
@@ -371,7 +372,8 @@ namespace FTKPlayer
 			{
 				Type kind = list.arrayList.Count > 0 ? list.arrayList[0].GetType() : typeof(string);
 				object[] items = values.Select(v => Convert(v, kind)).ToArray();
-				UnityHost.RunFrame(() => { list.arrayList.Clear(); list.arrayList.AddRange(items); });
+				list.arrayList.Clear();
+				list.arrayList.AddRange(items);
 				return;
 			}
 			FsmVariables vars = FsmOf(path).Variables;
@@ -383,7 +385,7 @@ namespace FTKPlayer
 				: bool.TryParse(value, out b) ? vars.GetFsmBool(name) : (NamedVariable)vars.GetFsmString(name));
 			PropertyInfo p = var.GetType().GetProperty("Value");
 			object v = Convert(value, p.PropertyType);
-			UnityHost.RunFrame(() => p.SetValue(var, v));
+			p.SetValue(var, v);
 		}
 
 		// A mouse click on the Button/Selectable; on an object of the world, through the camera that shows it (the mouse moved there, then
