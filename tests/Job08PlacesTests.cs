@@ -20,10 +20,10 @@ public class Job08PlacesTests
 	// The movement FSM's encounter state opens the encounter menu; its graph initializes it on "initialize".
 	static uiEncounterMenu OpenEncounterMenu(CharacterOverworld _cow)
 	{
-		UnityHost.RunFrame(() => FTKUI.Instance.EnableEncounterMenu(false, new ContinueFSM(FTKHub.Instance.m_Movement.Fsm, "Continue")));
+		Start.Run("call FTKUI.EnableEncounterMenu false Movement:Continue");
 		Start.Frames(5);
 		Start.Call("uiEncounterMenu.InitializeMenu", "false");
-		FTKUI.Instance.m_EncounterMenu.m_MenuFSM.Fsm.ActiveStateName = "EnableMenu";
+		Start.Run("fsm FTKUI/m_EncounterMenu/m_MenuFSM EnableMenu");
 		Start.Frames(10);
 		return FTKUI.Instance.m_EncounterMenu;
 	}

@@ -24,9 +24,9 @@ public class Job08Tests
 	// The turn FSM's state for a hero on a place: the place's location menu, its FSM then in its Showing state.
 	static void OpenLocationMenu(CharacterOverworld _cow)
 	{
-		UnityHost.RunFrame(() => _cow.OnEncounterLocation(new ContinueFSM(_cow.m_TurnEngage.Fsm, "Continue")));
+		Start.Run("call " + Play.Q(_cow, "CharacterOverworld.OnEncounterLocation") + " " + Play.Q(_cow.m_TurnEngage, "Continue"));
 		Start.Frames(5);
-		uiLocationMenuDisplay.Instance.m_FSM.Fsm.ActiveStateName = "Showing";
+		Start.Run("fsm GUIMain/uiLocationMenuDisplay/m_FSM Showing");
 	}
 
 	static string[] Entries()
@@ -50,23 +50,23 @@ public class Job08Tests
 	{
 		Start.Call("uiLocationMenuDisplay.Unhide");
 		Start.Frames(5);
-		uiLocationMenuDisplay.Instance.m_FSM.Fsm.ActiveStateName = "Showing";
+		Start.Run("fsm GUIMain/uiLocationMenuDisplay/m_FSM Showing");
 	}
 
 	// The movement FSM's stop at a hex, after a walk or a click on the hero's own hex: the place's menu when it has one to show.
 	static void StopAtHex(CharacterOverworld _cow)
 	{
-		UnityHost.RunFrame(() => _cow.OnStopAtHex(new ContinueFSM(Movement.Instance.m_MovementFSM.Fsm, "Continue")));
-		UnityHost.RunFrame(() => _cow.OnStopAtHex2(new ContinueFSM(Movement.Instance.m_MovementFSM.Fsm, "Continue")));
+		Start.Run("call " + Play.Q(_cow, "CharacterOverworld.OnStopAtHex") + " Movement:Continue");
+		Start.Run("call " + Play.Q(_cow, "CharacterOverworld.OnStopAtHex2") + " Movement:Continue");
 		Start.Frames(5);
 		if (uiLocationMenuDisplay.Instance.IsShowing())
-			uiLocationMenuDisplay.Instance.m_FSM.Fsm.ActiveStateName = "Showing";
+			Start.Run("fsm GUIMain/uiLocationMenuDisplay/m_FSM Showing");
 	}
 
 	// A click on the hero's own hex (fsm event Movement reengageMovement), then the stop there.
 	static void ClickOwnHex(CharacterOverworld _cow, bool _stop = true)
 	{
-		Input.SetMousePosition(Vector3.zero);
+		Start.Run("call UnityEngine.Input.SetMousePosition 0,0,0");
 		Play.Track();
 		FsmEventRecord mark = Play.Mark();
 		Play.ClickHex(_cow.m_HexLand);
@@ -94,7 +94,7 @@ public class Job08Tests
 	static void ClickIcon(string _name)
 	{
 		uiItemIcon icon = uiBuyMenuHud.Instance.m_ItemGrid.GetComponentsInChildren<uiItemIcon>().First(i => i.m_NameText.text == _name);
-		UnityHost.RunFrame(icon.GetComponent<Button>().Click);
+		Start.Run("click " + Start.NameOf(icon.gameObject));
 	}
 
 	static int Backpack(CharacterOverworld _cow, FTK_itembase.ID _id)
@@ -149,7 +149,7 @@ public class Job08Tests
 		Start.Click("uiTownServiceMenu/m_ListRoot/ServiceButtonPrefab(Clone)#2");
 		Assert.Equal(ada.m_CharacterStats.MaxHealth, ada.m_CharacterStats.m_HealthCurrent);
 		Assert.Equal(gold - town.GetServiceCost(MiniHexServiceType.Healer, ada), ada.m_CharacterStats.m_Gold);
-		UnityHost.RunFrame(uiTownServiceMenu.Instance.DisableMenu);
+		Start.Run("call uiTownServiceMenu.DisableMenu");
 		BackToMenu();
 
 		// Quest board: a side quest taken is the party's, and the town offers no more for now.
@@ -209,16 +209,16 @@ public class Job08Tests
 		int gold = ada.m_CharacterStats.m_Gold;
 
 		// The movement FSM's encounter state opens the encounter menu; its graph initializes it on "initialize".
-		UnityHost.RunFrame(() => FTKUI.Instance.EnableEncounterMenu(false, new ContinueFSM(ada.m_TurnEngage.Fsm, "Continue")));
+		Start.Run("call FTKUI.EnableEncounterMenu false " + Play.Q(ada.m_TurnEngage, "Continue"));
 		Start.Frames(5);
 		Start.Call("uiEncounterMenu.InitializeMenu", "false");
-		FTKUI.Instance.m_EncounterMenu.m_MenuFSM.Fsm.ActiveStateName = "EnableMenu";
+		Start.Run("fsm FTKUI/m_EncounterMenu/m_MenuFSM EnableMenu");
 		Start.Frames(10);
 		uiGambleDenMenu menu = FTKUI.Instance.m_EncounterMenu.m_GambleDenMenu;
 		Assert.Equal("Gambling Den", FTKUI.Instance.m_EncounterMenu.m_PoiName.text);
 
 		int stake = den.GetBuyIn();
-		UnityHost.RunFrame(menu.m_Buttons[SubPanelBaseBase.ButtonID.BuyIn].GetComponent<Button>().Click);
+		Fight.Press(menu.m_Buttons[SubPanelBaseBase.ButtonID.BuyIn]);
 		Assert.Equal(gold - stake, ada.m_CharacterStats.m_Gold);
 
 		// Every slot a success (the developer cheat): the best outcome, three times the stake.
@@ -226,7 +226,7 @@ public class Job08Tests
 		GameObject gamble = menu.m_Buttons[SubPanelBaseBase.ButtonID.Attempt].gameObject;
 		UnityHost.RunFrame(() => ExecuteEvents.Execute(gamble, new PointerEventData(EventSystem.current), ExecuteEvents.pointerEnterHandler));
 		Start.Frames(3);
-		UnityHost.RunFrame(gamble.GetComponent<Button>().Click);
+		Fight.Press(gamble.transform);
 		for (int f = 0; f < 600 && ada.m_CharacterStats.m_Gold == gold - stake; f++)
 			Start.Frames(1);
 		GameCheat.Instance.m_AceSkillRoll = false;
@@ -294,7 +294,7 @@ public class Job08Tests
 		List<HexLand> range = new List<HexLand>();
 		ada.m_HexLand.GetRange(6, HexLand.SelectType.Land, range);
 		HexLand far = range.Last(h => !h.HasPOI() && h.CanTravel() && h.m_PlayersInHex.Count == 0);
-		UnityHost.RunFrame(() => GameLogic.Instance.m_MiscManager.CreateTwoPortals(near, far, new ContinueFSM(ada.m_TurnEngage.Fsm, "Continue")));
+		Start.Run("call MiscManager.CreateTwoPortals " + Play.Q(near) + " " + Play.Q(far) + " " + Play.Q(ada.m_TurnEngage, "Continue"));
 		Start.Frames(10);
 		MiniHexPortal portal = Assert.IsType<MiniHexPortal>(near.m_POI);
 		Assert.Same(far, portal.m_PortalDestination);
@@ -354,7 +354,7 @@ public class Job08Tests
 		Start.Click("uiTownServiceMenu/m_ListRoot/ServiceButtonPrefab(Clone)");
 		Assert.Equal(20f, boat.m_Health);
 		Assert.Equal(gold - 20, ada.m_CharacterStats.m_Gold);
-		UnityHost.RunFrame(uiTownServiceMenu.Instance.DisableMenu);
+		Start.Run("call uiTownServiceMenu.DisableMenu");
 		ShutMenu();
 
 		// Aboard, the boat's menu embarks the hero still at the port; the party sails with the boat.
@@ -436,7 +436,7 @@ public class Job08Tests
 		int gold = ada.m_CharacterStats.m_Gold;
 		Play.Roll();
 		ClickOwnHex(ada, false);
-		UnityHost.RunFrame(() => ada.OnStopAtHex(new ContinueFSM(Movement.Instance.m_MovementFSM.Fsm, "Continue")));
+		Start.Run("call " + Play.Q(ada, "CharacterOverworld.OnStopAtHex") + " Movement:Continue");
 		Start.Frames(10);
 		Assert.Matches("^Launch your .*Boat.* from this port\\?$", FTKUI.Instance.m_GlobalMessage.m_Message.text);
 		FsmEventRecord mark = Play.Mark();

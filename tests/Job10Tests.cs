@@ -23,15 +23,7 @@ public class Job10Tests
 	// The turn FSM on encounterFinish in a dungeon: the hero's end of turn, then the next hero's turn begins (Activate).
 	static void NextTurn()
 	{
-		CharacterOverworld cow = Play.CurrentHero;
-		FsmEventRecord mark = Play.Mark();
-		UnityHost.RunFrame(() => cow.m_CharacterStats.CheckEndTurnAction(new ContinueFSM(cow.m_TurnEngage.Fsm, "actionComplete")));
-		for (int f = 0; f < 300 && !Play.Since(mark).Contains("actionComplete"); f++)
-			Start.Frames(1);
-		mark = Play.Mark();
-		Start.Call("GameFlow.EndTurn");
-		for (int f = 0; f < 600 && !Play.Since(mark).Contains("Activate"); f++)
-			Start.Frames(1);
+		Play.EndOfTurn();
 	}
 
 	// The turn FSM's Dungeon Encounter state for the hero whose turn it is: the next room; returns the encounter session's events.
@@ -39,7 +31,7 @@ public class Job10Tests
 	{
 		Fight.Listen();
 		FsmEventRecord mark = Play.Mark();
-		UnityHost.RunFrame(Play.CurrentHero.DungeonEncounter);
+		Start.Run("call " + Play.Q(Play.CurrentHero, "CharacterOverworld.DungeonEncounter"));
 		for (int f = 0; f < 600 && EncounterSessionMC.Instance.m_EncounterSessionMCFSM.Fsm.SentEvents.Last().EventName == "startSession"; f++)
 			Start.Frames(1);
 		Start.Frames(5);
@@ -71,7 +63,7 @@ public class Job10Tests
 	{
 		FsmEventRecord mark = Play.Mark();
 		Start.Call("EncounterSessionMC.SetVoteClientCount");
-		UnityHost.RunFrame(() => _voter.StartDungeonSlots(_slot));
+		Start.Run("call " + Play.Q(_voter, "CharacterOverworld.StartDungeonSlots") + " " + _slot);
 		for (int f = 0; f < 600 && !Play.Since(mark).Contains("slotsFinished"); f++)
 			Start.Frames(1);
 	}
@@ -124,9 +116,9 @@ public class Job10Tests
 		// Ada walks onto the Crypt; the turn FSM opens its location menu, whose Enter takes the party in and ends her turn.
 		UnityHost.RunFrame(() => ada.SnapTo(Play.FreeNeighbor(crypt.m_HexLand), false, true));
 		Assert.Contains("Arrive_NothingHappened", Play.MoveTo(crypt.m_HexLand));
-		UnityHost.RunFrame(() => ada.OnEncounterLocation(new ContinueFSM(ada.m_TurnEngage.Fsm, "Continue")));
+		Start.Run("call " + Play.Q(ada, "CharacterOverworld.OnEncounterLocation") + " " + Play.Q(ada.m_TurnEngage, "Continue"));
 		Start.Frames(5);
-		uiLocationMenuDisplay.Instance.m_FSM.Fsm.ActiveStateName = "Showing";
+		Start.Run("fsm GUIMain/uiLocationMenuDisplay/m_FSM Showing");
 		Assert.Equal("The Crypt", uiLocationMenuDisplay.Instance.m_Title.text);
 		Assert.Equal(new[] { "Enter", "Leave" }, uiLocationMenuDisplay.Instance.m_MenuPanel.GetComponentsInChildren<uiLocationMenuEntry>().Select(e => e.m_Text0.text));
 		Start.Click("GUIMain/uiLocationMenuDisplay/m_MenuPanel/m_EntryPrefab(Clone)#1");
@@ -167,7 +159,7 @@ public class Job10Tests
 			if (!trap.m_TrapOutput.m_Passed)
 				hits++;
 			FsmEventRecord mark = Play.Mark();
-			UnityHost.RunFrame(() => Fight.MC.SendVotePlayerRunning(new ContinueFSM(Fight.MC.m_VoteFSM.Fsm, "runFinished")));
+			Start.Run("call EncounterSessionMC.SendVotePlayerRunning " + Play.Q(Fight.MC.m_VoteFSM, "runFinished"));
 			for (int f = 0; f < 900 && !Play.Since(mark).Contains("runFinished"); f++)
 			{
 				Start.Frames(1);
@@ -219,7 +211,7 @@ public class Job10Tests
 		Start.Frames(5);
 		Assert.Equal("Dungeon Merchant", uiBuyMenuHud.Instance.m_HeaderTitle.text);
 		uiItemIcon icon = uiBuyMenuHud.Instance.m_ItemGrid.GetComponentsInChildren<uiItemIcon>().First();
-		UnityHost.RunFrame(icon.GetComponent<UnityEngine.UI.Button>().Click);
+		Fight.Press(icon);
 		Start.Click("ItemMenuPrefab(Clone)/ActiveRoot/BuyButton");
 		Start.Frames(3);
 		Assert.True(ada.m_CharacterStats.m_Gold < gold);
@@ -302,7 +294,7 @@ public class Job10Tests
 			Roll(voter, "DoorBash");
 			Start.Call("EncounterSessionMC.VoteDoorBash");
 			bashed = Story.Last(Fight.MC.m_VoteFSM);
-			UnityHost.RunFrame(() => voter.DoorOpen(bashed == "true", true));
+			Start.Run("call " + Play.Q(voter, "CharacterOverworld.DoorOpen") + " " + bashed + " true");
 			Start.Frames(90);
 		}
 		Assert.Equal("true", bashed);
