@@ -30,7 +30,8 @@ namespace FTKPlayer
 			string[] w = Words(line);
 			if (w.Length == 0 || w[0].StartsWith("#"))
 				return "";
-			string rest = line.Trim().Substring(w[0].Length).Trim();
+			// the rest of the line (a path may hold spaces), or its one word unquoted
+			string rest = w.Length == 2 ? w[1] : line.Trim().Substring(w[0].Length).Trim();
 			switch (w[0])
 			{
 				case "frames":
