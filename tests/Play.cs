@@ -80,7 +80,7 @@ public static class Play
 		for (int i = 0; i < 300 && !FTKUI.Instance.m_MovementSlots.m_HasSlotRolled; i++)
 			Start.Frames(1);
 		Start.Frames(10);
-		return cow.m_CharacterStats.m_ActionPoints;
+		return int.Parse(Start.Run("call " + Q(cow, "CharacterStats.m_ActionPoints")));
 	}
 
 	// The movement FSM's Tracking state: the hero picks where to go.
