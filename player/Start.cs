@@ -11,6 +11,7 @@ using System.Text;
 using System.Text.RegularExpressions;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using HutongGames.PlayMaker;
@@ -22,7 +23,7 @@ namespace FTKPlayer
 	public static class Start
 	{
 		public const string MainScene = "FTK_main";
-		public const string Usage = "commands: frames N | call [PATH:]Type.Method args... | click PATH | set PATH value | set [PATH:]Type.field value | fsm PATH [STATE | NAME = value...] | show [PATH] | errors | quit";
+		public const string Usage = "commands: frames N | call [PATH:]Type.Method args... | click PATH | point [PATH] | set PATH value | set [PATH:]Type.field value | fsm PATH [STATE | NAME = value...] | show [PATH] | errors | quit";
 
 		// One typed command line, as the start reads them from standard input; returns what it prints.
 		public static string Run(string line)
@@ -42,6 +43,9 @@ namespace FTKPlayer
 					return r == null ? "" : Text(r) + "\n";
 				case "click":
 					Click(rest);
+					return "";
+				case "point":
+					Point(w.Length > 1 ? rest : null);
 					return "";
 				case "set":
 					if (w.Length > 2 && Member(w[1], false) != null)
@@ -393,6 +397,21 @@ namespace FTKPlayer
 			PropertyInfo p = var.GetType().GetProperty("Value");
 			object v = Convert(value, p.PropertyType);
 			p.SetValue(var, v);
+		}
+
+		static GameObject s_Pointed;
+
+		// The mouse moved onto a UI object (none: off the one it was on): pointer exit for the one it leaves, pointer enter for this one.
+		public static void Point(string path)
+		{
+			GameObject go = path == null ? null : Find(path);
+			UnityHost.RunFrame(() =>
+			{
+				PointerEventData d = new PointerEventData(EventSystem.current);
+				if (s_Pointed != null) ExecuteEvents.Execute(s_Pointed, d, ExecuteEvents.pointerExitHandler);
+				s_Pointed = go;
+				if (go != null) ExecuteEvents.Execute(go, d, ExecuteEvents.pointerEnterHandler);
+			});
 		}
 
 		// A mouse click on the Button/Selectable; on an object of the world, through the camera that shows it (the mouse moved there, then

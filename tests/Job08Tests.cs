@@ -6,7 +6,6 @@ using FTKPlayer;
 using GridEditor;
 using HutongGames.PlayMaker;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
@@ -231,7 +230,7 @@ public class Job08Tests
 		// Every slot a success (the developer cheat): the best outcome, three times the stake.
 		GameCheat.Instance.m_AceSkillRoll = true;
 		GameObject gamble = menu.m_Buttons[SubPanelBaseBase.ButtonID.Attempt].gameObject;
-		UnityHost.RunFrame(() => ExecuteEvents.Execute(gamble, new PointerEventData(EventSystem.current), ExecuteEvents.pointerEnterHandler));
+		Start.Run("point " + Start.NameOf(gamble));
 		Start.Frames(3);
 		Fight.Press(gamble.transform);
 		for (int f = 0; f < 600 && ada.m_CharacterStats.m_Gold == gold - stake; f++)

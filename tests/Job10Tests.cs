@@ -51,7 +51,7 @@ public class Job10Tests
 	{
 		Start.Call("EncounterSessionMC.VoteShowButtons");
 		VoteButton b = FTKInput.Instance.m_CurrentVoteCOW.m_UIPlayMainHud.m_LootCollectionButtons.m_VoteButtonTable[_option];
-		UnityHost.RunFrame(() => UnityEngine.EventSystems.ExecuteEvents.Execute(b.gameObject, new UnityEngine.EventSystems.PointerEventData(UnityEngine.EventSystems.EventSystem.current), UnityEngine.EventSystems.ExecuteEvents.pointerEnterHandler));
+		Start.Run("point " + Start.NameOf(b.gameObject));
 		FsmEventRecord mark = Play.Mark();
 		Fight.Press(b);
 		Start.Frames(3);

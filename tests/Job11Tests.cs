@@ -3,7 +3,6 @@ using System.IO;
 using System.Linq;
 using FTKPlayer;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
@@ -72,7 +71,7 @@ public class Job11Tests
 		Start.Frames(5);
 		Assert.Equal("Smithing Hammer", Text(RightHand + "/NameText"));
 		GameObject herb = Start.Find(Backpack + "/ItemIconPrefab(Clone)#1");
-		UnityHost.RunFrame(() => ExecuteEvents.Execute(herb, new PointerEventData(EventSystem.current), ExecuteEvents.pointerEnterHandler));
+		Start.Run("point " + Start.NameOf(herb));
 		Start.Frames(5);
 		Assert.Equal("Godsbeard", Text("FTKUI/uiToolTipManager/m_ToolTipText"));
 		// The arrows show the other hero's inventory, then hers again.
