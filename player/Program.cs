@@ -29,7 +29,8 @@ namespace FTKPlayer
 					Console.WriteLine("error: " + e.Message);
 				}
 				PrintErrors(ref seen);
-				if (line.Trim() == "quit")
+				// the game's Exit (Application.Quit) ends the player, as Unity's does
+				if (line.Trim() == "quit" || Application.QuitCalled)
 					return 0;
 			}
 			return 0;

@@ -92,18 +92,19 @@ public class Job11Tests
 		Assert.Equal("24 / 24", Text("PlayerHudPrefab(Clone)/m_HealthText#1"));
 		Assert.Equal(0, ada.m_PlayerInventory.m_ContainerBackpack.GetItemCount(GridEditor.FTK_itembase.ID.herbGodsbeard1, null));
 
-		// Poisoned and a focus point spent, she uses a Panax and a Focus Herb from her backpack: cured, the focus back.
+		// Poisoned and a focus point spent, she uses a Panax, a Focus Herb and a Swiftroot from her backpack: cured, the focus back, a move more.
 		UnityHost.RunFrame(() =>
 		{
 			ada.m_CharacterStats.SetPoison(1);
 			ada.m_CharacterStats.UpdateFocusPoints(-1, true);
 			ada.AddItemToBackpack(GridEditor.FTK_itembase.ID.herbPanax1, true);
 			ada.AddItemToBackpack(GridEditor.FTK_itembase.ID.herbFocus1, true);
+			ada.AddItemToBackpack(GridEditor.FTK_itembase.ID.herbAction1, true);
 		});
-		int focus = ada.m_CharacterStats.m_FocusPoints;
+		int focus = ada.m_CharacterStats.m_FocusPoints, moves = ada.m_CharacterStats.m_ActionPoints;
 		Start.Click("PlayerHudPrefab(Clone)/OpenInventory#1");
 		Start.Frames(30);
-		foreach (string used in new[] { "Panax (1)", "Focus Herb (1)" })
+		foreach (string used in new[] { "Panax (1)", "Focus Herb (1)", "Swiftroot (1)" })
 		{
 			Assert.Equal(used, Shown(Backpack)[0]);
 			Start.Click(Backpack + "/ItemIconPrefab(Clone)#1");
@@ -113,6 +114,7 @@ public class Job11Tests
 		}
 		Assert.False(ada.m_CharacterStats.IsPoisoned);
 		Assert.Equal(focus + 1, ada.m_CharacterStats.m_FocusPoints);
+		Assert.Equal(moves + 1, ada.m_CharacterStats.m_ActionPoints);
 		Start.Click("PlayerHudPrefab(Clone)/OpenInventory#1");
 		Start.Frames(30);
 

@@ -14,6 +14,13 @@ namespace FTKItemName
 			return FTK_pipeDB.Get(_cow.m_CharacterStats.m_Pipe).m_Action;
 		}
 
+		// the game's text names the movement and a fight's speed: both by the pipe's action
+		public override string GetDescription(CharacterOverworld _cow)
+		{
+			string str = FTKHub.Localized<Google2u.TextItemsDescription>("STR_" + m_ItemID);
+			return string.Format(str, GetValue(_cow), GetValue(_cow));
+		}
+
 		public override bool CanUse(CharacterOverworld _cow, bool _voteButton = false)
 		{
 			return CanUseOverworld(_cow);
