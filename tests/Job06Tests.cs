@@ -24,9 +24,16 @@ public class Job06Tests
 	{
 		Play.NewGame(3, "Ada");
 
-		// Both realms of the adventure with their size and towns, ocean around, a border beyond.
+		// The realms of the adventure with their size and towns, ocean around, a border beyond; the bog's poison and the waste's
+		// curse hexes placed by the hazard manager.
 		Assert.Equal(8, GameLogic.Instance.m_BigHexInRealm[FTK_realm.ID.GoldenPlains].Count);
 		Assert.Equal(8, GameLogic.Instance.m_BigHexInRealm[FTK_realm.ID.GuardianForest].Count);
+		Assert.Equal(4, GameLogic.Instance.m_BigHexInRealm[FTK_realm.ID.PoisonBog].Count);
+		Assert.Equal(4, GameLogic.Instance.m_BigHexInRealm[FTK_realm.ID.ParchedWaste].Count);
+		Assert.All(GameLogic.Instance.GetPOIList(MiniHexInfo.MiniHexType.Poison), p => Assert.Equal(FTK_realm.ID.PoisonBog, p.m_HexLand.GetRealm()));
+		Assert.All(GameLogic.Instance.GetPOIList(MiniHexInfo.MiniHexType.Curse), c => Assert.Equal(FTK_realm.ID.ParchedWaste, c.m_HexLand.GetRealm()));
+		Assert.Equal(2, Count(MiniHexInfo.MiniHexType.Poison));
+		Assert.Equal(2, Count(MiniHexInfo.MiniHexType.Curse));
 		Assert.True(GameLogic.Instance.m_BigHexInRealm[FTK_realm.ID.Ocean].Count > 0);
 		Assert.NotEmpty(GameFlowMC.Instance.m_BorderHexInfos);
 		Assert.Equal(4, Count(MiniHexInfo.MiniHexType.Town));

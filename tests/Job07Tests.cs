@@ -93,4 +93,47 @@ public class Job07Tests
 		Assert.Equal(health + regen - GameLogic.Instance.m_PoisonDmgPerLvl - 2, stats.m_HealthCurrent);
 		Assert.Empty(Start.Errors);
 	}
+
+	// The hazards of the bog and the waste as the game places them: a hero who stops on a poison hex is poisoned and loses
+	// health at the turn's end (Hard: no health back for the moves left); one who stops on a curse hex is cursed.
+	[Fact]
+	public void Job07_TheBogsPoisonAndTheWastesCurseHitTheHeroWhoStopsThere()
+	{
+		Environment.SetEnvironmentVariable("FTK_HOME", s_Home + "-hard");
+		Start.Boot();
+		Start.Click("m_MainScreen/NewGame");
+		Start.Call("uiStartGame.ShowGameConfig");
+		Start.Set("GUIStart/uiStartGame/m_GameConfig/m_Difficulty", "Hard");
+		Play.NewGame(1, "Ada");
+		foreach (FTK_realm realm in FTK_realmDB.GetDB().m_Array)
+			realm.m_EncounterChance = 0f;
+		CharacterOverworld ada = Play.CurrentHero;
+		CharacterStats stats = ada.m_CharacterStats;
+
+		MiniHexInfo poison = GameLogic.Instance.GetPOIList(MiniHexInfo.MiniHexType.Poison)[0];
+		Assert.Equal(FTK_realm.ID.PoisonBog, poison.m_HexLand.GetRealm());
+		StopOn(ada, poison.m_HexLand);
+		Assert.Equal(1, stats.m_PoisonLvl);
+		int health = stats.m_HealthCurrent;
+		Play.EndTurn();
+		Assert.Equal(health + stats.HealthRegen - GameLogic.Instance.m_PoisonDmgPerLvl, stats.m_HealthCurrent);
+
+		MiniHexInfo curse = GameLogic.Instance.GetPOIList(MiniHexInfo.MiniHexType.Curse)[0];
+		Assert.Equal(FTK_realm.ID.ParchedWaste, curse.m_HexLand.GetRealm());
+		Assert.Empty(stats.m_ActiveCurses);
+		StopOn(ada, curse.m_HexLand);
+		Assert.Single(stats.m_ActiveCurses);
+		Assert.Empty(Start.Errors);
+	}
+
+	// The hero taken beside _hex (the game's town teleport), then the turn's roll and the step onto it.
+	static void StopOn(CharacterOverworld _cow, HexLand _hex)
+	{
+		HexLand beside = _hex.m_Neighbors.First(h => h.m_Type == HexLand.Type.Land && !h.HasPOI() && h.GetRealm() == _hex.GetRealm());
+		Start.Run("call " + Play.Q(_cow, "CharacterOverworld.TownTeleport") + " " + Play.Q(beside));
+		Start.Frames(10);
+		Play.Roll();
+		Play.MoveTo(_hex);
+		Assert.Same(_hex, _cow.m_HexLand);
+	}
 }
