@@ -46,6 +46,10 @@ public class Job02Tests
 		Start.Boot();
 		Assert.Equal(FTKHub.LanguageCode._fr, FTKHub.Instance.m_Language);
 		Assert.Equal("Langue", Text("m_MainScreen/m_LanguageText"));
+		// The adventure's story too (its story texts).
+		Start.Click("m_MainScreen/NewGame");
+		Start.Call("uiStartGame.ShowGameConfig");
+		Assert.Equal("La chute de Fahrul", Start.Run("call GameDefinition.GetIntroTitle").Trim());
 		Assert.Empty(Start.Errors);
 	}
 

@@ -35,6 +35,14 @@ namespace Google2u
 			STR_grompotVexorStatue,
 			STR_dreeaVexorStatue,
 			STR_hildebrantVexorStatue,
+			STR_KV_IntroTitle,
+			STR_KV_IntroBody,
+			STR_KV_LastChaos,
+			STR_KV_Start1,
+			STR_KV_Q1Done,
+			STR_KV_Q2Start,
+			STR_KV_Q2Done,
+			STR_KV_StageName,
 		};
 
 		public IGoogle2uRow GetGenRow(string in_RowString)
