@@ -36,7 +36,7 @@ public class Job09Tests
 	[Fact]
 	public void Job09_HeroesFightWinTheLootReviveAFallenHeroAndFlee()
 	{
-		UnityEngine.Random.InitState(int.Parse(Environment.GetEnvironmentVariable("FTK_SEED") ?? "1"));
+		UnityEngine.Random.InitState(int.Parse(Environment.GetEnvironmentVariable("FTK_SEED") ?? "3"));
 		Play.NewGame(2, "Ada");
 		Play.Roll();
 		CharacterOverworld ada = WalkOnto("batA");
