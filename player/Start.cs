@@ -227,7 +227,9 @@ namespace FTKPlayer
 		}
 
 		// [PATH:]Type.Name: the type and the member's name; the object it is called on is the component of that type on PATH when given.
-		static Type Split(string spec, out string name, out string path)
+		// Type may go on through nested types and fields or properties (AK.SWITCHES.FLY_MV_HUMAN, Rewired.ReInput.controllers, a
+		// list's item as Joysticks[0]): then _on is the object the last one holds, and the type its type.
+		static Type Split(string spec, out string name, out string path, out object _on)
 		{
 			int colon = spec.IndexOf(':');
 			path = colon < 0 ? null : spec.Substring(0, colon);
@@ -235,7 +237,35 @@ namespace FTKPlayer
 			int dot = spec.LastIndexOf('.');
 			if (dot < 0) throw new ArgumentException("Type.Method expected: " + spec);
 			name = spec.Substring(dot + 1);
-			return SceneLoader.FindType(spec.Substring(0, dot));
+			_on = null;
+			// the longest start that names a type
+			string[] parts = spec.Substring(0, dot).Split('.');
+			int n = parts.Length;
+			Type type = null;
+			for (; type == null && n > 0; n--)
+				try { type = SceneLoader.FindType(string.Join(".", parts.Take(n))); }
+				catch (ArgumentException) when (n > 1) { }
+			foreach (string part in parts.Skip(n + 1))
+			{
+				Match m = Regex.Match(part, @"^(\w+)\[(\d+)\]$");
+				string member = m.Success ? m.Groups[1].Value : part;
+				if (_on == null && type.GetNestedType(member) != null && !m.Success) { type = type.GetNestedType(member); continue; }
+				MemberInfo f = (MemberInfo)type.GetField(member, BindingFlags.Public | BindingFlags.Instance | BindingFlags.Static)
+					?? type.GetProperty(member, BindingFlags.Public | BindingFlags.Instance | BindingFlags.Static);
+				if (f == null) throw new ArgumentException("no type or field " + part + " in " + type.Name);
+				object on = _on ?? (IsStatic(f) ? null : TargetOn(type, path));
+				if (on == null && !IsStatic(f)) throw new ArgumentException("no " + type.Name + " in the scene");
+				_on = f is FieldInfo ? ((FieldInfo)f).GetValue(on) : ((PropertyInfo)f).GetValue(on);
+				if (m.Success) _on = ((IList)_on)[int.Parse(m.Groups[2].Value)];
+				if (_on == null) throw new ArgumentException(part + " is null");
+				type = _on.GetType();
+			}
+			return type;
+		}
+
+		static bool IsStatic(MemberInfo _member)
+		{
+			return _member is FieldInfo ? ((FieldInfo)_member).IsStatic : ((PropertyInfo)_member).GetMethod.IsStatic;
 		}
 
 		static object TargetOn(Type type, string path)
@@ -250,31 +280,39 @@ namespace FTKPlayer
 		static Func<object> Bind(string typeAndMethod, string[] args)
 		{
 			string name, path;
-			Type type = Split(typeAndMethod, out name, out path);
-			// The first overload whose parameters the arguments convert to; optional parameters left out take their defaults.
+			object on;
+			Type type = Split(typeAndMethod, out name, out path, out on);
+			// The first overload whose parameters the arguments convert to; optional parameters left out take their defaults, out
+			// parameters are not typed.
 			MethodInfo m = null;
 			object[] values = null;
 			Exception failed = null;
 			foreach (MethodInfo x in type.GetMethods(BindingFlags.Public | BindingFlags.Instance | BindingFlags.Static).Where(x => x.Name == name && !x.IsGenericMethodDefinition))
 			{
 				ParameterInfo[] ps = x.GetParameters();
-				if (args.Length > ps.Length || args.Length < ps.Count(p => !p.IsOptional)) continue;
-				try { values = ps.Select((p, i) => i < args.Length ? Convert(args[i], p.ParameterType) : p.DefaultValue).ToArray(); m = x; break; }
-				catch (Exception e) when (e is FormatException || e is InvalidCastException || e is ArgumentException || e is OverflowException) { failed = e; }
+				if (args.Length > ps.Count(p => !p.IsOut) || args.Length < ps.Count(p => !p.IsOptional && !p.IsOut)) continue;
+				try { int i = 0; values = ps.Select(p => p.IsOut ? null : i < args.Length ? Convert(args[i++], p.ParameterType) : p.DefaultValue).ToArray(); m = x; break; }
+				catch (Exception e) when (e is FormatException || e is InvalidCastException || e is ArgumentException || e is OverflowException || e is Newtonsoft.Json.JsonException) { failed = e; }
 			}
 			if (m == null && args.Length == 0 && Member(typeAndMethod, false) != null)
 			{
-				object on;
 				MemberInfo field = Member(typeAndMethod, true, out on);
 				return () => field is FieldInfo ? ((FieldInfo)field).GetValue(on) : ((PropertyInfo)field).GetValue(on);
 			}
 			if (m == null) throw failed ?? new ArgumentException("no method " + typeAndMethod + " taking " + args.Length + " arguments");
-			object target = m.IsStatic ? null : TargetOn(type, path);
+			object target = m.IsStatic ? null : on ?? TargetOn(type, path);
 			if (!m.IsStatic && target == null) throw new ArgumentException("no " + type.Name + " in the scene");
 			return () =>
 			{
-				try { return m.Invoke(target, values); }
-				catch (TargetInvocationException e) { ExceptionDispatchInfo.Capture(e.InnerException).Throw(); return null; }
+				object r = null;
+				try { r = m.Invoke(target, values); }
+				catch (TargetInvocationException e) { ExceptionDispatchInfo.Capture(e.InnerException).Throw(); }
+				// with out parameters: what it returns, then each out parameter by name
+				ParameterInfo[] outs = m.GetParameters().Where(p => p.IsOut).ToArray();
+				if (outs.Length == 0) return r;
+				List<object> all = m.ReturnType == typeof(void) ? new List<object>() : new List<object> { r };
+				all.AddRange(outs.Select(p => (object)new KeyValuePair<string, object>(p.Name, values[p.Position])));
+				return all;
 			};
 		}
 
@@ -287,12 +325,13 @@ namespace FTKPlayer
 			try
 			{
 				string name, path;
-				Type type = Split(spec, out name, out path);
+				object on;
+				Type type = Split(spec, out name, out path, out on);
 				MemberInfo member = (MemberInfo)type.GetField(name, BindingFlags.Public | BindingFlags.Instance | BindingFlags.Static)
 					?? type.GetProperty(name, BindingFlags.Public | BindingFlags.Instance | BindingFlags.Static);
 				if (member == null) throw new ArgumentException("no field " + spec);
-				bool isStatic = member is FieldInfo ? ((FieldInfo)member).IsStatic : ((PropertyInfo)member).GetMethod.IsStatic;
-				target = isStatic ? null : TargetOn(type, path);
+				bool isStatic = IsStatic(member);
+				target = isStatic ? null : on ?? TargetOn(type, path);
 				if (!isStatic && target == null) throw new ArgumentException("no " + type.Name + " in the scene");
 				return member;
 			}
@@ -311,7 +350,8 @@ namespace FTKPlayer
 		}
 
 		// A word as a value of the type: an enum name, an object path for an object or component, PATH:EVENT for a ContinueFSM (the event
-		// sent to the FSM on PATH when the action is done), a hex's path for a HexLandID, x,y,z for a Vector3.
+		// sent to the FSM on PATH when the action is done), a hex's path for a HexLandID, x,y,z for a Vector3, r,g,b,a for a Color, JSON for a
+		// list, dictionary or other object.
 		static object Convert(string s, Type t)
 		{
 			if (t == typeof(string)) return s;
@@ -328,24 +368,25 @@ namespace FTKPlayer
 				if (hex == null) throw new ArgumentException(s + " is no hex");
 				return new HexLandID(hex);
 			}
-			if (t == typeof(Vector3))
+			if (t == typeof(Vector3) || t == typeof(Color))
 			{
 				float[] xyz = s.Split(',').Select(x => float.Parse(x, CultureInfo.InvariantCulture)).ToArray();
-				if (xyz.Length != 3) throw new FormatException("x,y,z expected: " + s);
-				return new Vector3(xyz[0], xyz[1], xyz[2]);
+				if (xyz.Length != (t == typeof(Color) ? 4 : 3)) throw new FormatException((t == typeof(Color) ? "r,g,b,a" : "x,y,z") + " expected: " + s);
+				return t == typeof(Color) ? (object)new Color(xyz[0], xyz[1], xyz[2], xyz[3]) : new Vector3(xyz[0], xyz[1], xyz[2]);
 			}
 			if (typeof(Object).IsAssignableFrom(t))
 			{
 				GameObject go = Find(s);
 				return t == typeof(GameObject) ? go : (object)go.GetComponent(t);
 			}
+			if ((s.StartsWith("[") || s.StartsWith("{")) && !t.IsPrimitive) return JToken.Parse(s).ToObject(t);
 			return System.Convert.ChangeType(s, t, CultureInfo.InvariantCulture);
 		}
 
-		// Words, or "several words" in quotes.
+		// Words, or "several words" or 'several words' in quotes.
 		public static string[] Words(string line)
 		{
-			return Regex.Matches(line.Trim(), "\"([^\"]*)\"|\\S+").Cast<Match>().Select(x => x.Groups[1].Success ? x.Groups[1].Value : x.Value).ToArray();
+			return Regex.Matches(line.Trim(), "\"([^\"]*)\"|'([^']*)'|\\S+").Cast<Match>().Select(x => x.Groups[1].Success ? x.Groups[1].Value : x.Groups[2].Success ? x.Groups[2].Value : x.Value).ToArray();
 		}
 
 		// The FSM on the object at the path.
@@ -459,16 +500,21 @@ namespace FTKPlayer
 			else throw new ArgumentException(path + " has no Toggle, Slider, Dropdown or InputField");
 		}
 
-		// The active objects under the path (all when null), indented, with their texts and control states; empty leaves skipped.
+		// The active objects under the path (all when null), indented, with their texts and control states; empty leaves skipped. An
+		// object whose path finds several has #N (as NameOf).
 		public static string Show(string path = null)
 		{
 			StringBuilder sb = new StringBuilder();
 			IEnumerable<GameObject> roots = path == null ? SceneManager.GetActiveScene().GetRootGameObjects() : new[] { Find(path) };
-			foreach (GameObject g in roots) Show(g, 0, sb);
+			// the active objects by each path that finds them (a/b/c, b/c, c)
+			ILookup<string, GameObject> hits = All().Where(g => g.activeInHierarchy).Select(g => new { g, p = PathOf(g.transform) })
+				.SelectMany(x => Enumerable.Range(0, x.p.Length).Where(i => i == 0 || x.p[i - 1] == '/').Select(i => new { x.g, p = x.p.Substring(i) }))
+				.ToLookup(x => x.p, x => x.g);
+			foreach (GameObject g in roots) Show(g, 0, sb, hits);
 			return sb.ToString();
 		}
 
-		static bool Show(GameObject g, int depth, StringBuilder sb)
+		static bool Show(GameObject g, int depth, StringBuilder sb, ILookup<string, GameObject> hits)
 		{
 			if (!g.activeInHierarchy) return false;
 			StringBuilder mine = new StringBuilder();
@@ -483,9 +529,10 @@ namespace FTKPlayer
 				else if (c is UIWidgets.ListView && ((UIWidgets.ListView)c).DataSource.Count > 0) mine.Append(" [list \"" + string.Join("\", \"", ((UIWidgets.ListView)c).DataSource) + "\"]");
 			}
 			int at = sb.Length;
-			sb.Append(new string(' ', depth * 2) + g.name + mine + "\n");
+			List<GameObject> same = hits[PathOf(g.transform)].ToList();
+			sb.Append(new string(' ', depth * 2) + g.name + (same.Count > 1 ? "#" + (same.IndexOf(g) + 1) : "") + mine + "\n");
 			bool any = mine.Length > 0;
-			foreach (Transform t in g.transform) any |= Show(t.gameObject, depth + 1, sb);
+			foreach (Transform t in g.transform) any |= Show(t.gameObject, depth + 1, sb, hits);
 			if (!any) sb.Length = at;
 			return any;
 		}
@@ -498,8 +545,8 @@ namespace FTKPlayer
 
 		public static List<string> Errors { get { return UnityHost.Errors; } }
 
-		// What a call returns: a list item by item, a key with its value, an object by its path, an object without a text of its own as
-		// its public members.
+		// What a call returns: a list item by item, a key with its value, an object by its path (PATH#N when several have it), an object
+		// without a text of its own as its public members.
 		public static string Text(object r)
 		{
 			if (r == null) return "null";
@@ -510,8 +557,10 @@ namespace FTKPlayer
 				return Text(t.GetProperty("Key").GetValue(r)) + ": " + Text(t.GetProperty("Value").GetValue(r));
 			if (r is IEnumerable) return string.Join("\n", ((IEnumerable)r).Cast<object>().Select(Text));
 			if (t.GetMethod("ToString", Type.EmptyTypes).DeclaringType != typeof(object)) return r.ToString();
-			IEnumerable<string> members = t.GetFields(BindingFlags.Public | BindingFlags.Instance).Select(f => f.Name + "=" + f.GetValue(r))
-				.Concat(t.GetProperties(BindingFlags.Public | BindingFlags.Instance).Where(p => p.GetIndexParameters().Length == 0).Select(p => p.Name + "=" + p.GetValue(r)));
+			// an object among them by its path too
+			Func<object, string> value = v => v is Component || v is GameObject ? Text(v) : "" + v;
+			IEnumerable<string> members = t.GetFields(BindingFlags.Public | BindingFlags.Instance).Select(f => f.Name + "=" + value(f.GetValue(r)))
+				.Concat(t.GetProperties(BindingFlags.Public | BindingFlags.Instance).Where(p => p.GetIndexParameters().Length == 0).Select(p => p.Name + "=" + value(p.GetValue(r))));
 			return "{" + string.Join(", ", members) + "}";
 		}
 	}

@@ -392,7 +392,7 @@ public class Job08Tests
 		Assert.Empty(boat.m_CarryingPlayers);
 
 		HexLand field = Free(shore, Land);
-		UnityHost.RunFrame(() => GameFlowMC.Instance.RPC("SpawnAirShipMiniHex", field.m_ParentIndex, field.m_Index, Color.white, MiniHexAirShip.State.Landed));
+		Start.Run("call GameFlowMC.SpawnAirShipMiniHex " + field.m_ParentIndex + " " + field.m_Index + " 1,1,1,1 Landed");
 		Start.Frames(10);
 		MiniHexAirShip ship = Assert.IsType<MiniHexAirShip>(field.m_POI);
 		Play.EndTurn();

@@ -35,15 +35,15 @@ public class Job15Tests
 
 		Input.PressKey(KeyCode.Space);
 		Start.Frames(3);
-		Joystick pad = ReInput.controllers.AddJoystick("Gamepad");
-		Player padPlayer = ReInput.players.Players.First(p => p.controllers.ContainsController<Joystick>(pad.id));
-		pad.SetButton("A", true);
-		padPlayer.SetButton("SelectSlot", true);
+		// A gamepad plugged in (the first player without one takes it), its A pressed: that player's SelectSlot.
+		Start.Run("call Rewired.ReInput.controllers.AddJoystick Gamepad");
+		Start.Run("call Rewired.ReInput.controllers.Joysticks[0].SetButton A true");
+		Start.Run("call Rewired.ReInput.players.Players[0].SetButton SelectSlot true");
 		Start.Frames(3);
-		pad.SetButton("A", false);
-		padPlayer.SetButton("SelectSlot", false);
+		Start.Run("call Rewired.ReInput.controllers.Joysticks[0].SetButton A false");
+		Start.Run("call Rewired.ReInput.players.Players[0].SetButton SelectSlot false");
 		Start.Frames(1);
-		return pad;
+		return ReInput.controllers.Joysticks[0];
 	}
 
 	static bool Mapped(CharacterOverworld _cow, int _category)

@@ -43,11 +43,8 @@ public class Job16Tests
 		Start.Boot();
 		Assert.Equal(5, SA.GetPlayerStatistic(FTK_statistic.ID.STAT_SIDE_QUESTS_COMPLETED).Value);
 		Assert.True(Achieved(FTK_achievement.ID.ACH_COMPLETE_SIDEQUEST_T1));
-		int onSteam;
-		bool achievedOnSteam;
-		Assert.True(StatsAchievements.SteamStatsAndAchievements.GetStatValue("STAT_SIDE_QUESTS_COMPLETED", out onSteam));
-		Assert.Equal(5, onSteam);
-		Assert.True(StatsAchievements.SteamStatsAndAchievements.GetAchievementValue("ACH_COMPLETE_SIDEQUEST_T1", out achievedOnSteam) && achievedOnSteam);
+		Assert.Equal("True\npValue: 5\n", Start.Run("call StatsAchievements.SteamStatsAndAchievements.GetStatValue STAT_SIDE_QUESTS_COMPLETED"));
+		Assert.Equal("True\npIsAchieved: True\n", Start.Run("call StatsAchievements.SteamStatsAndAchievements.GetAchievementValue ACH_COMPLETE_SIDEQUEST_T1"));
 		Assert.True(uiStartGame.Instance.m_MainScreen.m_NewLore.gameObject.activeSelf);
 		Assert.True(FTK_loreItemDB.Get(FTK_loreItem.ID.StoneHeroBronze).IsReveal());
 		Assert.Empty(Start.Errors);

@@ -39,11 +39,11 @@ public class Job19Tests
 		Start.Call("SQLiteTest.Start");
 		Start.Call("SQLiteTest.InsertScore", "Ada", "10");
 		string db = "URI=file:" + Path.Combine(s_Home, "save", "IOSQLtest.db");
-		DML.RawInsert(db, "high_score", new List<Dictionary<string, object>> { new Dictionary<string, object> { { "name", "Bob" }, { "score", 30 } } });
+		Start.Run("call DML.RawInsert " + db + " high_score [{\"name\":\"Bob\",\"score\":30}]");
 		List<Dictionary<string, object>> scores = DML.RawQuery(db, "SELECT name, score FROM high_score ORDER BY score DESC");
 		Assert.Equal(new object[] { "Bob", 30L, "Ada", 10L }, new[] { scores[0]["name"], scores[0]["score"], scores[1]["name"], scores[1]["score"] });
 		string player = "URI=file:" + Path.Combine(s_Home, "save", "player.db");
-		DML.RawUpdate(player, "sPlayerStatistic", new List<Dictionary<string, object>> { new Dictionary<string, object> { { "Id", stat.Id }, { "Value", 5 } } });
+		Start.Run("call DML.RawUpdate " + player + " sPlayerStatistic [{\"Id\":" + stat.Id + ",\"Value\":5}]");
 		Assert.Equal(5, ((sPlayerStatistic)Start.Call("StatsAchievements.GetPlayerStatistic", "STAT_KILLED_TOTAL_COUNT")).Value);
 		Assert.Equal("STAT_KILLED_TOTAL_COUNT", ((sPlayerStatistic)Start.Call("StatsAchievements.GetPlayerStatistic", "STAT_KILLED_TOTAL_COUNT")).Name);
 		Assert.Empty(Start.Errors);

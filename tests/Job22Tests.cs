@@ -56,8 +56,8 @@ public class Job22Tests
 		Assert.Contains(AkSoundEngine.PostedEvents.Skip(before), e => e.eventName == "Play_Music");
 		Assert.Equal("new_game_start", AkSoundEngine.GetState("Music"));
 		CharacterEventListener avatar = FTKHub.Instance.m_CharacterOverworlds[0].m_Avatar;
-		uint cloth;
-		Assert.Equal(AKRESULT.AK_Success, AkSoundEngine.GetSwitch(AK.SWITCHES.FLY_MV_HUMAN.GROUP, avatar.m_WwiseObject, out cloth));
+		string cloth = Start.Run("call AK.SWITCHES.FLY_MV_HUMAN.GROUP").Trim();
+		Assert.StartsWith("AK_Success\n", Start.Run("call AkSoundEngine.GetSwitch " + cloth + " \"" + Start.NameOf(avatar.m_WwiseObject) + "\""));
 		Assert.True(AkSoundEngine.RTPCValues.ContainsKey("AMB_DAY_VOLUME"));
 
 		// Each slot of the movement roll sounds a hit or a miss.
