@@ -111,6 +111,8 @@ namespace FTKPlayer
 			JObject project = JObject.Parse(File.ReadAllText(DataFile("project.json")));
 			QualitySettings.names = project["qualityLevels"].Select(x => (string)x).ToArray();
 			CopyFolder(Path.Combine(DataFolder, "StreamingAssets"), Application.streamingAssetsPath);
+			// The game's folder for mods, where an adventure made in FTK Maker is put to be played.
+			Directory.CreateDirectory(Path.Combine(Application.streamingAssetsPath, "mods"));
 			// Steam's client files for the game: its stats schema.
 			CopyFolder(Path.Combine(DataFolder, "steam"), Path.Combine(Application.persistentDataPath, "steam"));
 			// The game's web service cannot be had: as the host, the start runs the local stand-in and points the game's client at it.
