@@ -1,6 +1,7 @@
 // Stand-in for Steamworks.NET (SteamUGC): the Steam Workshop of this machine, a folder per published item under
 // <FTK_HOME>/steam/workshop/<id> (item.json with its details, content/ with the uploaded folder, its preview images); items made,
-// updated and submitted, the user's published items queried; each answer comes through its CallResult on RunCallbacks.
+// updated and submitted, the user's published items queried; each answer comes through its CallResult on RunCallbacks. The user is
+// subscribed to every item of the folder, installed in its content/ once uploaded.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -139,6 +140,38 @@ namespace Steamworks
 				File.WriteAllText(Path.Combine(folder, "item.json"), JsonConvert.SerializeObject(item, Formatting.Indented));
 			}
 			return SteamDispatch.Call(new SubmitItemUpdateResult_t { m_eResult = result });
+		}
+
+		public static uint GetNumSubscribedItems()
+		{
+			return SteamAPI.Initialized ? (uint)All().Count() : 0;
+		}
+
+		public static uint GetSubscribedItems(PublishedFileId_t[] pvecPublishedFileID, uint cMaxEntries)
+		{
+			if (!SteamAPI.Initialized) return 0;
+			uint n = 0;
+			foreach (Item i in All().OrderBy(i => i.Id))
+			{
+				if (n >= cMaxEntries || n >= pvecPublishedFileID.Length) break;
+				pvecPublishedFileID[n++] = new PublishedFileId_t(i.Id);
+			}
+			return n;
+		}
+
+		// An item is installed once its content was uploaded: its folder, the size of its files and the time of its last update.
+		public static bool GetItemInstallInfo(PublishedFileId_t nPublishedFileID, out ulong punSizeOnDisk, out string pchFolder, uint cchFolderSize, out uint punTimeStamp)
+		{
+			punSizeOnDisk = 0;
+			pchFolder = null;
+			punTimeStamp = 0;
+			Item item = SteamAPI.Initialized ? Load(nPublishedFileID.m_PublishedFileId) : null;
+			string content = Path.Combine(ItemFolder(nPublishedFileID.m_PublishedFileId), "content");
+			if (item == null || !Directory.Exists(content)) return false;
+			punSizeOnDisk = (ulong)Directory.GetFiles(content, "*", SearchOption.AllDirectories).Sum(f => new FileInfo(f).Length);
+			pchFolder = content;
+			punTimeStamp = (uint)(item.Updated - DateTime.UnixEpoch).TotalSeconds;
+			return true;
 		}
 
 		public static UGCQueryHandle_t CreateQueryUserUGCRequest(AccountID_t unAccountID, EUserUGCList eListType, EUGCMatchingUGCType eMatchingUGCType,

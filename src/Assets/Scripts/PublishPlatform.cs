@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.IO;
 using GridEditor;
 using Steamworks;
 using UnityEngine;
@@ -92,10 +94,25 @@ public class PublishPlatform
         }
     }
 
-    // Workshop items the user subscribed to; only a running platform has them.
+    // The .ftk files of the workshop items the user subscribed to, found in their install folders; only a running platform has them.
     public string[] GetSubscribeMods()
     {
-        return new string[0];
+        List<string> files = new List<string>();
+        if (!IsInitialized())
+            return files.ToArray();
+
+        uint count = SteamUGC.GetNumSubscribedItems();
+        PublishedFileId_t[] items = new PublishedFileId_t[count];
+        count = SteamUGC.GetSubscribedItems(items, count);
+        for (uint i = 0; i < count; i++)
+        {
+            ulong size;
+            string folder;
+            uint timeStamp;
+            if (SteamUGC.GetItemInstallInfo(items[i], out size, out folder, 1024, out timeStamp))
+                files.AddRange(Directory.GetFiles(folder, "*.ftk", SearchOption.AllDirectories));
+        }
+        return files.ToArray();
     }
 
     public bool HasDLC(FTK_dlc _dlc)
