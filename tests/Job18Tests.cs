@@ -7,7 +7,8 @@ using Xunit;
 
 // FTK Maker (its own scene, data/scenes/FTKMaker.json): a new project, its game definition and story events edited,
 // saved and opened again, published to the Steam Workshop (the Steamworks stand-in's, under FTK_HOME) with a title, description
-// and preview image, and listed again.
+// and preview image, and listed again; a new project saved in the game's mods folder and the published one offered on New Game,
+// the new one played to its first turn.
 public class Job18Tests
 {
 	static readonly string s_Home = Path.Combine(Path.GetTempPath(), "ftk-job18-" + Guid.NewGuid().ToString("N"));
@@ -62,7 +63,7 @@ public class Job18Tests
 		Start.Frames(2);
 		Assert.Equal("Kraken Hunt", Field("m_DisplayName").m_ComboBox.InputValue);
 		GameDefinition def = FTKMaker.Instance.m_GameDefinitionGO.GetComponent<GameDefinition>();
-		Assert.Equal("Quest1", def.transform.GetChild(0).GetChild(0).name);
+		Assert.Equal("Quest1", def.transform.GetChild(0).GetChild(1).name);
 
 		string image = Path.Combine(s_Home, "kraken.png");
 		File.WriteAllBytes(image, new Texture2D(4, 4).EncodeToPNG());
@@ -88,6 +89,36 @@ public class Job18Tests
 		Start.Click("m_ButtonWorkshop");
 		Start.Frames(3);
 		Assert.Equal(new[] { "Kraken Hunt" }, Start.Find("m_WorkshopDialog(Clone)/m_ExistingItemsCombo").GetComponent<UIWidgets.Combobox>().ListView.DataSource);
+		Start.Click("m_WorkshopDialog(Clone)/buttonsContainer/Close");
+
+		Start.Click("m_ButtonNew");
+		ChooseFolder(Path.Combine(Application.streamingAssetsPath, "mods"));
+		Start.Set("m_NewProjectDialog(Clone)/m_InputField", "Plains");
+		Start.Click("m_NewProjectDialog(Clone)/buttonsContainer/Create");
+		Start.Frames(2);
+		Start.Click("m_ButtonSave");
+		Start.Click("m_ButtonRunFTK");
+		Start.Frames(30);
+		Start.Call("uiStartGame.ShowStartPage");              // fsm event NewGameLoadScene
+		Start.Click("m_MainScreen/NewGame");
+		Start.Call("uiStartGame.ShowGameConfig");
+		Assert.Equal(new[] { "For The King", "New Adventure", "Kraken Hunt" },
+			Start.Find("m_GameConfig/GameDefRoot").GetComponentsInChildren<UnityEngine.UI.Text>().Where(t => t.name == "m_GameDefNameText").Select(t => t.text));
+		Start.Click("GameDefButtonPrefab(Clone)#1");
+		Start.Call("GameConfig.OnStartGame");
+		Start.Call("uiStartGame._OnJoinedRoom");
+		Start.Call("uiStartGame.SyncStats");
+		Start.Call("uiStartGame.ShowCreateCharacterMC");
+		Start.Frames(60);
+		Start.Click("GUIStart/uiStartGame/m_CreateCharacterRoot/StartButton");
+		Start.Frames(90);                                      // no text intro: the fade, then uiStartGame.StartGame
+		Start.Call("GameLogic.InitializeGame", "false");
+		Start.Call("GameFlowMC.SyncBoardFirst");
+		Start.Click("GUIStart/uiSystemDialog/m_Button2");
+		Start.Call("FTKTutorial.CloseCurrentTutorial");
+		Start.Frames(60);
+		Assert.Equal("New Adventure", GameDefinition.Instance.GetDisplayName());
+		Assert.True(Play.Roll() > 0);
 		Assert.Equal(bootErrors, Start.Errors.Count);
 	}
 }
