@@ -186,9 +186,18 @@ public class Job10Tests
 		VoteComplete();
 		Assert.Equal(3, crypt.m_RoomIndex);
 
-		// Bob's turn: a treasure chest, opened; its loot taken on the loot screen.
+		// Bob's turn: a treasure chest, identified with his Identify Scroll (spent), opened; its loot taken on the loot screen.
 		NextTurn();
 		Assert.Contains("Chest_Door", NextRoom());
+		Start.Run("call " + Play.Q(bob, "CharacterOverworld.AddItemToBackpack") + " scrollidentify false");
+		Start.Call("EncounterSessionMC.VotePrepare");
+		Assert.Equal("identifyChest", Vote(VoteButton.VoteOption.Identify));
+		FsmEventRecord identify = Play.Mark();
+		Start.Run("call " + Play.Q(FTKInput.Instance.m_CurrentVoteCOW, "CharacterOverworld.IdentifyChest"));
+		for (int f = 0; f < 300 && !Play.Since(identify).Contains("identifyChestComplete"); f++)
+			Start.Frames(1);
+		Assert.Contains("identifyChestComplete", Play.Since(identify));
+		Assert.False(bob.HasInventoryItem(FTK_itembase.ID.scrollidentify));
 		Fight.Loot.Clear();
 		FsmEventRecord opened = Play.Mark();
 		Open("lootComplete");
