@@ -129,6 +129,36 @@ public class Job11Tests
 		Assert.Equal(15, ada.m_CharacterStats.m_Gold);
 		Assert.Equal(25, other.m_CharacterStats.m_Gold);
 		Assert.Equal("25", Text("PlayerHudPrefab(Clone)/m_GoldValueDisplay#2"));
+
+		// A hex out of town, she uses her Town Teleport: the stat penalty question answered No, the item kept; used again, Yes, and
+		// the town she has visited picked from the menu: she is there, the item spent, her stats penalized.
+		HexLand town = ada.m_HexLand;
+		Start.Run("call " + Play.Q(ada, "CharacterOverworld.SnapTo") + " " + Play.Q(Play.FreeNeighbor(town)) + " false true");
+		UseTownTeleport();
+		Assert.Equal("Are you sure? All your stats will change by -1%.", FTKUI.Instance.m_GlobalMessage.m_Message.text);
+		Start.Click("FTKUI/m_GlobalMessage/m_ChoiceButtonPanel/m_NoButton");
+		Start.Frames(30);
+		Assert.True(ada.HasInventoryItem(GridEditor.FTK_itembase.ID.townTeleport));
+		UseTownTeleport();
+		Start.Click("FTKUI/m_GlobalMessage/m_ChoiceButtonPanel/m_YesButton");
+		Start.Frames(30);
+		Assert.Equal(new[] { town.GetPOI().GetPOIDisplayValue(), "Cancel" }, Start.Find("FTKUI/m_ChooseRewardMenu").GetComponentsInChildren<uiChooseRewardButton>().Select(b => b.m_Text.text));
+		Start.Click("m_ChooseRewardButton(Clone)#1");
+		Start.Frames(60);
+		Assert.Same(town, ada.m_HexLand);
+		Assert.False(ada.HasInventoryItem(GridEditor.FTK_itembase.ID.townTeleport));
+		Assert.Equal(-0.01f, ada.m_CharacterStats.m_AugmentedVitality, 3);
 		Assert.Empty(Start.Errors);
+	}
+
+	// The Town Teleport's Use from its menu in the backpack.
+	static void UseTownTeleport()
+	{
+		Start.Click("PlayerHudPrefab(Clone)/OpenInventory#1");
+		Start.Frames(30);
+		Start.Click(Backpack + "/ItemIconPrefab(Clone)#" + (Array.IndexOf(Shown(Backpack), "Town Teleport (1)") + 1));
+		Start.Frames(5);
+		Start.Click(Menu + "UseButton");
+		Start.Frames(30);
 	}
 }
