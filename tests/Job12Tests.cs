@@ -79,6 +79,28 @@ public class Job12Tests
 		Assert.Empty(Start.Errors);
 	}
 
+	// In the Endless Dungeon's mode the party's end shows the summary screen after the Queen's word; closing it ends the game.
+	[Fact]
+	public void Job12_ThePartysEndInTheEndlessDungeonShowsTheSummary()
+	{
+		Play.NewGame(2, "Ada");
+		Start.Run("set GameDefinition.m_ModeType EndlessDungeon");
+		foreach (CharacterOverworld cow in FTKHub.Instance.m_CharacterOverworlds)
+			Start.Run("call " + Play.Q(cow, "CharacterStats.TakeSecondaryDamageNonCombat") + " 200 Default");
+		Play.EndTurn();
+		Start.Frames(30);
+		Assert.Equal("The party has fallen. Fahrul is lost.", FTKUI.Instance.m_PortraitMessage.m_Message.text);
+		Start.Click("FTKUI/FTKClickAnywhere/Button");
+		Start.Frames(60);
+		Assert.True(Start.Find("FTKUI/uiSummaryScreen/m_MainPanel").activeInHierarchy);
+		Assert.True(uiSummaryScreen.Instance.IsOpen());
+		Start.Click("FTKUI/FTKClickAnywhere/Button");
+		Start.Frames(5);
+		Assert.False(Start.Find("FTKUI/uiSummaryScreen/m_MainPanel").activeInHierarchy);
+		Assert.Equal("NewGame", Story.Last(GameFlowMC.Instance.GetComponent<PlayMakerFSM>()));
+		Assert.Empty(Start.Errors);
+	}
+
 	[Fact]
 	public void Job12_ClearingTheCryptWinsTheGame()
 	{
