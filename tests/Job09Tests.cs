@@ -56,8 +56,8 @@ public class Job09Tests
 		Assert.True(FTKHub.Instance.m_CharacterOverworlds.Sum(c => c.m_CharacterStats.m_Gold) > gold);
 		Assert.True(ada.m_CharacterStats.m_PlayerXP > 0);
 
-		// A bear: whoever falls is revived by the other (a life of the pool spent), and flees on his next turn.
-		WalkOnto("bearmanA");
+		// A scourge: whoever falls is revived by the other (a life of the pool spent), and flees on his next turn.
+		WalkOnto("scourgeA");
 		Fight.OpenEnemyMenu(Play.CurrentHero);
 		Fight.Engage();
 		int lives = GameFlow.Instance.m_LifePool;

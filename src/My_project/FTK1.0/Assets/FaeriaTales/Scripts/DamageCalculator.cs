@@ -386,7 +386,7 @@ public class DamageCalculator : MonoBehaviour
 
 
 
-        if (_atk.m_DamageType == FTK_weaponStats2.DamageType.none)
+        if (_atk.m_DamageType == FTK_weaponStats2.DamageType.physical)
         {
             _atk.m_TotalDMGPhys = _atk.m_TotalDMG;
         }
