@@ -387,9 +387,18 @@ namespace FTKPlayer
 			Type k = t.GetGenericArguments()[0];
 			IDictionary d = (IDictionary)Activator.CreateInstance(t);
 			foreach (JProperty p in ((JObject)v).Properties())
-				d[k.IsEnum ? Enum.Parse(k, p.Name) : System.Convert.ChangeType(p.Name, k, CultureInfo.InvariantCulture)] = Ref((string)p.Value, t.GetGenericArguments()[1]);
+				d[Key(k, p.Name)] = Ref((string)p.Value, t.GetGenericArguments()[1]);
 			fi.SetValue(c, d);
 			return true;
+		}
+
+		// A key by its name: an enum's value, a number or string, or a class made from one (ProficiencyID from its FTK_proficiencyTable.ID).
+		static object Key(Type k, string name)
+		{
+			if (k.IsEnum) return Enum.Parse(k, name);
+			if (typeof(IConvertible).IsAssignableFrom(k)) return System.Convert.ChangeType(name, k, CultureInfo.InvariantCulture);
+			ConstructorInfo ctor = k.GetConstructors().First(x => x.GetParameters().Length == 1);
+			return ctor.Invoke(new[] { Key(ctor.GetParameters()[0].ParameterType, name) });
 		}
 
 		static bool IsRef(Type t)

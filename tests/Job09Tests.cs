@@ -83,4 +83,36 @@ public class Job09Tests
 		Assert.False(Fight.MC.m_IsInCombat);
 		Assert.Empty(Start.Errors);
 	}
+
+	// Weapon skills: a scholar's staff shows its skills on the battle buttons, one is chosen and rolled; a hag uses one of hers.
+	[Fact]
+	public void Job09_AWeaponSkillIsChosenAndRolledAndAnEnemyUsesOne()
+	{
+		UnityEngine.Random.InitState(int.Parse(Environment.GetEnvironmentVariable("FTK_SEED") ?? "1"));
+		Start.Boot();
+		Play.ToCharacterCreation();
+		Start.Click("CreatePlayerUI 2/m_RemoveButton");
+		Start.Click("CreatePlayerUI 0/m_ClassButtons0");
+		Start.Click("CreatePlayerUI 0/m_ClassButtons0");
+		Play.EnterFahrul();
+		Play.Roll();
+		CharacterOverworld scholar = WalkOnto("hagA");
+		Assert.Equal(GridEditor.FTK_playerGameStart.ID.scholar, scholar.m_CharacterStats.m_CharacterClass);
+		Fight.OpenEnemyMenu(scholar);
+		Fight.Engage();
+		int shown = 0;
+		Fight.Run(d =>
+		{
+			if (d.m_CharacterOverworld != scholar)
+				return Fight.Buttons.m_AttackButton;
+			List<uiBattleButton> skills = Fight.Buttons.GetComponentsInChildren<uiBattleButton>().Where(b => b.name.EndsWith("(Clone)")).ToList();
+			shown = skills.Count;
+			return skills[0];
+		});
+		List<string> log = EncounterSession.Instance.EncounterSessionGameLog.m_Entries.SelectMany(e => e.m_Events).ToList();
+		Assert.Equal(2, shown);
+		Assert.Contains(log, l => l.Contains(scholar.m_CharacterStats.m_CharacterName + ") attacking") && l.Contains(" with staffWood01(fire1)"));
+		Assert.Contains(log, l => l.Contains("(hagA) attacking") && l.Contains(" with hagA(en"));
+		Assert.Empty(Start.Errors);
+	}
 }
