@@ -151,6 +151,7 @@ public class Job08Tests
 		Start.Click("uiTownServiceMenu/m_ListRoot/ServiceButtonPrefab(Clone)#2");
 		Assert.Equal(ada.m_CharacterStats.MaxHealth, ada.m_CharacterStats.m_HealthCurrent);
 		Assert.Equal(gold - town.GetServiceCost(MiniHexServiceType.Healer, ada), ada.m_CharacterStats.m_Gold);
+		Assert.Equal("Your wounds are healed.", uiTownServiceMenu.Instance.m_DescriptionText.text);
 		// At full health the healer takes no gold.
 		gold = ada.m_CharacterStats.m_Gold;
 		Start.Click("uiTownServiceMenu/m_ListRoot/ServiceButtonPrefab(Clone)#2");

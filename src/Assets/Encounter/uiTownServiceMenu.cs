@@ -162,11 +162,11 @@ public class uiTownServiceMenu : GeneralMenuBase
 			townManager.OnRepairBoat(m_CurrentCow, m_ThisHex);
 			break;
 		}
+		m_CurrentCow.m_UIPlayMainHud.UpdateHud();
+		BuildServiceList();
 		if ((bool)m_DescriptionText)
 		{
 			m_DescriptionText.text = GetServiceDescription(_service);
 		}
-		m_CurrentCow.m_UIPlayMainHud.UpdateHud();
-		BuildServiceList();
 	}
 }
