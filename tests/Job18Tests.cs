@@ -88,6 +88,16 @@ public class Job18Tests
 		Start.Click("m_ButtonWorkshop");
 		Start.Frames(3);
 		Assert.Equal(new[] { "Kraken Hunt" }, Start.Find("m_WorkshopDialog(Clone)/m_ExistingItemsCombo").GetComponent<UIWidgets.Combobox>().ListView.DataSource);
+		Assert.Equal("Tags", Start.Find("m_WorkshopDialog(Clone)/m_DialogRoot/ListPrefab(Clone)").GetComponent<UnityEngine.UI.Text>().text);
+		// The item replaced: the toggle set, the item picked from the list, uploaded again.
+		Start.Set("m_WorkshopDialog(Clone)/m_ReplaceToggle", "true");
+		Start.Run("set \"m_WorkshopDialog(Clone)/m_ExistingItemsCombo/listView:UIWidgets.ListView.SelectedIndex\" 0");
+		Start.Frames(1);
+		Assert.Equal("Replace", Start.Find("m_WorkshopDialog(Clone)/m_UploadButtonText").GetComponent<UnityEngine.UI.Text>().text);
+		Start.Click("m_WorkshopDialog(Clone)/m_UploadButton");
+		Start.Frames(3);
+		Assert.Equal("Upload Complete", Start.Find("m_WaitDialog(Clone)/contentText").GetComponent<UnityEngine.UI.Text>().text);
+		Assert.Equal(item, Directory.GetDirectories(Path.Combine(s_Home, "steam", "workshop")).Single());
 		Assert.Equal(bootErrors, Start.Errors.Count);
 	}
 }
