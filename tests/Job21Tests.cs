@@ -43,7 +43,7 @@ public class Job21Tests
 		Start.Boot();
 		Start.Click("m_MainScreen/Options");
 		Start.Click("MainOptions/Help");
-		Assert.Equal(new[] { "Health", "Chaos", "End Turn" }, Shown("Encyclopedia/Contents", "ContentName"));
+		Assert.Equal(new[] { "Health", "Chaos", "End Turn", "Town", "Dungeon", "Sanctum" }, Shown("Encyclopedia/Contents", "ContentName"));
 		Assert.Equal(new[] { "Health: when it reaches zero, the hero falls." }, Shown("Encyclopedia/Pages", "PageText"));
 		Start.Click("Contents/FirstButton(Clone)#1");
 		Assert.Equal(new[] { "When chaos fills, the land falls to ruin." }, Shown("Encyclopedia/Pages", "PageText"));
@@ -88,6 +88,18 @@ public class Job21Tests
 		Start.Call("uiOverworldHelp.Hide");
 		Start.Frames(30);
 		Assert.False(Start.Find("FTKUI/OverworldHelp").activeSelf);
+
+		// A place's More Info (the mouse on its hex, the More Info key): its page of the encyclopedia.
+		HexLand dungeon = GameLogic.Instance.GetPOIList(MiniHexInfo.MiniHexType.Dungeon)[0].m_HexLand;
+		Play.Roll();
+		Play.Track();
+		Start.Run("call RtsCamera.JumpTo " + Play.Q(dungeon) + " false");
+		Start.Frames(5);
+		Play.ClickHex(dungeon);
+		Start.Run("call UnityEngine.Input.PressKey Tab");
+		Start.Frames(3);
+		Assert.Equal(new[] { "Dungeons: rooms of enemies, traps and treasure, cleared one after another." }, Shown("Encyclopedia/Pages", "PageText"));
+		Start.Click("Encyclopedia/Back");
 		Assert.Empty(Start.Errors);
 	}
 }
