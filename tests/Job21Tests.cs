@@ -94,7 +94,6 @@ public class Job21Tests
 		Play.Roll();
 		Play.Track();
 		Start.Run("call RtsCamera.JumpTo " + Play.Q(dungeon) + " false");
-		Start.Frames(5);
 		Play.ClickHex(dungeon);
 		Start.Run("call UnityEngine.Input.PressKey Tab");
 		Start.Frames(3);
