@@ -151,6 +151,7 @@ public class Job08Tests
 		Start.Click("uiTownServiceMenu/m_ListRoot/ServiceButtonPrefab(Clone)#2");
 		Assert.Equal(ada.m_CharacterStats.MaxHealth, ada.m_CharacterStats.m_HealthCurrent);
 		Assert.Equal(gold - town.GetServiceCost(MiniHexServiceType.Healer, ada), ada.m_CharacterStats.m_Gold);
+		Assert.Equal("Your wounds are healed.", uiTownServiceMenu.Instance.m_DescriptionText.text);
 		// At full health the healer takes no gold.
 		gold = ada.m_CharacterStats.m_Gold;
 		Start.Click("uiTownServiceMenu/m_ListRoot/ServiceButtonPrefab(Clone)#2");
@@ -392,7 +393,7 @@ public class Job08Tests
 		Assert.Empty(boat.m_CarryingPlayers);
 
 		HexLand field = Free(shore, Land);
-		UnityHost.RunFrame(() => GameFlowMC.Instance.RPC("SpawnAirShipMiniHex", field.m_ParentIndex, field.m_Index, Color.white, MiniHexAirShip.State.Landed));
+		Start.Run("call GameFlowMC.SpawnAirShipMiniHex " + field.m_ParentIndex + " " + field.m_Index + " 1,1,1,1 Landed");
 		Start.Frames(10);
 		MiniHexAirShip ship = Assert.IsType<MiniHexAirShip>(field.m_POI);
 		Play.EndTurn();
