@@ -5,6 +5,7 @@ using FTKPlayer;
 using HutongGames.PlayMaker;
 using UnityEngine;
 using UnityEngine.UI;
+using Xunit;
 
 // A fight played as the person and the combat graphs would: the encounter menu of an enemy the hero walked onto, then each turn of the
 // timeline as EncounterSessionMC's and the dummies' FSMs take it (BattleEngage: the dummy steps out, then an enemy's attack, or the hero's battle buttons; the
@@ -106,12 +107,13 @@ public static class Fight
 		Fsm.OnEventSent = null;
 	}
 
-	// The hero's turn FSM shows the battle buttons; the one chosen is pressed (Revive: the first fallen hero of the menu).
+	// The hero's turn FSM shows the battle buttons; the one chosen is pressed, which hides them (Revive: the first fallen hero of the menu).
 	static void HeroTurn(CharacterDummy _d, Func<CharacterDummy, uiBattleButton> _choose)
 	{
 		Start.Call("FTKUI.EnableBattleStanceButtons");
 		uiBattleButton _button = _choose(_d);
 		Press(_button);
+		Assert.False(Buttons.m_AttackButton.gameObject.activeInHierarchy, "the battle buttons stay shown out of turn");
 		if (_button == Buttons.m_ReviveButton)
 			Press(FTKUI.Instance.m_ChooseRewardMenu.m_DisplayRoot.GetChild(0));
 	}
