@@ -51,6 +51,7 @@ public class Job12Tests
 		m_Story.Reach(visit);
 		Assert.True(visit.m_IsCompleted);
 		Assert.Contains(m_Story.Seen, s => s.Contains("The cult hides in the old crypt of the plains."));
+		Assert.Equal("The Queen's Scout", FTKUI.Instance.m_PortraitMessage.m_SpeakerTitle.text);
 		Assert.True(ada.m_CharacterStats.m_PlayerXP > xp);
 		Assert.False(Marked(visit));
 

@@ -679,6 +679,9 @@ namespace Google2u
             STR_floodFrequency,
             STR_floodFrequencyInfo,
             STR_turboMode,
+            STR_bindKeyTitle,
+            STR_bindKeyPrompt,
+            STR_FAIL_TO_AUTH,
         }
 
         public static TextMenu Instance

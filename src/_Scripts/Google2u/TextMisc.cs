@@ -196,7 +196,7 @@ namespace Google2u
             STR_Unlimited = 913, STR_PartyDeathFergus = 914, STR_FindPOIFergus = 915, STR_ChaosDecreases = 916, STR_dungeonWhaleRescue = 917, 
             STR_HudFindTreasure = 918, STR_dungeonRoyalClam = 919, STR_encycloCard01 = 920, STR_bluntPickAxe = 921, STR_clamChestLocked = 922, 
             STR_evilChest = 923, STR_evilChestLocked = 924, STR_clamChest = 925, STR_profFocus = 926, STR_gunWhip = 927, 
-            STR_Percentage = 928, STR_LaunchBoatError = 929
+            STR_Percentage = 928, STR_LaunchBoatError = 929, STR_HudFrenzy = 930
         }
     }
 }
