@@ -99,6 +99,21 @@ public class Job21Tests
 		Start.Frames(3);
 		Assert.Equal(new[] { "Dungeons: rooms of enemies, traps and treasure, cleared one after another." }, Shown("Encyclopedia/Pages", "PageText"));
 		Start.Click("Encyclopedia/Back");
+
+		// Later rounds bring one flasher each (their spacing): the turn start, the timeline, the focus, then the map movement as
+		// a hero moves, its title and text from the table.
+		Action closeAll = () => { while (tutorial.m_CurrentFlasher != null) Start.Call("FTKHelp.FTKTutorial.CloseCurrentTutorial"); };
+		for (int round = 1; round <= 5 && tutorial.m_CurrentFlasherType != FTKHelp.FTKTutorial.Type.MapMovement; round++)
+		{
+			closeAll();
+			Play.EndTurn("DebugOptionMenu.SkipRound");
+			closeAll();
+			Play.Roll();
+			Play.Track();
+		}
+		Assert.Equal(FTKHelp.FTKTutorial.Type.MapMovement, tutorial.m_CurrentFlasherType);
+		Assert.Equal(new[] { "Moving", "Click a hex within reach to walk there: each step spends one movement point." },
+			Shown("FTKUI/SystemCanvas/TutorialMapMovement").Take(2));
 		Assert.Empty(Start.Errors);
 	}
 }
