@@ -106,11 +106,13 @@ public static class Fight
 		Fsm.OnEventSent = null;
 	}
 
-	// The hero's turn FSM shows the battle buttons; the one chosen is pressed (Revive: the first fallen hero of the menu).
+	// The hero's turn FSM shows the battle buttons; the one chosen is pressed (Revive: the first fallen hero of the menu; none: _choose pressed it).
 	static void HeroTurn(CharacterDummy _d, Func<CharacterDummy, uiBattleButton> _choose)
 	{
 		Start.Call("FTKUI.EnableBattleStanceButtons");
 		uiBattleButton _button = _choose(_d);
+		if (_button == null)
+			return;
 		Press(_button);
 		if (_button == Buttons.m_ReviveButton)
 			Press(FTKUI.Instance.m_ChooseRewardMenu.m_DisplayRoot.GetChild(0));

@@ -74,4 +74,44 @@ public class Job03Tests
 		Assert.All(maps, m => Assert.Equal(KeyCode.K, m.GetElementMapsWithAction("EndTurn")[0].keyCode));
 		Assert.Empty(Start.Errors);
 	}
+
+	// A gamepad button pressed and let go, _times over, with the frames a menu takes to follow.
+	static void Press(Joystick _pad, string _element, int _times = 1)
+	{
+		for (int i = 0; i < _times; i++)
+		{
+			_pad.SetButton(_element, true);
+			Start.Frames(1);
+			_pad.SetButton(_element, false);
+			Start.Frames(3);
+		}
+	}
+
+	// A gamepad (taken by the menus' system player when a menu takes the focus): the main screen's and the options' buttons walked with
+	// the D-pad, A opening one, B leaving a page and then the options as their back buttons do.
+	[Fact]
+	public void Job03_OptionsAreWalkedWithAGamepad()
+	{
+		Start.Boot();
+		Joystick pad = ReInput.controllers.AddJoystick("Gamepad");
+		Start.Click("m_MainScreen/Options");
+		Start.Frames(3);
+		Press(pad, "B");
+		Assert.Same(uiStartGame.Instance.m_MainScreen, FTKInput.Instance.m_CurrentInputFocus);
+		Press(pad, "DPadDown", 4);
+		Assert.Equal("Options", UnityEngine.EventSystems.EventSystem.current.currentSelectedGameObject.name);
+		Press(pad, "A");
+		uiOptionsMenu options = uiOptionsMenu.Instance;
+		Assert.Same(options.m_MainOptions, FTKInput.Instance.m_CurrentInputFocus);
+		Press(pad, "DPadDown", 2);
+		Assert.Equal("Audio", UnityEngine.EventSystems.EventSystem.current.currentSelectedGameObject.name);
+		Press(pad, "A");
+		Assert.Same(options.m_AudioOptions, FTKInput.Instance.m_CurrentInputFocus);
+		Press(pad, "B");
+		Assert.Same(options.m_MainOptions, FTKInput.Instance.m_CurrentInputFocus);
+		Press(pad, "B");
+		Assert.Same(uiStartGame.Instance.m_MainScreen, FTKInput.Instance.m_CurrentInputFocus);
+		Assert.False(options.m_Showing);
+		Assert.Empty(Start.Errors);
+	}
 }

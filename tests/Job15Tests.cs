@@ -164,6 +164,40 @@ public class Job15Tests
 
 		Play.EndTurn();
 		Assert.Same(first, Play.CurrentHero);
+
+		// A fight on the gamepad's hero's turn (the enemy's hex walked onto as the movement FSM's Walk state does, without picking it with
+		// the pad): one A on the Attack button it has selected attacks once.
+		Play.EndTurn();
+		Play.Roll();
+		HexLand hex = Play.FreeNeighbor(second.m_HexLand);
+		Fight.Spawn("batA", hex);
+		Play.Track();
+		Start.Run("fsm Movement Walk");
+		Start.Run("call " + Play.Q(second, "CharacterOverworld.StartMovementCycle"));
+		Start.Run("call " + Play.Q(second, "CharacterOverworld.MoveTo") + " \"" + Start.NameOf(hex.gameObject) + "\" 0 1 true");
+		Start.Frames(120);
+		Fight.OpenEnemyMenu(second);
+		Fight.Engage();
+		int attacks = 0, padTurns = 0;
+		Application.LogCallback count = (m, s, t) => attacks += m.Contains("is attempting normal attack") ? 1 : 0;
+		Fight.Run(d =>
+		{
+			if (Fight.Buttons.CombatCow != second)
+				return Fight.Buttons.m_AttackButton;
+			Start.Frames(5);
+			Assert.Same(Fight.Buttons.m_AttackButton.gameObject, UnityEngine.EventSystems.EventSystem.current.currentSelectedGameObject);
+			attacks = 0;
+			Application.logMessageReceived += count;
+			pad.SetButton("A", true);
+			Start.Frames(1);
+			pad.SetButton("A", false);
+			Start.Frames(1);
+			Application.logMessageReceived -= count;
+			Assert.Equal(1, attacks);
+			padTurns++;
+			return null;
+		});
+		Assert.True(padTurns > 0);
 		Assert.Empty(Start.Errors);
 	}
 }

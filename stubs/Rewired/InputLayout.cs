@@ -46,9 +46,12 @@ namespace Rewired
 			"Combat: OkMouse=LeftButton Focus=RightButton",
 			"CameraControl:",
 		};
+		// No element for UISubmit: the game's FTKInputFocus presses the selected button, toggle or dropdown on Ok (as Return is on the
+		// keyboard), so the input module's submit on the same element pressed it twice. The D-pad moves the selection through the
+		// input module's UIHorizontal/UIVertical too: FTKInputFocus's DUp... only cross to the next section or call its callbacks.
 		static readonly string[] s_Joystick =
 		{
-			"Default: Ok=A OkMouse=A UISubmit=A UICancel=B DUp=DPadUp DDown=DPadDown DLeft=DPadLeft DRight=DPadRight UIHorizontal=LeftStickX UIVertical=LeftStickY LeftBumper=LeftShoulder RightBumper=RightShoulder",
+			"Default: Ok=A OkMouse=A UICancel=B DUp=DPadUp DDown=DPadDown DLeft=DPadLeft DRight=DPadRight UIHorizontal=LeftStickX UIVertical=LeftStickY UIHorizontal=DPadRight UIHorizontal-=DPadLeft UIVertical=DPadUp UIVertical-=DPadDown LeftBumper=LeftShoulder RightBumper=RightShoulder",
 			"InGame: MoreInfo=X PingMap=Y Inventory=Back Focus=RightStickButton NextLocation=RightShoulder PrevLocation=LeftShoulder EndTurn=Start HexMoveHorizontal=LeftStickX HexMoveVertical=LeftStickY",
 			"Combat: Inventory=Back EndTurn=Start EnemyPrev=LeftShoulder EnemyNext=RightShoulder Focus=RightStickButton",
 			"ControllerTTNav: ToolTip=LeftStickButton TTHorizontal=RightStickX TTVertical=RightStickY",
