@@ -19,6 +19,17 @@ public class Job22Tests
 
 	static bool TitleMusic(AkPostedEvent e) { return e.eventId == AK.EVENTS.PLAY_MENU_AMB_PLAINS_LP; }
 
+	// The switch of the group AK.SWITCHES._group that the sound engine holds for _avatar's sound object, as typed.
+	static uint Switch(string _group, CharacterEventListener _avatar)
+	{
+		string group = Start.Run("call AK.SWITCHES." + _group + ".GROUP").Trim();
+		string[] got = Start.Run("call AkSoundEngine.GetSwitch " + group + " \"" + Start.NameOf(_avatar.m_WwiseObject) + "\"").Trim().Split('\n');
+		Assert.Equal("AK_Success", got[0]);
+		return uint.Parse(got[1].Substring("switchState: ".Length));
+	}
+
+	static uint[] Ids(Type _switches) { return _switches.GetFields().Select(f => (uint)f.GetValue(null)).ToArray(); }
+
 	[Fact]
 	public void Job22_SoundReachesTheSoundEngine()
 	{
@@ -49,15 +60,17 @@ public class Job22Tests
 		Assert.Equal(25f, Rtpc("MUSIC_MASTER_VOLUME"));
 
 		// Entering Fahrul: the title music stops, the game's music starts in its first state; each hero's sound object has
-		// its clothing switch; the time of day sets the ambience.
+		// its clothing and voice switches, ids of the sound bank; its weapon's impact is its type's (the smith's hammer: blunt);
+		// the time of day sets the ambience.
 		Play.NewGame(1);
 		before = Array.FindLastIndex(AkSoundEngine.PostedEvents.ToArray(), e => e.eventName == "Stop_menu_amb_plains_lp");
 		Assert.True(before >= 0);
 		Assert.Contains(AkSoundEngine.PostedEvents.Skip(before), e => e.eventName == "Play_Music");
 		Assert.Equal("new_game_start", AkSoundEngine.GetState("Music"));
 		CharacterEventListener avatar = FTKHub.Instance.m_CharacterOverworlds[0].m_Avatar;
-		string cloth = Start.Run("call AK.SWITCHES.FLY_MV_HUMAN.GROUP").Trim();
-		Assert.StartsWith("AK_Success\n", Start.Run("call AkSoundEngine.GetSwitch " + cloth + " \"" + Start.NameOf(avatar.m_WwiseObject) + "\""));
+		Assert.Contains(Switch("FLY_MV_HUMAN", avatar), Ids(typeof(AK.SWITCHES.FLY_MV_HUMAN.SWITCH)));
+		Assert.Contains(Switch("VO_ATTACK", avatar), Ids(typeof(AK.SWITCHES.VO_ATTACK.SWITCH)));
+		Assert.Same(AudioManager.Instance.m_WeaponImpactOneHand[Weapon.WeaponType.blunt], avatar.m_Weapon.m_ImpactSound);
 		Assert.True(AkSoundEngine.RTPCValues.ContainsKey("AMB_DAY_VOLUME"));
 
 		// Each slot of the movement roll sounds a hit or a miss.
