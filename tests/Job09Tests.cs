@@ -84,11 +84,11 @@ public class Job09Tests
 		Assert.Empty(Start.Errors);
 	}
 
-	// Weapon skills: a scholar's staff shows its skills on the battle buttons, one is chosen and rolled; a hag uses one of hers.
+	// Weapon skills: a scholar's staff shows its skills on the battle buttons, one is chosen and rolled; a hag poisons a hero with one of hers.
 	[Fact]
 	public void Job09_AWeaponSkillIsChosenAndRolledAndAnEnemyUsesOne()
 	{
-		UnityEngine.Random.InitState(int.Parse(Environment.GetEnvironmentVariable("FTK_SEED") ?? "2"));
+		UnityEngine.Random.InitState(int.Parse(Environment.GetEnvironmentVariable("FTK_SEED") ?? "5"));
 		Start.Boot();
 		Play.ToCharacterCreation();
 		Start.Click("CreatePlayerUI 2/m_RemoveButton");
@@ -101,8 +101,10 @@ public class Job09Tests
 		Fight.OpenEnemyMenu(scholar);
 		Fight.Engage();
 		int shown = 0;
+		bool poisoned = false;
 		Fight.Run(d =>
 		{
+			poisoned |= EncounterSession.Instance.m_PlayerDummies.Values.Any(x => x.m_SufferingProficiencies.ContainsKey(ProficiencyBase.Category.Poison));
 			if (d.m_CharacterOverworld != scholar)
 				return Fight.Buttons.m_AttackButton;
 			List<uiBattleButton> skills = Fight.Buttons.GetComponentsInChildren<uiBattleButton>().Where(b => b.name.EndsWith("(Clone)")).ToList();
@@ -112,7 +114,10 @@ public class Job09Tests
 		List<string> log = EncounterSession.Instance.EncounterSessionGameLog.m_Entries.SelectMany(e => e.m_Events).ToList();
 		Assert.Equal(2, shown);
 		Assert.Contains(log, l => l.Contains(scholar.m_CharacterStats.m_CharacterName + ") attacking") && l.Contains(" with staffWood01(fire1)"));
-		Assert.Contains(log, l => l.Contains("(hagA) attacking") && l.Contains(" with hagA(en"));
+		Assert.Contains(log, l => l.Contains("(hagA) attacking") && l.Contains(" with hagA(enPoison1)"));
+		// its poison is put on the hero it hit, and lasts after the fight
+		Assert.True(poisoned);
+		Assert.Contains(FTKHub.Instance.m_CharacterOverworlds, c => c.m_CharacterStats.IsPoisoned);
 		Assert.Empty(Start.Errors);
 	}
 }

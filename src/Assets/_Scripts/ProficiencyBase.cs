@@ -100,6 +100,9 @@ public class ProficiencyBase : MonoBehaviour
 		record.m_Time = m_Time;
 		record.m_Proficiency = this;
 		_dummy.m_SufferingProficiencies[m_Category] = record;
+		// a hero's poison is his own (CharacterStats), and lasts after the fight
+		if (m_Category == Category.Poison && _dummy.m_CharacterOverworld)
+			_dummy.m_CharacterOverworld.m_CharacterStats.SetPoison(1, false);
 
 		if (_dummy.m_DummyFX)
 		{
