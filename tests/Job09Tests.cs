@@ -88,7 +88,7 @@ public class Job09Tests
 	[Fact]
 	public void Job09_AWeaponSkillIsChosenAndRolledAndAnEnemyUsesOne()
 	{
-		UnityEngine.Random.InitState(int.Parse(Environment.GetEnvironmentVariable("FTK_SEED") ?? "5"));
+		UnityEngine.Random.InitState(int.Parse(Environment.GetEnvironmentVariable("FTK_SEED") ?? "3"));
 		Start.Boot();
 		Play.ToCharacterCreation();
 		Start.Click("CreatePlayerUI 2/m_RemoveButton");
