@@ -60,7 +60,7 @@ public class Job22Tests
 		Assert.Equal(25f, Rtpc("MUSIC_MASTER_VOLUME"));
 
 		// Entering Fahrul: the title music stops, the game's music starts in its first state; each hero's sound object has
-		// its clothing and voice switches, ids of the sound bank; its weapon's impact is its type's (the smith's hammer: blunt);
+		// its clothing and voice switches, ids of the sound bank; its weapon's impact is its type's (the smith's hammer: blunt, the hammer's impact);
 		// the time of day sets the ambience.
 		Play.NewGame(1);
 		before = Array.FindLastIndex(AkSoundEngine.PostedEvents.ToArray(), e => e.eventName == "Stop_menu_amb_plains_lp");
@@ -70,7 +70,7 @@ public class Job22Tests
 		CharacterEventListener avatar = FTKHub.Instance.m_CharacterOverworlds[0].m_Avatar;
 		Assert.Contains(Switch("FLY_MV_HUMAN", avatar), Ids(typeof(AK.SWITCHES.FLY_MV_HUMAN.SWITCH)));
 		Assert.Contains(Switch("VO_ATTACK", avatar), Ids(typeof(AK.SWITCHES.VO_ATTACK.SWITCH)));
-		Assert.Same(AudioManager.Instance.m_WeaponImpactOneHand[Weapon.WeaponType.blunt], avatar.m_Weapon.m_ImpactSound);
+		Assert.Equal(AK.EVENTS.PLAY_WEP_HAMMER_IMP, (uint)avatar.m_Weapon.m_ImpactSound.m_EventID);
 		Assert.True(AkSoundEngine.RTPCValues.ContainsKey("AMB_DAY_VOLUME"));
 
 		// Each slot of the movement roll sounds a hit or a miss.
