@@ -33,6 +33,7 @@ public class Job22Tests
 	[Fact]
 	public void Job22_SoundReachesTheSoundEngine()
 	{
+		UnityEngine.Random.InitState(6);
 		Start.Boot();
 		Assert.Contains(AkSoundEngine.PostedEvents, e => TitleMusic(e) && e.gameObject == AudioManager.Instance.gameObject);
 		Assert.Equal(100f, Rtpc("MUSIC_MASTER_VOLUME"));
@@ -79,6 +80,14 @@ public class Job22Tests
 		AkPostedEvent[] roll = AkSoundEngine.PostedEvents.Skip(before).ToArray();
 		Assert.Contains(roll, e => e.eventId == AK.EVENTS.PLAY_GUI_EX_SLOT_HIT || e.eventId == AK.EVENTS.PLAY_GUI_EX_SLOT_MISS);
 		Assert.DoesNotContain(roll, e => e.eventId == 0);
+
+		// A hag beside the hero, walked onto and fought: her avatar's voice is the hag's.
+		HexLand hex = Play.FreeNeighbor(Play.CurrentHero.m_HexLand);
+		Fight.Spawn("hagA", hex);
+		Assert.Contains("Arrive_EnemyPOI", Play.MoveTo(hex));
+		Fight.OpenEnemyMenu(Play.CurrentHero);
+		Fight.Engage();
+		Assert.Equal(AK.SWITCHES.VO_ATTACK.SWITCH.CRT_HAG, Switch("VO_ATTACK", EncounterSession.Instance.m_EnemyDummies.Values.Single().m_EventListener));
 		Assert.Empty(Start.Errors);
 	}
 }
