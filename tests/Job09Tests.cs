@@ -42,6 +42,7 @@ public class Job09Tests
 		CharacterOverworld ada = WalkOnto("batA");
 		uiEncounterMenu menu = Fight.OpenEnemyMenu(ada);
 		Assert.Equal("Bat", menu.m_PoiName.text);
+		Assert.Equal("A winged pest of caves and the night.", menu.m_LoreDescription.text);
 		Assert.Equal("Fight", menu.m_EnemyPanel.m_Buttons[SubPanelBaseBase.ButtonID.Fight].m_ButtonText.text);
 		HexLand batHex = ada.m_HexLand;
 		int gold = FTKHub.Instance.m_CharacterOverworlds.Sum(c => c.m_CharacterStats.m_Gold);

@@ -43,6 +43,7 @@ namespace Google2u
 			STR_KV_Q2Start,
 			STR_KV_Q2Done,
 			STR_KV_StageName,
+			STR_Dungeon0,
 		};
 
 		public IGoogle2uRow GetGenRow(string in_RowString)
