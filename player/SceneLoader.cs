@@ -149,7 +149,7 @@ namespace FTKPlayer
 		{
 			for (Type w = type; w != null && w != typeof(MonoBehaviour); w = w.BaseType)
 				foreach (JToken with in (s_With[w.Name] ?? new JArray()))
-					if (go.GetComponent(FindType((string)with)) == null) Add(go, FindType((string)with));
+					if (go.GetComponent(FindType((string)with)) == null && !(typeof(Selectable).IsAssignableFrom(FindType((string)with)) && go.GetComponent<Selectable>() != null)) Add(go, FindType((string)with));
 			Component c = (another ? null : go.GetComponent(type)) ?? go.AddComponent(type);
 			foreach (Component x in go.GetComponents(typeof(Component)))
 				if (s_MadeSet.Add(x))
@@ -222,7 +222,7 @@ namespace FTKPlayer
 		// scene's objects; else, unless the scene leaves that type or field to the game ("leave": made at run time), a fresh child
 		// named after the field, inactive for the types the game shows itself ("inactive": screens). An array the game sizes
 		// itself (new Slot[9]) gets an object for each entry.
-		// A component is added with the ones its type needs beside it ("with": {"FTKSelectable": ["Button"]}). Fields named *Prefab* hold prefabs, as do the objects "prefabs" lists.
+		// A component is added with the ones its type needs beside it ("with": {"FTKSelectable": ["Button"]}; a Selectable only where the object has none: an FTKSelectable on a Slider, Toggle or Dropdown). Fields named *Prefab* hold prefabs, as do the objects "prefabs" lists.
 		static void Wire(Component c)
 		{
 			if (c == null || (Depth(c) > MaxDepth && !s_Listed.Contains(c.gameObject))) return;

@@ -88,7 +88,7 @@ public class Job03Tests
 	}
 
 	// A gamepad (taken by the menus' system player when a menu takes the focus): the main screen's and the options' buttons walked with
-	// the D-pad, A opening one, B leaving a page and then the options as their back buttons do.
+	// the D-pad, A opening one, a page's control set with the pad, B leaving a page and then the options as their back buttons do.
 	[Fact]
 	public void Job03_OptionsAreWalkedWithAGamepad()
 	{
@@ -107,6 +107,11 @@ public class Job03Tests
 		Assert.Equal("Audio", UnityEngine.EventSystems.EventSystem.current.currentSelectedGameObject.name);
 		Press(pad, "A");
 		Assert.Same(options.m_AudioOptions, FTKInput.Instance.m_CurrentInputFocus);
+		// The page's own first control selected, the music volume turned down two steps with the D-pad.
+		Assert.Same(options.m_AudioOptions.m_MusicVolume.gameObject, UnityEngine.EventSystems.EventSystem.current.currentSelectedGameObject);
+		float music = AudioManager.Instance.m_MusicVolume;
+		Press(pad, "DPadLeft", 2);
+		Assert.Equal(music - 2, AudioManager.Instance.m_MusicVolume);
 		Press(pad, "B");
 		Assert.Same(options.m_MainOptions, FTKInput.Instance.m_CurrentInputFocus);
 		Press(pad, "B");

@@ -95,7 +95,8 @@ namespace UnityEngine.UI
 			return c != null ? c.GetComponent<T>() : null;
 		}
 
-		// Shows the list: a copy of the template named "Dropdown List" with one item toggle per option; picking one sets value and hides it.
+		// Shows the list: a copy of the template named "Dropdown List" with one item toggle per option, the current one selected and the
+		// items walked up and down; picking one sets value and hides it.
 		public void Show()
 		{
 			if (!IsActive() || !IsInteractable() || m_Dropdown != null || m_Template == null) return;
@@ -106,6 +107,7 @@ namespace UnityEngine.UI
 			if (item == null) return;
 			Text text = Counterpart<Text>(m_ItemText, m_Template, m_Dropdown.transform);
 			Image image = Counterpart<Image>(m_ItemImage, m_Template, m_Dropdown.transform);
+			Toggle prev = null;
 			for (int i = 0; i < options.Count; i++)
 			{
 				int index = i;
@@ -118,6 +120,17 @@ namespace UnityEngine.UI
 				Toggle toggle = go.GetComponent<Toggle>();
 				toggle.isOn = i == m_Value;
 				toggle.onValueChanged.AddListener(on => OnSelectItem(toggle, index));
+				if (toggle.isOn) toggle.Select();
+				if (prev != null)
+				{
+					Navigation up = prev.navigation, down = toggle.navigation;
+					up.mode = down.mode = Navigation.Mode.Explicit;
+					up.selectOnDown = up.selectOnRight = toggle;
+					down.selectOnUp = down.selectOnLeft = prev;
+					prev.navigation = up;
+					toggle.navigation = down;
+				}
+				prev = toggle;
 			}
 			item.gameObject.SetActive(false);
 		}

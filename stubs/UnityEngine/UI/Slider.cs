@@ -1,6 +1,8 @@
-// Stand-in for Unity UI (UnityEngine.UI.Slider): a value clamped to min/max (whole numbers if asked) that fires onValueChanged when it changes.
+// Stand-in for Unity UI (UnityEngine.UI.Slider): a value clamped to min/max (whole numbers if asked) that fires onValueChanged when it changes;
+// left and right (a pad's D-pad or stick) step it where nothing is to be selected that way, as a horizontal slider does.
 using System;
 using UnityEngine.Events;
+using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
@@ -23,6 +25,16 @@ namespace UnityEngine.UI
 		public SliderEvent onValueChanged { get { return m_OnValueChanged; } set { m_OnValueChanged = value; } }
 
 		protected override void OnEnable() { base.OnEnable(); Set(m_Value, false); }
+
+		float stepSize { get { return m_WholeNumbers ? 1f : (m_MaxValue - m_MinValue) * 0.1f; } }
+		public override void OnMove(AxisEventData eventData)
+		{
+			if (IsActive() && IsInteractable() && eventData.moveDir == MoveDirection.Left && FindSelectableOnLeft() == null) Set(value - stepSize);
+			else if (IsActive() && IsInteractable() && eventData.moveDir == MoveDirection.Right && FindSelectableOnRight() == null) Set(value + stepSize);
+			else base.OnMove(eventData);
+		}
+		public override Selectable FindSelectableOnLeft() { return navigation.mode == Navigation.Mode.Automatic ? null : base.FindSelectableOnLeft(); }
+		public override Selectable FindSelectableOnRight() { return navigation.mode == Navigation.Mode.Automatic ? null : base.FindSelectableOnRight(); }
 
 		float ClampValue(float input)
 		{
