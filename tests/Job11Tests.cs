@@ -136,11 +136,11 @@ public class Job11Tests
 		Start.Run("call " + Play.Q(ada, "CharacterOverworld.SnapTo") + " " + Play.Q(Play.FreeNeighbor(town)) + " false true");
 		UseTownTeleport();
 		Assert.Equal("Are you sure? All your stats will change by -1%.", FTKUI.Instance.m_GlobalMessage.m_Message.text);
-		Start.Click("FTKUI/m_GlobalMessage/m_ChoiceButtonPanel/m_NoButton");
+		Start.Click("GUIMain/m_GlobalMessage/m_ChoiceButtonPanel/m_NoButton");
 		Start.Frames(30);
 		Assert.True(ada.HasInventoryItem(GridEditor.FTK_itembase.ID.townTeleport));
 		UseTownTeleport();
-		Start.Click("FTKUI/m_GlobalMessage/m_ChoiceButtonPanel/m_YesButton");
+		Start.Click("GUIMain/m_GlobalMessage/m_ChoiceButtonPanel/m_YesButton");
 		Start.Frames(30);
 		Assert.Equal(new[] { town.GetPOI().GetPOIDisplayValue(), "Cancel" }, Start.Find("FTKUI/m_ChooseRewardMenu").GetComponentsInChildren<uiChooseRewardButton>().Select(b => b.m_Text.text));
 		Start.Click("m_ChooseRewardButton(Clone)#1");
