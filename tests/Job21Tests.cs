@@ -114,6 +114,17 @@ public class Job21Tests
 		Assert.Equal(FTKHelp.FTKTutorial.Type.MapMovement, tutorial.m_CurrentFlasherType);
 		Assert.Equal(new[] { "Moving", "Click a hex within reach to walk there: each step spends one movement point." },
 			Shown("FTKUI/SystemCanvas/TutorialMapMovement").Take(2));
+
+		// The next round the hero stands on a sanctum at the start of her turn: its place menu zooms in, and the Sanctum flasher shows.
+		closeAll();
+		Play.EndTurn("DebugOptionMenu.SkipRound");
+		closeAll();
+		Play.Roll();
+		CharacterOverworld cow = Play.CurrentHero;
+		Start.Run("call " + Play.Q(cow, "CharacterOverworld.SnapTo") + " " + Play.Q(GameLogic.Instance.GetPOIList(MiniHexInfo.MiniHexType.Sanctum)[0].m_HexLand) + " false true");
+		Start.Run("call " + Play.Q(cow, "CharacterOverworld.OnEncounterLocation") + " " + Play.Q(cow.m_TurnEngage, "Continue"));
+		Start.Frames(30);
+		Assert.Equal(FTKHelp.FTKTutorial.Type.Sanctum, tutorial.m_CurrentFlasherType);
 		Assert.Empty(Start.Errors);
 	}
 }
