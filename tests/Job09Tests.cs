@@ -120,4 +120,29 @@ public class Job09Tests
 		Assert.Contains(FTKHub.Instance.m_CharacterOverworlds, c => c.m_CharacterStats.IsPoisoned);
 		Assert.Empty(Start.Errors);
 	}
+
+	// A hero killed by the scourge's chaos blow (poison or daze) falls without its status: revived by the other, he is neither poisoned nor confused.
+	[Fact]
+	public void Job09_AHeroKilledByAStatusBlowIsRevivedWithoutIt()
+	{
+		UnityEngine.Random.InitState(int.Parse(Environment.GetEnvironmentVariable("FTK_SEED") ?? "2"));
+		Play.NewGame(2, "Ada");
+		Play.Roll();
+		Fight.OpenEnemyMenu(WalkOnto("scourgeA"));
+		Fight.Engage();
+		HashSet<CharacterDummy> revived = new HashSet<CharacterDummy>();
+		Fight.Run(d =>
+		{
+			if (!Fight.Buttons.m_ReviveButton.gameObject.activeSelf)
+				return Fight.Buttons.m_AttackButton;
+			revived.UnionWith(EncounterSession.Instance.m_PlayerDummies.Values.Where(x => !x.m_IsAlive));
+			return Fight.Buttons.m_ReviveButton;
+		});
+		List<string> log = EncounterSession.Instance.EncounterSessionGameLog.m_Entries.SelectMany(e => e.m_Events).ToList();
+		CharacterDummy fallen = Assert.Single(revived);
+		Assert.Contains(log, l => l.Contains("(scourgeA) attacking " + fallen.GameLogID + " with scourgeA(en") && l.EndsWith("expected result: Death"));
+		Assert.DoesNotContain(log, l => l.StartsWith(fallen.GameLogID + " is confused"));
+		Assert.False(fallen.m_CharacterOverworld.m_CharacterStats.IsPoisoned);
+		Assert.Empty(Start.Errors);
+	}
 }

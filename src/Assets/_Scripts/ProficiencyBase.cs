@@ -88,7 +88,7 @@ public class ProficiencyBase : MonoBehaviour
 
 	public virtual void AddToDummy(CharacterDummy _dummy)
 	{
-		if (m_Category == Category.None || IsImmune(_dummy))
+		if (m_Category == Category.None || IsImmune(_dummy) || IsIgnore(_dummy))
 			return;
 
 		CharacterDummy.ProficiencyRecord record;
