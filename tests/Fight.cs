@@ -107,10 +107,13 @@ public static class Fight
 		Fsm.OnEventSent = null;
 	}
 
-	// The hero's turn FSM shows the battle buttons; the one chosen is pressed, which hides them (Revive: the first fallen hero of the menu; none: _choose pressed it).
+	// The hero's Wait For Stance engages his attack: the battle buttons shown, the one chosen is pressed, which hides them (Revive: the first fallen hero
+	// of the menu; none: _choose pressed it); a confused or scared hero's turn is the game's.
 	static void HeroTurn(CharacterDummy _d, Func<CharacterDummy, uiBattleButton> _choose)
 	{
-		Start.Call("FTKUI.EnableBattleStanceButtons");
+		Start.Run("call " + Play.Q(_d, "CharacterDummy.EngageAttack"));
+		if (_d.Confused || _d.Scared)
+			return;
 		uiBattleButton _button = _choose(_d);
 		if (_button == null)
 			return;

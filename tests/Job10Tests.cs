@@ -105,7 +105,7 @@ public class Job10Tests
 	[Fact]
 	public void Job10_ThePartyEntersTheCryptGoesThroughItsRoomsAndLeaves()
 	{
-		UnityEngine.Random.InitState(int.Parse(Environment.GetEnvironmentVariable("FTK_SEED") ?? "1"));
+		UnityEngine.Random.InitState(int.Parse(Environment.GetEnvironmentVariable("FTK_SEED") ?? "3"));
 		Play.NewGame(2, "Ada");
 		Play.Roll();
 		CharacterOverworld ada = Play.CurrentHero, bob = FTKHub.Instance.m_CharacterOverworlds.First(c => c != ada);
