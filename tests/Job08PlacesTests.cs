@@ -7,7 +7,8 @@ using HutongGames.PlayMaker;
 using UnityEngine;
 using Xunit;
 
-// Places met on the way: a dead adventurer looted once, a cliff's skill test failed then passed, a wishing well's coin and drink.
+// Places met on the way: a dead adventurer looted once, a cliff's skill test failed then passed, a wishing well's coin and drink; a
+// trainer's reward menu.
 public class Job08PlacesTests
 {
 	static readonly string s_Home = Path.Combine(Path.GetTempPath(), "ftk-job08p-" + Guid.NewGuid().ToString("N"));
@@ -129,6 +130,30 @@ public class Job08PlacesTests
 		Assert.True(stats.m_Gold > gold - well.GetWellCost());
 		Assert.False(OpenEncounterMenu(ada).m_WishingWellPanel.m_Buttons[SubPanelBaseBase.ButtonID.Drink].m_Button.interactable);
 		Start.Call("uiEncounterMenu.DisableMenu");
+		Assert.Empty(Start.Errors);
+	}
+
+	// A trainer: its FSM state opens the choose-reward menu with a button for each skill, one clicked raises the hero's skill; the
+	// reward menu's other gains likewise raise the stat of the button clicked.
+	[Fact]
+	public void Job08_ATrainersButtonRaisesTheHerosStat()
+	{
+		Play.NewGame(1, "Ada");
+		CharacterStats stats = Play.CurrentHero.m_CharacterStats;
+		float awareness = stats.Awareness;
+		Start.Run("call uiChooseRewardMenu.InitializeSkillTrainer Trainer " + Play.Q(Play.CurrentHero) + " true Movement:Continue");
+		uiChooseRewardButton[] buttons = FTKUI.Instance.m_ChooseRewardMenu.m_DisplayRoot.GetComponentsInChildren<uiChooseRewardButton>();
+		Assert.Equal(6, buttons.Length);
+		Assert.Equal("+2% Awareness", buttons[0].m_Text.text);
+		Fight.Press(buttons[0]);
+		Assert.True(stats.Awareness > awareness);
+
+		int health = stats.MaxHealth;
+		Start.Run("call FTKUI.EnableChooseRewardMenu Reward OtherGain " + Play.Q(Play.CurrentHero) + " true Movement:Continue");
+		buttons = FTKUI.Instance.m_ChooseRewardMenu.m_DisplayRoot.GetComponentsInChildren<uiChooseRewardButton>();
+		Assert.Equal("+3 Max Health", buttons[1].m_Text.text);
+		Fight.Press(buttons[1]);
+		Assert.Equal(health + 3, stats.MaxHealth);
 		Assert.Empty(Start.Errors);
 	}
 }

@@ -32,11 +32,11 @@ public class uiChooseRewardButton : uiFTKButton
         }
         else
         {
-            var value = m_Owner.m_RewardButtons[m_Info.m_Index].m_Value.ToString();
+            var value = m_Info.m_Value.ToString();
 
-            if (m_Owner.m_RewardButtons[m_Info.m_Index].m_Value % 1 != 0)
+            if (m_Info.m_Value % 1 != 0)
             {
-                value = (m_Owner.m_RewardButtons[m_Info.m_Index].m_Value * 100).ToString();
+                value = (m_Info.m_Value * 100).ToString();
             }
 
             var stuff = string.Format(_info.m_Display, value);
