@@ -115,6 +115,8 @@ namespace StartGameFE
 				card.transform.SetParent(m_CardRoot, false);
 				card.gameObject.SetActive(true);
 				card.m_LoreItem = item;
+				FTKUI.Instance.m_ItemCardDisplay.ShowLoreEntry(card);
+				card.m_CardTitle = FTKUI.Instance.m_ItemCardDisplay.m_ItemDetail.m_ItemTitle.text;
 				Button button = card.GetComponent<Button>();
 				if (button)
 				{
