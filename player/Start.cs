@@ -53,10 +53,10 @@ namespace FTKPlayer
 						SetMember(w[1], string.Join(" ", w.Skip(2)));
 						return "";
 					}
-					// the path may hold spaces (object names do): the first prefix that names an object
-					int sp = rest.IndexOf(' ');
+					// the path may hold spaces (object names do): the first prefix that names an object; a path alone, an empty value
+					int sp = Exists(rest) ? -1 : rest.IndexOf(' ');
 					while (sp > 0 && rest.IndexOf(' ', sp + 1) > 0 && !Exists(rest.Substring(0, sp))) sp = rest.IndexOf(' ', sp + 1);
-					Set(rest.Substring(0, sp), rest.Substring(sp + 1));
+					Set(sp < 0 ? rest : rest.Substring(0, sp), sp < 0 ? "" : rest.Substring(sp + 1));
 					return "";
 				case "fsm":
 					// the state (or value) that the FSM's next action, a call, finds: no frame runs
