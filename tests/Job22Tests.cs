@@ -81,13 +81,23 @@ public class Job22Tests
 		Assert.Contains(roll, e => e.eventId == AK.EVENTS.PLAY_GUI_EX_SLOT_HIT || e.eventId == AK.EVENTS.PLAY_GUI_EX_SLOT_MISS);
 		Assert.DoesNotContain(roll, e => e.eventId == 0);
 
-		// A hag beside the hero, walked onto and fought: her avatar's voice is the hag's.
+		// The inventory opened (then closed) sounds its opening.
+		string inventory = Start.NameOf(Play.CurrentHero.m_UIPlayMainHud.transform.Find("OpenInventory").gameObject);
+		before = AkSoundEngine.PostedEvents.Count;
+		Start.Click(inventory);
+		Assert.Contains(AkSoundEngine.PostedEvents.Skip(before), e => e.eventId == AK.EVENTS.PLAY_GUI_EX_INVENTORY_OPEN);
+		Start.Click(inventory);
+
+		// A hag beside the hero, walked onto (her hex highlighted under the mouse) and fought: her avatar's voice is the hag's.
 		HexLand hex = Play.FreeNeighbor(Play.CurrentHero.m_HexLand);
 		Fight.Spawn("hagA", hex);
+		before = AkSoundEngine.PostedEvents.Count;
 		Assert.Contains("Arrive_EnemyPOI", Play.MoveTo(hex));
+		Assert.Contains(AkSoundEngine.PostedEvents.Skip(before), e => e.eventId == AK.EVENTS.PLAY_GUI_EX_MOV_HEX_HIGHLIGHT);
 		Fight.OpenEnemyMenu(Play.CurrentHero);
 		Fight.Engage();
 		Assert.Equal(AK.SWITCHES.VO_ATTACK.SWITCH.CRT_HAG, Switch("VO_ATTACK", EncounterSession.Instance.m_EnemyDummies.Values.Single().m_EventListener));
+		Assert.DoesNotContain(AkSoundEngine.PostedEvents, e => e.eventId == 0);
 		Assert.Empty(Start.Errors);
 	}
 }
