@@ -125,7 +125,7 @@ public class Job18Tests
 		Start.Frames(90);                                      // no text intro: the fade, then uiStartGame.StartGame
 		Start.Call("GameLogic.InitializeGame", "false");
 		Start.Call("GameFlowMC.SyncBoardFirst");
-		Start.Click("GUIStart/uiSystemDialog/m_Button2");
+		Start.Click("GUIStart/uiSystemDialog/m_DialogRoot/m_Button2");
 		Start.Call("FTKTutorial.CloseCurrentTutorial");
 		Start.Frames(60);
 		Assert.Equal("New Adventure", GameDefinition.Instance.GetDisplayName());

@@ -33,7 +33,7 @@ public class Job21Tests
 		Start.Call("GameLogic.InitializeGame", "false");
 		Start.Call("GameFlowMC.SyncBoardFirst");
 		Assert.Equal("Tutorial", uiSystemDialog.Instance.m_TitleText.text);
-		Start.Click("GUIStart/uiSystemDialog/m_Button1");
+		Start.Click("GUIStart/uiSystemDialog/m_DialogRoot/m_Button1");
 		Start.Frames(60);
 	}
 

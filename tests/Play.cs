@@ -51,7 +51,7 @@ public static class Play
 		Start.Call("GameFlowMC.SyncBoardFirst");
 		// The first game asks whether to play with the tutorial: no; a tutorial already up is closed.
 		if (uiSystemDialog.Instance.m_DialogRoot.gameObject.activeInHierarchy)
-			Start.Click("GUIStart/uiSystemDialog/m_Button2");
+			Start.Click("GUIStart/uiSystemDialog/m_DialogRoot/m_Button2");
 		Start.Call("FTKTutorial.CloseCurrentTutorial");
 		Start.Frames(60);
 	}
