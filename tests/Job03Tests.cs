@@ -76,7 +76,7 @@ public class Job03Tests
 	}
 
 	// A gamepad button pressed and let go, _times over, with the frames a menu takes to follow.
-	static void Press(Joystick _pad, string _element, int _times = 1)
+	internal static void Press(Joystick _pad, string _element, int _times = 1)
 	{
 		for (int i = 0; i < _times; i++)
 		{

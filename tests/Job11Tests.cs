@@ -151,6 +151,34 @@ public class Job11Tests
 		Assert.Empty(Start.Errors);
 	}
 
+	// With a gamepad: the D-pad walks from the inventory's category into the backpack, A opens the Town Teleport's menu; its "Are
+	// you sure?" answered No with the pad (the D-pad onto No, A): no town to pick, the item kept, the hero where she was.
+	[Fact]
+	public void Job11_TheTownTeleportIsAnsweredNoWithAGamepad()
+	{
+		Play.NewGame(2, "Ada");
+		CharacterOverworld ada = GameLogic.Instance.GetCurrentCOW();
+		HexLand hex = Play.FreeNeighbor(ada.m_HexLand);
+		Start.Run("call " + Play.Q(ada, "CharacterOverworld.SnapTo") + " " + Play.Q(hex) + " false true");
+		Rewired.Joystick pad = Rewired.ReInput.controllers.AddJoystick("Gamepad");
+		Start.Click("PlayerHudPrefab(Clone)/OpenInventory#1");
+		Start.Frames(30);
+		Job03Tests.Press(pad, "DPadDown", 2);
+		Assert.Equal("Town Teleport (1)", UnityEngine.EventSystems.EventSystem.current.currentSelectedGameObject.transform.Find("NameText").GetComponent<Text>().text);
+		Job03Tests.Press(pad, "A");
+		Start.Click(Menu + "UseButton");
+		Start.Frames(30);
+		Assert.Equal("Are you sure? All your stats will change by -1%.", FTKUI.Instance.m_GlobalMessage.m_Message.text);
+		Job03Tests.Press(pad, "DPadRight");
+		Job03Tests.Press(pad, "A");
+		Start.Frames(30);
+		Assert.False(FTKUI.Instance.m_GlobalMessage.m_MessagePanel.gameObject.activeSelf);
+		Assert.Empty(Start.Find("FTKUI/m_ChooseRewardMenu").GetComponentsInChildren<uiChooseRewardButton>());
+		Assert.True(ada.HasInventoryItem(GridEditor.FTK_itembase.ID.townTeleport));
+		Assert.Same(hex, ada.m_HexLand);
+		Assert.Empty(Start.Errors);
+	}
+
 	// The Town Teleport's Use from its menu in the backpack.
 	static void UseTownTeleport()
 	{
