@@ -10,7 +10,8 @@ using Xunit;
 // Dungeons: a hero walks onto the Crypt and enters it from its location menu with the party; its rooms come one a turn (the dungeon
 // scroller brings the party into each, the encounter session and its vote FSM played as their graphs would): foes fought, a trap passed
 // on slot rolls, a fountain, a chest, the merchant's shop, a dead adventurer, the stair down, a sanctum, a stone hero, a door bashed,
-// and the chaos generator destroyed, which clears the dungeon: the party is back on the overworld.
+// and the chaos generator destroyed, which clears the dungeon: the party is back on the overworld. The Cave, whose last room is a fight,
+// is left on the next turn (the turn FSM's LoadGame).
 public class Job10Tests
 {
 	static readonly string s_Home = Path.Combine(Path.GetTempPath(), "ftk-job10-" + Guid.NewGuid().ToString("N"));
@@ -340,6 +341,57 @@ public class Job10Tests
 		Assert.False(Play.CurrentHero.IsInDungeon());
 		Assert.True(Play.Roll() > 0);
 		Assert.False(crypt.ShowLocationMenu());
+		Assert.Empty(Start.Errors);
+	}
+
+	[Fact]
+	public void Job10_ThePartyWinsTheCavesLastFightAndWalksOnTheMap()
+	{
+		UnityEngine.Random.InitState(int.Parse(Environment.GetEnvironmentVariable("FTK_SEED") ?? "1"));
+		Play.NewGame(2, "Ada");
+		Play.Roll();
+		CharacterOverworld ada = Play.CurrentHero, bob = FTKHub.Instance.m_CharacterOverworlds.First(c => c != ada);
+		MiniHexDungeon cave = (MiniHexDungeon)GameLogic.Instance.GetPOIList(MiniHexInfo.MiniHexType.Dungeon).First(d => ((MiniHexDungeon)d).m_ID == FTK_dungeonEncounter.ID.Cave);
+
+		// The party, put beside the Cave (another realm), walks onto it and enters; its first rooms (as the crypt's) are passed over.
+		HexLand near = Play.FreeNeighbor(cave.m_HexLand);
+		UnityHost.RunFrame(() => { ada.SnapTo(near, false, true); bob.SnapTo(near, false, true); });
+		Assert.Contains("Arrive_NothingHappened", Play.MoveTo(cave.m_HexLand));
+		Start.Run("call " + Play.Q(ada, "CharacterOverworld.OnEncounterLocation") + " " + Play.Q(ada.m_TurnEngage, "Continue"));
+		Start.Frames(5);
+		Start.Run("fsm GUIMain/uiLocationMenuDisplay/m_FSM Showing");
+		Start.Click("GUIMain/uiLocationMenuDisplay/m_MenuPanel/m_EntryPrefab(Clone)#1");
+		Start.Frames(5);
+		Assert.True(ada.IsInDungeon() && bob.IsInDungeon());
+		cave.m_RoomIndex = cave.GetRoomCount(0) - 1;
+		NextTurn();
+
+		// The last room: the bearman, fought until he falls. The dungeon is cleared after the fight, whose diorama is kept for the next hero.
+		Assert.Contains("CommenceBattle", NextRoom());
+		Assert.Contains("bearmanA", cave.m_EncounterObjects);
+		Fight.Run(d => Fight.Buttons.m_ReviveButton.gameObject.activeSelf ? Fight.Buttons.m_ReviveButton : Fight.Buttons.m_AttackButton);
+		Assert.False(Fight.MC.m_IsInCombat);
+		Assert.True(cave.IsDungeonCleared());
+		Assert.False(FTKHub.Instance.m_OverworldCamera.enabled);
+
+		// The next turn begins on LoadGame: its state unloads the dungeon (the overworld back, then the turn FSM's Continue), and rolls as
+		// on Activate; a hex clicked on the map is the walk's destination.
+		FsmEventRecord mark = Play.Mark();
+		NextTurn();
+		CharacterOverworld hero = Play.CurrentHero;
+		Assert.Contains("LoadGame", Play.Since(mark));
+		mark = Play.Mark();
+		Start.Run("call EncounterSessionMC.CheckUnloadDungeon " + Play.Q(hero.m_TurnEngage, "Continue"));
+		for (int f = 0; f < 300 && !Play.Since(mark).Contains("Continue"); f++)
+			Start.Frames(1);
+		Assert.Contains("Continue", Play.Since(mark));
+		Assert.True(FTKHub.Instance.m_OverworldCamera.enabled);
+		Assert.False(FTKHub.Instance.m_ActiveDiorama.gameObject.activeSelf);
+		Assert.False(ada.IsInDungeon() || bob.IsInDungeon());
+		Assert.True(Play.Roll() > 0);
+		Play.Track();
+		Play.ClickHex(near);
+		Assert.Equal(new[] { Start.NameOf(near.gameObject) }, Play.Shown("Movement", "Move Path"));
 		Assert.Empty(Start.Errors);
 	}
 }

@@ -149,7 +149,8 @@ public static class Play
 		EndOfTurn();
 	}
 
-	// The turn FSM's end of turn, once the hero's turn is ended (e.g. by a place's menu).
+	// The turn FSM's end of turn, once the hero's turn is ended (e.g. by a place's menu); the next turn begins on Activate, or on
+	// LoadGame (a dungeon cleared by its last room's fight).
 	public static void EndOfTurn()
 	{
 		CharacterOverworld cow = CurrentHero;
@@ -159,7 +160,7 @@ public static class Play
 			Start.Frames(1);
 		mark = Mark();
 		Start.Call("GameFlow.EndTurn");
-		for (int f = 0; f < 600 && !Since(mark).Contains("Activate"); f++)
+		for (int f = 0; f < 600 && !Since(mark).Contains("Activate") && !Since(mark).Contains("LoadGame"); f++)
 			Start.Frames(1);
 	}
 }

@@ -23,7 +23,7 @@ public class uiTransitionBar : MonoBehaviour
         m_TargetCount = _is;
         m_Max = _max;
 
-        if (_byPassTransition || !m_TransitionSlider || m_TransitionSlider.value < _value)
+        if (_byPassTransition || !m_TransitionSlider || m_TransitionSlider.value <= _value)
         {
             if (m_TransitionSlider)
                 m_TransitionSlider.value = _value;
