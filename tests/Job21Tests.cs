@@ -40,6 +40,8 @@ public class Job21Tests
 	[Fact]
 	public void Job21_HelpIsShownFromTheMenuAndInTheGame()
 	{
+		// A map whose first dungeon the camera shows whole (on some maps it sits past the screen's edge, where no hex is pointed).
+		UnityEngine.Random.InitState(1);
 		Start.Boot();
 		Start.Click("m_MainScreen/Options");
 		Start.Click("MainOptions/Help");

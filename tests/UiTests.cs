@@ -7,6 +7,12 @@ using Xunit;
 [Collection("Persistence")]
 public class UiTests
 {
+	// Each test makes its own objects in a fresh world: a game left by another test would answer in their place.
+	public UiTests()
+	{
+		UnityHost.Reset();
+	}
+
 	static T MakeInactive<T>(string _name, out GameObject _go) where T : Component
 	{
 		_go = new GameObject(_name);
