@@ -32,8 +32,7 @@ public class FTKScreenshot
         Texture2D texture = new Texture2D(width, height, TextureFormat.RGB24, false);
         texture.ReadPixels(new Rect(0f, 0f, width, height), 0, 0);
         texture.Apply();
-        // The engine here has no JPEG encoder: both types are written as PNG data, which Texture2D.LoadImage reads whatever the extension.
-        byte[] image = texture.EncodeToPNG();
+        byte[] image = _type == FILE_TYPE.JPG ? texture.EncodeToJPG(_quality) : texture.EncodeToPNG();
         UnityEngine.Object.Destroy(texture);
 
         if (_delaySave)

@@ -101,10 +101,10 @@ public class uiGameTrackerHUD : MonoBehaviour, OnOffManager.ISingleton
 		}
 	}
 
-	// Lore earned this run, banked when the run ends.
+	// The player's lore: banked, and earned since the last bank.
 	public void SetLoreDisplay()
 	{
-		m_LoreText.text = LorePersistence.Instance.m_PendingLorePoints.ToString();
+		m_LoreText.text = (LorePersistence.Instance.GetLore() + LorePersistence.Instance.m_PendingLorePoints).ToString();
 	}
 
 	public void SetCurrentGameTimeDisplay()

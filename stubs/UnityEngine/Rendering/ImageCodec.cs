@@ -1,4 +1,5 @@
-// Stand-in for Unity (UnityEngine.ImageConversion and the engine's image codecs): real PNG write/read (8-bit), JPEG size only; CRC-32.
+// Stand-in for Unity (UnityEngine.ImageConversion and the engine's image codecs): real PNG write/read (8-bit), JPEG write (handed on to
+// StbImageWriteSharp) and its size read; CRC-32.
 using System;
 using System.IO;
 using System.IO.Compression;
@@ -64,6 +65,20 @@ namespace UnityEngine
 			Chunk(png, "IDAT", raw.ToArray());
 			Chunk(png, "IEND", new byte[0]);
 			return png.ToArray();
+		}
+		public static byte[] EncodeJpg(int w, int h, Color32[] px, int quality)
+		{
+			byte[] rgb = new byte[w * h * 3];
+			for (int r = 0; r < h; r++)
+				for (int x = 0; x < w; x++)
+				{
+					Color32 c = px[(h - 1 - r) * w + x];
+					int o = (r * w + x) * 3;
+					rgb[o] = c.r; rgb[o + 1] = c.g; rgb[o + 2] = c.b;
+				}
+			MemoryStream jpg = new MemoryStream();
+			new StbImageWriteSharp.ImageWriter().WriteJpg(rgb, w, h, StbImageWriteSharp.ColorComponents.RedGreenBlue, jpg, quality);
+			return jpg.ToArray();
 		}
 		static void Put32(byte[] b, int o, int v) { b[o] = (byte)(v >> 24); b[o + 1] = (byte)(v >> 16); b[o + 2] = (byte)(v >> 8); b[o + 3] = (byte)v; }
 		static int Get32(byte[] b, int o) { return (b[o] << 24) | (b[o + 1] << 16) | (b[o + 2] << 8) | b[o + 3]; }

@@ -69,6 +69,7 @@ namespace UnityEngine
 		}
 
 		public byte[] EncodeToPNG() { return ImageCodec.EncodePng(m_Width, m_Height, m_Pixels, HasAlpha); }
+		public byte[] EncodeToJPG(int quality) { return ImageCodec.EncodeJpg(m_Width, m_Height, m_Pixels, quality); }
 		public bool LoadImage(byte[] data) { return LoadImage(data, false); }
 		public bool LoadImage(byte[] data, bool markNonReadable)
 		{

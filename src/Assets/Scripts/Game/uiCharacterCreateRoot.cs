@@ -199,9 +199,10 @@ public class uiCharacterCreateRoot : FTKInputFocus
     {
         uiSystemDialog.Instance.SetCreateCharacterUI(false, null);
         RestoreState();
+        m_AcceptEscape = false;
     }
 
-    // Escape (keyboard) asks to go back, unless that escape just ended editing a name.
+    // Escape (keyboard) asks to go back, unless that escape just ended editing a name or answered the question.
     public bool CheckEscapeKey()
     {
         if (!m_AcceptEscape)
