@@ -133,8 +133,14 @@ public class Job08PlacesTests
 		Assert.Empty(Start.Errors);
 	}
 
+	// The texts the hud shows over the map (a hero's gain).
+	static string[] HudTexts()
+	{
+		return HudTextManager.Instance.m_OverWorldRoot.GetComponentsInChildren<UnityEngine.UI.Text>().Select(t => t.text).ToArray();
+	}
+
 	// A trainer: its FSM state opens the choose-reward menu with a button for each skill, one clicked raises the hero's skill; the
-	// reward menu's other gains likewise raise the stat of the button clicked.
+	// reward menu's other gains likewise raise the stat of the button clicked. Each gain shows over the hero ("+2% AWARENESS").
 	[Fact]
 	public void Job08_ATrainersButtonRaisesTheHerosStat()
 	{
@@ -147,6 +153,8 @@ public class Job08PlacesTests
 		Assert.Equal("+2% Awareness", buttons[0].m_Text.text);
 		Fight.Press(buttons[0]);
 		Assert.True(stats.Awareness > awareness);
+		Start.Frames(5);
+		Assert.Contains("+2% AWARENESS", HudTexts());
 
 		int health = stats.MaxHealth;
 		Start.Run("call FTKUI.EnableChooseRewardMenu Reward OtherGain " + Play.Q(Play.CurrentHero) + " true Movement:Continue");
@@ -154,6 +162,8 @@ public class Job08PlacesTests
 		Assert.Equal("+3 Max Health", buttons[1].m_Text.text);
 		Fight.Press(buttons[1]);
 		Assert.Equal(health + 3, stats.MaxHealth);
+		Start.Frames(40);
+		Assert.Contains("+3 MAX HEALTH", HudTexts());
 		Assert.Empty(Start.Errors);
 	}
 }

@@ -7,7 +7,7 @@ using UnityEngine.UI;
 using Xunit;
 
 // Inventory: the backpack and what the hero wears, an item's card and its menu (equip, unequip, use), a tooltip, a herb used from the
-// belt on the hud, herbs used from the backpack, gold given to another hero.
+// belt on the hud, herbs used from the backpack, gold given to another hero; a cursed hero's stats page.
 public class Job11Tests
 {
 	static readonly string s_Home = Path.Combine(Path.GetTempPath(), "ftk-job11-" + Guid.NewGuid().ToString("N"));
@@ -176,6 +176,25 @@ public class Job11Tests
 		Assert.Empty(Start.Find("FTKUI/m_ChooseRewardMenu").GetComponentsInChildren<uiChooseRewardButton>());
 		Assert.True(ada.HasInventoryItem(GridEditor.FTK_itembase.ID.townTeleport));
 		Assert.Same(hex, ada.m_HexLand);
+		Assert.Empty(Start.Errors);
+	}
+
+	// The stats page from the hud's status button: a Blacksmith cursed Unwell sees the curse (its tooltip too) and his class's skills.
+	[Fact]
+	public void Job11_ACursedHerosStatsPageShowsTheCurseAndTheClassSkills()
+	{
+		Play.NewGame(1, "Ada");
+		CharacterOverworld ada = GameLogic.Instance.GetCurrentCOW();
+		Assert.Equal(GridEditor.FTK_playerGameStart.ID.blacksmith, ada.m_CharacterStats.m_CharacterClass);
+		Start.Run("call " + Play.Q(ada, "CharacterStats.SetNewCurse") + " Unwell");
+		Start.Click("PlayerHudPrefab(Clone)/StatusButton#1");
+		Start.Frames(5);
+		uiPlayerStats page = FTKUI.Instance.m_PlayerInventory.m_PlayerStats;
+		Assert.Equal(new[] { "Unwell" }, page.m_Ailments.Where(e => e.gameObject.activeSelf).Select(e => e.m_Info).ToArray());
+		Assert.Contains("Unwell", page.m_Ailments[0].m_Text.text);
+		Assert.Equal("Vitality is lowered.", page.m_Ailments[0].m_DetailInfo);
+		Assert.Equal(new[] { "Discipline", "Bash Door", "Steady" }, page.m_ClassSkills.Where(e => e.gameObject.activeSelf).Select(e => e.m_Text.text).ToArray());
+		Assert.Equal("Better odds to bash doors open.", page.m_ClassSkills[1].m_DetailInfo);
 		Assert.Empty(Start.Errors);
 	}
 
