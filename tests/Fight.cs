@@ -120,7 +120,7 @@ public static class Fight
 		Press(_button);
 		Assert.False(Buttons.m_AttackButton.gameObject.activeInHierarchy, "the battle buttons stay shown out of turn");
 		if (_button == Buttons.m_ReviveButton)
-			Press(FTKUI.Instance.m_ChooseRewardMenu.m_DisplayRoot.GetChild(0));
+			Press(FTKUI.Instance.m_ChooseRewardMenu.m_DisplayRoot.GetComponentInChildren<uiChooseRewardButton>());
 	}
 
 	// The loot FSM: XP and gold handed out to each hero, then each loot shown and taken by the hero the vote asks; the session ends.

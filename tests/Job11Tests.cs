@@ -151,8 +151,9 @@ public class Job11Tests
 		Assert.Empty(Start.Errors);
 	}
 
-	// With a gamepad: the D-pad walks from the inventory's category into the backpack, A opens the Town Teleport's menu; its "Are
-	// you sure?" answered No with the pad (the D-pad onto No, A): no town to pick, the item kept, the hero where she was.
+	// With a gamepad: the D-pad walks from the inventory's category into the backpack, A opens the Town Teleport's menu with its Use
+	// selected, A on Use; its "Are you sure?" answered No with the pad (the D-pad onto No, A): no town to pick, the item kept, the hero
+	// where she was.
 	[Fact]
 	public void Job11_TheTownTeleportIsAnsweredNoWithAGamepad()
 	{
@@ -166,7 +167,8 @@ public class Job11Tests
 		Job03Tests.Press(pad, "DPadDown", 2);
 		Assert.Equal("Town Teleport (1)", UnityEngine.EventSystems.EventSystem.current.currentSelectedGameObject.transform.Find("NameText").GetComponent<Text>().text);
 		Job03Tests.Press(pad, "A");
-		Start.Click(Menu + "UseButton");
+		Assert.Equal("UseButton", UnityEngine.EventSystems.EventSystem.current.currentSelectedGameObject.name);
+		Job03Tests.Press(pad, "A");
 		Start.Frames(30);
 		Assert.Equal("Are you sure? All your stats will change by -1%.", FTKUI.Instance.m_GlobalMessage.m_Message.text);
 		Job03Tests.Press(pad, "DPadRight");

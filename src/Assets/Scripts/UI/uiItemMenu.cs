@@ -109,6 +109,8 @@ public class uiItemMenu : MonoBehaviour
 
 		transform.position = new Vector3(_pos.x, _pos.y, 0f);
 		gameObject.SetActive(true);
+		if (FTKInput.Instance.GetButtonDown("Ok"))
+			uiItemIcon.SetMenuNavigate(_itemIcon.transform, _itemIcon.transform.parent, this);
 	}
 
 	void Done()
