@@ -24,28 +24,32 @@ public class Job05Tests
 		Start.Boot();
 		Play.ToCharacterCreation();
 		Assert.Equal(3, uiStartGame.Instance.m_CreateUIs.Count);
-		Assert.Equal("Player 1", Text(Hero + "m_PlayerNameInput/m_ButtonText"));
-		Assert.Equal("Blacksmith", Text(Hero + "m_PlayerClass"));
-		Assert.Equal("Hunter", Text("CreatePlayerUI 1/m_PlayerClass"));
+		Assert.Equal("Player 1", Text(Hero + "m_PlayerInfoRoot/m_PlayerNameInput/m_ButtonText"));
+		Assert.Equal("Blacksmith", Text(Hero + "m_PlayerInfoRoot/m_PlayerClass"));
+		Assert.Equal("Hunter", Text("CreatePlayerUI 1/m_PlayerInfoRoot/m_PlayerClass"));
 
-		Start.Set(Hero + "m_PlayerNameInput/m_InputField", "Ada");
-		Start.Click(Hero + "m_ClassButtons0");
-		Assert.Equal("Hunter", Text(Hero + "m_PlayerClass"));
-		Start.Click(Hero + "InputFocus/CustomizeButton");
-		Start.Click(Hero + "m_HelmetButtons1");
-		Assert.Equal("None", Text(Hero + "m_HelmetText"));
-		Start.Click(Hero + "m_ArmorButtons0");
-		Start.Click(Hero + "m_HelmetButtons0");
-		Start.Click(Hero + "m_HelmetButtons0");
-		Start.Click(Hero + "m_BackPackButtons0");
-		Start.Click(Hero + "m_SkinButtons0");
-		Assert.Equal("Cultist Robes", Text(Hero + "m_ArmorText"));
-		Assert.Equal("Bucket", Text(Hero + "m_HelmetText"));
-		Assert.Equal("Merchant Pack", Text(Hero + "m_BackpackText"));
-		Assert.Equal("Undead", Text(Hero + "m_SkinText"));
-		Start.Click(Hero + "m_ButtonMainColor");
+		// The name typed after a click on it: the field keeps the focus until the name is taken.
+		Start.Click(Hero + "m_PlayerInfoRoot/m_PlayerNameInput/m_TextButton");
+		Start.Frames(2);
+		Assert.True(uiStartGame.Instance.m_CreateUIs[0].m_PlayerNameInput.m_InputField.isFocused);
+		Start.Set(Hero + "m_PlayerInfoRoot/m_PlayerNameInput", "Ada");
+		Start.Click(Hero + "m_PlayerInfoRoot/m_ClassButtons0");
+		Assert.Equal("Hunter", Text(Hero + "m_PlayerInfoRoot/m_PlayerClass"));
+		Start.Click(Hero + "m_PlayerInfoRoot/CustomizeButton");
+		Start.Click(Hero + "m_CustomizeRoot/m_HelmetButtons1");
+		Assert.Equal("None", Text(Hero + "m_CustomizeRoot/m_HelmetText"));
+		Start.Click(Hero + "m_CustomizeRoot/m_ArmorButtons0");
+		Start.Click(Hero + "m_CustomizeRoot/m_HelmetButtons0");
+		Start.Click(Hero + "m_CustomizeRoot/m_HelmetButtons0");
+		Start.Click(Hero + "m_CustomizeRoot/m_BackPackButtons0");
+		Start.Click(Hero + "m_CustomizeRoot/m_SkinButtons0");
+		Assert.Equal("Cultist Robes", Text(Hero + "m_CustomizeRoot/m_ArmorText"));
+		Assert.Equal("Bucket", Text(Hero + "m_CustomizeRoot/m_HelmetText"));
+		Assert.Equal("Merchant Pack", Text(Hero + "m_CustomizeRoot/m_BackpackText"));
+		Assert.Equal("Undead", Text(Hero + "m_CustomizeRoot/m_SkinText"));
+		Start.Click(Hero + "m_CustomizeRoot/m_ButtonMainColor");
 		Start.Click(Hero + "m_ImageColorMain/m_PalettePrefab(Clone)/m_SwatchRoot/m_SwatchPrefab(Clone)#2");
-		Start.Click(Hero + "m_CustomizeBackButton");
+		Start.Click(Hero + "m_CustomizeRoot/m_CustomizeBackButton");
 
 		// Two heroes: the last one is removed.
 		Start.Click("CreatePlayerUI 2/m_RemoveButton");
@@ -66,9 +70,9 @@ public class Job05Tests
 		// The next game starts from the same hero.
 		Start.Boot();
 		Play.ToCharacterCreation();
-		Assert.Equal("Ada", Text(Hero + "m_PlayerNameInput/m_ButtonText"));
-		Assert.Equal("Hunter", Text(Hero + "m_PlayerClass"));
-		Assert.Equal("Cultist Robes", Text(Hero + "m_ArmorText"));
+		Assert.Equal("Ada", Text(Hero + "m_PlayerInfoRoot/m_PlayerNameInput/m_ButtonText"));
+		Assert.Equal("Hunter", Text(Hero + "m_PlayerInfoRoot/m_PlayerClass"));
+		Assert.Equal("Cultist Robes", Text(Hero + "m_CustomizeRoot/m_ArmorText"));
 		Assert.Empty(Start.Errors);
 	}
 }

@@ -93,8 +93,8 @@ public class Job09Tests
 		Start.Boot();
 		Play.ToCharacterCreation();
 		Start.Click("CreatePlayerUI 2/m_RemoveButton");
-		Start.Click("CreatePlayerUI 0/m_ClassButtons0");
-		Start.Click("CreatePlayerUI 0/m_ClassButtons0");
+		Start.Click("CreatePlayerUI 0/m_PlayerInfoRoot/m_ClassButtons0");
+		Start.Click("CreatePlayerUI 0/m_PlayerInfoRoot/m_ClassButtons0");
 		Play.EnterFahrul();
 		Play.Roll();
 		CharacterOverworld scholar = WalkOnto("hagA");

@@ -122,7 +122,7 @@ public class Job11Tests
 		Start.Click("PlayerHudPrefab(Clone)/GoldMenuButton#1");
 		Start.Frames(5);
 		Assert.Equal("20", Text("FTKUI/GoldMenu/GoldCount"));
-		Start.Set("FTKUI/GoldMenu/Entries/FirstEntry/InputField/m_InputField", "5");
+		Start.Set("FTKUI/GoldMenu/Entries/FirstEntry/InputField", "5");
 		Assert.Equal("15", Text("FTKUI/GoldMenu/GoldCount"));
 		Start.Click("FTKUI/GoldMenu/ButtonsRoot/GiveButton");
 		Start.Frames(5);

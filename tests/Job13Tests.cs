@@ -61,7 +61,7 @@ public class Job13Tests
 		Start.Call("uiStartGame.SyncStats");               // fsm event Continue
 		Start.Call("uiStartGame.ShowCreateCharacterMC");
 		Start.Frames(60);
-		Assert.Equal("Ada", Text("CreatePlayerUI 0/m_PlayerNameInput/m_ButtonText"));
+		Assert.Equal("Ada", Text("CreatePlayerUI 0/m_PlayerInfoRoot/m_PlayerNameInput/m_ButtonText"));
 		Start.Click("GUIStart/uiStartGame/m_CreateCharacterRoot/StartButton");
 		Start.Frames(60);                                  // fsm event GameFlowMC ContinueGame
 		Start.Call("GameLogic.InitializeGame", "true");

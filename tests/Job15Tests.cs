@@ -75,7 +75,7 @@ public class Job15Tests
 		Assert.Equal(AssignDevice.Type.Mouse, uiStartGame.Instance.m_CreateUIs[0].m_ClaimDevice.m_Type);
 		Assert.Equal(AssignDevice.Type.Controller, uiStartGame.Instance.m_CreateUIs[1].m_ClaimDevice.m_Type);
 		Assert.Equal(pad.id, uiStartGame.Instance.m_CreateUIs[1].m_ClaimDevice.ControllerID);
-		Assert.Equal("Player 2", Start.Find("CreatePlayerUI 1/m_PlayerNameInput/m_ButtonText").GetComponent<UnityEngine.UI.Text>().text);
+		Assert.Equal("Player 2", Start.Find("CreatePlayerUI 1/m_PlayerInfoRoot/m_PlayerNameInput/m_ButtonText").GetComponent<UnityEngine.UI.Text>().text);
 		Assert.Empty(Start.Errors);
 	}
 
@@ -95,8 +95,8 @@ public class Job15Tests
 		Assert.StartsWith("32758 Game does not exist", uiStartGame.Instance.m_Lobby.m_ErrorText.text);
 		Start.Click("m_Lobby/m_CreateGame");                  // fsm event HostGame
 		Start.Call("uiStartGame.ShowGameConfig");
-		Start.Set("m_GameConfig/RoomMessageRow/RoomMessage/m_InputField", "Kraken hunters");
-		Start.Set("m_GameConfig/PasswordRow/Password/m_InputField", "sesame");
+		Start.Set("m_GameConfig/RoomMessageRow/RoomMessage", "Kraken hunters");
+		Start.Set("m_GameConfig/PasswordRow/Password", "sesame");
 		Start.Click("m_GameConfig/m_CreateGame");
 		Start.Frames(3);                                      // fsm event PHOTON / JOINED ROOM
 		Assert.Equal("sesame", PhotonNetwork.room.CustomProperties["pw"]);
@@ -112,8 +112,8 @@ public class Job15Tests
 			Input.PressKey(KeyCode.Space);
 			Start.Frames(3);
 		}
-		Start.Click("CreatePlayerUI 0/InputFocus/ReadyButton");
-		Start.Click("CreatePlayerUI 1/InputFocus/ReadyButton");
+		Start.Click("CreatePlayerUI 0/m_PlayerInfoRoot/ReadyButton");
+		Start.Click("CreatePlayerUI 1/m_PlayerInfoRoot/ReadyButton");
 		Input.PressKey(KeyCode.Return);
 		Play.IntoFahrul();
 		Assert.True(GameLogic.Instance.IsMultiplayer() && !PhotonNetwork.offlineMode);
@@ -131,8 +131,8 @@ public class Job15Tests
 	public void Job15_HotseatTurnsAndVotesGoToEachHerosDevice()
 	{
 		Joystick pad = TwoSeats();
-		Start.Click("CreatePlayerUI 0/InputFocus/ReadyButton");
-		Start.Click("CreatePlayerUI 1/InputFocus/ReadyButton");
+		Start.Click("CreatePlayerUI 0/m_PlayerInfoRoot/ReadyButton");
+		Start.Click("CreatePlayerUI 1/m_PlayerInfoRoot/ReadyButton");
 		Input.PressKey(KeyCode.Return);                   // all seats ready: Enter starts
 		Play.IntoFahrul();
 		CharacterOverworld first = Play.CurrentHero;

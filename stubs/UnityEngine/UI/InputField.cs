@@ -1,11 +1,12 @@
-// Stand-in for Unity UI (UnityEngine.UI.InputField): text kept to its line type, limit and content type, shown on its Text; onValueChanged and onEndEdit; focus state.
+// Stand-in for Unity UI (UnityEngine.UI.InputField): text kept to its line type, limit and content type, shown on its Text; onValueChanged and onEndEdit; focus state
+// (Escape cancels an edit).
 using System;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
-	public class InputField : Selectable, IPointerClickHandler, ISubmitHandler
+	public class InputField : Selectable, IPointerClickHandler, ISubmitHandler, IUpdateSelectedHandler
 	{
 		public enum ContentType { Standard, Autocorrected, IntegerNumber, DecimalNumber, Alphanumeric, Name, EmailAddress, Password, Pin, Custom }
 		public enum LineType { SingleLine, MultiLineSubmit, MultiLineNewline }
@@ -25,6 +26,7 @@ namespace UnityEngine.UI
 		[SerializeField] protected string m_Text = "";
 
 		bool m_AllowInput;
+		string m_TextBeforeEdit;
 
 		public Text textComponent { get { return m_TextComponent; } set { m_TextComponent = value; UpdateLabel(); } }
 		public Graphic placeholder { get { return m_Placeholder; } set { m_Placeholder = value; UpdateLabel(); } }
@@ -111,6 +113,7 @@ namespace UnityEngine.UI
 		{
 			if (m_TextComponent == null || !IsActive() || !IsInteractable()) return;
 			m_AllowInput = true;
+			m_TextBeforeEdit = m_Text;
 		}
 		public void DeactivateInputField()
 		{
@@ -123,6 +126,13 @@ namespace UnityEngine.UI
 		public override void OnSelect(BaseEventData eventData) { base.OnSelect(eventData); ActivateInputField(); }
 		public override void OnDeselect(BaseEventData eventData) { DeactivateInputField(); base.OnDeselect(eventData); }
 		public virtual void OnPointerClick(PointerEventData eventData) { if (eventData.button == PointerEventData.InputButton.Left) ActivateInputField(); }
+		// Escape while editing: the edit ends with the text it began with.
+		public virtual void OnUpdateSelected(BaseEventData eventData)
+		{
+			if (!m_AllowInput || !Input.GetKeyDown(KeyCode.Escape)) return;
+			SetText(m_TextBeforeEdit, true);
+			DeactivateInputField();
+		}
 		public virtual void OnSubmit(BaseEventData eventData) { if (IsActive() && IsInteractable() && !isFocused) ActivateInputField(); }
 	}
 }

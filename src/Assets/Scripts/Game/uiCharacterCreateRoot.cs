@@ -48,6 +48,20 @@ public class uiCharacterCreateRoot : FTKInputFocus
         UpdateSelectables();
     }
 
+    // FTKInput's input modes turn every player's ClassSelect map off (the keyboard's seat taking the focus, a name typed): a pad's
+    // seat that navigates keeps its own maps on, as SetSimulNavFocus set them.
+    protected override void Update()
+    {
+        foreach (uiQuickPlayerCreate ui in uiStartGame.Instance.m_CreateUIs)
+        {
+            if (ui && ui.m_InputFocus.m_IsMPCharacterSelectMode && ui.m_InputFocus.m_IsMPCharacterSelectModeOn)
+            {
+                FTKInput.Instance.SetMPCSMapping(ui.m_InputFocus);
+            }
+        }
+        base.Update();
+    }
+
     // Creates the create-character UI of a slot on every machine; its settings start from what this
     // machine last used for the slot, or from a saved run's player (_serialized).
     public uiQuickPlayerCreate CreateUI(int _slot, string _label, string _serialized)
