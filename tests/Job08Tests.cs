@@ -257,7 +257,7 @@ public class Job08Tests
 		UnityHost.RunFrame(() => ada.AddItemToBackpack(FTK_itembase.ID.conTinderbox, true));
 		Start.Click("PlayerHudPrefab(Clone)/OpenInventory#1");
 		Start.Frames(30);
-		Start.Click("FTKUI/PlayerInventory/BackpackUIContainer/m_ItemTarget(Clone)/ItemIconPrefab(Clone)#2");
+		Start.Click("FTKUI/PlayerInventory/InventoryRoot/BackpackUIContainer/m_ItemTarget(Clone)/ItemIconPrefab(Clone)#2");
 		Start.Frames(5);
 		Start.Click("ItemMenuPrefab(Clone)/ActiveRoot/UseButton");
 		Start.Frames(30);

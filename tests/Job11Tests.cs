@@ -11,9 +11,9 @@ using Xunit;
 public class Job11Tests
 {
 	static readonly string s_Home = Path.Combine(Path.GetTempPath(), "ftk-job11-" + Guid.NewGuid().ToString("N"));
-	const string Backpack = "FTKUI/PlayerInventory/BackpackUIContainer/m_ItemTarget(Clone)";
-	const string Armour = "FTKUI/PlayerInventory/Equipped/ArmourUIContainer/m_Target/ItemIconPrefab(Clone)";
-	const string RightHand = "FTKUI/PlayerInventory/Equipped/RightHandUIContainer/m_Target/ItemIconPrefab(Clone)";
+	const string Backpack = "FTKUI/PlayerInventory/InventoryRoot/BackpackUIContainer/m_ItemTarget(Clone)";
+	const string Armour = "FTKUI/PlayerInventory/InventoryRoot/Equipped/ArmourUIContainer/m_Target/ItemIconPrefab(Clone)";
+	const string RightHand = "FTKUI/PlayerInventory/InventoryRoot/Equipped/RightHandUIContainer/m_Target/ItemIconPrefab(Clone)";
 	const string Menu = "ItemMenuPrefab(Clone)/ActiveRoot/";
 
 	public Job11Tests()
@@ -73,7 +73,7 @@ public class Job11Tests
 		GameObject herb = Start.Find(Backpack + "/ItemIconPrefab(Clone)#1");
 		Start.Run("point " + Start.NameOf(herb));
 		Start.Frames(5);
-		Assert.Equal("Godsbeard", Text("FTKUI/uiToolTipManager/m_ToolTipText"));
+		Assert.Equal("Godsbeard", Text("FTKUI/uiToolTipManager/m_ToolTipRoot/m_ToolTipText"));
 		// The arrows show the other hero's inventory, then hers again.
 		Start.Click("FTKUI/PlayerInventory/CyclePlayerRight");
 		Assert.Equal(other.m_CharacterStats.m_CharacterName, Text("FTKUI/PlayerInventory/m_playerNameDisplay"));
@@ -153,9 +153,10 @@ public class Job11Tests
 
 	// With a gamepad: the D-pad walks from the inventory's category into the backpack, A opens the Town Teleport's menu with its Use
 	// selected, A on Use; its "Are you sure?" answered No with the pad (the D-pad onto No, A): no town to pick, the item kept, the hero
-	// where she was.
+	// where she was. The inventory opened again, the D-pad up from the category walks onto what she wears: A on her armor opens its menu
+	// with Unequip selected, A on Unequip puts it in the backpack.
 	[Fact]
-	public void Job11_TheTownTeleportIsAnsweredNoWithAGamepad()
+	public void Job11_TheTownTeleportIsAnsweredNoAndTheArmorUnequippedWithAGamepad()
 	{
 		Play.NewGame(2, "Ada");
 		CharacterOverworld ada = GameLogic.Instance.GetCurrentCOW();
@@ -178,6 +179,17 @@ public class Job11Tests
 		Assert.Empty(Start.Find("FTKUI/m_ChooseRewardMenu").GetComponentsInChildren<uiChooseRewardButton>());
 		Assert.True(ada.HasInventoryItem(GridEditor.FTK_itembase.ID.townTeleport));
 		Assert.Same(hex, ada.m_HexLand);
+
+		Start.Click("PlayerHudPrefab(Clone)/OpenInventory#1");
+		Start.Frames(30);
+		Job03Tests.Press(pad, "DPadUp");
+		Assert.Same(Start.Find(Armour), UnityEngine.EventSystems.EventSystem.current.currentSelectedGameObject);
+		Job03Tests.Press(pad, "A");
+		Assert.Equal("UnequipButton", UnityEngine.EventSystems.EventSystem.current.currentSelectedGameObject.name);
+		Job03Tests.Press(pad, "A");
+		Start.Frames(5);
+		Assert.Equal(new[] { "Godsbeard (1)", "Cloth Armor (1)", "Town Teleport (1)" }, Shown(Backpack));
+		Assert.Empty(Start.Find("FTKUI/PlayerInventory/InventoryRoot/Equipped/ArmourUIContainer").GetComponentsInChildren<uiItemIcon>());
 		Assert.Empty(Start.Errors);
 	}
 
