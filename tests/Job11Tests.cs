@@ -83,10 +83,11 @@ public class Job11Tests
 		Start.Frames(30);
 		Assert.False(uiPlayerInventory.Instance.gameObject.activeSelf);
 
-		// Hurt, Ada uses her Godsbeard from the belt on her hud: healed, the herb spent.
+		// Hurt (the loss shown over her), Ada uses her Godsbeard from the belt on her hud: healed, the herb spent.
 		UnityHost.RunFrame(() => ada.m_CharacterStats.TakeSecondaryDamageNonCombat(10, CharacterStats.SecondayDamageType.Default));
 		Start.Frames(10);
 		Assert.Equal("14 / 24", Text("PlayerHudPrefab(Clone)/m_HealthText#1"));
+		Assert.Contains("-10 HEALTH", HudTextManager.Instance.m_OverWorldRoot.GetComponentsInChildren<Text>().Select(t => t.text));
 		Start.Click("PlayerHudPrefab(Clone)/BeltIcons/QuickItemMaster(Clone)#1");
 		Start.Frames(10);
 		Assert.Equal("24 / 24", Text("PlayerHudPrefab(Clone)/m_HealthText#1"));

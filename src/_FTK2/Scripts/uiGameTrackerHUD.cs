@@ -52,14 +52,18 @@ public class uiGameTrackerHUD : MonoBehaviour, OnOffManager.ISingleton
 		gInstance = this;
 	}
 
-	// Coming into view during a game, it shows the game as it is.
+	// Coming into view during a game, it shows the game as it is; the player's lore from the game's start (it comes into view
+	// before the game's definition is read).
 	private void OnEnable()
 	{
+		if (uiStartGame.Instance && uiStartGame.Instance.m_GameStarted)
+		{
+			SetLoreDisplay();
+		}
 		if (uiStartGame.Instance && uiStartGame.Instance.m_GameStarted && GameEventManager.Instance && GameEventManager.Instance.m_GameDefData != null)
 		{
 			SetChaosMeter();
 			SetLifeMeter();
-			SetLoreDisplay();
 			SetCurrentGameTimeDisplay();
 			SetStoryQuestGoals(GameDefinition.Instance.GetGameStage());
 			RefreshSideQuestDisplay();
