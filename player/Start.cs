@@ -448,17 +448,20 @@ namespace FTKPlayer
 		public static void Point(string path)
 		{
 			GameObject go = path == null ? null : Find(path);
-			UnityHost.RunFrame(() =>
-			{
-				PointerEventData d = new PointerEventData(EventSystem.current);
-				if (s_Pointed != null) ExecuteEvents.Execute(s_Pointed, d, ExecuteEvents.pointerExitHandler);
-				s_Pointed = go;
-				if (go != null) ExecuteEvents.Execute(go, d, ExecuteEvents.pointerEnterHandler);
-			});
+			UnityHost.RunFrame(() => MoveMouse(go));
 		}
 
-		// A mouse click on the Button/Selectable; on an object of the world, through the camera that shows it (the mouse moved there, then
-		// its button pressed).
+		static void MoveMouse(GameObject go)
+		{
+			if (go == s_Pointed) return;
+			PointerEventData d = new PointerEventData(EventSystem.current);
+			if (s_Pointed != null) ExecuteEvents.Execute(s_Pointed, d, ExecuteEvents.pointerExitHandler);
+			s_Pointed = go;
+			if (go != null) ExecuteEvents.Execute(go, d, ExecuteEvents.pointerEnterHandler);
+		}
+
+		// A mouse click on the Button/Selectable, the mouse moved onto it in the same frame (as `point`); on an object of the world,
+		// through the camera that shows it (the mouse moved there, then its button pressed).
 		public static void Click(string path)
 		{
 			GameObject go = Find(path);
@@ -478,7 +481,7 @@ namespace FTKPlayer
 			}
 			if (s == null) throw new ArgumentException(path + " has no Button or Selectable");
 			if (!s.gameObject.activeInHierarchy) throw new ArgumentException(path + " is not shown");
-			UnityHost.RunFrame(s.Click);
+			UnityHost.RunFrame(() => { MoveMouse(go); s.Click(); });
 		}
 
 		// A Toggle (isOn), Slider (value), Dropdown (value by index or option text) or InputField (text, then onEndEdit) set as a person would.

@@ -98,7 +98,10 @@ public class Job03Tests
 		Start.Frames(3);
 		Press(pad, "B");
 		Assert.Same(uiStartGame.Instance.m_MainScreen, FTKInput.Instance.m_CurrentInputFocus);
-		Press(pad, "DPadDown", 4);
+		// Back on Options, which the mouse had selected; the D-pad walks off it and back.
+		Press(pad, "DPadUp");
+		Assert.Equal("LoreStore", UnityEngine.EventSystems.EventSystem.current.currentSelectedGameObject.name);
+		Press(pad, "DPadDown");
 		Assert.Equal("Options", UnityEngine.EventSystems.EventSystem.current.currentSelectedGameObject.name);
 		Press(pad, "A");
 		uiOptionsMenu options = uiOptionsMenu.Instance;

@@ -50,6 +50,11 @@ public class Job05Tests
 		Start.Click(Hero + "m_CustomizeRoot/m_ButtonMainColor");
 		Start.Click(Hero + "m_ImageColorMain/m_PalettePrefab(Clone)/m_SwatchRoot/m_SwatchPrefab(Clone)#2");
 		Start.Click(Hero + "m_CustomizeRoot/m_CustomizeBackButton");
+		// The second hero's name, by its button after the first's.
+		Start.Click("CreatePlayerUI 1/m_PlayerInfoRoot/m_PlayerNameInput/m_TextButton");
+		Start.Frames(2);
+		Assert.True(uiStartGame.Instance.m_CreateUIs[1].m_PlayerNameInput.m_InputField.isFocused);
+		Start.Set("CreatePlayerUI 1/m_PlayerInfoRoot/m_PlayerNameInput", "Bo");
 
 		// Two heroes: the last one is removed.
 		Start.Click("CreatePlayerUI 2/m_RemoveButton");
@@ -59,6 +64,7 @@ public class Job05Tests
 		Assert.Equal(2, FTKHub.Instance.m_CharacterOverworlds.Count);
 		CharacterOverworld ada = FTKHub.Instance.m_CharacterOverworlds.Find(c => c.m_FTKPlayerID.TurnIndex == 0);
 		Assert.Equal("Ada", ada.m_CharacterStats.m_CharacterName);
+		Assert.Equal("Bo", FTKHub.Instance.m_CharacterOverworlds.Find(c => c.m_FTKPlayerID.TurnIndex == 1).m_CharacterStats.m_CharacterName);
 		Assert.Equal(FTK_playerGameStart.ID.hunter, ada.m_CharacterStats.m_CharacterClass);
 		Assert.Equal(FTK_playerGameStart.SkinType.Undead, ada.m_SkinType);
 		Assert.Equal(FTK_customizeArmor.ID.cultist, ada.m_CustomOutfit.m_ArmorID);

@@ -159,11 +159,15 @@ public class Job11Tests
 	[Fact]
 	public void Job11_TheTownTeleportIsAnsweredNoAndTheArmorUnequippedWithAGamepad()
 	{
-		Play.NewGame(2, "Ada");
+		// A gamepad plugged in before the game: the hero takes every gamepad.
+		Start.Boot();
+		Rewired.Joystick pad = Rewired.ReInput.controllers.AddJoystick("Gamepad");
+		Play.ToCharacterCreation();
+		Start.Click("CreatePlayerUI 2/m_RemoveButton");
+		Play.EnterFahrul();
 		CharacterOverworld ada = GameLogic.Instance.GetCurrentCOW();
 		HexLand hex = Play.FreeNeighbor(ada.m_HexLand);
 		Start.Run("call " + Play.Q(ada, "CharacterOverworld.SnapTo") + " " + Play.Q(hex) + " false true");
-		Rewired.Joystick pad = Rewired.ReInput.controllers.AddJoystick("Gamepad");
 		Start.Click("PlayerHudPrefab(Clone)/OpenInventory#1");
 		Start.Frames(30);
 		Job03Tests.Press(pad, "DPadDown", 2);

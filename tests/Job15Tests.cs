@@ -18,11 +18,13 @@ public class Job15Tests
 		Environment.SetEnvironmentVariable("FTK_HOME", s_Home);
 	}
 
-	// Local co-op from the main menu to character creation, the keyboard and mouse claiming the first seat and a gamepad the second;
-	// returns the gamepad.
+	// Local co-op from the main menu to character creation, two gamepads plugged in, the keyboard and mouse claiming the first seat and
+	// the first gamepad the second; returns that gamepad.
 	static Joystick TwoSeats()
 	{
 		Start.Boot();
+		Start.Run("call Rewired.ReInput.controllers.AddJoystick Gamepad");
+		Start.Run("call Rewired.ReInput.controllers.AddJoystick Gamepad");
 		Start.Click("m_MainScreen/NewGame");
 		Start.Call("uiStartGame.ShowGameConfig");
 		Start.Set("m_GameConfig/m_GameType", "Local Co-op");
@@ -35,15 +37,17 @@ public class Job15Tests
 
 		Input.PressKey(KeyCode.Space);
 		Start.Frames(3);
-		// A gamepad plugged in (the first player without one takes it), its A pressed: that player's SelectSlot.
-		Start.Run("call Rewired.ReInput.controllers.AddJoystick Gamepad");
-		Start.Run("call Rewired.ReInput.controllers.Joysticks[0].SetButton A true");
-		Start.Run("call Rewired.ReInput.players.Players[0].SetButton SelectSlot true");
-		Start.Frames(3);
-		Start.Run("call Rewired.ReInput.controllers.Joysticks[0].SetButton A false");
-		Start.Run("call Rewired.ReInput.players.Players[0].SetButton SelectSlot false");
-		Start.Frames(1);
+		// A gamepad's A: SelectSlot, read on the system player that the menus gave every gamepad.
+		Press(ReInput.controllers.Joysticks[0], "A");
 		return ReInput.controllers.Joysticks[0];
+	}
+
+	static void Press(Joystick _pad, string _button)
+	{
+		_pad.SetButton(_button, true);
+		Start.Frames(1);
+		_pad.SetButton(_button, false);
+		Start.Frames(3);
 	}
 
 	static bool Mapped(CharacterOverworld _cow, int _category)
@@ -76,6 +80,20 @@ public class Job15Tests
 		Assert.Equal(AssignDevice.Type.Controller, uiStartGame.Instance.m_CreateUIs[1].m_ClaimDevice.m_Type);
 		Assert.Equal(pad.id, uiStartGame.Instance.m_CreateUIs[1].m_ClaimDevice.ControllerID);
 		Assert.Equal("Player 2", Start.Find("CreatePlayerUI 1/m_PlayerInfoRoot/m_PlayerNameInput/m_ButtonText").GetComponent<UnityEngine.UI.Text>().text);
+
+		// The second gamepad claims the third seat; each gamepad drives its own seat only: both go down to the class, the second's
+		// shoulder steps the third seat's class.
+		Joystick second = ReInput.controllers.Joysticks[1];
+		Press(second, "A");
+		Start.Frames(60);
+		Assert.Equal(second.id, uiStartGame.Instance.m_CreateUIs[2].m_ClaimDevice.ControllerID);
+		Press(pad, "DPadDown");
+		Press(second, "DPadDown");
+		UnityEngine.UI.Text third = Start.Find("CreatePlayerUI 2/m_PlayerInfoRoot/m_PlayerClass").GetComponent<UnityEngine.UI.Text>();
+		string was = third.text;
+		Press(second, "RightShoulder");
+		Assert.Equal("Hunter", Start.Find("CreatePlayerUI 1/m_PlayerInfoRoot/m_PlayerClass").GetComponent<UnityEngine.UI.Text>().text);
+		Assert.NotEqual(was, third.text);
 		Assert.Empty(Start.Errors);
 	}
 

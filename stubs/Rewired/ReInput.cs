@@ -91,14 +91,11 @@ namespace Rewired
 				return false;
 			}
 
-			// Stand-in only: plugs in a gamepad, gives it to the first player without a joystick (Rewired's auto-assign)
-			// and raises ControllerConnectedEvent.
+			// Stand-in only: plugs in a gamepad, given to no player (the game hands pads out itself), and raises ControllerConnectedEvent.
 			public Joystick AddJoystick(string name)
 			{
 				Joystick j = new Joystick(m_NextJoystickId++, name);
 				m_Joysticks.Add(j);
-				foreach (Player p in players.Players)
-					if (p.controllers.joystickCount == 0) { p.controllers.AddController(j, false); break; }
 				if (ControllerConnectedEvent != null) ControllerConnectedEvent(new ControllerStatusChangedEventArgs(j.name, j.id, ControllerType.Joystick));
 				return j;
 			}

@@ -25,6 +25,7 @@ public class uiCharacterCreateRoot : FTKInputFocus
     public bool m_AcceptEscape = true;
 
     private uiQuickPlayerCreate m_SavedUI;
+    private FTKInputFocus m_SavedFocus;
     private FTKSelectable m_SavedSelected;
 
     public void Show()
@@ -163,11 +164,25 @@ public class uiCharacterCreateRoot : FTKInputFocus
         }
     }
 
-    // Remembers where input was (a create UI editing its name, or asking to leave) to come back to it.
+    // Remembers where input was (a create UI editing its name, or asking to leave) to come back to it; till then neither that
+    // UI's pad nor another seat's focus that has the input (the keyboard's seat) takes the selection.
     public void SaveState(uiQuickPlayerCreate _ui)
     {
         m_SavedUI = _ui;
-        m_SavedSelected = _ui.m_InputFocus.m_CurrentSelected;
+        m_SavedFocus = FTKInput.Instance.InputFocus;
+        if (m_SavedFocus && m_SavedFocus.m_IsMPCharacterSelectMode)
+        {
+            m_SavedFocus = null;
+        }
+        m_SavedSelected = m_SavedFocus ? m_SavedFocus.m_CurrentSelected : null;
+        if (_ui.m_InputFocus.m_IsMPCharacterSelectMode)
+        {
+            _ui.m_InputFocus.m_IsMPCharacterSelectModeOn = false;
+        }
+        if (m_SavedFocus != _ui.m_InputFocus)
+        {
+            FTKInput.Instance.LostFocus(m_SavedFocus);
+        }
     }
 
     public void RestoreState()
@@ -181,11 +196,12 @@ public class uiCharacterCreateRoot : FTKInputFocus
         {
             focus.m_IsMPCharacterSelectModeOn = true;
         }
-        else
+        if (m_SavedFocus)
         {
-            FTKInput.Instance.SetFocus(focus, m_SavedSelected);
+            FTKInput.Instance.SetFocus(m_SavedFocus, m_SavedSelected);
         }
         m_SavedUI = null;
+        m_SavedFocus = null;
         m_SavedSelected = null;
     }
 
