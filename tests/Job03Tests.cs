@@ -88,7 +88,8 @@ public class Job03Tests
 	}
 
 	// A gamepad (taken by the menus' system player when a menu takes the focus): the main screen's and the options' buttons walked with
-	// the D-pad, A opening one, a page's control set with the pad, B leaving a page and then the options as their back buttons do.
+	// the D-pad, A opening one, a page's control set with the pad, B leaving a page and then the options as their back buttons do;
+	// then a language picked on its page with the pad, as by a click.
 	[Fact]
 	public void Job03_OptionsAreWalkedWithAGamepad()
 	{
@@ -118,5 +119,20 @@ public class Job03Tests
 		Assert.Same(uiStartGame.Instance.m_MainScreen, FTKInput.Instance.m_CurrentInputFocus);
 		Assert.False(options.m_Showing);
 		Assert.Empty(Start.Errors);
+		// Options (still selected) again, then the Language page: its buttons walked from the first.
+		Press(pad, "A");
+		Press(pad, "DPadDown", 5);
+		Press(pad, "A");
+		Assert.Same(options.m_LanguageOptions, FTKInput.Instance.m_CurrentInputFocus);
+		Assert.Equal("en", UnityEngine.EventSystems.EventSystem.current.currentSelectedGameObject.name);
+		Press(pad, "DPadDown");
+		Assert.Equal("fr", UnityEngine.EventSystems.EventSystem.current.currentSelectedGameObject.name);
+		// A on French: the language changed and kept, the scene reloaded in it.
+		Press(pad, "A");
+		Assert.Equal(FTKHub.LanguageCode._fr, FTKHub.Instance.m_Language);
+		Assert.Equal("_fr", PlayerPrefs.GetString("Language"));
+		Assert.Empty(Start.Errors);
+		// This home's other test boots in English.
+		PlayerPrefs.DeleteKey("Language");
 	}
 }

@@ -38,7 +38,7 @@ public class Job13Tests
 
 		// Save and Quit from the options: back to the title (the FSM's NewGameLoadScene shows the start page).
 		Start.Call("uiOptionsMenu.Show");
-		Start.Click("GUIStart/uiOptionsMenu/m_SaveAndQuitButton");
+		Start.Click("GUIStart/uiOptionsMenu/MainOptions/SaveAndQuitButton");
 		Start.Frames(60);
 		Start.Call("uiStartGame.ShowStartPage");
 		Assert.True(Start.MainMenuUp());
