@@ -48,7 +48,7 @@ public class Job05Tests
 		Assert.Equal("Merchant Pack", Text(Hero + "m_CustomizeRoot/m_BackpackText"));
 		Assert.Equal("Undead", Text(Hero + "m_CustomizeRoot/m_SkinText"));
 		Start.Click(Hero + "m_CustomizeRoot/m_ButtonMainColor");
-		Start.Click(Hero + "m_ImageColorMain/m_PalettePrefab(Clone)/m_SwatchRoot/m_SwatchPrefab(Clone)#2");
+		Start.Click(Hero + "m_ImageColorMain/PalettePrefab(Clone)/m_SwatchRoot/m_SwatchPrefab(Clone)#2");
 		Start.Click(Hero + "m_CustomizeRoot/m_CustomizeBackButton");
 		// The second hero's name, by its button after the first's.
 		Start.Click("CreatePlayerUI 1/m_PlayerInfoRoot/m_PlayerNameInput/m_TextButton");

@@ -37,8 +37,8 @@ public class Job15Tests
 
 		Input.PressKey(KeyCode.Space);
 		Start.Frames(3);
-		// A gamepad's A: SelectSlot, read on the system player that the menus gave every gamepad.
-		Press(ReInput.controllers.Joysticks[0], "A");
+		// A gamepad's Start: SelectSlot, read on the system player that the menus gave every gamepad.
+		Press(ReInput.controllers.Joysticks[0], "Start");
 		return ReInput.controllers.Joysticks[0];
 	}
 
@@ -81,13 +81,22 @@ public class Job15Tests
 		Assert.Equal(pad.id, uiStartGame.Instance.m_CreateUIs[1].m_ClaimDevice.ControllerID);
 		Assert.Equal("Player 2", Start.Find("CreatePlayerUI 1/m_PlayerInfoRoot/m_PlayerNameInput/m_ButtonText").GetComponent<UnityEngine.UI.Text>().text);
 
-		// The second gamepad claims the third seat; each gamepad drives its own seat only: both go down to the class, the second's
-		// shoulder steps the third seat's class.
+		// The gamepad's seat picks its main colour on its palette: down to Customize, A, down to the colour, A, right, A; its A claims no
+		// other seat.
+		Start.Frames(60);
+		UnityEngine.UI.Image main = Start.Find("CreatePlayerUI 1/m_ImageColorMain").GetComponent<UnityEngine.UI.Image>();
+		Color colour = main.color;
+		foreach (string button in new[] { "DPadDown", "DPadDown", "A", "DPadDown", "DPadDown", "DPadDown", "DPadDown", "A", "DPadRight", "A" })
+			Press(pad, button);
+		Assert.NotEqual(colour, main.color);
+		Assert.Equal("m_ButtonMainColor", uiStartGame.Instance.m_CreateUIs[1].m_InputFocus.m_CurrentSelected.name);
+		Assert.Equal(2, uiStartGame.Instance.m_CreateUIs.Count);
+
+		// The second gamepad claims the third seat and drives it only: down to the class, its shoulder steps the third seat's class.
 		Joystick second = ReInput.controllers.Joysticks[1];
-		Press(second, "A");
+		Press(second, "Start");
 		Start.Frames(60);
 		Assert.Equal(second.id, uiStartGame.Instance.m_CreateUIs[2].m_ClaimDevice.ControllerID);
-		Press(pad, "DPadDown");
 		Press(second, "DPadDown");
 		UnityEngine.UI.Text third = Start.Find("CreatePlayerUI 2/m_PlayerInfoRoot/m_PlayerClass").GetComponent<UnityEngine.UI.Text>();
 		string was = third.text;

@@ -8,7 +8,7 @@ using Xunit;
 // FTK Maker (its own scene, data/scenes/FTKMaker.json): a new project, its game definition and story events edited,
 // saved and opened again, published to the Steam Workshop (the Steamworks stand-in's, under FTK_HOME) with a title, description
 // and preview image, and listed again; a new project saved in the game's mods folder and the published one offered on New Game,
-// the new one played to its first turn.
+// the new one, with a text intro, played to its first turn.
 public class Job18Tests
 {
 	static readonly string s_Home = Path.Combine(Path.GetTempPath(), "ftk-job18-" + Guid.NewGuid().ToString("N"));
@@ -107,6 +107,8 @@ public class Job18Tests
 		Start.Set("m_NewProjectDialog(Clone)/m_InputField", "Plains");
 		Start.Click("m_NewProjectDialog(Clone)/buttonsContainer/Create");
 		Start.Frames(2);
+		Start.Set("m_Content/m_InputPrefab(Clone)/m_Toggle#2", "true");    // Has Text Intro, its title and body left as the template's
+		Assert.True(Field("m_HasTextIntro").m_Toggle.isOn);
 		Start.Click("m_ButtonSave");
 		Start.Click("m_ButtonRunFTK");
 		Start.Frames(30);
@@ -122,12 +124,9 @@ public class Job18Tests
 		Start.Call("uiStartGame.ShowCreateCharacterMC");
 		Start.Frames(60);
 		Start.Click("GUIStart/uiStartGame/m_CreateCharacterRoot/StartButton");
-		Start.Frames(90);                                      // no text intro: the fade, then uiStartGame.StartGame
-		Start.Call("GameLogic.InitializeGame", "false");
-		Start.Call("GameFlowMC.SyncBoardFirst");
-		Start.Click("GUIStart/uiSystemDialog/m_DialogRoot/m_Button2");
-		Start.Call("FTKTutorial.CloseCurrentTutorial");
-		Start.Frames(60);
+		Start.Frames(30);
+		Assert.True(uiStartGame.Instance.m_StoryIntroCycle.m_Button.gameObject.activeInHierarchy);
+		Play.IntoFahrul();
 		Assert.Equal("New Adventure", GameDefinition.Instance.GetDisplayName());
 		Assert.True(Play.Roll() > 0);
 		Assert.Equal(bootErrors, Start.Errors.Count);

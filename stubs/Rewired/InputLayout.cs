@@ -56,7 +56,7 @@ namespace Rewired
 			"Combat: Inventory=Back EndTurn=Start EnemyPrev=LeftShoulder EnemyNext=RightShoulder Focus=RightStickButton",
 			"ControllerTTNav: ToolTip=LeftStickButton TTHorizontal=RightStickX TTVertical=RightStickY",
 			"ClassSelect: Ok=A UICancel=B SelectLeft=LeftShoulder SelectRight=RightShoulder Randomize=Y ClassInfo=X",
-			"SelectSlot: SelectSlot=Start SelectSlot=A",
+			"SelectSlot: SelectSlot=Start",
 			"SimulNav: Ok=A UICancel=B DUp=DPadUp DDown=DPadDown DLeft=DPadLeft DRight=DPadRight",
 		};
 
