@@ -81,12 +81,14 @@ public class Job15Tests
 		Assert.Equal(pad.id, uiStartGame.Instance.m_CreateUIs[1].m_ClaimDevice.ControllerID);
 		Assert.Equal("Player 2", Start.Find("CreatePlayerUI 1/m_PlayerInfoRoot/m_PlayerNameInput/m_ButtonText").GetComponent<UnityEngine.UI.Text>().text);
 
-		// The gamepad's seat picks its main colour on its palette: down to Customize, A, down to the colour, A, right, A; its A claims no
-		// other seat.
+		// The gamepad's seat picks its main colour on its palette: down to Customize, A, down to the colour, A, to the next swatch (left from
+		// the last of the seat's random colour), A; its A claims no other seat.
 		Start.Frames(60);
 		UnityEngine.UI.Image main = Start.Find("CreatePlayerUI 1/m_ImageColorMain").GetComponent<UnityEngine.UI.Image>();
 		Color colour = main.color;
-		foreach (string button in new[] { "DPadDown", "DPadDown", "A", "DPadDown", "DPadDown", "DPadDown", "DPadDown", "A", "DPadRight", "A" })
+		uiQuickPlayerCreate seat = uiStartGame.Instance.m_CreateUIs[1];
+		string next = seat.m_MainColorIndex < seat.m_MainColorArray.Length - 1 ? "DPadRight" : "DPadLeft";
+		foreach (string button in new[] { "DPadDown", "DPadDown", "A", "DPadDown", "DPadDown", "DPadDown", "DPadDown", "A", next, "A" })
 			Press(pad, button);
 		Assert.NotEqual(colour, main.color);
 		Assert.Equal("m_ButtonMainColor", uiStartGame.Instance.m_CreateUIs[1].m_InputFocus.m_CurrentSelected.name);
@@ -157,6 +159,7 @@ public class Job15Tests
 	[Fact]
 	public void Job15_HotseatTurnsAndVotesGoToEachHerosDevice()
 	{
+		UnityEngine.Random.InitState(int.Parse(Environment.GetEnvironmentVariable("FTK_SEED") ?? "1"));
 		Joystick pad = TwoSeats();
 		Start.Click("CreatePlayerUI 0/m_PlayerInfoRoot/ReadyButton");
 		Start.Click("CreatePlayerUI 1/m_PlayerInfoRoot/ReadyButton");
@@ -206,9 +209,11 @@ public class Job15Tests
 		Fight.OpenEnemyMenu(second);
 		Fight.Engage();
 		int attacks = 0, padTurns = 0;
+		string turns = "";
 		Application.LogCallback count = (m, s, t) => attacks += m.Contains("is attempting normal attack") ? 1 : 0;
 		Fight.Run(d =>
 		{
+			turns += d.name + " ";
 			if (Fight.Buttons.CombatCow != second)
 				return Fight.Buttons.m_AttackButton;
 			Start.Frames(5);
@@ -224,7 +229,7 @@ public class Job15Tests
 			padTurns++;
 			return null;
 		});
-		Assert.True(padTurns > 0);
+		Assert.True(padTurns > 0, "the fight's hero turns: " + turns);
 		Assert.Empty(Start.Errors);
 	}
 }
