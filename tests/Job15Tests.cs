@@ -82,14 +82,17 @@ public class Job15Tests
 		Assert.Equal("Player 2", Start.Find("CreatePlayerUI 1/m_PlayerInfoRoot/m_PlayerNameInput/m_ButtonText").GetComponent<UnityEngine.UI.Text>().text);
 
 		// The gamepad's seat picks its main colour on its palette: down to Customize, A, down to the colour, A, to the next swatch (left from
-		// the last of the seat's random colour), A; its A claims no other seat.
+		// the last of the seat's random colour), each swatch still in its colour, A; its A claims no other seat.
 		Start.Frames(60);
 		UnityEngine.UI.Image main = Start.Find("CreatePlayerUI 1/m_ImageColorMain").GetComponent<UnityEngine.UI.Image>();
 		Color colour = main.color;
 		uiQuickPlayerCreate seat = uiStartGame.Instance.m_CreateUIs[1];
 		string next = seat.m_MainColorIndex < seat.m_MainColorArray.Length - 1 ? "DPadRight" : "DPadLeft";
-		foreach (string button in new[] { "DPadDown", "DPadDown", "A", "DPadDown", "DPadDown", "DPadDown", "DPadDown", "A", next, "A" })
+		foreach (string button in new[] { "DPadDown", "DPadDown", "A", "DPadDown", "DPadDown", "DPadDown", "DPadDown", "A", next })
 			Press(pad, button);
+		for (int i = 0; i < seat.m_MainColorArray.Length; i++)
+			Assert.Equal(seat.m_MainColorArray[i], Start.Find("m_SwatchRoot/m_SwatchPrefab(Clone)#" + (i + 1)).GetComponent<UnityEngine.UI.Image>().color);
+		Press(pad, "A");
 		Assert.NotEqual(colour, main.color);
 		Assert.Equal("m_ButtonMainColor", uiStartGame.Instance.m_CreateUIs[1].m_InputFocus.m_CurrentSelected.name);
 		Assert.Equal(2, uiStartGame.Instance.m_CreateUIs.Count);
