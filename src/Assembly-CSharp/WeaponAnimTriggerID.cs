@@ -17,7 +17,7 @@ public class WeaponAnimTriggerID
 
     public override bool Equals(object obj)
     {
-        return Equals(obj as ProficiencyID);
+        return obj is WeaponAnimTriggerID && ((WeaponAnimTriggerID)obj).m_ID == m_ID;
     }
 
     public bool Equals(ProficiencyID obj)
