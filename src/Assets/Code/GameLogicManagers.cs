@@ -353,7 +353,7 @@ public class HauntManager : GameLogicManagerBase
 			for (int maxAttempts = 0; maxAttempts < 5; maxAttempts++)
 			{
 				randomHex = FTKHex.Instance.GetRandomHexNearPlayers(20, 10, true, true, false, false, false);
-				if (randomHex.m_IsRevealed || randomHex.m_PlayersInHex.Count > 0)
+				if (randomHex != null && (randomHex.m_IsRevealed || randomHex.m_PlayersInHex.Count > 0))
 				{
 					GameLogic.Instance.UnrevealHexLand(randomHex);
 					yield return new WaitForSeconds(0.75f);
