@@ -174,6 +174,7 @@ public class HazardHexManager : GameLogicManagerBase
 					++m_CurrentPoisonCount;
 				}
 				
+			}
 				//Curses
 				targetPoisonCount = (int)Mathf.Lerp(m_StartCurseCount, m_FinalCurseCount, percent);
 				poisonHexLandSize = 0;
@@ -240,7 +241,6 @@ public class HazardHexManager : GameLogicManagerBase
 						curseGO.GetComponent<MiniHexInfo>().RPCAllSelf("StateDataDeserialize", new object[]{string.Empty, true});
 						++m_CurrentCurseCount;
 					}
-				}
 			}
 		}
 	}
