@@ -402,8 +402,8 @@ public class uiLocationMenuDisplay : BaseBehavior, OnOffManager.ISingleton, uiWo
     this.m_MenuPanel.gameObject.SetActive(true);
     this.m_PortraitRoot.gameObject.SetActive(true);
     this.m_LeaveButton.gameObject.SetActive(false);
-    this.m_MoreInfoButton.gameObject.SetActive(true);
-    this.m_MainMenuRoot.gameObject.SetActive(this.m_MiniHexInfo.HasMoreInfo);
+    this.m_MoreInfoButton.gameObject.SetActive(this.m_MiniHexInfo.HasMoreInfo);
+    this.m_MainMenuRoot.gameObject.SetActive(true);
     this.StartCoroutine(this.SlideIn((Transform) this.m_MenuPanel, new uiLocationMenuDisplay.TransitionCompleteFunc(this.SetFocus)));
   }
 
