@@ -11,9 +11,9 @@ public class IslandWaterDistort : MonoBehaviour {
 
     public float m_HeightScale = 1f;
 
-    private static Vector3[] v;
-    private static Vector3[] n;
-    private static int[] tri;
+    private Vector3[] v;
+    private Vector3[] n;
+    private int[] tri;
 
     void Start () {
 
