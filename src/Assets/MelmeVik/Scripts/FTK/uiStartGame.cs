@@ -1115,7 +1115,7 @@ public class uiStartGame : FTKNetworkMC, OnOffManager.ISingleton
 
 	IEnumerator EnterGameClientCR()
 	{
-		while (m_UniqueClients.Count < m_ClientsReady[EnterGameSync])
+		while (!m_IsResuming && m_ClientsReady[EnterGameSync] < m_UniqueClients.Count)
 		{
 			yield return null;
 		}
