@@ -169,7 +169,7 @@ namespace VELRALIA {
 
 						// if house rules are not allowed, then revert to old value
 						if (isApplicationPlaying && newValue != oldValue)
-							NewData [i].Set ("Value", (int)oldObj.Get ("Value"));
+							NewData [i].Set ("Value", oldObj.Get ("Value"));
 					}
 				}
 			}
@@ -281,8 +281,8 @@ namespace VELRALIA {
 						if (thingToUpdate.ContainsKey (stat.RevealStat)) {
 							int thingToUpdateId = (int)thingToUpdate [stat.RevealStat].Id;
 
-							int NewValue = Converters.ConvertToInt (thingToUpdate [stat.RevealStat].Get ("Value")).Value;
-							int OldValue = Converters.ConvertToInt (OldMap [thingToUpdateId].Get ("Value")).Value;
+							int NewValue = Converters.ConvertToInt (thingToUpdate [stat.RevealStat].Get ("Value")).GetValueOrDefault ();
+							int OldValue = Converters.ConvertToInt (OldMap [thingToUpdateId].Get ("Value")).GetValueOrDefault ();
 
 							if (stat.StatValue != null && NewValue >= (int)stat.StatValue &&
 								stat.StatValue != null && OldValue < (int)stat.StatValue)
