@@ -55,7 +55,7 @@ public class CommandLine : MonoBehaviour
         string file = Path.GetFileName(_s);
         if (file != string.Empty)
         {
-            _s = _s.Replace(file, string.Empty);
+            _s = _s.Substring(0, _s.Length - file.Length);
         }
         string[] files;
         try
