@@ -38,7 +38,7 @@ public class ItemContainer
 		m_CountDictionary.TryGetValue(_item, out count);
 		count += _count;
 		// a slot holds one of a kind: equipping what is already in it leaves it as it was
-		if (m_MaxItems > 0)
+		if (m_MaxItems == 1)
 			count = 1;
 		m_CountDictionary[_item] = count;
 		OnChange();
