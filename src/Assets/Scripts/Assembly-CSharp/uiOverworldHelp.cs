@@ -31,6 +31,7 @@ public class uiOverworldHelp : MonoBehaviour
 				m_HideLocation = true;
 			}
 			base.gameObject.SetActive(true);
+			StopAllCoroutines();
 			StartCoroutine(ShowCoroutine());
 		}
 	}
