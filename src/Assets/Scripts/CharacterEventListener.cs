@@ -242,7 +242,10 @@ public class CharacterEventListener : BaseBehavior {
 			{
 				Debug.Log(m_RendererNames[i]);
 			}
-			r.enabled = _v;
+			else
+			{
+				r.enabled = _v;
+			}
 			++i;
 		}
 		m_AnimRoot.gameObject.SetActive(_v);
