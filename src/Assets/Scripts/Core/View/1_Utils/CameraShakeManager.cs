@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections;
+using System.Collections.Generic;
 using System;
 
 public class CameraShakeManager : MonoBehaviour
@@ -14,14 +15,30 @@ public class CameraShakeManager : MonoBehaviour
     public CameraShakeInfo[] m_CameraShakeLevels;
     public bool m_IsEnabled = true;
 
+    private readonly Dictionary<Camera, Coroutine> m_ActiveShakes = new Dictionary<Camera, Coroutine>();
+    private readonly Dictionary<Camera, Vector3> m_ShakeRestPositions = new Dictionary<Camera, Vector3>();
+
     public void CameraShake(int _level, Camera _cam)
     {
+        Coroutine running;
+        if (m_ActiveShakes.TryGetValue(_cam, out running))
+        {
+            StopCoroutine(running);
+            _cam.transform.position = m_ShakeRestPositions[_cam];
+            m_ActiveShakes.Remove(_cam);
+        }
+
         //get camera
         Vector3 pos = _cam.transform.position;
         var rot = _cam.transform.localToWorldMatrix;
         Quaternion quat = _cam.transform.rotation;
 
-        StartCoroutine(CameraShakeCoroutine(Time.time + m_CameraShakeLevels[_level].m_Duration, _level, _cam, pos, rot, quat));
+        m_ShakeRestPositions[_cam] = pos;
+        Coroutine shake = StartCoroutine(CameraShakeCoroutine(Time.time + m_CameraShakeLevels[_level].m_Duration, _level, _cam, pos, rot, quat));
+        if (m_ShakeRestPositions.ContainsKey(_cam))
+        {
+            m_ActiveShakes[_cam] = shake;
+        }
     }
 
     public IEnumerator CameraShakeCoroutine(float _finishTime, int _level, Camera _cam, Vector3 _pos, Matrix4x4 _rot, Quaternion _quat)
@@ -50,6 +67,8 @@ public class CameraShakeManager : MonoBehaviour
         }
 
         _cam.transform.position = _pos;
+        m_ActiveShakes.Remove(_cam);
+        m_ShakeRestPositions.Remove(_cam);
     }
 
     public void CameraShakeIndef(int _level, Camera _cam)
