@@ -119,6 +119,9 @@ namespace StatsAchievements {
                     break;
                 case PlatformId.PC_GOG:
                     break;
+                case PlatformId.PC_LOCAL:
+                    LocalStatsAndAchievements.StoreStats();
+                    break;
 
                 default:
                     throw new StatsAchievementsException( 101, "The PlatformId: " + m_PlatformId.ToString() + " has not been configured" );
