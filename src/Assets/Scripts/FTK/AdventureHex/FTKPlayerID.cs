@@ -69,7 +69,7 @@ public struct FTKPlayerID
     public int TurnIndex { get { return m_TurnIndex; } }
     public int PhotonID { get { return m_PhotonID; } }
     public void SetPhotonID(int id) { m_PhotonID = id; }
-    public bool IsLocal() { return m_PhotonPlayer.IsLocal; }
+    public bool IsLocal() { PhotonPlayer pp = m_PhotonPlayer; return pp != null && pp.IsLocal; }
     public bool IsPlayer() { return m_PhotonID >= 0; }
     public bool IsEnemy() { return m_PhotonID < 0; }
     public PhotonPlayer m_PhotonPlayer
