@@ -551,17 +551,13 @@ public class FTKHub : MonoBehaviour
             {
                 bool add = true;
 
-                // handle artifacts here. if something has been selected already, remove it from the list. if it wasn't selected, select it.
+                // handle artifacts here. if something has been selected already, remove it from the list. the dropped artifact is marked once chosen.
                 if (item.m_ItemRarity == GridEditor.FTK_itemRarityLevel.ID.artifact)
                 {
                     var artifactItem = FTK_itembase.GetEnum(item.m_ID);
                     if (GameLogic.Instance.m_TownManager.m_ActiveArtifactItems.Contains(artifactItem))
                     {
                         add = false;
-                    }
-                    else
-                    {
-                        GameLogic.Instance.m_TownManager.m_ActiveArtifactItems.Add(artifactItem);
                     }
                 }
 
@@ -574,7 +570,10 @@ public class FTKHub : MonoBehaviour
         {
             object[] itemStringWeightArray = GameLogic.Instance.BuildItemStringWeightArray(dropableItems);
             string selectedItem = FTKUtil.RandomStringWeighted(null, itemStringWeightArray).ToString();
-            return FTK_itembase.GetEnum(selectedItem);
+            FTK_itembase.ID selectedID = FTK_itembase.GetEnum(selectedItem);
+            if (FTK_itembase.GetItemBase(selectedID).m_ItemRarity == GridEditor.FTK_itemRarityLevel.ID.artifact)
+                GameLogic.Instance.m_TownManager.m_ActiveArtifactItems.Add(selectedID);
+            return selectedID;
         }
         else
         {
