@@ -393,7 +393,7 @@ public class DungeonDefinition
                     if (currLevel <= 0)
                     {
                         _dll = _loop;
-                        return _loop.m_StartLevelIndex;
+                        return _loop.m_StartLevelIndex + (currLevel + numLevelsToGen - 1) % _loop.GetNumLevelToGenerate();
                     }
                 }
             }
