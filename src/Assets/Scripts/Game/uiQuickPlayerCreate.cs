@@ -1677,7 +1677,7 @@ public class uiQuickPlayerCreate : FTKNetworkNonMC
 
 				nextone.m_InputFocus.enabled = true;
 
-				nextone.m_InputFocus.SetSimulNavFocus(nextone, nextone.m_RewiredPlayer, m_PlayerNameInput.m_TextButton, nextone.OnInputEnds);
+				nextone.m_InputFocus.SetSimulNavFocus(nextone, nextone.m_RewiredPlayer, nextone.m_PlayerNameInput.m_TextButton, nextone.OnInputEnds);
 			}
 			else if (remainOthers.Count > 0)
 			{
