@@ -144,7 +144,7 @@ namespace GridEditor
                         }
                         else
                         {
-                            ret = newArraySize > prevArraySize;
+                            ret |= newArraySize > prevArraySize;
                             afi.m_MaxArraySize = newArraySize;
                         }
                     }
@@ -352,6 +352,8 @@ namespace GridEditor
             newArray[j].m_ID = _id;
 
             m_Array = newArray;
+            if (m_Dictionary != null)
+                m_Dictionary[GetIntFromID(_id)] = newArray[j];
 
         }
         public override void DeleteAtIndex(int _index)
@@ -370,6 +372,8 @@ namespace GridEditor
             }
 
             m_Array = newArray;
+            if (m_Dictionary != null)
+                MakeIndex();
         }
 
 
