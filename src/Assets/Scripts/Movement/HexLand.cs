@@ -548,10 +548,20 @@ public class HexLand : MonoBehaviour
             }
         }
 
-        for (int i = 0; i < m_NeighborCount; ++i)
+        var visited = new HashSet<HexLand>();
+        var queue = new Queue<HexLand>();
+        visited.Add(this);
+        queue.Enqueue(this);
+        while (queue.Count > 0)
         {
-            var ret = m_Neighbors[i].GetNearEmpty();
-            if (ret) return ret;
+            var cur = queue.Dequeue();
+            for (int i = 0; i < cur.m_NeighborCount; ++i)
+            {
+                var n = cur.m_Neighbors[i];
+                if (!visited.Add(n)) continue;
+                if (n.m_PlayersInHex.Count == 0 && !n.HasPOI() && n.CanTravel()) return n;
+                queue.Enqueue(n);
+            }
         }
         return null;
     }
@@ -630,7 +640,7 @@ public class HexLand : MonoBehaviour
     {
         if (_radius == 0)
         {
-            if (m_Type == Type.Land && m_POI == null && m_PlayersInHex.Count == 0)
+            if (m_Type == Type.Land && m_POI == null && m_PlayersInHex.Count == 0 && !_list.Contains(this))
             {
                 _list.Add(this);
             }
@@ -655,7 +665,7 @@ public class HexLand : MonoBehaviour
         }
         var minList = new List<HexLand>();
         var maxList = new List<HexLand>();
-        GetRangeEmptyHex(_minRadius, minList);
+        GetRange(_minRadius, SelectType.All, minList);
         GetRangeEmptyHex(_maxRadius, maxList);
         foreach (var minHL in minList)
         {
@@ -667,7 +677,7 @@ public class HexLand : MonoBehaviour
     }
     public bool IsNextToSameRealmType(HexLand _hl)
     {
-        var isWater = IsWaterOrOceanRealm();
+        var isWater = _hl.IsWaterOrOceanRealm();
 
         for (int i = 0; i < m_NeighborCount; ++i)
         {
