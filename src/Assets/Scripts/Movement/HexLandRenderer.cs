@@ -10,6 +10,7 @@ public class HexLandRenderer : MonoBehaviour
 
 	private MaterialPropertyBlock m_Block;
 	private Color m_Color = Color.white;
+	private Color m_Tint = Color.white;
 	private bool m_Flash;
 
 	void Awake()
@@ -40,6 +41,7 @@ public class HexLandRenderer : MonoBehaviour
 			m_MeshRenderer.GetPropertyBlock(m_Block);
 		}
 		m_Color = _color;
+		m_Tint = m_Block.GetColor("_TintColor");
 		m_MeshRenderer.SetPropertyBlock(m_Block);
 	}
 
@@ -50,6 +52,7 @@ public class HexLandRenderer : MonoBehaviour
 		GetRenderer().enabled = true;
 		if (!m_Flash && m_Block != null)
 		{
+			m_Block.SetColor("_TintColor", m_Tint);
 			m_MeshRenderer.SetPropertyBlock(m_Block);
 		}
 	}
