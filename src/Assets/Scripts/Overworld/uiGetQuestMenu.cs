@@ -36,7 +36,7 @@ public class uiGetQuestMenu : GeneralMenuBase {
         }
 
         foreach (Transform child in m_ListRoot) {
-            if (child.gameObject != m_QuestItemPrefab) {
+            if (child.gameObject != m_QuestItemPrefab.gameObject) {
                 Destroy(child.gameObject);
             }
         }
