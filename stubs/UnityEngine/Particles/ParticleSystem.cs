@@ -26,6 +26,7 @@ namespace UnityEngine
 		enum State { Untouched, Playing, Paused, Stopped }
 		State m_State;
 		readonly List<KeyValuePair<float, Particle>> m_Particles = new List<KeyValuePair<float, Particle>>();
+		static uint s_NextSeed;
 
 		public struct Particle
 		{
@@ -36,6 +37,7 @@ namespace UnityEngine
 			public float startSize { get; set; }
 			public Color32 startColor { get; set; }
 			public float rotation { get; set; }
+			public uint randomSeed { get; set; }
 		}
 
 		public struct MainModule
@@ -96,7 +98,7 @@ namespace UnityEngine
 		{
 			Prune();
 			for (int i = 0; i < count && m_Particles.Count < m_MaxParticles; i++)
-				m_Particles.Add(new KeyValuePair<float, Particle>(Time.time, new Particle { velocity = Vector3.forward * m_StartSpeed, startLifetime = m_StartLifetime, remainingLifetime = m_StartLifetime, startSize = m_StartSize, startColor = m_StartColor }));
+				m_Particles.Add(new KeyValuePair<float, Particle>(Time.time, new Particle { velocity = Vector3.forward * m_StartSpeed, startLifetime = m_StartLifetime, remainingLifetime = m_StartLifetime, startSize = m_StartSize, startColor = m_StartColor, randomSeed = ++s_NextSeed }));
 		}
 		public int GetParticles(Particle[] particles)
 		{

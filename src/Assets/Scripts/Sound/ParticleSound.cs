@@ -21,7 +21,7 @@ public class ParticleSound : MonoBehaviour
 
         foreach (ParticleSystem.Particle p in _pl)
         {
-            string key = (transform.position + p.position).ToString();
+            string key = p.randomSeed.ToString();
             if (!m_SoundObjects.ContainsKey(key))
             {
                 var go = GameObject.Instantiate(m_SoundObjPrefab);
