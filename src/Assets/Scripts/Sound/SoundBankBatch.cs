@@ -40,7 +40,7 @@ public class SoundBankBatch : MonoBehaviour
             {
                 for (int j = wu.m_Banks.Count - 1; j >= 0; --j)
                 {
-                    if (!m_LoadedSoundBanks.ContainsKey(wu.m_Banks[j]))
+                    if (wu.m_Loads[j] && !m_LoadedSoundBanks.ContainsKey(wu.m_Banks[j]))
                     {
                         AkBankManager.LoadBank(wu.m_Banks[j], false, false);
                         m_LoadedSoundBanks[wu.m_Banks[j]] = true;
