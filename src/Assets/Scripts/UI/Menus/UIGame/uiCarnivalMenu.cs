@@ -16,7 +16,10 @@ public class uiCarnivalMenu : MiniEncounterMenuBase
     {
         base.GenerateMenu(_owner);
         CreateCarnivalOptions();
-        m_Owner.m_SlotPanel.PrepareSlots(CurrentCow, FTK_slotOutput.GetEnum(m_CarnivalOptions[0].m_ID), m_CarnivalOptions[0].m_TestSkill);
+        if (m_CarnivalOptions.Count > 0)
+        {
+            m_Owner.m_SlotPanel.PrepareSlots(CurrentCow, FTK_slotOutput.GetEnum(m_CarnivalOptions[0].m_ID), m_CarnivalOptions[0].m_TestSkill);
+        }
         m_Owner.m_NoFocus.SetActive(true);
         CurrentCow.RemoveItemRPC(PlayerInventory.ContainerID.Backpack, FTK_itembase.ID.conCarnivalTicket, true);
     }
