@@ -62,7 +62,6 @@ public class uiQuestMarker : MonoBehaviour
         }
 
         m_MarkerHolder = _markerHolder;
-        m_MarkerHolder.m_MarkerCount++;
 
         transform.SetParent(m_MarkerHolder.transform.parent, false);
 
