@@ -241,7 +241,7 @@ public class uiEncounterMenu : MonoBehaviour, uiWorldSpaceZoom.IWorldSpaceZoom
 
         m_PoiImage.texture = m_OffscreenCamera.StartRenderStream(m_PoiImage);
 
-        if (m_ThisMiniHex.m_MiniHexType == MiniHexInfo.MiniHexType.Enemy || m_ThisMiniHex.m_MiniHexType == MiniHexInfo.MiniHexType.EnemyCamp)
+        if (m_ThisMiniHex != null && (m_ThisMiniHex.m_MiniHexType == MiniHexInfo.MiniHexType.Enemy || m_ThisMiniHex.m_MiniHexType == MiniHexInfo.MiniHexType.EnemyCamp))
         {
             MiniHexEnemy mhe = (MiniHexEnemy)m_ThisMiniHex;
 
@@ -254,6 +254,8 @@ public class uiEncounterMenu : MonoBehaviour, uiWorldSpaceZoom.IWorldSpaceZoom
             m_PoiImage.material = null;
 
         m_ActualEncounterAmbient = null;  // start null, unless a special menu uses something different
+
+        MenuRefresh(_revival);
 
         if (tutorialRadiusDisplay || tutorialRadiusEnemyShip)
         {
@@ -273,8 +275,6 @@ public class uiEncounterMenu : MonoBehaviour, uiWorldSpaceZoom.IWorldSpaceZoom
 
             AudioManager.Instance.AudioEvent(m_ActualEncounterAmbient.m_EventID);
         }
-
-        MenuRefresh(_revival);
     }
 
     public void ResumeAfterRadiusFlasher()
