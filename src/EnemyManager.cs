@@ -100,6 +100,7 @@ public class EnemyManager : GameLogicManagerBase
 			if( m_TurnCount >= m_TurnCountReset )
 			{
 				m_EnemyTargetCoolDown.RemoveAt(0);
+				m_TurnCount = 0;
 			}
 		}
 		else
