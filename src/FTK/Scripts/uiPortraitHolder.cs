@@ -142,7 +142,8 @@ public class uiPortraitHolder: MonoBehaviour
 
     public void OnClick ()
     {
-        RtsCamera.Instance.FollowPosition (m_HexLand.transform.position, false, false) ;
+        Transform baseTransform = m_FollowCarrier ? m_FollowCarrier.transform : m_HexLand.transform ;
+        RtsCamera.Instance.FollowPosition (baseTransform.position, false, false) ;
     }
 
     #endregion
