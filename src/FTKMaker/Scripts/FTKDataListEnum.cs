@@ -92,7 +92,7 @@ public class FTKDataListEnum : FTKDataUIListBase.TypeHandler
             m_ListBase.CreateValue();
         }
 		
-		m_ListBase.Add (System.Enum.Parse(System.Type.GetType(m_ListBase.m_ListKeyType.FullName), _k.ToString()), null);
+		m_ListBase.Add (System.Enum.Parse(System.Type.GetType(m_ListBase.m_ListKeyType.FullName), _k.ToString()), _v);
 		
 		m_ListBase.UpdateUI();
         m_ListBase.DeselectAll();
