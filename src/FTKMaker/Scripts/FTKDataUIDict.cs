@@ -153,6 +153,13 @@ public class FTKDataUIDict : FTKDataUIListBase
             vals.Add(value);
         }
 
+        int existingIndex = keys.IndexOf(_newKey);
+        if (existingIndex >= 0 && existingIndex != _index)
+        {
+            Debug.LogWarning("Key already exists: " + _newKey);
+            return;
+        }
+
         keys[_index] = _newKey;
 
         dictionary.Clear();
