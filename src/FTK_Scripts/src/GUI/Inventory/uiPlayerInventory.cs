@@ -581,13 +581,14 @@ public class uiPlayerInventory : MonoBehaviour, OnOffManager.ISingleton {
                 m_OffscreenCamera.StopStream();
             }
             this.gameObject.SetActive(false);
+            CharacterOverworld lastOwner = m_InventoryOwner;
             SetInventoryOwner(null);
 
             // close the item dialog
             if (FTKUI.Instance.m_ItemCardDisplay.m_LastOwner == this.transform) {
                 FTKUI.Instance.m_ItemCardDisplay.Close();
             }
-            FTKUI.Instance.m_PlayerMiniInventory.ShowCharacterMiniInventory(m_InventoryOwner);
+            FTKUI.Instance.m_PlayerMiniInventory.ShowCharacterMiniInventory(lastOwner);
         }
         FTKUI.Instance.IsModal = false;
     }
