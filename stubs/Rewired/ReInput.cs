@@ -1,4 +1,4 @@
-// Stand-in for Rewired (Rewired.ReInput): the players, controllers and map categories of one input layout (InputLayout), kept in memory.
+// Stand-in for Rewired (Rewired.ReInput, InputAction): the players, controllers, map categories and actions of one input layout (InputLayout), kept in memory.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -132,6 +132,7 @@ namespace Rewired
 			internal MappingHelper() { }
 
 			public int GetMapCategoryId(string name) { return Array.IndexOf(InputLayout.Categories, name); }
+			public InputAction GetAction(string name) { int id = ActionId(name, true); return id < 0 ? null : new InputAction(id); }
 
 			internal int ActionId(string name, bool logIfMissing)
 			{
@@ -141,5 +142,11 @@ namespace Rewired
 				return id;
 			}
 		}
+	}
+
+	public sealed class InputAction
+	{
+		internal InputAction(int id) { this.id = id; }
+		public int id { get; private set; }
 	}
 }

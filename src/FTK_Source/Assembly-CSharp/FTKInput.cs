@@ -394,17 +394,20 @@ public class FTKInput : BaseBehavior
     }
     void RemoveAction(ControllerMap _cmap, int _actionId, List<ActionElementMap> _pom, List<ActionElementMap> _nem)
     {
-        if (_cmap.controllerType == ControllerType.Keyboard)
-            _cmap.DeleteElementMap(_actionId);
+        if (_cmap.controllerType == ControllerType.Keyboard && _pom.Count > 0)
+        {
+            _cmap.DeleteElementMap(_pom[0].id);
+            _pom.RemoveAt(0);
+        }
     }
 
     void AssignAction(ControllerMap _cmap, RemapKeyInfo _remapInfo)
     {
         var ems = _cmap.GetElementMapsWithAction(_remapInfo.m_ActionName);
-        if (ems.Length == 0)
+        if (ems.Length == 0 && _cmap.controllerType != ControllerType.Keyboard)
             return;
 
-        int actionId = ems[0].actionId;
+        int actionId = ems.Length > 0 ? ems[0].actionId : ReInput.mapping.GetAction(_remapInfo.m_ActionName).id;
         List<ActionElementMap> posEms = new List<ActionElementMap>();
         List<ActionElementMap> negEms = new List<ActionElementMap>();
         foreach (var em in ems)
@@ -466,7 +469,7 @@ public class FTKInput : BaseBehavior
                 }
                 else
                 {
-                    RemoveAction(_cmap, actionId, posEms, negEms);
+                    RemoveAction(_cmap, actionId, negEms, posEms);
                 }
             }
         }
@@ -1067,7 +1070,7 @@ public class FTKInput : BaseBehavior
 
         if (m_WaitingForPopup)
             return;
-        if (_focus.m_IsPopUp)
+        if (_focus && _focus.m_IsPopUp)
             m_WaitingForPopup = true;
 
         FTKInputState backupSave = null;
@@ -1239,6 +1242,8 @@ public class FTKInput : BaseBehavior
                     m_StandaloneInputModule.allowMouseInput = false;
             }
         }
+        if (p == null)
+            return;
         if (p.GetButtonDown("ToolTip"))
         {
             ToggleControllerToolTip();
@@ -1371,7 +1376,7 @@ public class FTKInput : BaseBehavior
     {
         if (ModifierKeys[_index] == _kc)
         {
-            if(_mod >= ModifierKeyFlags[_index])
+            if ((_mod & ModifierKeyFlags[_index]) != 0)
             _mod -= ModifierKeyFlags[_index];
         }
     }
