@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 // The multiplayer chat: a message list and an input line whose text goes to everyone (GameFlow.ChatMessage).
@@ -25,7 +26,7 @@ public class uiChatBox : MonoBehaviour
         gInstance = this;
         if (m_InputField)
         {
-            m_InputField.onEndEdit.AddListener(OnSubmit);
+            m_InputField.onEndEdit.AddListener(OnEndEdit);
         }
     }
 
@@ -61,6 +62,15 @@ public class uiChatBox : MonoBehaviour
         if (m_ScrollRect)
         {
             m_ScrollRect.verticalNormalizedPosition = 0f;
+        }
+    }
+
+    // A deselect (the EventSystem is selecting another object) also ends the edit: the text then stays unsent.
+    private void OnEndEdit(string _s)
+    {
+        if (EventSystem.current == null || !EventSystem.current.alreadySelecting)
+        {
+            OnSubmit(_s);
         }
     }
 
