@@ -169,6 +169,7 @@ public class GameSerialize {
   { {"Load",_gzres.ToString()}	}
 			);
 		}
+		if (_gzres <= 0) return;
 		GameSerialize gs = SerializationHelpers.DeserializeFromContent<GameSerialize, FullSerializerSerializer>(unzipfile);
 		if (gs.m_GameInfo.m_Diff != FTK_gameDifficulty.ID.None) {
 			Dictionary<string, object> gameFlowDict = SerializationHelpers.DeserializeFromContent<Dictionary<string, object>, FullSerializerSerializer>(gs.m_GameStates.m_GameFlowStates);
