@@ -129,7 +129,7 @@ using System.Collections.Generic;
                     destroyed = true;
                 }
 
-                if ( target == null || destroyed )
+                if ( destroyed )
                 {
                     Debug.Log("[FTKEventManager.CallEventsByName] WARNING: Encountered a null target in event: " + _eventName + " with Id: " + eventId + ". Ignoring and unregistering" );
                     UnregisterEventById( eventId );
