@@ -247,6 +247,10 @@ public class FTKDataUIListBase : FTKDataUI
 
 	public object CreateKeyVaule()
 	{
+		if (m_ListKeyType == typeof(string))
+		{
+			return System.String.Empty;
+		}
 		return Activator.CreateInstance (m_ListKeyType);
 	}
 
