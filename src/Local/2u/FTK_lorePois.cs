@@ -130,7 +130,7 @@ namespace GridEditor
 			{
                 if (row.m_POIType == FTK_lorePois.POIType.POIs)
                 {
-                    MiniHexInfo.MiniHexType id = (MiniHexInfo.MiniHexType)(GetEntryByInt(row.m_UnlockID).m_UnlockID);
+                    MiniHexInfo.MiniHexType id = (MiniHexInfo.MiniHexType)(row.m_UnlockID);
                     if (id == _poiID)
                     {
                         foreach (FTK_loreItem item in FTK_loreItemDB.GetDB().GetArray())
