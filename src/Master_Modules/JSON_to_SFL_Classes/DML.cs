@@ -96,7 +96,7 @@ namespace VELRALIA
 				{					
 					try
 					{
-						Connections[pDatabase] = new SqliteConnection("URI=file:" + DBPathUser + "player.db" + ";UTF8Encoding=True;");
+						Connections[pDatabase] = new SqliteConnection(connectionString + "Password=" + connectionPassword + ";");
 						Connections[pDatabase].Open();							
 					}
 					catch(Exception e)
@@ -313,7 +313,7 @@ namespace VELRALIA
 			List<sObject> existing = new List<sObject>();
 				
 			Dictionary<int, Dictionary<string, object>> existingForDml = new Dictionary<int,Dictionary<string, object>>();
-			foreach(Dictionary<string, object> fetchedObject in fetched) {
+			foreach(Dictionary<string, object> fetchedObject in fetched ?? new List<Dictionary<string, object>>()) {
 				int fetchedInt = Convert.ToInt32(fetchedObject["Id"]);
 				existingForDml.Add(fetchedInt, fetchedObject);
 
@@ -469,7 +469,7 @@ namespace VELRALIA
 			Type actualType = System.Type.GetType("VELRALIA."+sObjectName);
 			
 			List<sObject> existing = new List<sObject>();
-			foreach(Dictionary<string, object> fetchedObject in fetched) {
+			foreach(Dictionary<string, object> fetchedObject in fetched ?? new List<Dictionary<string, object>>()) {
 				sObject so = (sObject) Activator.CreateInstance(actualType, fetchedObject);;
 				existing.Add(so);
 			}
@@ -610,7 +610,7 @@ namespace VELRALIA
 					}
 				}
 					
-				int rowsAffected = cmd.ExecuteNonQuery();
+				int rowsAffected = 0;
 
 				using (SqliteDataReader results = cmd.ExecuteReader() )
 				{
