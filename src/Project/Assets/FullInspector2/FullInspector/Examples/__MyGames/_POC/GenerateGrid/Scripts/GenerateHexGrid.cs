@@ -186,7 +186,7 @@ public class GenerateHexGrid : BaseBehavior {
         if(m_IsForceLayout && !string.IsNullOrEmpty(m_ForceLayoutName)) {
             foreach(var availableLayout in availableLayouts) {
                 if(availableLayout.Substring(2) == m_ForceLayoutName) {
-                    chosenLayoutStr = availableLayout.Substring(2);
+                    chosenLayoutStr = availableLayout;
                 }
             }
             if(string.IsNullOrEmpty(chosenLayoutStr)) {
@@ -341,7 +341,7 @@ public class GenerateHexGrid : BaseBehavior {
 				targets.RemoveAt(ran);
 
 				ran = UnityEngine.Random.Range(0, targets.Count);
-				if(ran > targets.Count) {
+				if(ran >= targets.Count) {
 					Debug.Log("Error BuildHexCoroutine");
 					success = false;
 					break;
