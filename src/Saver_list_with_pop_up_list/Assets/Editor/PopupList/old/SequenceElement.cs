@@ -80,7 +80,7 @@ public class SequenceElement
                 }
                 else
                 {
-                    targetObject = go.GetComponent( componentTarget );
+                    targetObject = go != null ? go.GetComponent( componentTarget ) : null;
                 }
 
                 // Target found
