@@ -529,7 +529,7 @@ namespace StatsAchievements
             );
             Dictionary<string, sPlayerAchievement> byName = new Dictionary<string, sPlayerAchievement>();
             Dictionary<string, bool> orphans = new Dictionary<string, bool>();
-            foreach (sPlayerAchievement achievement in playerAchievements)
+            foreach (sPlayerAchievement achievement in playerAchievements ?? new List<sPlayerAchievement>())
             {
                 byName.Add(achievement.Name, achievement);
                 orphans.Add(achievement.Name, false);
@@ -585,7 +585,7 @@ namespace StatsAchievements
             );
             Dictionary<string, sPlayerStatistic> statsByName = new Dictionary<string, sPlayerStatistic>();
             Dictionary<string, bool> statOrphans = new Dictionary<string, bool>();
-            foreach (sPlayerStatistic statistic in playerStatistics)
+            foreach (sPlayerStatistic statistic in playerStatistics ?? new List<sPlayerStatistic>())
             {
                 statsByName.Add(statistic.Name, statistic);
                 statOrphans.Add(statistic.Name, false);
@@ -674,7 +674,7 @@ namespace StatsAchievements
             {
                 foreach (sPlayerStatistic statistic in pStatistics)
                 {
-                    SteamStatsAndAchievements.SetStat(statistic.Name, statistic.Value.Value, false);
+                    SteamStatsAndAchievements.SetStat(statistic.Name, statistic.Value ?? 0, false);
                 }
                 SteamStatsAndAchievements.StoreStats();
             }
