@@ -60,7 +60,7 @@ public class uiHudScroller : MonoBehaviour
 				float width = m_Rect ? m_Rect.rect.width : 0f;
 				float total = m_HudSpacing * m_Huds.Count;
 				// Only scroll when the HUDs do not all fit.
-				m_TargetX = total > width && width > 0f ? Mathf.Clamp(-i * m_HudSpacing + width * 0.5f, width - total, 0f) : 0f;
+				m_TargetX = total > width && width > 0f ? Mathf.Clamp((m_Huds.Count - 1) * m_HudSpacing * 0.5f - i * m_HudSpacing, (width - total) * 0.5f, (total - width) * 0.5f) : 0f;
 				break;
 			}
 		}
