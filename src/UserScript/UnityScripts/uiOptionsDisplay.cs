@@ -393,6 +393,7 @@ public class uiOptionsDisplay : FTKInputFocus {
     public bool CheckSetDefaultRes() {
         bool match = true;
         if (m_CustomRes.isOn) {
+            m_CustomRes.isOn = false;
             ToggleCustomRes(false);
             match = false;
         }
