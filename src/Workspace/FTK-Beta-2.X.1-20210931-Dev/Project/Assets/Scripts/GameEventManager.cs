@@ -1236,9 +1236,9 @@ public class GameEventManager : GameLogicManagerBase
 	public void HarazuealExplode(object[] param)
 	{
 		ContinueFSM _cfsm = (ContinueFSM)param[0];
-		float sfxPlayTime = float.Parse((string)param[1]);
-		float camZoom = float.Parse((string)param[2]);
-		float camPanUp = float.Parse((string)param[3]);
+		float sfxPlayTime = float.Parse((string)param[1], System.Globalization.CultureInfo.InvariantCulture);
+		float camZoom = float.Parse((string)param[2], System.Globalization.CultureInfo.InvariantCulture);
+		float camPanUp = float.Parse((string)param[3], System.Globalization.CultureInfo.InvariantCulture);
 
 		AudioManager.Instance.PlayHarauelExplode();
 
@@ -1275,7 +1275,7 @@ public class GameEventManager : GameLogicManagerBase
 	public void Wait(object[] param)
 	{
 		ContinueFSM cfsm = (ContinueFSM)param[0];
-		float sec = float.Parse((string)param[1]);
+		float sec = float.Parse((string)param[1], System.Globalization.CultureInfo.InvariantCulture);
 		StartCoroutine(Wait_CR(cfsm, sec));
 	}
 
@@ -1308,7 +1308,7 @@ public class GameEventManager : GameLogicManagerBase
 	public void RollCredit(object[] param)
 	{
 		ContinueFSM _cfsm = (ContinueFSM)param[0];
-		float initialWait = float.Parse((string)param[1]);
+		float initialWait = float.Parse((string)param[1], System.Globalization.CultureInfo.InvariantCulture);
 
 		FTKUI.Instance.m_InGameFade.enabled = false;
 		FTKUI.Instance.m_InGameFade.gameObject.SetActive(false);
