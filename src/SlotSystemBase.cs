@@ -431,7 +431,8 @@ public class SlotSystemBase : FTKNetworkNonMC
                     break;
                 case FTK_slotOutputMeaning.ID.RandomHex:
                     HexLand randomHex = FTKHex.Instance.GetRandomRealmHex(_mhe.m_HexLand.m_HexInfo.m_Realm, false, true);
-                    _cow.SnapTo(randomHex, false, true);
+                    if (randomHex)
+                        _cow.SnapTo(randomHex, false, true);
                     break;
                 case FTK_slotOutputMeaning.ID.ShipWreck:
                     if (_cow.m_LastHexLand.m_POI is MiniHexBoat)

@@ -411,13 +411,30 @@ public class FTKHex : BaseBehavior
         }
         else
         {
-            while (hexTile.m_POI
+            int safeCount = 0;
+            while (safeCount < _hlList.Count
+                && (hexTile.m_POI
                 || (hexTile.m_PlayersInHex.Count > 0)
                 || !hexTile.CanTravel()
-                || (_avoidList != null && _avoidList.Contains(hexTile)))
+                || (_avoidList != null && _avoidList.Contains(hexTile))))
             {
                 hexId = FTKUtil.RoundToInt(UnityEngine.Random.value * (_hlList.Count - 1));
                 hexTile = _hlList[hexId];
+                safeCount++;
+            }
+            if (safeCount >= _hlList.Count)
+            {
+                foreach (HexLand hl in _hlList)
+                {
+                    if (hl.m_POI == null
+                        && hl.m_PlayersInHex.Count == 0
+                        && hl.CanTravel()
+                        && (_avoidList == null || !_avoidList.Contains(hl)))
+                    {
+                        return hl;
+                    }
+                }
+                return null;
             }
         }
 
