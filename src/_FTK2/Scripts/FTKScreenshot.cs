@@ -29,9 +29,19 @@ public class FTKScreenshot
     {
         int width = Mathf.Max(1, Mathf.RoundToInt(Screen.width * _scale));
         int height = Mathf.Max(1, Mathf.RoundToInt(Screen.height * _scale));
+        Texture2D full = new Texture2D(Screen.width, Screen.height, TextureFormat.RGB24, false);
+        full.ReadPixels(new Rect(0f, 0f, Screen.width, Screen.height), 0, 0);
+        full.Apply();
+        RenderTexture prev = RenderTexture.active;
+        RenderTexture rt = RenderTexture.GetTemporary(width, height);
+        Graphics.Blit(full, rt);
+        RenderTexture.active = rt;
         Texture2D texture = new Texture2D(width, height, TextureFormat.RGB24, false);
         texture.ReadPixels(new Rect(0f, 0f, width, height), 0, 0);
         texture.Apply();
+        RenderTexture.active = prev;
+        RenderTexture.ReleaseTemporary(rt);
+        UnityEngine.Object.Destroy(full);
         byte[] image = _type == FILE_TYPE.JPG ? texture.EncodeToJPG(_quality) : texture.EncodeToPNG();
         UnityEngine.Object.Destroy(texture);
 

@@ -1,4 +1,4 @@
-// Stand-in for Unity (UnityEngine.Texture, Texture2D, RenderTexture): inert; Texture2D keeps real pixels (Color32) and reads/writes PNG.
+// Stand-in for Unity (UnityEngine.Texture, Texture2D, RenderTexture, Graphics.Blit): inert; Texture2D keeps real pixels (Color32) and reads/writes PNG.
 using System;
 
 namespace UnityEngine
@@ -96,7 +96,14 @@ namespace UnityEngine
 		public RenderTexture(int width, int height, int depth, RenderTextureFormat format) { m_Width = width; m_Height = height; m_Depth = depth; m_Format = format; }
 
 		public static RenderTexture active { get { return s_Active; } set { s_Active = value; } }
+		public static RenderTexture GetTemporary(int width, int height) { return new RenderTexture(width, height, 0); }
+		public static void ReleaseTemporary(RenderTexture temp) { }
 		public int depth { get { return m_Depth; } set { m_Depth = value; } }
 		public RenderTextureFormat format { get { return m_Format; } set { m_Format = value; } }
+	}
+
+	public static class Graphics
+	{
+		public static void Blit(Texture source, RenderTexture dest) { }
 	}
 }
