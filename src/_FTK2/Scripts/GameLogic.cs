@@ -1422,7 +1422,7 @@ public class GameLogic : FTKNetworkMC
 
 			for (int i = 0; i < _hi.m_NeighborCount; i++)
 			{
-				if (FTK_realmDB.Get(_hi.m_Realm).m_IsWater)
+				if (FTK_realmDB.Get(_hi.m_Neighbors[i].m_Realm).m_IsWater)
 				{
 					AddNeighborHexInfo(_bw, _hi.m_Neighbors[i], _allWH);
 				}
@@ -1875,7 +1875,7 @@ public class GameLogic : FTKNetworkMC
 			if (enemyCombat.m_IsBoss || enemyCombat.m_IsScourge || enemyCombat.m_EnemyAsset == null)
 				continue;
 
-			bool valid = IsValidInRealm(sourceRealm, enemyCombat.m_RealmInclude, enemyCombat.m_RealmExclude);
+			bool valid = IsValidInRealm(_hexland.m_HexInfo.m_Realm, enemyCombat.m_RealmInclude, enemyCombat.m_RealmExclude);
 			if (!valid)
 				continue;
 
