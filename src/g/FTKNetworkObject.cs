@@ -328,7 +328,7 @@ public class FTKNetworkObject : Photon.PunBehaviour {
 				f.SetValue (this, list);
 			} else {
 				object currentF = f.GetValue(this);
-				if (m_ExplicitSyncFieldsCustomFunc.ContainsKey(currentF)) {
+				if (currentF != null && m_ExplicitSyncFieldsCustomFunc.ContainsKey(currentF)) {
 					CustomSyncFunc func = m_ExplicitSyncFieldsCustomFunc[currentF];
 					func(currentF, _obj);
 				} else {
