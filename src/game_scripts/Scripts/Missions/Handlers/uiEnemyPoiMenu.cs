@@ -253,6 +253,7 @@ public class uiEnemyPoiMenu : SubPanelBase<MiniHexEnemy>, IFocusSlotCallBack
 			uiSlotLegend.SlotOutput slotOutput = new uiSlotLegend.SlotOutput();
 			slotOutput.m_Passed = true;
 			AmbushCallBack(slotOutput);
+			return;
 		}
 		FTK_slotOutput.ID ambushType = GetAmbushType(ThisHex(), CurrentCow);
 		FTK_weaponStats2.SkillType testSkill = FTK_slotOutputDB.Get(ambushType).m_TestSkill;
