@@ -367,6 +367,7 @@ public class MiniHexTown : MiniHexInfo
             if (maxLoopCount > 20)
             {
                 Debug.Break();
+                break;
             }
         }
 
