@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Reflection;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 // The in-game developer console (development builds): toggled with a key, prints output lines and runs
@@ -76,7 +77,7 @@ public class DeveloperConsole : MonoBehaviour
 
     public void Submit(string _line)
     {
-        if (string.IsNullOrEmpty(_line) || !showing)
+        if (string.IsNullOrEmpty(_line) || !showing || (EventSystem.current != null && EventSystem.current.alreadySelecting))
         {
             return;
         }
