@@ -663,7 +663,7 @@ namespace VELRALIA
 				cmd.CommandType = System.Data.CommandType.Text;
 				cmd.CommandText = pSelectStatement;
 					
-				int rowsAffected = cmd.ExecuteNonQuery();
+				int rowsAffected = 0;
 
 				SqliteDataReader results = cmd.ExecuteReader();
 				
