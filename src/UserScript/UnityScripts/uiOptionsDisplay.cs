@@ -399,6 +399,7 @@ public class uiOptionsDisplay : FTKInputFocus {
         }
 
         if (m_CustomPost.isOn) {
+            m_CustomPost.isOn = false;
             ToggleCustomPost(false);
             match = false;
         }
