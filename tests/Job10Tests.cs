@@ -294,6 +294,16 @@ public class Job10Tests
 		// Ada's turn: a wooden door, bashed down on a slot roll (a failed bash hurts, and she tries again).
 		NextTurn();
 		Assert.Contains("Chest_Door", NextRoom());
+		// Two shakes of the dungeon's camera a few frames apart (a bash and a hit close together): once both are over the camera is
+		// back where it rested, not where the first shake had moved it when the second began.
+		Transform overlay = FTKHub.Instance.m_OverlayCamera.transform;
+		Vector3 rest = overlay.position;
+		Start.Call("CameraShakeManager.CameraShake", "1", Start.NameOf(overlay.gameObject));
+		Start.Frames(3);
+		Assert.NotEqual(rest, overlay.position);
+		Start.Call("CameraShakeManager.CameraShake", "2", Start.NameOf(overlay.gameObject));
+		Start.Frames(30);
+		Assert.Equal(rest.ToString("F4"), overlay.position.ToString("F4"));
 		Start.Call("EncounterSessionMC.VotePrepare");
 		FsmEventRecord door = Play.Mark();
 		string bashed = "false";

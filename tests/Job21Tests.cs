@@ -90,6 +90,19 @@ public class Job21Tests
 		Start.Call("uiOverworldHelp.Hide");
 		Start.Frames(30);
 		Assert.False(Start.Find("FTKUI/OverworldHelp").activeSelf);
+		// Shown again while the hide still fades it out (the button pressed twice quickly): the hide's end must not put the panel
+		// away under the new show; it fades in whole, and hides again after.
+		Start.Call("uiOverworldHelp.Show");
+		Start.Frames(30);
+		Start.Call("uiOverworldHelp.Hide");
+		Start.Frames(2);
+		Start.Call("uiOverworldHelp.Show");
+		Start.Frames(30);
+		Assert.True(Start.Find("FTKUI/OverworldHelp").activeSelf);
+		Assert.Equal(1f, Start.Find("FTKUI/OverworldHelp").GetComponent<CanvasGroup>().alpha);
+		Start.Call("uiOverworldHelp.Hide");
+		Start.Frames(30);
+		Assert.False(Start.Find("FTKUI/OverworldHelp").activeSelf);
 
 		// A place's More Info (the mouse on its hex, the More Info key): its page of the encyclopedia.
 		HexLand dungeon = GameLogic.Instance.GetPOIList(MiniHexInfo.MiniHexType.Dungeon)[0].m_HexLand;
