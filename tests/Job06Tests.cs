@@ -42,6 +42,12 @@ public class Job06Tests
 		Assert.True(Count(MiniHexInfo.MiniHexType.Enemy) + Count(MiniHexInfo.MiniHexType.EnemyCamp) > 0);
 		foreach (HexLand hl in GameLogic.Instance.m_AllLandHexes)
 			Assert.InRange(hl.m_NeighborCount, 1, 6);
+		// The bodies of water gathered from the ocean's hexes hold water hexes only (a land hex beside the water is no part of one),
+		// each water hex in one body, whose size every hex of it keeps.
+		Assert.NotEmpty(GameLogic.Instance.m_BodiesOfWater);
+		foreach (var body in GameLogic.Instance.m_BodiesOfWater)
+			Assert.All(body, h => { Assert.True(FTK_realmDB.Get(h.m_Realm).m_IsWater, h.name + " is " + h.m_Realm); Assert.Equal(body.Count, h.m_WaterSize); });
+		Assert.Equal(GameLogic.Instance.m_BigHexInRealm.Where(r => FTK_realmDB.Get(r.Key).m_IsWater).Sum(r => r.Value.Count), GameLogic.Instance.m_BodiesOfWater.Sum(b => b.Count));
 
 		// The heroes stand in the start town; the first one's turn has begun.
 		MiniHexTown start = (MiniHexTown)FTKHub.Instance.m_StartPOI;
@@ -54,6 +60,27 @@ public class Job06Tests
 		Assert.Equal(0, GameFlow.Instance.m_RoundCount);
 		Assert.Equal("Ada", ada.m_UIPlayMainHud.m_NameText.text);
 		Assert.Contains(ada.m_TurnEngage.Fsm.SentEvents, e => e.EventName == "Activate");
+		Assert.Empty(Start.Errors);
+	}
+
+	// A layout forced by the hex board's setting, named as the adventure names it (the list of layouts marks each "a:" for the
+	// scene's, "b:" for the game definition's): the adventure's own "Map Layout 1" is made and the game starts on it. The setting is
+	// the board prefab's (an inspector value): no typed `set` reaches it, the board being made and its map begun in the same frame.
+	[Fact]
+	public void Job06_AForcedLayoutIsMade()
+	{
+		UnityEngine.Random.InitState(6);
+		Start.Boot();
+		GenerateHexGrid board = GameStart.Instance.m_HexBoard.GetComponent<GenerateHexGrid>();
+		board.m_IsForceLayout = true;
+		board.m_ForceLayoutName = "Map Layout 1";
+		Play.ToCharacterCreation();
+		Assert.Empty(Start.Errors);
+		Assert.Equal("User MapLayout: Map Layout 1", GenerateHexGrid.Instance.m_CurrentLayout.name);
+		Assert.Equal(8, GameLogic.Instance.m_BigHexInRealm[FTK_realm.ID.GoldenPlains].Count);
+
+		Play.EnterFahrul();
+		Assert.Same(FTKHub.Instance.m_StartPOI.m_HexLand, Play.CurrentHero.m_HexLand);
 		Assert.Empty(Start.Errors);
 	}
 }
