@@ -2,10 +2,11 @@ using System;
 using System.IO;
 using System.Linq;
 using FTKPlayer;
+using GridEditor;
 using UnityEngine;
 using Xunit;
 
-// FTK Maker (its own scene, data/scenes/FTKMaker.json): a new project, its game definition and story events edited,
+// FTK Maker (its own scene, data/scenes/FTKMaker.json): a new project, its game definition (its lists too) and story events edited,
 // saved and opened again, published to the Steam Workshop (the Steamworks stand-in's, under FTK_HOME) with a title, description
 // and preview image, and listed again; a new project saved in the game's mods folder and the published one offered on New Game,
 // the new one, with a text intro, played to its first turn.
@@ -21,6 +22,11 @@ public class Job18Tests
 	static FTKDataUIInput Field(string name)
 	{
 		return FTKMaker.Instance.m_GameDefTabRoot.GetComponentsInChildren<FTKDataUIInput>(true).First(f => f.m_FieldName == name);
+	}
+
+	static FTKDataUIListBase List(string name)
+	{
+		return FTKMaker.Instance.m_GameDefTabRoot.GetComponentsInChildren<FTKDataUIListBase>(true).First(f => f.m_FieldName == name);
 	}
 
 	static void ChooseFolder(string path)
@@ -48,6 +54,32 @@ public class Job18Tests
 
 		Assert.Equal("Display Name", Start.Find("m_Content/m_InputPrefab(Clone)/m_Label#1").GetComponent<UnityEngine.UI.Text>().text);
 		Start.Set(Start.PathOf(Field("m_DisplayName").m_ComboBox.transform) + "#1", "Kraken Hunt");
+		// User mod texts, keyed by name: two entries' names emptied in turn. The name field refuses a name another entry has, but
+		// not the empty one, so the second rename must be refused by the list itself, not make the dictionary again with "" twice
+		// (that threw and lost every entry after the first).
+		GameDefinition made = FTKMaker.Instance.m_GameDefinitionGO.GetComponent<GameDefinition>();
+		Start.Click("GameDefTabs/buttonsContainer/UserText");
+		FTKDataUIListBase texts = List("m_UserModTexts");
+		foreach (string name in new[] { "Intro", "Hint", "Outro" })
+		{
+			Start.Set(Start.NameOf(texts.m_EnumCombo.gameObject), name);
+			Start.Click(Start.NameOf(texts.m_AddButton.gameObject));
+		}
+		Start.Frames(1);    // the new list items bind to their entries in their Start
+		FTKDataUIInput[] names = texts.m_ListView.Container.GetComponentsInChildren<FTKDataUIInput>();
+		for (int i = 0; i < 2; i++)
+		{
+			Start.Click(Start.NameOf(names[i].m_SelectButton.gameObject));
+			Start.Set(Start.NameOf(names[i].m_ComboBox.gameObject), "");
+		}
+		Assert.Equal(new[] { "", "Hint", "Outro" }, made.m_UserModTexts.Keys);
+		Assert.All(made.m_UserModTexts.Values, Assert.NotNull);
+		// Town overrides, keyed by an enum: the entry added with the add button holds the properties the maker made for it, not null.
+		Start.Click("GameDefTabs/buttonsContainer/Economy");
+		FTKDataUIListBase towns = List("m_TownOverride");
+		Start.Set(Start.NameOf(towns.m_EnumCombo.gameObject), "PlainsTown01");
+		Start.Click(Start.NameOf(towns.m_AddButton.gameObject));
+		Assert.IsType<TownProperties>(made.m_TownOverride[FTK_townStats.ID.PlainsTown01]);
 		Start.Click("GameStages/m_ListView/Container/ListItemPrefab(Clone)/m_InputFieldPrefab(Clone)/m_SelectButton");
 		Start.Set("StoryEvents/m_ComboBox", "Quest1");
 		Start.Click("StoryEvents/m_AddButton");
