@@ -40,6 +40,13 @@ public class Job07Tests
 		Assert.Equal(points - 1, ada.m_CharacterStats.m_ActionPoints);
 		Assert.Equal((points - 1).ToString(), uiActionPointLabel.Instance.m_ActionPointText.text);
 
+		// Two enemies beaten on two hexes: the end of each fight puts its hex on the enemy manager's cooldown (no new enemy there or
+		// beside it), and each hex stays three turns, the second counted from when the first one left.
+		List<HexLand> cooldown = GameLogic.Instance.m_EnemyManager.m_EnemyTargetCoolDown;
+		Start.Call("EnemyManager.AddToEnemyTargetCoolDown", Start.NameOf(start.gameObject));
+		Start.Call("EnemyManager.AddToEnemyTargetCoolDown", Start.NameOf(next.gameObject));
+		Assert.Equal(new[] { start, next }, cooldown);
+
 		// The weather is drawn for some rounds at a time: rain or sun, held for the adventure's number of rounds.
 		WeatherManager weather = GameLogic.Instance.m_WeatherManager;
 		int clock = weather.m_GlobalWeatherClock;
@@ -57,6 +64,13 @@ public class Job07Tests
 		Play.EndTurn();
 		Assert.Equal(2, GameFlow.Instance.m_RoundCount);
 		Assert.NotEqual(clock, weather.m_GlobalWeatherClock);
+		Assert.Equal(new[] { start, next }, cooldown);
+
+		// The third turn's end frees the first hex; the second is still kept the turn after (not freed one turn later too).
+		Play.EndTurn();
+		Assert.Equal(new[] { next }, cooldown);
+		Play.EndTurn();
+		Assert.Equal(new[] { next }, cooldown);
 		Assert.Empty(Start.Errors);
 	}
 
