@@ -362,6 +362,14 @@ public class Job08Tests
 		Assert.Equal(20f, boat.m_Health);
 		Assert.Equal(gold - 20, ada.m_CharacterStats.m_Gold);
 		Start.Run("call uiTownServiceMenu.DisableMenu");
+		// Back from the sub menu (SlideInMenu, set as on opening in Show2) the main menu's root is up again and the more-info
+		// button is there only when the place has more info: a port has none.
+		BackToMenu();
+		Assert.False(port.HasMoreInfo);
+		Assert.True(uiLocationMenuDisplay.Instance.m_MainMenuRoot.gameObject.activeSelf);
+		Assert.False(uiLocationMenuDisplay.Instance.m_MoreInfoButton.gameObject.activeSelf);
+		Assert.Equal(new[] { "Buy", "Services", "Leave" }, Entries());
+		ClickEntry("Leave");
 		ShutMenu();
 
 		// Aboard, the boat's menu embarks the hero still at the port; the party sails with the boat.
