@@ -72,6 +72,27 @@ public class Job03Tests
 			.Where(m => m.categoryId == ReInput.mapping.GetMapCategoryId("InGame") && m.controllerType == ControllerType.Keyboard).ToArray();
 		Assert.NotEmpty(maps);
 		Assert.All(maps, m => Assert.Equal(KeyCode.K, m.GetElementMapsWithAction("EndTurn")[0].keyCode));
+		// Return on that key button clears the key: its binding is taken out of the maps (not some other one, nor left in place),
+		// so K no longer ends the turn; cleared too after the next boot, where the default Space is taken out.
+		Start.Click("RemapEntryPrefab(Clone)/m_KeyButtons0#2");
+		Start.Frames(1);
+		Input.PressKey(KeyCode.Return);
+		Start.Frames(3);
+		Assert.Equal("", Get<Text>("RemapEntryPrefab(Clone)/m_KeyButtons0/m_Text#2").text);
+		Assert.Equal(KeyCode.None, FTKInput.Instance.GetRemapKeyInfo("EndTurn").m_PosKeys[0]);
+		Assert.All(maps, m => Assert.Empty(m.GetElementMapsWithAction("EndTurn")));
+		Assert.All(maps, m => Assert.Equal(KeyCode.I, m.GetElementMapsWithAction("Inventory")[0].keyCode));
+		Start.Boot();
+		maps = ReInput.players.AllPlayers.SelectMany(p => p.controllers.maps.GetAllMaps())
+			.Where(m => m.categoryId == ReInput.mapping.GetMapCategoryId("InGame") && m.controllerType == ControllerType.Keyboard).ToArray();
+		Assert.All(maps, m => Assert.Empty(m.GetElementMapsWithAction("EndTurn")));
+		// A key given to it again is bound at once, though no binding of End Turn is left to change.
+		OpenPage("Controls");
+		Start.Click("RemapEntryPrefab(Clone)/m_KeyButtons0#2");
+		Start.Frames(1);
+		Input.PressKey(KeyCode.L);
+		Start.Frames(3);
+		Assert.All(maps, m => Assert.Equal(KeyCode.L, m.GetElementMapsWithAction("EndTurn")[0].keyCode));
 		Assert.Empty(Start.Errors);
 	}
 

@@ -60,6 +60,14 @@ public class Job06Tests
 		Assert.Equal(0, GameFlow.Instance.m_RoundCount);
 		Assert.Equal("Ada", ada.m_UIPlayMainHud.m_NameText.text);
 		Assert.Contains(ada.m_TurnEngage.Fsm.SentEvents, e => e.EventName == "Activate");
+		// The three HUDs (laid out centred, side by side) are wider than the HUD bar: it scrolls so that the HUD of the hero whose
+		// turn it is, the first and then (two turns on) the last, is drawn within the bar's width.
+		AssertHudShown(ada);
+		Play.EndTurn();
+		Play.EndTurn();
+		CharacterOverworld last = Play.CurrentHero;
+		Assert.Same(FTKHub.Instance.m_CharacterOverworlds.OrderBy(c => c.m_FTKPlayerID.TurnIndex).Last(), last);
+		AssertHudShown(last);
 		Assert.Empty(Start.Errors);
 	}
 
@@ -82,5 +90,17 @@ public class Job06Tests
 		Play.EnterFahrul();
 		Assert.Same(FTKHub.Instance.m_StartPOI.m_HexLand, Play.CurrentHero.m_HexLand);
 		Assert.Empty(Start.Errors);
+	}
+
+	// The hero's HUD where the game draws it once the scroll has settled: its place in the bar plus the bar's scroll, within the
+	// bar's width (centred where the bar rests).
+	static void AssertHudShown(CharacterOverworld _cow)
+	{
+		Start.Frames(60);
+		uiHudScroller bar = uiHudScroller.Instance;
+		float width = ((UnityEngine.RectTransform)bar.transform).rect.width;
+		Assert.True(bar.m_HudSpacing * FTKHub.Instance.m_CharacterOverworlds.Count > width);
+		float x = bar.transform.localPosition.x + _cow.m_UIPlayMainHud.transform.localPosition.x;
+		Assert.InRange(x, -width * 0.5f, width * 0.5f);
 	}
 }
