@@ -8,7 +8,7 @@ using Xunit;
 
 // Combat: a hero walks onto an enemy and fights it from the encounter menu; turns follow the timeline (attacks chosen on the battle
 // buttons, slots rolled, damage dealt, the enemies' turns), the win ends with the loot taken; in a harder fight a fallen hero is
-// revived by the other and then flees.
+// revived by the other and then flees; one left dead on the map is revived there from the revival menu.
 public class Job09Tests
 {
 	static readonly string s_Home = Path.Combine(Path.GetTempPath(), "ftk-job09-" + Guid.NewGuid().ToString("N"));
@@ -144,6 +144,54 @@ public class Job09Tests
 		Assert.Contains(log, l => l.Contains("(scourgeA) attacking " + fallen.GameLogID + " with scourgeA(en") && l.EndsWith("expected result: Death"));
 		Assert.DoesNotContain(log, l => l.StartsWith(fallen.GameLogID + " is confused"));
 		Assert.False(fallen.m_CharacterOverworld.m_CharacterStats.IsPoisoned);
+		Assert.Empty(Start.Errors);
+	}
+
+	// A hero fallen in a fight that the other won lies on the enemy's hex, which has no place (POI) left: the other walks onto his body
+	// and the movement FSM opens the revival menu (FTKUI.EnableEncounterMenu true, then the menu FSM's Revival Menu: EnableMenuRevival).
+	// Its setup runs through on a hex with no place (it read the place's type, a null reference, and stopped before the menu was made):
+	// the fallen hero's name, the message and the Revive button shown; Revive raises him, a life of the pool spent.
+	[Fact]
+	public void Job09_AHeroFallenOnAnEmptyHexIsRevivedFromTheRevivalMenu()
+	{
+		// its own home: what a game leaves in the home (the heroes' looks, a save) changes the draws of the other tests' seeded fights
+		Environment.SetEnvironmentVariable("FTK_HOME", s_Home + "-revival");
+		UnityEngine.Random.InitState(int.Parse(Environment.GetEnvironmentVariable("FTK_SEED") ?? "4"));
+		Play.NewGame(2, "Ada");
+		Play.Roll();
+		CharacterOverworld ada = WalkOnto("scourgeA"), bob = FTKHub.Instance.m_CharacterOverworlds.First(c => c != ada);
+		HexLand hex = ada.m_HexLand;
+		Fight.OpenEnemyMenu(ada);
+		Fight.Engage();
+		Fight.Run(d => Fight.Buttons.m_AttackButton);
+		Assert.True(ada.m_WaitForRespawn);
+		Assert.False(bob.m_WaitForRespawn);
+		Assert.Null(hex.m_POI);
+
+		// Bob's turn: onto Ada's body.
+		Play.EndOfTurn();
+		Assert.Same(bob, Play.CurrentHero);
+		Play.Roll();
+		Assert.Contains("Arrive_NothingHappened", Play.MoveTo(hex));
+		uiEncounterMenu menu = FTKUI.Instance.m_EncounterMenu;
+		Start.Run("call FTKUI.EnableEncounterMenu true Movement:Continue");
+		Start.Frames(5);
+		Start.Call("uiEncounterMenu.EnableMenuRevival");
+		Start.Run("fsm " + Play.Q(menu.m_MenuFSM) + " \"Revival Menu\"");
+		Start.Frames(30);
+		Assert.Empty(Start.Errors);
+		Assert.Equal("Ada", menu.m_PoiName.text);
+		Assert.Equal("A hero has fallen.", menu.m_FlavorPopup.text);
+		uiPoiButton revive = menu.m_RevivalPanel.m_Buttons[SubPanelBaseBase.ButtonID.Revive0];
+		Assert.True(revive.gameObject.activeInHierarchy);
+		Assert.Equal("Revive", revive.m_ButtonText.text);
+
+		int lives = GameFlow.Instance.m_LifePool;
+		Fight.Press(revive);
+		Start.Frames(60);
+		Assert.False(ada.m_WaitForRespawn);
+		Assert.True(ada.m_CharacterStats.m_HealthCurrent > 0);
+		Assert.Equal(lives - 1, GameFlow.Instance.m_LifePool);
 		Assert.Empty(Start.Errors);
 	}
 }
