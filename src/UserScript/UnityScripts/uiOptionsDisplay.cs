@@ -393,11 +393,13 @@ public class uiOptionsDisplay : FTKInputFocus {
     public bool CheckSetDefaultRes() {
         bool match = true;
         if (m_CustomRes.isOn) {
+            m_CustomRes.isOn = false;
             ToggleCustomRes(false);
             match = false;
         }
 
         if (m_CustomPost.isOn) {
+            m_CustomPost.isOn = false;
             ToggleCustomPost(false);
             match = false;
         }
