@@ -1378,11 +1378,11 @@ public class FTKHub : MonoBehaviour
             rbody.isKinematic = true;
         }
 
-        var wwswgo = _trn.gameObject.GetComponent<AkGameObj>();
-        if (wwswgo == null)
+        var akGameObj = _trn.gameObject.GetComponent<AkGameObj>();
+        if (akGameObj == null)
         {
-            wwswgo = _trn.gameObject.AddComponent<AkGameObj>();
-            wwswgo.isEnvironmentAware = true;
+            akGameObj = _trn.gameObject.AddComponent<AkGameObj>();
+            akGameObj.isEnvironmentAware = true;
         }
     }
 

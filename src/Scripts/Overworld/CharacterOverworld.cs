@@ -161,7 +161,7 @@ public partial class CharacterOverworld : FTKNetworkNonMC
         AirDockToAirDock
     }
 
-    private static int tb(RaycastHit? x, RaycastHit? y)
+    private static int CompareHitDistance(RaycastHit? x, RaycastHit? y)
     {
         return x.Value.distance.CompareTo(y.Value.distance);
     }

@@ -367,9 +367,9 @@ public partial class CharacterOverworld : FTKNetworkNonMC
 		}
 		if (FTK_itemsDB.GetDB().IsContain(_item))
 		{
-			FTK_items fkt_items = FTK_itemsDB.Get(_item);
+			FTK_items itemEntry = FTK_itemsDB.Get(_item);
 			FTK_statistic.ID id = FTK_statistic.ID.None;
-			switch (fkt_items.m_ObjectType)
+			switch (itemEntry.m_ObjectType)
 			{
 			case FTK_itembase.ObjectType.herb:
 				id = FTK_statistic.ID.STAT_USED_HERBS;
@@ -518,14 +518,14 @@ public partial class CharacterOverworld : FTKNetworkNonMC
 			else if (itemBase.m_ObjectType == FTK_itembase.ObjectType.weapon)
 			{
 				containerID = PlayerInventory.ContainerID.RightHand;
-				FTK_weaponStats2 fkt_weaponStats = (FTK_weaponStats2)itemBase;
-				if (fkt_weaponStats.m_CanBreak)
+				FTK_weaponStats2 weaponStats = (FTK_weaponStats2)itemBase;
+				if (weaponStats.m_CanBreak)
 				{
 					FTKTutorial.Instance.ShowTutorial(FTKTutorial.Type.Breakable, false, true);
 				}
-				else if (fkt_weaponStats.m_ObjectSlot == FTK_itembase.ObjectSlot.twoHands)
+				else if (weaponStats.m_ObjectSlot == FTK_itembase.ObjectSlot.twoHands)
 				{
-					Weapon componentInChildren = fkt_weaponStats.m_Prefab.GetComponentInChildren<Weapon>();
+					Weapon componentInChildren = weaponStats.m_Prefab.GetComponentInChildren<Weapon>();
 					if (componentInChildren != null)
 					{
 						if (componentInChildren.m_WeaponType == Weapon.WeaponType.firearm)
