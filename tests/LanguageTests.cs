@@ -7,11 +7,11 @@ using UnityEngine.UI;
 using Xunit;
 
 // Language choice: the texts come from the Google2u tables in the chosen language; the choice is kept in PlayerPrefs.
-public class Job02Tests
+public class LanguageTests
 {
-	static readonly string s_Home = Path.Combine(Path.GetTempPath(), "ftk-job02-" + Guid.NewGuid().ToString("N"));
+	static readonly string s_Home = Path.Combine(Path.GetTempPath(), "ftk-language-" + Guid.NewGuid().ToString("N"));
 
-	public Job02Tests()
+	public LanguageTests()
 	{
 		Environment.SetEnvironmentVariable("FTK_HOME", s_Home);
 	}
@@ -19,7 +19,7 @@ public class Job02Tests
 	static string Text(string path) { return Start.Find(path).GetComponent<Text>().text; }
 
 	[Fact]
-	public void Job02_TextsComeInTheChosenLanguageAndTheChoiceIsKept()
+	public void TextsComeInTheChosenLanguageAndTheChoiceIsKept()
 	{
 		Start.Boot();
 		Assert.Equal("Language", Text("m_MainScreen/m_LanguageText"));

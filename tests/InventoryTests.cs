@@ -8,15 +8,15 @@ using Xunit;
 
 // Inventory: the backpack and what the hero wears, an item's card and its menu (equip, unequip, use), a tooltip, a herb used from the
 // belt on the hud, herbs used from the backpack, gold given to another hero; a cursed hero's stats page.
-public class Job11Tests
+public class InventoryTests
 {
-	static readonly string s_Home = Path.Combine(Path.GetTempPath(), "ftk-job11-" + Guid.NewGuid().ToString("N"));
+	static readonly string s_Home = Path.Combine(Path.GetTempPath(), "ftk-inventory-" + Guid.NewGuid().ToString("N"));
 	const string Backpack = "FTKUI/PlayerInventory/InventoryRoot/BackpackUIContainer/m_ItemTarget(Clone)";
 	const string Armour = "FTKUI/PlayerInventory/InventoryRoot/Equipped/ArmourUIContainer/m_Target/ItemIconPrefab(Clone)";
 	const string RightHand = "FTKUI/PlayerInventory/InventoryRoot/Equipped/RightHandUIContainer/m_Target/ItemIconPrefab(Clone)";
 	const string Menu = "ItemMenuPrefab(Clone)/ActiveRoot/";
 
-	public Job11Tests()
+	public InventoryTests()
 	{
 		Environment.SetEnvironmentVariable("FTK_HOME", s_Home);
 	}
@@ -26,7 +26,7 @@ public class Job11Tests
 	static string[] Shown(string path) { return Start.Find(path).transform.Cast<Transform>().Where(t => t.gameObject.activeSelf).Select(t => t.Find("NameText").GetComponent<Text>().text).ToArray(); }
 
 	[Fact]
-	public void Job11_ItemsAreEquippedUsedFromTheBeltAndGoldIsGiven()
+	public void ItemsAreEquippedUsedFromTheBeltAndGoldIsGiven()
 	{
 		Play.NewGame(2, "Ada");
 		CharacterOverworld ada = GameLogic.Instance.GetCurrentCOW();
@@ -157,7 +157,7 @@ public class Job11Tests
 	// where she was. The inventory opened again, the D-pad up from the category walks onto what she wears: A on her armor opens its menu
 	// with Unequip selected, A on Unequip puts it in the backpack.
 	[Fact]
-	public void Job11_TheTownTeleportIsAnsweredNoAndTheArmorUnequippedWithAGamepad()
+	public void TheTownTeleportIsAnsweredNoAndTheArmorUnequippedWithAGamepad()
 	{
 		// A gamepad plugged in before the game: the hero takes every gamepad.
 		Start.Boot();
@@ -170,15 +170,15 @@ public class Job11Tests
 		Start.Run("call " + Play.Q(ada, "CharacterOverworld.SnapTo") + " " + Play.Q(hex) + " false true");
 		Start.Click("PlayerHudPrefab(Clone)/OpenInventory#1");
 		Start.Frames(30);
-		Job03Tests.Press(pad, "DPadDown", 2);
+		OptionsTests.Press(pad, "DPadDown", 2);
 		Assert.Equal("Town Teleport (1)", UnityEngine.EventSystems.EventSystem.current.currentSelectedGameObject.transform.Find("NameText").GetComponent<Text>().text);
-		Job03Tests.Press(pad, "A");
+		OptionsTests.Press(pad, "A");
 		Assert.Equal("UseButton", UnityEngine.EventSystems.EventSystem.current.currentSelectedGameObject.name);
-		Job03Tests.Press(pad, "A");
+		OptionsTests.Press(pad, "A");
 		Start.Frames(30);
 		Assert.Equal("Are you sure? All your stats will change by -1%.", FTKUI.Instance.m_GlobalMessage.m_Message.text);
-		Job03Tests.Press(pad, "DPadRight");
-		Job03Tests.Press(pad, "A");
+		OptionsTests.Press(pad, "DPadRight");
+		OptionsTests.Press(pad, "A");
 		Start.Frames(30);
 		Assert.False(FTKUI.Instance.m_GlobalMessage.m_MessagePanel.gameObject.activeSelf);
 		Assert.Empty(Start.Find("FTKUI/m_ChooseRewardMenu").GetComponentsInChildren<uiChooseRewardButton>());
@@ -187,11 +187,11 @@ public class Job11Tests
 
 		Start.Click("PlayerHudPrefab(Clone)/OpenInventory#1");
 		Start.Frames(30);
-		Job03Tests.Press(pad, "DPadUp");
+		OptionsTests.Press(pad, "DPadUp");
 		Assert.Same(Start.Find(Armour), UnityEngine.EventSystems.EventSystem.current.currentSelectedGameObject);
-		Job03Tests.Press(pad, "A");
+		OptionsTests.Press(pad, "A");
 		Assert.Equal("UnequipButton", UnityEngine.EventSystems.EventSystem.current.currentSelectedGameObject.name);
-		Job03Tests.Press(pad, "A");
+		OptionsTests.Press(pad, "A");
 		Start.Frames(5);
 		Assert.Equal(new[] { "Godsbeard (1)", "Cloth Armor (1)", "Town Teleport (1)" }, Shown(Backpack));
 		Assert.Empty(Start.Find("FTKUI/PlayerInventory/InventoryRoot/Equipped/ArmourUIContainer").GetComponentsInChildren<uiItemIcon>());
@@ -200,7 +200,7 @@ public class Job11Tests
 
 	// The stats page from the hud's status button: a Blacksmith cursed Unwell sees the curse (its tooltip too) and his class's skills.
 	[Fact]
-	public void Job11_ACursedHerosStatsPageShowsTheCurseAndTheClassSkills()
+	public void ACursedHerosStatsPageShowsTheCurseAndTheClassSkills()
 	{
 		Play.NewGame(1, "Ada");
 		CharacterOverworld ada = GameLogic.Instance.GetCurrentCOW();

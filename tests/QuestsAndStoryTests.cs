@@ -10,12 +10,12 @@ using Xunit;
 
 // Quests and story: Act I of Kill Vexor begins with the Queen's word and the first quest marked on the map; a hero reaching the
 // forest town completes it and the Crypt quest begins; the chaos meter; the party's death ends the game back at the title.
-public class Job12Tests
+public class QuestsAndStoryTests
 {
-	static readonly string s_Home = Path.Combine(Path.GetTempPath(), "ftk-job12-" + Guid.NewGuid().ToString("N"));
+	static readonly string s_Home = Path.Combine(Path.GetTempPath(), "ftk-story-" + Guid.NewGuid().ToString("N"));
 	readonly Story m_Story = new Story();
 
-	public Job12Tests()
+	public QuestsAndStoryTests()
 	{
 		Environment.SetEnvironmentVariable("FTK_HOME", s_Home);
 	}
@@ -29,7 +29,7 @@ public class Job12Tests
 	}
 
 	[Fact]
-	public void Job12_TheStoryRunsFromTheFirstQuestToTheNextAndThePartysEnd()
+	public void TheStoryRunsFromTheFirstQuestToTheNextAndThePartysEnd()
 	{
 		Play.NewGame(2, "Ada");
 		CharacterOverworld ada = Play.CurrentHero;
@@ -82,7 +82,7 @@ public class Job12Tests
 
 	// In the Endless Dungeon's mode the party's end shows the summary screen after the Queen's word; closing it ends the game.
 	[Fact]
-	public void Job12_ThePartysEndInTheEndlessDungeonShowsTheSummary()
+	public void ThePartysEndInTheEndlessDungeonShowsTheSummary()
 	{
 		Play.NewGame(2, "Ada");
 		Start.Run("set GameDefinition.m_ModeType EndlessDungeon");
@@ -103,7 +103,7 @@ public class Job12Tests
 	}
 
 	[Fact]
-	public void Job12_ClearingTheCryptWinsTheGame()
+	public void ClearingTheCryptWinsTheGame()
 	{
 		Play.NewGame(2, "Ada");
 		Quest visit = m_Story.Begin();
@@ -112,7 +112,7 @@ public class Job12Tests
 		Quest crypt = Events.m_CurrentQuest;
 		Assert.True(crypt.m_IsLastQuest);
 
-		// The party in the crypt's last room (its rooms made as on entering, Job10 plays them): the chaos generator destroyed, the
+		// The party in the crypt's last room (its rooms made as on entering, DungeonTests plays them): the chaos generator destroyed, the
 		// dungeon set clear and its last room cleared (the calls the generator's destruction and the return to the overworld make);
 		// the quests are checked on the crypt's hex.
 		MiniHexDungeon dungeon = (MiniHexDungeon)crypt.m_Destination.GetHexLand().GetPOI();

@@ -10,11 +10,11 @@ using Xunit;
 // Save, resume and load: the game saves itself when a turn passes and on Save and Quit from the options; after a fresh start
 // the main menu offers to resume, the load browser lists the save, and resuming brings back the heroes, their items, gold
 // and whose turn it is.
-public class Job13Tests
+public class SaveAndResumeTests
 {
-	static readonly string s_Home = Path.Combine(Path.GetTempPath(), "ftk-job13-" + Guid.NewGuid().ToString("N"));
+	static readonly string s_Home = Path.Combine(Path.GetTempPath(), "ftk-save-" + Guid.NewGuid().ToString("N"));
 
-	public Job13Tests()
+	public SaveAndResumeTests()
 	{
 		Environment.SetEnvironmentVariable("FTK_HOME", s_Home);
 	}
@@ -22,7 +22,7 @@ public class Job13Tests
 	static string Text(string path) { return Start.Find(path).GetComponent<Text>().text; }
 
 	[Fact]
-	public void Job13_TheGameIsSavedAndResumedAfterAFreshStart()
+	public void TheGameIsSavedAndResumedAfterAFreshStart()
 	{
 		Play.NewGame(2, "Ada");
 		CharacterOverworld ada = Play.CurrentHero;

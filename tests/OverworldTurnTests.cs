@@ -8,17 +8,17 @@ using Xunit;
 
 // Overworld turn: the movement roll, a path picked with the mouse, the walk, the end of the turn; the next round begins with
 // the time of day and the weather moved on.
-public class Job07Tests
+public class OverworldTurnTests
 {
-	static readonly string s_Home = Path.Combine(Path.GetTempPath(), "ftk-job07-" + Guid.NewGuid().ToString("N"));
+	static readonly string s_Home = Path.Combine(Path.GetTempPath(), "ftk-turn-" + Guid.NewGuid().ToString("N"));
 
-	public Job07Tests()
+	public OverworldTurnTests()
 	{
 		Environment.SetEnvironmentVariable("FTK_HOME", s_Home);
 	}
 
 	[Fact]
-	public void Job07_AHeroRollsMovesAndEndsTheTurn()
+	public void AHeroRollsMovesAndEndsTheTurn()
 	{
 		Play.NewGame(1, "Ada");
 		// No random encounter on the way (encounters are the combat job's).
@@ -77,7 +77,7 @@ public class Job07Tests
 	// The hazards of a turn: a poison hex stepped on poisons the hero (and fades), and the turn's end takes the poison and the
 	// realm's cold (an adventure's environment health) from what the hero regains.
 	[Fact]
-	public void Job07_PoisonAndColdHurtAtTheTurnsEnd()
+	public void PoisonAndColdHurtAtTheTurnsEnd()
 	{
 		UnityEngine.Random.InitState(7);
 		Play.NewGame(1, "Ada");
@@ -111,7 +111,7 @@ public class Job07Tests
 	// The hazards of the bog and the waste as the game places them: a hero who stops on a poison hex is poisoned and loses
 	// health at the turn's end (Hard: no health back for the moves left); one who stops on a curse hex is cursed.
 	[Fact]
-	public void Job07_TheBogsPoisonAndTheWastesCurseHitTheHeroWhoStopsThere()
+	public void TheBogsPoisonAndTheWastesCurseHitTheHeroWhoStopsThere()
 	{
 		Environment.SetEnvironmentVariable("FTK_HOME", s_Home + "-hard");
 		Start.Boot();

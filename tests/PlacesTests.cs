@@ -11,11 +11,11 @@ using Xunit;
 
 // Places: the start town's menu (market, services, quest board), a sanctum's devotion, the gambling den's luck roll, a safe camp,
 // portals, a port's boats and an airship, opened the way the hero's turn and movement FSMs open them and played through their buttons.
-public class Job08Tests
+public class PlacesTests
 {
-	static readonly string s_Home = Path.Combine(Path.GetTempPath(), "ftk-job08-" + Guid.NewGuid().ToString("N"));
+	static readonly string s_Home = Path.Combine(Path.GetTempPath(), "ftk-places-" + Guid.NewGuid().ToString("N"));
 
-	public Job08Tests()
+	public PlacesTests()
 	{
 		Environment.SetEnvironmentVariable("FTK_HOME", s_Home);
 	}
@@ -102,7 +102,7 @@ public class Job08Tests
 	}
 
 	[Fact]
-	public void Job08_TheTownSellsBuysHealsAndGivesAQuest()
+	public void TheTownSellsBuysHealsAndGivesAQuest()
 	{
 		Play.NewGame(1, "Ada");
 		CharacterOverworld ada = Play.CurrentHero;
@@ -245,7 +245,7 @@ public class Job08Tests
 	// A tinderbox lights a safe camp: its hero meditates there (full focus) and rests there (healed at the end of the turn), each ending
 	// the turn; the fire burns out after its turns. A pair of magic portals: the hero walks onto one and enters, and stands at the other.
 	[Fact]
-	public void Job08_ACampIsRestedAtAndBurnsOutAndAPortalLeadsAcross()
+	public void ACampIsRestedAtAndBurnsOutAndAPortalLeadsAcross()
 	{
 		UnityEngine.Random.InitState(1);
 		Play.NewGame(1, "Ada");
@@ -324,7 +324,7 @@ public class Job08Tests
 	// A rowboat bought at a port is launched beside it; a hero boards it and embarks the other, they sail a hex and go ashore. An airship
 	// (a quest's reward) beside them: one hero walks on, picks up the other, launches, flies a hex and lands.
 	[Fact]
-	public void Job08_ABoatIsBoughtSailedAndLeftAndAnAirshipFliesTheParty()
+	public void ABoatIsBoughtSailedAndLeftAndAnAirshipFliesTheParty()
 	{
 		UnityEngine.Random.InitState(1);
 		Play.NewGame(2, "Ada");

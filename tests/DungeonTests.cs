@@ -12,11 +12,11 @@ using Xunit;
 // on slot rolls, a fountain, a chest, the merchant's shop, a dead adventurer, the stair down, a sanctum, a stone hero, a door bashed,
 // and the chaos generator destroyed, which clears the dungeon: the party is back on the overworld. The Cave, whose last room is a fight,
 // is left on the next turn (the turn FSM's LoadGame).
-public class Job10Tests
+public class DungeonTests
 {
-	static readonly string s_Home = Path.Combine(Path.GetTempPath(), "ftk-job10-" + Guid.NewGuid().ToString("N"));
+	static readonly string s_Home = Path.Combine(Path.GetTempPath(), "ftk-dungeon-" + Guid.NewGuid().ToString("N"));
 
-	public Job10Tests()
+	public DungeonTests()
 	{
 		Environment.SetEnvironmentVariable("FTK_HOME", s_Home);
 	}
@@ -104,7 +104,7 @@ public class Job10Tests
 	}
 
 	[Fact]
-	public void Job10_ThePartyEntersTheCryptGoesThroughItsRoomsAndLeaves()
+	public void ThePartyEntersTheCryptGoesThroughItsRoomsAndLeaves()
 	{
 		UnityEngine.Random.InitState(int.Parse(Environment.GetEnvironmentVariable("FTK_SEED") ?? "3"));
 		Play.NewGame(2, "Ada");
@@ -355,7 +355,7 @@ public class Job10Tests
 	}
 
 	[Fact]
-	public void Job10_ThePartyWinsTheCavesLastFightAndWalksOnTheMap()
+	public void ThePartyWinsTheCavesLastFightAndWalksOnTheMap()
 	{
 		UnityEngine.Random.InitState(int.Parse(Environment.GetEnvironmentVariable("FTK_SEED") ?? "1"));
 		Play.NewGame(2, "Ada");

@@ -9,13 +9,12 @@ using Xunit;
 // Combat: a hero walks onto an enemy and fights it from the encounter menu; turns follow the timeline (attacks chosen on the battle
 // buttons, slots rolled, damage dealt, the enemies' turns), the win ends with the loot taken; in a harder fight a fallen hero is
 // revived by the other and then flees; one left dead on the map is revived there from the revival menu.
-public class Job09Tests
+public class FightTests
 {
-	static readonly string s_Home = Path.Combine(Path.GetTempPath(), "ftk-job09-" + Guid.NewGuid().ToString("N"));
-
-	public Job09Tests()
+	// Each test its own home: what a game leaves there (the heroes' looks, a save) changes the draws of the next seeded fight.
+	public FightTests()
 	{
-		Environment.SetEnvironmentVariable("FTK_HOME", s_Home);
+		Environment.SetEnvironmentVariable("FTK_HOME", Path.Combine(Path.GetTempPath(), "ftk-fight-" + Guid.NewGuid().ToString("N")));
 	}
 
 	// The hero whose turn it is walks onto an enemy of _type put next to him (a new turn first when he cannot move).
@@ -34,7 +33,7 @@ public class Job09Tests
 	}
 
 	[Fact]
-	public void Job09_HeroesFightWinTheLootReviveAFallenHeroAndFlee()
+	public void HeroesFightWinTheLootReviveAFallenHeroAndFlee()
 	{
 		UnityEngine.Random.InitState(int.Parse(Environment.GetEnvironmentVariable("FTK_SEED") ?? "3"));
 		Play.NewGame(2, "Ada");
@@ -87,9 +86,9 @@ public class Job09Tests
 
 	// Weapon skills: a scholar's staff shows its skills on the battle buttons, one is chosen and rolled; a hag poisons a hero with one of hers.
 	[Fact]
-	public void Job09_AWeaponSkillIsChosenAndRolledAndAnEnemyUsesOne()
+	public void AWeaponSkillIsChosenAndRolledAndAnEnemyUsesOne()
 	{
-		UnityEngine.Random.InitState(int.Parse(Environment.GetEnvironmentVariable("FTK_SEED") ?? "3"));
+		UnityEngine.Random.InitState(int.Parse(Environment.GetEnvironmentVariable("FTK_SEED") ?? "2"));
 		Start.Boot();
 		Play.ToCharacterCreation();
 		Start.Click("CreatePlayerUI 2/m_RemoveButton");
@@ -124,7 +123,7 @@ public class Job09Tests
 
 	// A hero killed by the scourge's chaos blow (poison or daze) falls without its status: revived by the other, he is neither poisoned nor confused.
 	[Fact]
-	public void Job09_AHeroKilledByAStatusBlowIsRevivedWithoutIt()
+	public void AHeroKilledByAStatusBlowIsRevivedWithoutIt()
 	{
 		UnityEngine.Random.InitState(int.Parse(Environment.GetEnvironmentVariable("FTK_SEED") ?? "2"));
 		Play.NewGame(2, "Ada");
@@ -152,10 +151,8 @@ public class Job09Tests
 	// Its setup runs through on a hex with no place (it read the place's type, a null reference, and stopped before the menu was made):
 	// the fallen hero's name, the message and the Revive button shown; Revive raises him, a life of the pool spent.
 	[Fact]
-	public void Job09_AHeroFallenOnAnEmptyHexIsRevivedFromTheRevivalMenu()
+	public void AHeroFallenOnAnEmptyHexIsRevivedFromTheRevivalMenu()
 	{
-		// its own home: what a game leaves in the home (the heroes' looks, a save) changes the draws of the other tests' seeded fights
-		Environment.SetEnvironmentVariable("FTK_HOME", s_Home + "-revival");
 		UnityEngine.Random.InitState(int.Parse(Environment.GetEnvironmentVariable("FTK_SEED") ?? "4"));
 		Play.NewGame(2, "Ada");
 		Play.Roll();

@@ -9,11 +9,11 @@ using Xunit;
 
 // Multiplayer: online co-op through the lobby, signed in with Steam (the game's own error where Steam is not running); local co-op (hotseat) runs in an offline room, each seat claimed by a device: the keyboard and mouse, or a gamepad; in the game
 // the RPCs reach the [PunRPC] methods on this machine.
-public class Job15Tests
+public class MultiplayerTests
 {
-	static readonly string s_Home = Path.Combine(Path.GetTempPath(), "ftk-job15-" + Guid.NewGuid().ToString("N"));
+	static readonly string s_Home = Path.Combine(Path.GetTempPath(), "ftk-multiplayer-" + Guid.NewGuid().ToString("N"));
 
-	public Job15Tests()
+	public MultiplayerTests()
 	{
 		Environment.SetEnvironmentVariable("FTK_HOME", s_Home);
 	}
@@ -56,7 +56,7 @@ public class Job15Tests
 	}
 
 	[Fact]
-	public void Job15_OnlineNeedsSteamAndLocalSeatsAreClaimedByDevices()
+	public void OnlineNeedsSteamAndLocalSeatsAreClaimedByDevices()
 	{
 		Steamworks.SteamAPI.Running = false;
 		try
@@ -115,7 +115,7 @@ public class Job15Tests
 	// (a room that is not there: the game's error), a room made with a message and a password, the waiting room, two heroes claimed
 	// by the keyboard, the game started online and its turn passing from the one hero to the other.
 	[Fact]
-	public void Job15_OnlineCoopThroughTheLobby()
+	public void OnlineCoopThroughTheLobby()
 	{
 		Start.Boot();
 		Start.Click("m_MainScreen/JoinGame");
@@ -160,7 +160,7 @@ public class Job15Tests
 	// SetPlayerCurrentTurn, BeginTurn), the turn's input going to its hero's device; the reward of the quest that the gamepad's hero
 	// completes is put to that hero's vote (EncounterSession's ShowVoteButton, EncounterSessionMC's VoteButtonClick), cast on the gamepad.
 	[Fact]
-	public void Job15_HotseatTurnsAndVotesGoToEachHerosDevice()
+	public void HotseatTurnsAndVotesGoToEachHerosDevice()
 	{
 		UnityEngine.Random.InitState(int.Parse(Environment.GetEnvironmentVariable("FTK_SEED") ?? "1"));
 		Joystick pad = TwoSeats();

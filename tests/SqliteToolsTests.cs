@@ -7,17 +7,17 @@ using Xunit;
 
 // SQLite tools: the statistics databases described, their records as sObjects and converted values, rows written from
 // JSON-like dictionaries into a database by connection string, and the SQLite test's high scores.
-public class Job19Tests
+public class SqliteToolsTests
 {
-	static readonly string s_Home = Path.Combine(Path.GetTempPath(), "ftk-job19-" + Guid.NewGuid().ToString("N"));
+	static readonly string s_Home = Path.Combine(Path.GetTempPath(), "ftk-sqlite-" + Guid.NewGuid().ToString("N"));
 
-	public Job19Tests()
+	public SqliteToolsTests()
 	{
 		Environment.SetEnvironmentVariable("FTK_HOME", s_Home);
 	}
 
 	[Fact]
-	public void Job19_TablesAreDescribedAndRecordsReadAndWritten()
+	public void TablesAreDescribedAndRecordsReadAndWritten()
 	{
 		Start.Boot();
 		Assert.Equal(new List<string> { "sStatistic", "sAchievement" }, (List<string>)Start.Call("SQLiteDescribe.GetTables", "MAIN"));

@@ -8,11 +8,11 @@ using UnityEngine.UI;
 using Xunit;
 
 // Options: audio volumes, display and quality settings, control remapping; kept (PlayerPrefs, save/custominput.bin) and read back on the next boot.
-public class Job03Tests
+public class OptionsTests
 {
-	static readonly string s_Home = Path.Combine(Path.GetTempPath(), "ftk-job03-" + Guid.NewGuid().ToString("N"));
+	static readonly string s_Home = Path.Combine(Path.GetTempPath(), "ftk-options-" + Guid.NewGuid().ToString("N"));
 
-	public Job03Tests()
+	public OptionsTests()
 	{
 		Environment.SetEnvironmentVariable("FTK_HOME", s_Home);
 	}
@@ -26,7 +26,7 @@ public class Job03Tests
 	}
 
 	[Fact]
-	public void Job03_OptionsAreKeptInPlayerPrefs()
+	public void OptionsAreKeptInPlayerPrefs()
 	{
 		Start.Boot();
 		OpenPage("Audio");
@@ -112,7 +112,7 @@ public class Job03Tests
 	// the D-pad, A opening one, a page's control set with the pad, B leaving a page and then the options as their back buttons do;
 	// then a language picked on its page with the pad, as by a click.
 	[Fact]
-	public void Job03_OptionsAreWalkedWithAGamepad()
+	public void OptionsAreWalkedWithAGamepad()
 	{
 		Start.Boot();
 		Joystick pad = ReInput.controllers.AddJoystick("Gamepad");

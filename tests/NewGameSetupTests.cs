@@ -6,12 +6,12 @@ using UnityEngine.UI;
 using Xunit;
 
 // New game setup: the adventure (game definition), difficulty, house rules and game type; the choices are kept in PlayerPrefs.
-public class Job04Tests
+public class NewGameSetupTests
 {
-	static readonly string s_Home = Path.Combine(Path.GetTempPath(), "ftk-job04-" + Guid.NewGuid().ToString("N"));
+	static readonly string s_Home = Path.Combine(Path.GetTempPath(), "ftk-newgame-" + Guid.NewGuid().ToString("N"));
 	const string Config = "GUIStart/uiStartGame/m_GameConfig";
 
-	public Job04Tests()
+	public NewGameSetupTests()
 	{
 		Environment.SetEnvironmentVariable("FTK_HOME", s_Home);
 	}
@@ -25,7 +25,7 @@ public class Job04Tests
 	}
 
 	[Fact]
-	public void Job04_NewGameSetupOffersTheAdventureDifficultyAndHouseRules()
+	public void NewGameSetupOffersTheAdventureDifficultyAndHouseRules()
 	{
 		Start.Boot();
 		OpenSetup();

@@ -8,11 +8,11 @@ using Xunit;
 
 // Game start: the map generated from the adventure's layout, its points of interest placed, the heroes placed at the start town
 // and the first hero's turn begun.
-public class Job06Tests
+public class GameStartTests
 {
-	static readonly string s_Home = Path.Combine(Path.GetTempPath(), "ftk-job06-" + Guid.NewGuid().ToString("N"));
+	static readonly string s_Home = Path.Combine(Path.GetTempPath(), "ftk-gamestart-" + Guid.NewGuid().ToString("N"));
 
-	public Job06Tests()
+	public GameStartTests()
 	{
 		Environment.SetEnvironmentVariable("FTK_HOME", s_Home);
 	}
@@ -20,7 +20,7 @@ public class Job06Tests
 	static int Count(MiniHexInfo.MiniHexType _type) { return GameLogic.Instance.GetPOIList(_type).Count; }
 
 	[Fact]
-	public void Job06_TheMapIsMadeTheHeroesPlacedAndTheFirstTurnBegins()
+	public void TheMapIsMadeTheHeroesPlacedAndTheFirstTurnBegins()
 	{
 		Play.NewGame(3, "Ada");
 
@@ -75,7 +75,7 @@ public class Job06Tests
 	// scene's, "b:" for the game definition's): the adventure's own "Map Layout 1" is made and the game starts on it. The setting is
 	// the board prefab's (an inspector value): no typed `set` reaches it, the board being made and its map begun in the same frame.
 	[Fact]
-	public void Job06_AForcedLayoutIsMade()
+	public void AForcedLayoutIsMade()
 	{
 		UnityEngine.Random.InitState(6);
 		Start.Boot();

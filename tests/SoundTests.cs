@@ -6,11 +6,11 @@ using UnityEngine;
 using Xunit;
 
 // Sound: the game's events, volumes (RTPCs), states and switches reach the sound engine (the Wwise stand-in keeps them).
-public class Job22Tests
+public class SoundTests
 {
-	static readonly string s_Home = Path.Combine(Path.GetTempPath(), "ftk-job22-" + Guid.NewGuid().ToString("N"));
+	static readonly string s_Home = Path.Combine(Path.GetTempPath(), "ftk-sound-" + Guid.NewGuid().ToString("N"));
 
-	public Job22Tests()
+	public SoundTests()
 	{
 		Environment.SetEnvironmentVariable("FTK_HOME", s_Home);
 	}
@@ -31,7 +31,7 @@ public class Job22Tests
 	static uint[] Ids(Type _switches) { return _switches.GetFields().Select(f => (uint)f.GetValue(null)).ToArray(); }
 
 	[Fact]
-	public void Job22_SoundReachesTheSoundEngine()
+	public void SoundReachesTheSoundEngine()
 	{
 		UnityEngine.Random.InitState(6);
 		Start.Boot();

@@ -9,11 +9,11 @@ using Xunit;
 
 // Lore: points earned in a run, spent in the lore store (from the main menu) on revealed unlocks; kept between runs; lore found
 // playing (a quest's reward) reaches the store.
-public class Job14Tests
+public class LoreTests
 {
-	static readonly string s_Home = Path.Combine(Path.GetTempPath(), "ftk-job14-" + Guid.NewGuid().ToString("N"));
+	static readonly string s_Home = Path.Combine(Path.GetTempPath(), "ftk-lore-" + Guid.NewGuid().ToString("N"));
 
-	public Job14Tests()
+	public LoreTests()
 	{
 		Environment.SetEnvironmentVariable("FTK_HOME", s_Home);
 	}
@@ -29,7 +29,7 @@ public class Job14Tests
 	}
 
 	[Fact]
-	public void Job14_LoreIsEarnedSpentInTheStoreAndKept()
+	public void LoreIsEarnedSpentInTheStoreAndKept()
 	{
 		uiLoreStore store = OpenStore();
 		Assert.Equal("0", store.m_LoreText.text);
@@ -63,7 +63,7 @@ public class Job14Tests
 	// A real run (its own lore file): the first quest's reward, taken on the loot screen, holds lore, shown on the HUD and pending
 	// until the next turn begins, which commits it; the store shows it after a new boot.
 	[Fact]
-	public void Job14_LoreEarnedInARunShowsInTheStore()
+	public void LoreEarnedInARunShowsInTheStore()
 	{
 		Environment.SetEnvironmentVariable("FTK_HOME", Path.Combine(s_Home, "run"));
 		Play.NewGame(1);

@@ -9,11 +9,11 @@ using Xunit;
 
 // Places met on the way: a dead adventurer looted once, a cliff's skill test failed then passed, a wishing well's coin and drink; a
 // trainer's reward menu.
-public class Job08PlacesTests
+public class PlacesOnTheWayTests
 {
-	static readonly string s_Home = Path.Combine(Path.GetTempPath(), "ftk-job08p-" + Guid.NewGuid().ToString("N"));
+	static readonly string s_Home = Path.Combine(Path.GetTempPath(), "ftk-places-on-the-way-" + Guid.NewGuid().ToString("N"));
 
-	public Job08PlacesTests()
+	public PlacesOnTheWayTests()
 	{
 		Environment.SetEnvironmentVariable("FTK_HOME", s_Home);
 	}
@@ -52,7 +52,7 @@ public class Job08PlacesTests
 	}
 
 	[Fact]
-	public void Job08_OnTheWayADeadAdventurerACliffAndAWishingWell()
+	public void OnTheWayADeadAdventurerACliffAndAWishingWell()
 	{
 		UnityEngine.Random.InitState(8);
 		Play.NewGame(1, "Ada");
@@ -142,7 +142,7 @@ public class Job08PlacesTests
 	// A trainer: its FSM state opens the choose-reward menu with a button for each skill, one clicked raises the hero's skill; the
 	// reward menu's other gains likewise raise the stat of the button clicked. Each gain shows over the hero ("+2% AWARENESS").
 	[Fact]
-	public void Job08_ATrainersButtonRaisesTheHerosStat()
+	public void ATrainersButtonRaisesTheHerosStat()
 	{
 		Play.NewGame(1, "Ada");
 		CharacterStats stats = Play.CurrentHero.m_CharacterStats;

@@ -8,17 +8,17 @@ using Xunit;
 // Developer tools: the developer console (development builds only) running command lines through CommandLine with
 // aliases; the debug options setting cheats and edge scrolling (kept in PlayerPrefs); in a game, the debug options and the
 // GameCheat object's settings (set in its inspector) change what the heroes have and see.
-public class Job20Tests
+public class DeveloperToolsTests
 {
-	static readonly string s_Home = Path.Combine(Path.GetTempPath(), "ftk-job20-" + Guid.NewGuid().ToString("N"));
+	static readonly string s_Home = Path.Combine(Path.GetTempPath(), "ftk-devtools-" + Guid.NewGuid().ToString("N"));
 
-	public Job20Tests()
+	public DeveloperToolsTests()
 	{
 		Environment.SetEnvironmentVariable("FTK_HOME", s_Home);
 	}
 
 	[Fact]
-	public void Job20_TheConsoleRunsLinesAndDebugOptionsSetCheats()
+	public void TheConsoleRunsLinesAndDebugOptionsSetCheats()
 	{
 		Start.Boot();
 		DeveloperConsole console = FTKHub.Instance.GetComponent<DeveloperConsole>();
@@ -46,7 +46,7 @@ public class Job20Tests
 	}
 
 	[Fact]
-	public void Job20_CheatsChangeARunningGame()
+	public void CheatsChangeARunningGame()
 	{
 		Play.NewGame(2);
 		CharacterOverworld hero = Play.CurrentHero;

@@ -8,11 +8,11 @@ using SA = StatsAchievements.StatsAchievements;
 
 // Achievements and statistics: kept locally (save/player.db) and sent to Steam (the stand-in keeps them under FTK_HOME/steam), their
 // triggers fire when the game updates a statistic.
-public class Job16Tests
+public class AchievementsAndStatisticsTests
 {
-	static readonly string s_Home = Path.Combine(Path.GetTempPath(), "ftk-job16-" + Guid.NewGuid().ToString("N"));
+	static readonly string s_Home = Path.Combine(Path.GetTempPath(), "ftk-achievements-" + Guid.NewGuid().ToString("N"));
 
-	public Job16Tests()
+	public AchievementsAndStatisticsTests()
 	{
 		Environment.SetEnvironmentVariable("FTK_HOME", s_Home);
 	}
@@ -20,7 +20,7 @@ public class Job16Tests
 	static bool Achieved(FTK_achievement.ID id) { return SA.GetPlayerAchievement(id).IsAchieved; }
 
 	[Fact]
-	public void Job16_StatisticsAreKeptAndAchievementTriggersFire()
+	public void StatisticsAreKeptAndAchievementTriggersFire()
 	{
 		Start.Boot();
 		Assert.True(File.Exists(Path.Combine(s_Home, "save", "player.db")));

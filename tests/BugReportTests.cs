@@ -6,11 +6,11 @@ using Newtonsoft.Json.Linq;
 using Xunit;
 
 // Bug report: the form opened from the version text, composed and sent to the bug-report service (the local stand-in).
-public class Job17Tests
+public class BugReportTests
 {
-	static readonly string s_Home = Path.Combine(Path.GetTempPath(), "ftk-job17-" + Guid.NewGuid().ToString("N"));
+	static readonly string s_Home = Path.Combine(Path.GetTempPath(), "ftk-bugreport-" + Guid.NewGuid().ToString("N"));
 
-	public Job17Tests()
+	public BugReportTests()
 	{
 		Environment.SetEnvironmentVariable("FTK_HOME", s_Home);
 	}
@@ -18,7 +18,7 @@ public class Job17Tests
 	static bool FormShown() { return Start.Find("m_BugFormRoot").activeInHierarchy; }
 
 	[Fact]
-	public void Job17_ABugReportIsComposedAndArrivesAtTheService()
+	public void ABugReportIsComposedAndArrivesAtTheService()
 	{
 		Start.Boot();
 		Start.Click("FTKVersion");

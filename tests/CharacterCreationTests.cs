@@ -6,12 +6,12 @@ using UnityEngine.UI;
 using Xunit;
 
 // Character creation: up to three heroes, each with a name, a class and an outfit (skin, armor, helmet, backpack); kept for the next game.
-public class Job05Tests
+public class CharacterCreationTests
 {
-	static readonly string s_Home = Path.Combine(Path.GetTempPath(), "ftk-job05-" + Guid.NewGuid().ToString("N"));
+	static readonly string s_Home = Path.Combine(Path.GetTempPath(), "ftk-characters-" + Guid.NewGuid().ToString("N"));
 	const string Hero = "CreatePlayerUI 0/";
 
-	public Job05Tests()
+	public CharacterCreationTests()
 	{
 		Environment.SetEnvironmentVariable("FTK_HOME", s_Home);
 	}
@@ -19,7 +19,7 @@ public class Job05Tests
 	static string Text(string path) { return Start.Find(path).GetComponent<Text>().text; }
 
 	[Fact]
-	public void Job05_HeroesAreCreatedWithNameClassAndOutfit()
+	public void HeroesAreCreatedWithNameClassAndOutfit()
 	{
 		Start.Boot();
 		Play.ToCharacterCreation();

@@ -7,11 +7,11 @@ using UnityEngine.UI;
 using Xunit;
 
 // Help: the encyclopedia (options, Help), credits, tutorial, overworld help, did-you-know tips.
-public class Job21Tests
+public class HelpTests
 {
-	static readonly string s_Home = Path.Combine(Path.GetTempPath(), "ftk-job21-" + Guid.NewGuid().ToString("N"));
+	static readonly string s_Home = Path.Combine(Path.GetTempPath(), "ftk-help-" + Guid.NewGuid().ToString("N"));
 
-	public Job21Tests()
+	public HelpTests()
 	{
 		Environment.SetEnvironmentVariable("FTK_HOME", s_Home);
 	}
@@ -38,7 +38,7 @@ public class Job21Tests
 	}
 
 	[Fact]
-	public void Job21_HelpIsShownFromTheMenuAndInTheGame()
+	public void HelpIsShownFromTheMenuAndInTheGame()
 	{
 		// A map whose first dungeon the camera shows whole (on some maps it sits past the screen's edge, where no hex is pointed).
 		UnityEngine.Random.InitState(1);

@@ -10,11 +10,11 @@ using Xunit;
 // saved and opened again, published to the Steam Workshop (the Steamworks stand-in's, under FTK_HOME) with a title, description
 // and preview image, and listed again; a new project saved in the game's mods folder and the published one offered on New Game,
 // the new one, with a text intro, played to its first turn.
-public class Job18Tests
+public class FtkMakerTests
 {
-	static readonly string s_Home = Path.Combine(Path.GetTempPath(), "ftk-job18-" + Guid.NewGuid().ToString("N"));
+	static readonly string s_Home = Path.Combine(Path.GetTempPath(), "ftk-maker-" + Guid.NewGuid().ToString("N"));
 
-	public Job18Tests()
+	public FtkMakerTests()
 	{
 		Environment.SetEnvironmentVariable("FTK_HOME", s_Home);
 	}
@@ -36,7 +36,7 @@ public class Job18Tests
 	}
 
 	[Fact]
-	public void Job18_AProjectIsMadeEditedSavedAndOpened()
+	public void AProjectIsMadeEditedSavedAndOpened()
 	{
 		Start.Boot();
 		int bootErrors = Start.Errors.Count;
