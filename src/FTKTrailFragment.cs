@@ -8,8 +8,8 @@ public class FTKTrailFragment : MonoBehaviour
 	{
 		this.m_Trail = _trail;
 		this.m_TrackPos = _trail.transform;
-		Vector3 vector = base.transform.position = _trail.m_LastPos;
-		this.m_LastPos = vector;
+		Vector3 startPos = base.transform.position = _trail.m_LastPos;
+		this.m_LastPos = startPos;
 		base.GetComponent<MeshRenderer>().sharedMaterial = _trail.m_Material;
 		this.m_Tracking = true;
 		base.gameObject.layer = _trail.gameObject.layer;
@@ -46,33 +46,33 @@ public class FTKTrailFragment : MonoBehaviour
 		}
 		if (this.m_Tracking)
 		{
-			Vector3 vector = this.m_TrackPos.position - this.m_LastPos;
-			this.m_Average = vector;
-			float magnitude = vector.magnitude;
+			Vector3 movement = this.m_TrackPos.position - this.m_LastPos;
+			this.m_Average = movement;
+			float magnitude = movement.magnitude;
 			if (magnitude > this.m_Options.m_MinControlPointDist)
 			{
-				Vector3 vector2 = this.m_LastPos + vector;
-				this.m_LastPos = vector2;
-				Vector3 a = vector / magnitude;
-				Vector3 b = this.m_TrackPos.up;
-				Vector3 vector3 = Vector3.Cross(a, b);
-				vector3.Normalize();
-				Vector3 lhs = Vector3.Cross(vector3, a);
-				lhs.Normalize();
-				this.m_ControlPoints.Add(base.transform.InverseTransformPoint(vector2));
-				Vector3 vector4 = base.transform.InverseTransformDirection(lhs);
-				Vector4 item = new Vector4(vector4.x, vector4.y, vector4.z, this.m_Options.m_LifeTime);
-				this.m_ControlUps.Add(item);
+				Vector3 newPos = this.m_LastPos + movement;
+				this.m_LastPos = newPos;
+				Vector3 direction = movement / magnitude;
+				Vector3 trackUp = this.m_TrackPos.up;
+				Vector3 sideDir = Vector3.Cross(direction, trackUp);
+				sideDir.Normalize();
+				Vector3 upDir = Vector3.Cross(sideDir, direction);
+				upDir.Normalize();
+				this.m_ControlPoints.Add(base.transform.InverseTransformPoint(newPos));
+				Vector3 localUp = base.transform.InverseTransformDirection(upDir);
+				Vector4 controlUp = new Vector4(localUp.x, localUp.y, localUp.z, this.m_Options.m_LifeTime);
+				this.m_ControlUps.Add(controlUp);
 			}
 		}
 		this.m_Dead = true;
 		float deltaTime = Time.deltaTime;
 		for (int i = 0; i < this.m_ControlUps.Count; i++)
 		{
-			Vector4 value = this.m_ControlUps[i];
-			value.w -= deltaTime;
-			this.m_ControlUps[i] = value;
-			this.m_Dead = (this.m_Dead && value.w <= 0f);
+			Vector4 controlUp = this.m_ControlUps[i];
+			controlUp.w -= deltaTime;
+			this.m_ControlUps[i] = controlUp;
+			this.m_Dead = (this.m_Dead && controlUp.w <= 0f);
 		}
 		if (this.m_Dead)
 		{
@@ -86,168 +86,168 @@ public class FTKTrailFragment : MonoBehaviour
 
 	private void GenerateFragment()
 	{
-		MeshFilter component = base.GetComponent<MeshFilter>();
-		Mesh mesh = component.mesh;
-		float num = this.m_Options.m_Width * 0.5f;
+		MeshFilter meshFilter = base.GetComponent<MeshFilter>();
+		Mesh mesh = meshFilter.mesh;
+		float halfWidth = this.m_Options.m_Width * 0.5f;
 		FTKTrailFragment.SplineSegmentCatmull splineSegmentCatmull = new FTKTrailFragment.SplineSegmentCatmull();
-		Vector3[] array = this.m_ControlPoints.ToArray();
-		Vector4[] array2 = this.m_ControlUps.ToArray();
+		Vector3[] controlPoints = this.m_ControlPoints.ToArray();
+		Vector4[] controlUps = this.m_ControlUps.ToArray();
 		int i = 0;
-		Vector3 vector = new Vector3(array2[i].x, array2[i].y, array2[i].z);
-		Vector3 vector2 = array[i];
-		byte b = (byte)(Mathf.Clamp01(array2[i].w / this.m_Options.m_LifeTime) * 255f);
-		Vector3 vector3 = vector2;
-		FTKTrailManager.gVertexBuffer[0] = vector2;
-		FTKTrailManager.gColorBuffer[0] = new Color32(this.m_Options.m_Color.r, this.m_Options.m_Color.g, this.m_Options.m_Color.b, b);
-		FTKTrailManager.gVertexBuffer[1] = vector;
-		FTKTrailManager.gColorBuffer[1] = new Color32(this.m_Options.m_Color.r, this.m_Options.m_Color.g, this.m_Options.m_Color.b, b);
+		Vector3 pointUp = new Vector3(controlUps[i].x, controlUps[i].y, controlUps[i].z);
+		Vector3 point = controlPoints[i];
+		byte alpha = (byte)(Mathf.Clamp01(controlUps[i].w / this.m_Options.m_LifeTime) * 255f);
+		Vector3 prevPoint = point;
+		FTKTrailManager.gVertexBuffer[0] = point;
+		FTKTrailManager.gColorBuffer[0] = new Color32(this.m_Options.m_Color.r, this.m_Options.m_Color.g, this.m_Options.m_Color.b, alpha);
+		FTKTrailManager.gVertexBuffer[1] = pointUp;
+		FTKTrailManager.gColorBuffer[1] = new Color32(this.m_Options.m_Color.r, this.m_Options.m_Color.g, this.m_Options.m_Color.b, alpha);
 		FTKTrailManager.gDistanceBuffer[0] = 0f;
 		int j = 2;
-		int num2 = 1;
-		int num3 = 0;
-		float num4 = 0f;
-		int num5 = 0;
-		Vector3 vector4 = array[1] - array[0];
-		Vector3 p = array[0] - vector4 * 0.5f;
-		Vector3 p2;
-		if (array.Length > 2)
+		int pointCount = 1;
+		int segmentCount = 0;
+		float totalLength = 0f;
+		int spanCount = 0;
+		Vector3 firstSpan = controlPoints[1] - controlPoints[0];
+		Vector3 pointBefore = controlPoints[0] - firstSpan * 0.5f;
+		Vector3 pointAfter;
+		if (controlPoints.Length > 2)
 		{
-			p2 = array[2];
+			pointAfter = controlPoints[2];
 		}
 		else
 		{
-			p2 = array[1] + vector4 * 0.5f;
+			pointAfter = controlPoints[1] + firstSpan * 0.5f;
 		}
-		int num6 = array.Length - 1;
-		while (num6 - i >= 1)
+		int lastIndex = controlPoints.Length - 1;
+		while (lastIndex - i >= 1)
 		{
-			Vector3 vector5 = array[i + 1] - array[i];
-			float magnitude = vector5.magnitude;
-			splineSegmentCatmull.Set(p, array[i], array[i + 1], p2);
-			int num7 = Mathf.Max(1, (int)(magnitude / this.m_Options.m_SubDDist + 0.5f));
-			float num8 = 1f / (float)num7;
-			float num9 = num8;
-			Vector3 a = new Vector3(array2[i].x, array2[i].y, array2[i].z);
-			Vector3 b2 = new Vector3(array2[i + 1].x, array2[i + 1].y, array2[i + 1].z);
-			float a2 = (float)((byte)(Mathf.Clamp01(array2[i].w / this.m_Options.m_LifeTime) * 255f));
-			float to = (float)((byte)(Mathf.Clamp01(array2[i + 1].w / this.m_Options.m_LifeTime) * 255f));
-			p = array[i];
-			if (num6 - i > 2)
+			Vector3 delta = controlPoints[i + 1] - controlPoints[i];
+			float spanLength = delta.magnitude;
+			splineSegmentCatmull.Set(pointBefore, controlPoints[i], controlPoints[i + 1], pointAfter);
+			int stepsLeft = Mathf.Max(1, (int)(spanLength / this.m_Options.m_SubDDist + 0.5f));
+			float tStep = 1f / (float)stepsLeft;
+			float splineT = tStep;
+			Vector3 upFrom = new Vector3(controlUps[i].x, controlUps[i].y, controlUps[i].z);
+			Vector3 upTo = new Vector3(controlUps[i + 1].x, controlUps[i + 1].y, controlUps[i + 1].z);
+			float alphaFrom = (float)((byte)(Mathf.Clamp01(controlUps[i].w / this.m_Options.m_LifeTime) * 255f));
+			float alphaTo = (float)((byte)(Mathf.Clamp01(controlUps[i + 1].w / this.m_Options.m_LifeTime) * 255f));
+			pointBefore = controlPoints[i];
+			if (lastIndex - i > 2)
 			{
-				p2 = array[i + 3];
+				pointAfter = controlPoints[i + 3];
 			}
-			else if (num6 - i > 1)
+			else if (lastIndex - i > 1)
 			{
-				Vector3 vector6 = array[i + 2] - array[i + 1];
-				p2 = array[i + 2] + vector6 * 0.5f;
+				Vector3 nextSpan = controlPoints[i + 2] - controlPoints[i + 1];
+				pointAfter = controlPoints[i + 2] + nextSpan * 0.5f;
 			}
 			do
 			{
-				vector2 = splineSegmentCatmull.Eval(num9);
-				vector5 = vector2 - vector3;
-				float magnitude2 = vector5.magnitude;
-				if (num2 >= FTKTrailManager.gMaxPointSize)
+				point = splineSegmentCatmull.Eval(splineT);
+				delta = point - prevPoint;
+				float stepLength = delta.magnitude;
+				if (pointCount >= FTKTrailManager.gMaxPointSize)
 				{
 					return;
 				}
-				FTKTrailManager.gDistanceBuffer[num2] = magnitude2;
-				num4 += magnitude2;
-				vector = Vector3.Slerp(a, b2, num9);
-				b = (byte)Mathf.Lerp(a2, to, num9);
-				Color32 color = new Color32(this.m_Options.m_Color.r, this.m_Options.m_Color.g, this.m_Options.m_Color.b, b);
-				FTKTrailManager.gVertexBuffer[j] = vector2;
+				FTKTrailManager.gDistanceBuffer[pointCount] = stepLength;
+				totalLength += stepLength;
+				pointUp = Vector3.Slerp(upFrom, upTo, splineT);
+				alpha = (byte)Mathf.Lerp(alphaFrom, alphaTo, splineT);
+				Color32 color = new Color32(this.m_Options.m_Color.r, this.m_Options.m_Color.g, this.m_Options.m_Color.b, alpha);
+				FTKTrailManager.gVertexBuffer[j] = point;
 				FTKTrailManager.gColorBuffer[j] = color;
 				j++;
-				FTKTrailManager.gVertexBuffer[j] = vector;
+				FTKTrailManager.gVertexBuffer[j] = pointUp;
 				FTKTrailManager.gColorBuffer[j] = color;
 				j++;
 				if (j > FTKTrailManager.gVertexBuffer.Length)
 				{
 					Debug.LogError("Buffer Full");
 				}
-				vector3 = vector2;
-				num3++;
-				num2++;
-				if (num2 > FTKTrailManager.gMaxPointSize)
+				prevPoint = point;
+				segmentCount++;
+				pointCount++;
+				if (pointCount > FTKTrailManager.gMaxPointSize)
 				{
 					Debug.LogError("Buffer full");
 					break;
 				}
-				num9 += num8;
-				num7--;
+				splineT += tStep;
+				stepsLeft--;
 			}
-			while (num7 > 0);
-			num5++;
+			while (stepsLeft > 0);
+			spanCount++;
 			i++;
 		}
 		j = 0;
-		float num10 = 0f;
-		for (int k = 0; k < num2; k++)
+		float lengthSoFar = 0f;
+		for (int k = 0; k < pointCount; k++)
 		{
-			num10 += FTKTrailManager.gDistanceBuffer[k];
-			float time = num10 / num4;
-			float num11 = this.m_Options.m_AlphaOverLength.Evaluate(time);
-			float t = this.m_Options.m_WidthOverLength.Evaluate(time);
-			Vector3 vector7 = FTKTrailManager.gVertexBuffer[j];
-			Vector3 vector8 = FTKTrailManager.gVertexBuffer[j + 1];
-			FTKTrailManager.gVertexBuffer[j] = vector7 + vector8 * num * t;
-			Color32 color2 = FTKTrailManager.gColorBuffer[j];
-			color2.a = (byte)((float)color2.a / 255f * num11 * 255f);
-			FTKTrailManager.gColorBuffer[j] = color2;
+			lengthSoFar += FTKTrailManager.gDistanceBuffer[k];
+			float lengthFraction = lengthSoFar / totalLength;
+			float alphaScale = this.m_Options.m_AlphaOverLength.Evaluate(lengthFraction);
+			float widthScale = this.m_Options.m_WidthOverLength.Evaluate(lengthFraction);
+			Vector3 center = FTKTrailManager.gVertexBuffer[j];
+			Vector3 upDir = FTKTrailManager.gVertexBuffer[j + 1];
+			FTKTrailManager.gVertexBuffer[j] = center + upDir * halfWidth * widthScale;
+			Color32 fadedColor = FTKTrailManager.gColorBuffer[j];
+			fadedColor.a = (byte)((float)fadedColor.a / 255f * alphaScale * 255f);
+			FTKTrailManager.gColorBuffer[j] = fadedColor;
 			j++;
-			FTKTrailManager.gVertexBuffer[j] = vector7 - vector8 * num * t;
-			FTKTrailManager.gColorBuffer[j] = color2;
+			FTKTrailManager.gVertexBuffer[j] = center - upDir * halfWidth * widthScale;
+			FTKTrailManager.gColorBuffer[j] = fadedColor;
 			j++;
 		}
-		float num12 = 0f;
+		float u = 0f;
 		if (this.m_Options.m_TextureStretch)
 		{
-			num12 = 0f;
-			float num13 = 0f;
-			int num14 = 0;
-			for (int l = 0; l < num2; l++)
+			u = 0f;
+			float uvLength = 0f;
+			int uvIndex = 0;
+			for (int l = 0; l < pointCount; l++)
 			{
-				num13 += FTKTrailManager.gDistanceBuffer[l];
-				num12 = num13 / num4;
-				FTKTrailManager.gUVBuffer[num14] = new Vector2(num12, 0f);
-				num14++;
-				FTKTrailManager.gUVBuffer[num14] = new Vector2(num12, 1f);
-				num14++;
+				uvLength += FTKTrailManager.gDistanceBuffer[l];
+				u = uvLength / totalLength;
+				FTKTrailManager.gUVBuffer[uvIndex] = new Vector2(u, 0f);
+				uvIndex++;
+				FTKTrailManager.gUVBuffer[uvIndex] = new Vector2(u, 1f);
+				uvIndex++;
 			}
 		}
 		else
 		{
-			num12 = 0f;
-			float num15 = 0f;
-			int num16 = 0;
-			for (int m = 0; m < num2; m++)
+			u = 0f;
+			float uvLength = 0f;
+			int uvIndex = 0;
+			for (int m = 0; m < pointCount; m++)
 			{
-				num15 += FTKTrailManager.gDistanceBuffer[m];
-				num12 = num15 / this.m_Options.m_TextureRepeatDistance;
-				FTKTrailManager.gUVBuffer[num16] = new Vector2(num12, 0f);
-				num16++;
-				FTKTrailManager.gUVBuffer[num16] = new Vector2(num12, 1f);
-				num16++;
+				uvLength += FTKTrailManager.gDistanceBuffer[m];
+				u = uvLength / this.m_Options.m_TextureRepeatDistance;
+				FTKTrailManager.gUVBuffer[uvIndex] = new Vector2(u, 0f);
+				uvIndex++;
+				FTKTrailManager.gUVBuffer[uvIndex] = new Vector2(u, 1f);
+				uvIndex++;
 			}
 		}
-		if (num3 > 0)
+		if (segmentCount > 0)
 		{
-			int[] array3 = new int[num3 * 2 * 3];
-			for (int n = 0; n < num3; n++)
+			int[] triangles = new int[segmentCount * 2 * 3];
+			for (int n = 0; n < segmentCount; n++)
 			{
-				int num17 = n * 6;
-				int num18 = n * 2;
-				array3[num17] = num18;
-				array3[num17 + 1] = num18 + 2;
-				array3[num17 + 2] = num18 + 1;
-				array3[num17 + 3] = num18 + 2;
-				array3[num17 + 4] = num18 + 3;
-				array3[num17 + 5] = num18 + 1;
+				int triangleIndex = n * 6;
+				int firstVertex = n * 2;
+				triangles[triangleIndex] = firstVertex;
+				triangles[triangleIndex + 1] = firstVertex + 2;
+				triangles[triangleIndex + 2] = firstVertex + 1;
+				triangles[triangleIndex + 3] = firstVertex + 2;
+				triangles[triangleIndex + 4] = firstVertex + 3;
+				triangles[triangleIndex + 5] = firstVertex + 1;
 			}
 			mesh.vertices = FTKTrailManager.gVertexBuffer;
 			mesh.uv = FTKTrailManager.gUVBuffer;
 			mesh.colors32 = FTKTrailManager.gColorBuffer;
-			mesh.triangles = array3;
+			mesh.triangles = triangles;
 			mesh.RecalculateBounds();
 		}
 	}
@@ -295,13 +295,13 @@ public class FTKTrailFragment : MonoBehaviour
 
 		public Vector3 Eval(float _t)
 		{
-			float num = _t * _t;
-			float num2 = num * _t;
-			Vector3 vector = 2f * this.p1;
-			Vector3 vector2 = (-this.p0 + this.p2) * _t;
-			Vector3 vector3 = (2f * this.p0 - 5f * this.p1 + 4f * this.p2 - this.p3) * num;
-			Vector3 vector4 = (-this.p0 + 3f * this.p1 - 3f * this.p2 + this.p3) * num2;
-			return (vector + vector2 + vector3 + vector4) * 0.5f;
+			float tSquared = _t * _t;
+			float tCubed = tSquared * _t;
+			Vector3 constantTerm = 2f * this.p1;
+			Vector3 linearTerm = (-this.p0 + this.p2) * _t;
+			Vector3 quadraticTerm = (2f * this.p0 - 5f * this.p1 + 4f * this.p2 - this.p3) * tSquared;
+			Vector3 cubicTerm = (-this.p0 + 3f * this.p1 - 3f * this.p2 + this.p3) * tCubed;
+			return (constantTerm + linearTerm + quadraticTerm + cubicTerm) * 0.5f;
 		}
 
 		private Vector3 p0;
@@ -325,13 +325,13 @@ public class FTKTrailFragment : MonoBehaviour
 
 		public Vector3 Eval(float _t)
 		{
-			float num = _t * _t;
-			float num2 = num * _t;
-			Vector3 a = this.p0 * (2f * num2 - 3f * num + 1f);
-			Vector3 b = this.m0 * (num2 - 2f * num + _t);
-			Vector3 b2 = this.m1 * (num2 - num);
-			Vector3 b3 = this.p1 * (-2f * num2 + 3f * num);
-			return a + b + b2 + b3;
+			float tSquared = _t * _t;
+			float tCubed = tSquared * _t;
+			Vector3 startPart = this.p0 * (2f * tCubed - 3f * tSquared + 1f);
+			Vector3 startTangentPart = this.m0 * (tCubed - 2f * tSquared + _t);
+			Vector3 endTangentPart = this.m1 * (tCubed - tSquared);
+			Vector3 endPart = this.p1 * (-2f * tCubed + 3f * tSquared);
+			return startPart + startTangentPart + endTangentPart + endPart;
 		}
 
 		private Vector3 p0;
