@@ -71,10 +71,10 @@ public class FTKBugReport
         {
             EncounterSession.Instance.EncounterSessionGameLog.PrintLogToOutput();
         }
-        catch (Exception message)
+        catch (Exception ex)
         {
             Debug.Log("[FTKBugReport] ERROR when attempting to print encounter session log:");
-            Debug.Log(message);
+            Debug.Log(ex);
         }
         m_ScreenshotFilename = DateTime.Now.ToString("yyyy-MM-dd HH-mm-ss");
         string path = Application.persistentDataPath + FileSystemHelper.DirectorySeparator + "BugReport";
@@ -107,84 +107,84 @@ public class FTKBugReport
     public void ConvertFiles()
     {
         m_Files = new Dictionary<string, string>();
-        string text = string.Empty;
+        string savePath = string.Empty;
         try
         {
-            text = ((!uiStartGame.Instance.m_GameStarted) ? PlayerPrefs.GetString("LastSave", string.Empty) : uiStartGame.Instance.GetResumeFilename());
-            if (File.Exists(text))
+            savePath = ((!uiStartGame.Instance.m_GameStarted) ? PlayerPrefs.GetString("LastSave", string.Empty) : uiStartGame.Instance.GetResumeFilename());
+            if (File.Exists(savePath))
             {
-                string fileName = Path.GetFileName(text);
-                m_Files.Add(fileName, FileSystemHelper.GetFileAsBase64(text));
+                string fileName = Path.GetFileName(savePath);
+                m_Files.Add(fileName, FileSystemHelper.GetFileAsBase64(savePath));
             }
         }
         catch (Exception ex)
         {
-            Debug.Log("FTKBugReport.ConvertFiles] Encountered an exception when attempting to get the save file from path: '" + text + "'. No save file converted. " + ex.Message);
+            Debug.Log("FTKBugReport.ConvertFiles] Encountered an exception when attempting to get the save file from path: '" + savePath + "'. No save file converted. " + ex.Message);
         }
-        string text2 = Application.persistentDataPath + FileSystemHelper.DirectorySeparator + "BugReport" + FileSystemHelper.DirectorySeparator + m_ScreenshotFilename + ".jpg";
+        string screenshotPath = Application.persistentDataPath + FileSystemHelper.DirectorySeparator + "BugReport" + FileSystemHelper.DirectorySeparator + m_ScreenshotFilename + ".jpg";
         try
         {
-            m_Files.Add("screenshot.jpg", FileSystemHelper.GetFileAsBase64(text2));
+            m_Files.Add("screenshot.jpg", FileSystemHelper.GetFileAsBase64(screenshotPath));
         }
-        catch (Exception ex2)
+        catch (Exception ex)
         {
-            Debug.Log("FTKBugReport.ConvertFiles] Encountered an exception when attempting to get the screenshot file from path: '" + text2 + "'. No screenshot file converted. " + ex2.Message);
+            Debug.Log("FTKBugReport.ConvertFiles] Encountered an exception when attempting to get the screenshot file from path: '" + screenshotPath + "'. No screenshot file converted. " + ex.Message);
         }
-        string text3 = Application.persistentDataPath + FileSystemHelper.DirectorySeparator + "save" + FileSystemHelper.DirectorySeparator + "tutorial.bin";
+        string tutorialPath = Application.persistentDataPath + FileSystemHelper.DirectorySeparator + "save" + FileSystemHelper.DirectorySeparator + "tutorial.bin";
         try
         {
-            m_Files.Add("tutorial.bin", FileSystemHelper.GetFileAsBase64(text3));
+            m_Files.Add("tutorial.bin", FileSystemHelper.GetFileAsBase64(tutorialPath));
         }
-        catch (Exception ex3)
+        catch (Exception ex)
         {
-            Debug.Log("FTKBugReport.ConvertFiles] Encountered an exception when attempting to get the tutorial file from path: '" + text3 + "'. No tutorial file converted. " + ex3.Message);
+            Debug.Log("FTKBugReport.ConvertFiles] Encountered an exception when attempting to get the tutorial file from path: '" + tutorialPath + "'. No tutorial file converted. " + ex.Message);
         }
-        string text4 = Application.persistentDataPath + FileSystemHelper.DirectorySeparator + "save" + FileSystemHelper.DirectorySeparator + "player.db";
+        string playerDbPath = Application.persistentDataPath + FileSystemHelper.DirectorySeparator + "save" + FileSystemHelper.DirectorySeparator + "player.db";
         try
         {
-            m_Files.Add("player.db", FileSystemHelper.GetFileAsBase64(text4));
+            m_Files.Add("player.db", FileSystemHelper.GetFileAsBase64(playerDbPath));
         }
-        catch (Exception ex4)
+        catch (Exception ex)
         {
-            Debug.Log("FTKBugReport.ConvertFiles] Encountered an exception when attempting to get the player.db file from path: '" + text4 + "'. No player.db file converted. " + ex4.Message);
+            Debug.Log("FTKBugReport.ConvertFiles] Encountered an exception when attempting to get the player.db file from path: '" + playerDbPath + "'. No player.db file converted. " + ex.Message);
         }
         if (Application.platform == RuntimePlatform.WindowsPlayer || Application.platform == RuntimePlatform.WindowsEditor)
         {
-            string text5 = Application.persistentDataPath + FileSystemHelper.DirectorySeparator + "output_log.txt";
+            string logPath = Application.persistentDataPath + FileSystemHelper.DirectorySeparator + "output_log.txt";
             try
             {
-                string fileName2 = Path.GetFileName(text5);
-                m_Files.Add(fileName2, FileSystemHelper.GetFileAsBase64(text5));
+                string fileName = Path.GetFileName(logPath);
+                m_Files.Add(fileName, FileSystemHelper.GetFileAsBase64(logPath));
             }
-            catch (Exception ex5)
+            catch (Exception ex)
             {
-                Debug.Log("FTKBugReport.ConvertFiles] Encountered an exception when attempting to get the output_log file from path: '" + text5 + "'. No output_log file converted. " + ex5.Message);
+                Debug.Log("FTKBugReport.ConvertFiles] Encountered an exception when attempting to get the output_log file from path: '" + logPath + "'. No output_log file converted. " + ex.Message);
             }
         }
         else if (Application.platform == RuntimePlatform.LinuxPlayer || Application.platform == RuntimePlatform.LinuxEditor)
         {
-            string text6 = Application.persistentDataPath + FileSystemHelper.DirectorySeparator + "Player.log";
+            string logPath = Application.persistentDataPath + FileSystemHelper.DirectorySeparator + "Player.log";
             try
             {
-                string fileName3 = Path.GetFileName(text6);
-                m_Files.Add(fileName3, FileSystemHelper.GetFileAsBase64(text6));
+                string fileName = Path.GetFileName(logPath);
+                m_Files.Add(fileName, FileSystemHelper.GetFileAsBase64(logPath));
             }
-            catch (Exception ex6)
+            catch (Exception ex)
             {
-                Debug.Log("FTKBugReport.ConvertFiles] Encountered an exception when attempting to get the Player.log file from path: '" + text6 + "'. No Player.log file converted. " + ex6.Message);
+                Debug.Log("FTKBugReport.ConvertFiles] Encountered an exception when attempting to get the Player.log file from path: '" + logPath + "'. No Player.log file converted. " + ex.Message);
             }
         }
         else if (Application.platform == RuntimePlatform.OSXPlayer || Application.platform == RuntimePlatform.OSXEditor)
         {
-            string text7 = Environment.GetFolderPath(Environment.SpecialFolder.Personal) + FileSystemHelper.DirectorySeparator + "Library" + FileSystemHelper.DirectorySeparator + "Logs" + FileSystemHelper.DirectorySeparator + "Unity" + FileSystemHelper.DirectorySeparator + "Player.log";
+            string logPath = Environment.GetFolderPath(Environment.SpecialFolder.Personal) + FileSystemHelper.DirectorySeparator + "Library" + FileSystemHelper.DirectorySeparator + "Logs" + FileSystemHelper.DirectorySeparator + "Unity" + FileSystemHelper.DirectorySeparator + "Player.log";
             try
             {
-                string fileName4 = Path.GetFileName(text7);
-                m_Files.Add(fileName4, FileSystemHelper.GetFileAsBase64(text7));
+                string fileName = Path.GetFileName(logPath);
+                m_Files.Add(fileName, FileSystemHelper.GetFileAsBase64(logPath));
             }
-            catch (Exception ex7)
+            catch (Exception ex)
             {
-                Debug.Log("FTKBugReport.ConvertFiles] Encountered an exception when attempting to get the Player.log file from path: '" + text7 + "'. No Player.log file converted. " + ex7.Message);
+                Debug.Log("FTKBugReport.ConvertFiles] Encountered an exception when attempting to get the Player.log file from path: '" + logPath + "'. No Player.log file converted. " + ex.Message);
             }
         }
     }
