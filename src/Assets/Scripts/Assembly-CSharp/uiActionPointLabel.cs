@@ -69,60 +69,60 @@ public class uiActionPointLabel : MonoBehaviour
     
     private void LateUpdate()
     {
-        var num = 0;
-        int m_BaseSlots;
+        var actionPoints = 0;
+        int baseSlots;
         if (!FTKUI.Instance.m_MovementSlots.m_HasSlotRolled)
         {
             if (FTKUI.Instance.m_MovementSlots.m_SlotRolling)
             {
                 if (FTKUI.Instance.m_MovementSlots.m_SlotRolling2)
                 {
-                    m_BaseSlots = GridEditor.FTK_realmDB.Get(m_Cow.m_HexLand.m_HexInfo.m_Realm).m_BaseSlots;
-                    num = FTKUI.Instance.m_MovementSlots.m_CurrentSuccess + m_BaseSlots;
+                    baseSlots = GridEditor.FTK_realmDB.Get(m_Cow.m_HexLand.m_HexInfo.m_Realm).m_BaseSlots;
+                    actionPoints = FTKUI.Instance.m_MovementSlots.m_CurrentSuccess + baseSlots;
                 }
                 else
                 {
-                    var m_BaseSlots2 = GridEditor.FTK_realmDB.Get(m_Cow.m_HexLand.m_HexInfo.m_Realm).m_BaseSlots;
-                    num = m_BaseSlots2;
+                    var realmBaseSlots = GridEditor.FTK_realmDB.Get(m_Cow.m_HexLand.m_HexInfo.m_Realm).m_BaseSlots;
+                    actionPoints = realmBaseSlots;
                 }
             }
         }
         else
         {
-            num = m_Cow.m_CharacterStats.m_ActionPoints;
+            actionPoints = m_Cow.m_CharacterStats.m_ActionPoints;
         }
-        m_ActionPointText.text = num.ToString();
+        m_ActionPointText.text = actionPoints.ToString();
         Vector3 point = m_Cow.transform.position + new Vector3(0f, m_HeightOffset, m_ZOffset * OverworldCamera.Instance.NormalizedHeight());
-        var vector2 = FTKHub.Instance.m_OverworldCamera.WorldToViewportPoint(point);
+        var viewportPoint = FTKHub.Instance.m_OverworldCamera.WorldToViewportPoint(point);
         Vector3 localPosition;
-        localPosition.x = FTKUI.Instance.m_MainCanvas.rect.width * vector2.x - FTKUI.Instance.m_MainCanvas.rect.width / 2f;
-        localPosition.y = FTKUI.Instance.m_MainCanvas.rect.height * vector2.y - FTKUI.Instance.m_MainCanvas.rect.height / 2f;
+        localPosition.x = FTKUI.Instance.m_MainCanvas.rect.width * viewportPoint.x - FTKUI.Instance.m_MainCanvas.rect.width / 2f;
+        localPosition.y = FTKUI.Instance.m_MainCanvas.rect.height * viewportPoint.y - FTKUI.Instance.m_MainCanvas.rect.height / 2f;
         localPosition.z = 0f;
-        var num2 = FTKUI.Instance.m_MainCanvas.rect.width * 0.5f;
-        var num3 = FTKUI.Instance.m_MainCanvas.rect.height * 0.5f;
-        var flag = false;
-        var flag2 = false;
-        if (localPosition.x > num2 - VisualParams.Instance.m_ActionPointHBoundary.x)
+        var halfWidth = FTKUI.Instance.m_MainCanvas.rect.width * 0.5f;
+        var halfHeight = FTKUI.Instance.m_MainCanvas.rect.height * 0.5f;
+        var clampedX = false;
+        var clampedY = false;
+        if (localPosition.x > halfWidth - VisualParams.Instance.m_ActionPointHBoundary.x)
         {
-            flag = true;
-            localPosition.x = num2 - VisualParams.Instance.m_ActionPointHBoundary.x;
+            clampedX = true;
+            localPosition.x = halfWidth - VisualParams.Instance.m_ActionPointHBoundary.x;
         }
-        else if (localPosition.x < -num2 + VisualParams.Instance.m_ActionPointHBoundary.y)
+        else if (localPosition.x < -halfWidth + VisualParams.Instance.m_ActionPointHBoundary.y)
         {
-            flag = true;
-            localPosition.x = -num2 + VisualParams.Instance.m_ActionPointHBoundary.y;
+            clampedX = true;
+            localPosition.x = -halfWidth + VisualParams.Instance.m_ActionPointHBoundary.y;
         }
-        if (localPosition.y > num3 - VisualParams.Instance.m_ActionPointVBoundary.x)
+        if (localPosition.y > halfHeight - VisualParams.Instance.m_ActionPointVBoundary.x)
         {
-            flag2 = true;
-            localPosition.y = num3 - VisualParams.Instance.m_ActionPointVBoundary.x;
+            clampedY = true;
+            localPosition.y = halfHeight - VisualParams.Instance.m_ActionPointVBoundary.x;
         }
-        else if (localPosition.y < -num3 + VisualParams.Instance.m_ActionPointVBoundary.y)
+        else if (localPosition.y < -halfHeight + VisualParams.Instance.m_ActionPointVBoundary.y)
         {
-            flag2 = true;
-            localPosition.y = -num3 + VisualParams.Instance.m_ActionPointVBoundary.y;
+            clampedY = true;
+            localPosition.y = -halfHeight + VisualParams.Instance.m_ActionPointVBoundary.y;
         }
-        if (flag || flag2)
+        if (clampedX || clampedY)
         {
             m_CanvasGroup.blocksRaycasts = true;
         }
