@@ -26,11 +26,11 @@ public class HitEffect : BaseBehavior
     {
         if (_ddi != null && (_ddi.m_Damage > 0 || _ddi.m_AttackResponse == CharacterDummy.AttackResponse.HarmlessAttack) && (_flag == Flag.Normal || _flag == Flag.TextOnly))
         {
-            string empty = string.Empty;
+            string damageText = string.Empty;
             HudTextManager.HudTextID hudTextID = HudTextManager.HudTextID.RegularDamage;
             if (_ddi.m_AttackResponse != CharacterDummy.AttackResponse.HarmlessAttack)
             {
-                empty = "-" + _ddi.m_Damage;
+                damageText = "-" + _ddi.m_Damage;
                 if (_ddi.m_CritDamage > 0)
                 {
                     hudTextID = HudTextManager.HudTextID.CritDamage;
@@ -42,113 +42,113 @@ public class HitEffect : BaseBehavior
             }
             if (_ddi.m_CritDamage > 0)
             {
-                string text = FTKHub.Localized<Google2u.TextMisc>("STR_HudCritical").ToUpper() + "\n";
+                string critText = FTKHub.Localized<Google2u.TextMisc>("STR_HudCritical").ToUpper() + "\n";
                 if (_showHud)
                 {
-                    _cel.m_Dummy.SpawnHudTextRPC(text + empty, null, hudTextID);
+                    _cel.m_Dummy.SpawnHudTextRPC(critText + damageText, null, hudTextID);
                 }
             }
             else if (_ddi.m_Prof != FTK_proficiencyTable.ID.None && _ddi.m_ProfAffect)
             {
-                FTK_proficiencyTable fTK_proficiencyTable = FTK_proficiencyTableDB.Get(_ddi.m_Prof);
-                string text2 = fTK_proficiencyTable.GetDisplayName().ToUpper();
-                string text3 = string.Empty;
-                bool flag = true;
+                FTK_proficiencyTable proficiency = FTK_proficiencyTableDB.Get(_ddi.m_Prof);
+                string profText = proficiency.GetDisplayName().ToUpper();
+                string profDetail = string.Empty;
+                bool showProfText = true;
                 if (_ddi.m_ProfHasAmount)
                 {
-                    _cel.m_Dummy.SpawnHudTextRPC(empty, null, hudTextID, _ddi.m_Prof);
-                    if ((bool)fTK_proficiencyTable.m_ProficiencyPrefab)
+                    _cel.m_Dummy.SpawnHudTextRPC(damageText, null, hudTextID, _ddi.m_Prof);
+                    if (proficiency.m_ProficiencyPrefab)
                     {
                         if (_ddi.m_NewHealth == 0)
                         {
-                            flag = false;
+                            showProfText = false;
                         }
-                        switch (fTK_proficiencyTable.m_ProficiencyPrefab.m_Category)
+                        switch (proficiency.m_ProficiencyPrefab.m_Category)
                         {
                             case ProficiencyBase.Category.Curse:
                             {
                                 CharacterStats.CurseType curseType = (CharacterStats.CurseType)_ddi.m_ProficiencyAmount;
-                                text3 = FTKHub.Localized<Google2u.TextMisc>("STR_" + curseType.ToString().ToLower());
+                                profDetail = FTKHub.Localized<Google2u.TextMisc>("STR_" + curseType.ToString().ToLower());
                                 break;
                             }
                             case ProficiencyBase.Category.Focus:
                             {
                                 string format = ((_ddi.m_ProficiencyAmount > 0) ? FTKHub.Localized<Google2u.TextMisc>("STR_HudFocusGain") : FTKHub.Localized<Google2u.TextMisc>("STR_HudFocusLose"));
-                                string arg7 = _ddi.m_ProficiencyAmount.ToString();
-                                text3 = string.Format(format, arg7);
+                                string amountText = _ddi.m_ProficiencyAmount.ToString();
+                                profDetail = string.Format(format, amountText);
                                 break;
                             }
                             case ProficiencyBase.Category.StealGold:
                             {
-                                string format2 = FTKHub.Localized<Google2u.TextMisc>("STR_HudGoldSteal");
-                                string arg6 = _ddi.m_ProficiencyAmount.ToString();
-                                text3 = string.Format(format2, arg6);
+                                string format = FTKHub.Localized<Google2u.TextMisc>("STR_HudGoldSteal");
+                                string amountText = _ddi.m_ProficiencyAmount.ToString();
+                                profDetail = string.Format(format, amountText);
                                 break;
                             }
                             case ProficiencyBase.Category.StealItem:
                             {
-                                FTK_itembase.ID iD = (FTK_itembase.ID)_ddi.m_ProficiencyAmount;
-                                text3 = "-" + FTKHub.Instance.GetItemDisplayName(iD);
+                                FTK_itembase.ID itemId = (FTK_itembase.ID)_ddi.m_ProficiencyAmount;
+                                profDetail = "-" + FTKHub.Instance.GetItemDisplayName(itemId);
                                 break;
                             }
                             default:
-                                text3 = _ddi.m_ProficiencyAmount.ToString();
+                                profDetail = _ddi.m_ProficiencyAmount.ToString();
                                 break;
                         }
                     }
-                    text2 = text2 + "\n" + text3;
+                    profText = profText + "\n" + profDetail;
                 }
                 else
                 {
-                    if ((bool)fTK_proficiencyTable.m_ProficiencyPrefab)
+                    if (proficiency.m_ProficiencyPrefab)
                     {
                         if (_ddi.m_NewHealth == 0)
                         {
-                            flag = false;
+                            showProfText = false;
                         }
-                        switch (fTK_proficiencyTable.m_ProficiencyPrefab.m_Category)
+                        switch (proficiency.m_ProficiencyPrefab.m_Category)
                         {
                             case ProficiencyBase.Category.Focus:
-                                text3 = FTKHub.Localized<Google2u.TextMisc>("STR_HudNothing");
+                                profDetail = FTKHub.Localized<Google2u.TextMisc>("STR_HudNothing");
                                 break;
                             case ProficiencyBase.Category.StealItem:
                             case ProficiencyBase.Category.StealGold:
-                                text3 = FTKHub.Localized<Google2u.TextMisc>("STR_HudNothingToSteal");
+                                profDetail = FTKHub.Localized<Google2u.TextMisc>("STR_HudNothingToSteal");
                                 break;
                         }
                     }
                     else
                     {
                         _showHud = false;
-                        text3 = empty;
+                        profDetail = damageText;
                     }
-                    text2 += ((!string.IsNullOrEmpty(text3)) ? ("\n" + text3) : string.Empty);
+                    profText += ((!string.IsNullOrEmpty(profDetail)) ? ("\n" + profDetail) : string.Empty);
                     if (_showHud)
                     {
-                        _cel.m_Dummy.SpawnHudTextRPC(empty, null, hudTextID, _ddi.m_Prof);
+                        _cel.m_Dummy.SpawnHudTextRPC(damageText, null, hudTextID, _ddi.m_Prof);
                     }
                 }
-                if (flag)
+                if (showProfText)
                 {
-                    _cel.m_Dummy.SpawnHudTextRPC(text2, null, HudTextManager.HudTextID.ProfDamage, _ddi.m_Prof);
+                    _cel.m_Dummy.SpawnHudTextRPC(profText, null, HudTextManager.HudTextID.ProfDamage, _ddi.m_Prof);
                 }
             }
             else if (_ddi.m_Prof != FTK_proficiencyTable.ID.None && _ddi.m_ProfSuccess && !_ddi.m_ProfAffect && !_ddi.m_ProfImmune && _ddi.m_NewHealth > 0)
             {
-                _cel.m_Dummy.SpawnHudTextRPC(empty, null, hudTextID);
-                FTK_proficiencyTable fTK_proficiencyTable2 = FTK_proficiencyTableDB.Get(_ddi.m_Prof);
-                if (fTK_proficiencyTable2.m_ProficiencyPrefab != null)
+                _cel.m_Dummy.SpawnHudTextRPC(damageText, null, hudTextID);
+                FTK_proficiencyTable proficiency = FTK_proficiencyTableDB.Get(_ddi.m_Prof);
+                if (proficiency.m_ProficiencyPrefab != null)
                 {
-                    string text4 = FTKHub.Localized<Google2u.TextMisc>("STR_HudNoEffect");
+                    string noEffectText = FTKHub.Localized<Google2u.TextMisc>("STR_HudNoEffect");
                     if (_showHud)
                     {
-                        _cel.m_Dummy.SpawnHudTextRPC(text4, null, HudTextManager.HudTextID.RegularDamage);
+                        _cel.m_Dummy.SpawnHudTextRPC(noEffectText, null, HudTextManager.HudTextID.RegularDamage);
                     }
                 }
             }
             else if (_showHud)
             {
-                _cel.m_Dummy.SpawnHudTextRPC(empty, null, hudTextID);
+                _cel.m_Dummy.SpawnHudTextRPC(damageText, null, hudTextID);
             }
         }
         if (_flag != Flag.Normal && _flag != Flag.ParticleOnly)
