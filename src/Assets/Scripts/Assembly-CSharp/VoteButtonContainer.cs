@@ -104,8 +104,8 @@ public class VoteButtonContainer : MonoBehaviour
         var cow = m_PlayerHud.m_Cow;
         if (_voteType == VoteType.Loot)
         {
-            var text = EncounterSession.Instance.m_LootItem;
-            if (text.Contains("_gold_"))
+            var lootItem = EncounterSession.Instance.m_LootItem;
+            if (lootItem.Contains("_gold_"))
             {
                 options.Add(VoteButton.VoteOption.Collect);
                 if (EncounterSession.Instance.GetActiveSessionCows().Count > 1)
@@ -114,17 +114,17 @@ public class VoteButtonContainer : MonoBehaviour
                 }
                 options.Add(VoteButton.VoteOption.Pass);
             }
-            else if (text.Contains("_xp_"))
+            else if (lootItem.Contains("_xp_"))
             {
                 options.Add(VoteButton.VoteOption.Collect);
             }
-            else if (text.Contains("_lore_") || text.Contains("_chaos_") || text.Contains("_life_"))
+            else if (lootItem.Contains("_lore_") || lootItem.Contains("_chaos_") || lootItem.Contains("_life_"))
             {
                 options.Add(VoteButton.VoteOption.Collect);
             }
             else
             {
-                var itemId = FTK_itembase.GetEnum(text);
+                var itemId = FTK_itembase.GetEnum(lootItem);
                 var itemBase = FTK_itembase.GetItemBase(itemId);
                 if (itemBase.m_ObjectType == FTK_itembase.ObjectType.armor ||
                     itemBase.m_ObjectType == FTK_itembase.ObjectType.boots ||
@@ -139,8 +139,8 @@ public class VoteButtonContainer : MonoBehaviour
                 }
                 else if (itemBase.m_ObjectType == FTK_itembase.ObjectType.shield)
                 {
-                    var w_b = FTK_weaponStats2DB.Get(cow.m_WeaponID);
-                    if (w_b.m_ObjectSlot == FTK_itembase.ObjectSlot.twoHands)
+                    var weaponStats = FTK_weaponStats2DB.Get(cow.m_WeaponID);
+                    if (weaponStats.m_ObjectSlot == FTK_itembase.ObjectSlot.twoHands)
                     {
                         options.Add(VoteButton.VoteOption.Collect);
                         options.Add(VoteButton.VoteOption.Pass);
@@ -202,8 +202,8 @@ public class VoteButtonContainer : MonoBehaviour
         }
         else if (_voteType == VoteType.Unlocked)
         {
-            var flag_ident = false;
-            var flag_pass = false;
+            var canIdentify = false;
+            var canPass = false;
             if (cow.IsInDungeon())
             {
                 var miniHexDungeon = (MiniHexDungeon)cow.m_HexLand.GetPOI();
@@ -212,23 +212,23 @@ public class VoteButtonContainer : MonoBehaviour
                     miniHexDungeon.m_EncounterType == MiniHexDungeon.EncounterType.LockedChest ||
                     miniHexDungeon.m_EncounterType == MiniHexDungeon.EncounterType.LockedChestMimic)
                 {
-                    flag_ident = true;
-                    flag_pass = true;
+                    canIdentify = true;
+                    canPass = true;
                 }
                 else if (miniHexDungeon.m_EncounterType == MiniHexDungeon.EncounterType.DungeonMiniEncounter && 
                         (miniHexDungeon.m_CurrentDungeonMiniEncounter == FTK_dungeonMiniEncounter.ID.DeadAdventurer ||
                          miniHexDungeon.m_CurrentDungeonMiniEncounter == FTK_dungeonMiniEncounter.ID.StoneHero))
                 {
-                    flag_pass = true;
+                    canPass = true;
                 }
             }
-            if (flag_ident && cow.HasInventoryItem(FTK_itembase.ID.scrollidentify))
+            if (canIdentify && cow.HasInventoryItem(FTK_itembase.ID.scrollidentify))
             {
                 options.Add(VoteButton.VoteOption.Identify);
                 m_RequiredItemAssociation[VoteButton.VoteOption.Identify] = FTK_itembase.ID.scrollidentify;
             }
             options.Add(VoteButton.VoteOption.Open);
-            if (flag_pass)
+            if (canPass)
             {
                 options.Add(VoteButton.VoteOption.Pass);
             }
@@ -351,22 +351,22 @@ public class VoteButtonContainer : MonoBehaviour
     
     public void Show(List<VoteButton.VoteOption> options, VoteType _voteype, CharacterOverworld _cow)
     {
-        var vote_focus = EncounterSession.Instance.m_VoteInputFocus;
+        var voteFocus = EncounterSession.Instance.m_VoteInputFocus;
         foreach (var pair in m_VoteButtonTable)
         {
-            var flag = false;
+            var isOffered = false;
             foreach (var option in options)
             {
                 pair.Value.m_AssociatedItem = FTK_itembase.ID.None;
                 if (pair.Value.m_Option == option)
                 {
-                    flag = true;
+                    isOffered = true;
                     break;
                 }
             }
-            pair.Value.gameObject.SetActive(flag);
-            var flag2 = false;
-            if (flag)
+            pair.Value.gameObject.SetActive(isOffered);
+            var isCharacterAbility = false;
+            if (isOffered)
             {
                 if (m_RequiredItemAssociation.ContainsKey(pair.Key))
                     pair.Value.m_AssociatedItem = m_RequiredItemAssociation[pair.Key];
@@ -404,78 +404,78 @@ public class VoteButtonContainer : MonoBehaviour
                                 miniHexDungeon.m_EncounterType == MiniHexDungeon.EncounterType.LockedChest ||
                                 miniHexDungeon.m_EncounterType == MiniHexDungeon.EncounterType.LockedChestMimic)
                             {
-                                flag2 = _cow.m_CharacterStats.m_CharacterSkills.m_MimicWhisper;
+                                isCharacterAbility = _cow.m_CharacterStats.m_CharacterSkills.m_MimicWhisper;
                             }
                         }
                         break;
                     case VoteButton.VoteOption.Disarm:
-                        flag2 = _cow.m_CharacterStats.m_CharacterSkills.m_TrapDisarm;
+                        isCharacterAbility = _cow.m_CharacterStats.m_CharacterSkills.m_TrapDisarm;
                         break;
                     case VoteButton.VoteOption.Knockdown:
-                        flag2 = _cow.m_CharacterStats.m_CharacterSkills.m_DoorBash;
+                        isCharacterAbility = _cow.m_CharacterStats.m_CharacterSkills.m_DoorBash;
                         break;
                     case VoteButton.VoteOption.Proceed:
-                        flag2 = _cow.m_CharacterStats.m_CharacterSkills.m_TrapProceed;
+                        isCharacterAbility = _cow.m_CharacterStats.m_CharacterSkills.m_TrapProceed;
                         break;
                     case VoteButton.VoteOption.Pass:
-                        var str2 = FTKHub.Localized<TextMenu>("STR_buttonPass").ToUpper();
+                        var passText = FTKHub.Localized<TextMenu>("STR_buttonPass").ToUpper();
                         if (m_VoteType == VoteType.Loot)
                         {
-                            var str3 = FTKHub.Localized<TextMenu>("STR_buttonDiscard").ToUpper();
+                            var discardText = FTKHub.Localized<TextMenu>("STR_buttonDiscard").ToUpper();
                             if (GameLogic.Instance.m_GameMode == GameLogic.GameMode.SinglePlayer)
                             {
-                                str2 = str3;
+                                passText = discardText;
                             }
                             else
                             {
-                                var num = EncounterSessionMC.Instance.m_VoteQueue.FindIndex((FTKPlayerID cid) => cid == _cow.m_FTKPlayerID);
-                                if (num == EncounterSessionMC.Instance.m_VoteQueue.Count - 1)
+                                var voteIndex = EncounterSessionMC.Instance.m_VoteQueue.FindIndex((FTKPlayerID cid) => cid == _cow.m_FTKPlayerID);
+                                if (voteIndex == EncounterSessionMC.Instance.m_VoteQueue.Count - 1)
                                 {
-                                    str2 = str3;
+                                    passText = discardText;
                                 }
                             }
-                            m_VoteButtonTable[pair.Key].GetComponentInChildren<Text>().text = str2;
+                            m_VoteButtonTable[pair.Key].GetComponentInChildren<Text>().text = passText;
                         }
                         else
                         {
-                            m_VoteButtonTable[pair.Key].GetComponentInChildren<Text>().text = str2;
+                            m_VoteButtonTable[pair.Key].GetComponentInChildren<Text>().text = passText;
                         }
                         break;
                     default:
                         break;
                 }
-                m_VoteButtonTable[pair.Key].SetAsCharacterAbility(flag2);
+                m_VoteButtonTable[pair.Key].SetAsCharacterAbility(isCharacterAbility);
             }
         }
-        var componentsInChildren2 = GetComponentsInChildren<Button>();
-        for (int j = 0; j < componentsInChildren2.Length; j++)
+        var buttons = GetComponentsInChildren<Button>();
+        for (int j = 0; j < buttons.Length; j++)
         {
-            var voteButton = componentsInChildren2[j].GetComponent<VoteButton>();
-            vote_focus.AddSelectables(voteButton);
+            var voteButton = buttons[j].GetComponent<VoteButton>();
+            voteFocus.AddSelectables(voteButton);
             if (EncounterSessionMC.Instance.m_PlayerAttacker == _cow.m_FTKPlayerID &&
-               vote_focus.m_FirstSelected == null &&
+               voteFocus.m_FirstSelected == null &&
                voteButton.m_AssociatedItem == FTK_itembase.ID.None)
             {
-                vote_focus.m_FirstSelected = voteButton;
+                voteFocus.m_FirstSelected = voteButton;
             }
             if (j == 0)
             {
                 EncounterSession.Instance.m_VoteInputFocusFirstButtons[_cow] = voteButton;
             }
-            var button = componentsInChildren2[j];
+            var button = buttons[j];
             var navigation = default(Navigation);
             navigation.mode = Navigation.Mode.Explicit;
             if (j > 0)
             {
-                navigation.selectOnUp = componentsInChildren2[j - 1];
+                navigation.selectOnUp = buttons[j - 1];
             }
             else
             {
                 navigation.selectOnUp = null;
             }
-            if (j < componentsInChildren2.Length - 1)
+            if (j < buttons.Length - 1)
             {
-                navigation.selectOnDown = componentsInChildren2[j + 1];
+                navigation.selectOnDown = buttons[j + 1];
             }
             else
             {
