@@ -63,23 +63,23 @@ public partial class CharacterOverworld : FTKNetworkNonMC
         }
         else
         {
-            bool flag = true;
+            bool wasOnGround = true;
             bool isValid = false;
             if (m_HexLand)
             {
-                flag = m_HexLand.m_AirPOI == null || m_HexLand.m_AirPOI.m_AirDock || !m_HexLand.m_AirPOI.m_CarryingPlayers.Contains(this);
+                wasOnGround = m_HexLand.m_AirPOI == null || m_HexLand.m_AirPOI.m_AirDock || !m_HexLand.m_AirPOI.m_CarryingPlayers.Contains(this);
             }
             else
             {
                 isValid = true;
             }
-            if (flag != _isOnGround)
+            if (wasOnGround != _isOnGround)
             {
                 isValid = true;
             }
             if (m_HexLand != hexLand || isValid)
             {
-                Vector3 vector = hexLand.PartyPlacementAdd1();
+                Vector3 placementPos = hexLand.PartyPlacementAdd1();
                 m_LastHexLand = m_HexLand;
                 if (m_HexLand)
                 {
@@ -91,15 +91,15 @@ public partial class CharacterOverworld : FTKNetworkNonMC
                     hexLand.m_AirPOI.m_CarryingPlayers.Add(this);
                 }
                 hexLand.OnPlayerEnter(this, _isOnGround);
-                base.transform.position = vector;
+                base.transform.position = placementPos;
                 if (GameLogic.Instance.m_CurrentPlayer == m_FTKPlayerID)
                 {
                     OnStopAtHex(new ContinueFSM(ContinueFSM.WaitClients.Self));
                 }
             }
         }
-        MiniHexInfo pOI = GetPOI();
-        if (pOI == null || !pOI.IsScaleDownPlayer())
+        MiniHexInfo poi = GetPOI();
+        if (poi == null || !poi.IsScaleDownPlayer())
         {
             ScaleDownPlayerRPC(false);
         }
@@ -109,17 +109,17 @@ public partial class CharacterOverworld : FTKNetworkNonMC
     {
         for (int i = 0; i < _from.m_HexLand.m_Neighbors.Length; i++)
         {
-            HexLand hexLand = _from.m_HexLand.m_Neighbors[i];
-            if (hexLand && hexLand.m_PlayersInHex.Count > 0)
+            HexLand neighbor = _from.m_HexLand.m_Neighbors[i];
+            if (neighbor && neighbor.m_PlayersInHex.Count > 0)
             {
-                foreach (CharacterOverworld characterOverworld in hexLand.m_PlayersInHex)
+                foreach (CharacterOverworld neighborCow in neighbor.m_PlayersInHex)
                 {
-                    if (!_linked.Contains(characterOverworld))
+                    if (!_linked.Contains(neighborCow))
                     {
-                        if (!_checkHealth || !characterOverworld.m_WaitForRespawn)
+                        if (!_checkHealth || !neighborCow.m_WaitForRespawn)
                         {
-                            _linked.Add(characterOverworld);
-                            this.GatherAdjacentPlayers(characterOverworld, _linked, _checkHealth);
+                            _linked.Add(neighborCow);
+                            this.GatherAdjacentPlayers(neighborCow, _linked, _checkHealth);
                         }
                     }
                 }
@@ -129,46 +129,46 @@ public partial class CharacterOverworld : FTKNetworkNonMC
 
     public List<CharacterOverworld> GetLinkedPlayers(bool _checkHealth = true)
     {
-        List<CharacterOverworld> list = new List<CharacterOverworld>();
+        List<CharacterOverworld> linked = new List<CharacterOverworld>();
         if (EncounterSession.Instance.m_VoteType == EncounterSessionMC.VoteType.Trap)
         {
             if (EncounterSessionMC.Instance.m_VoteQueue.Contains(m_FTKPlayerID))
             {
-                using (List<CharacterOverworld>.Enumerator enumerator = m_HexLand.m_PlayersInHex.GetEnumerator())
+                using (List<CharacterOverworld>.Enumerator hexPlayers = m_HexLand.m_PlayersInHex.GetEnumerator())
                 {
-                    while (enumerator.MoveNext())
+                    while (hexPlayers.MoveNext())
                     {
-                        CharacterOverworld characterOverworld = enumerator.Current;
-                        if ((!_checkHealth || !characterOverworld.m_WaitForRespawn) && EncounterSessionMC.Instance.m_VoteQueue.Contains(characterOverworld.m_FTKPlayerID))
+                        CharacterOverworld cow = hexPlayers.Current;
+                        if ((!_checkHealth || !cow.m_WaitForRespawn) && EncounterSessionMC.Instance.m_VoteQueue.Contains(cow.m_FTKPlayerID))
                         {
-                            list.Add(characterOverworld);
+                            linked.Add(cow);
                         }
                     }
-                    return list;
+                    return linked;
                 }
             }
-            using (List<CharacterOverworld>.Enumerator enumerator = m_HexLand.m_PlayersInHex.GetEnumerator())
+            using (List<CharacterOverworld>.Enumerator hexPlayers = m_HexLand.m_PlayersInHex.GetEnumerator())
             {
-                while (enumerator.MoveNext())
+                while (hexPlayers.MoveNext())
                 {
-                    CharacterOverworld characterOverworld2 = enumerator.Current;
-                    if ((!_checkHealth || !characterOverworld2.m_WaitForRespawn) && !EncounterSessionMC.Instance.m_VoteQueue.Contains(characterOverworld2.m_FTKPlayerID))
+                    CharacterOverworld cow = hexPlayers.Current;
+                    if ((!_checkHealth || !cow.m_WaitForRespawn) && !EncounterSessionMC.Instance.m_VoteQueue.Contains(cow.m_FTKPlayerID))
                     {
-                        list.Add(characterOverworld2);
+                        linked.Add(cow);
                     }
                 }
-                return list;
+                return linked;
             }
         }
-        foreach (CharacterOverworld characterOverworld3 in m_HexLand.m_PlayersInHex)
+        foreach (CharacterOverworld cow in m_HexLand.m_PlayersInHex)
         {
-            if (!_checkHealth || !characterOverworld3.m_WaitForRespawn)
+            if (!_checkHealth || !cow.m_WaitForRespawn)
             {
-                list.Add(characterOverworld3);
+                linked.Add(cow);
             }
         }
-        this.GatherAdjacentPlayers(this, list, _checkHealth);
-        return list;
+        this.GatherAdjacentPlayers(this, linked, _checkHealth);
+        return linked;
     }
 
     public MiniHexInfo GetPOI()
@@ -199,8 +199,8 @@ public partial class CharacterOverworld : FTKNetworkNonMC
             false,
             true
         });
-        Vector3 vector = _newLand.PartyPlacementAdd1();
-        base.transform.position = vector;
+        Vector3 placementPos = _newLand.PartyPlacementAdd1();
+        base.transform.position = placementPos;
         m_LastHexLand = m_HexLand;
         if (m_HexLand)
         {
@@ -223,24 +223,24 @@ public partial class CharacterOverworld : FTKNetworkNonMC
 
     private void CalcSneakVectors(HexLand _dest, HexLand _nextDest, int _moveCount, out Vector3 _destLookTarget, out Vector3 _sneakDir)
     {
-        HexLand hexLand = _nextDest;
-        Vector3 lhs = m_HexLand.transform.position - _dest.transform.position;
-        Vector3 rhs = hexLand.transform.position - _dest.transform.position;
-        _destLookTarget = hexLand.transform.position;
-        Vector3 vector = Vector3.Cross(lhs, rhs);
-        if (Mathf.Abs(vector.y) < 0.01f)
+        HexLand nextDest = _nextDest;
+        Vector3 toCurrentHex = m_HexLand.transform.position - _dest.transform.position;
+        Vector3 toNextHex = nextDest.transform.position - _dest.transform.position;
+        _destLookTarget = nextDest.transform.position;
+        Vector3 cross = Vector3.Cross(toCurrentHex, toNextHex);
+        if (Mathf.Abs(cross.y) < 0.01f)
         {
-            Vector3 vector2 = Quaternion.Euler(0f, 90f, 0f) * rhs;
-            if (vector2.z > 0f)
+            Vector3 sideDir = Quaternion.Euler(0f, 90f, 0f) * toNextHex;
+            if (sideDir.z > 0f)
             {
-                vector2 = Quaternion.Euler(0f, -90f, 0f) * rhs;
+                sideDir = Quaternion.Euler(0f, -90f, 0f) * toNextHex;
             }
-            _sneakDir = vector2.normalized;
+            _sneakDir = sideDir.normalized;
         }
         else
         {
-            Vector3 vector3 = lhs + rhs;
-            _sneakDir = vector3.normalized;
+            Vector3 bisector = toCurrentHex + toNextHex;
+            _sneakDir = bisector.normalized;
         }
     }
 
@@ -260,8 +260,8 @@ public partial class CharacterOverworld : FTKNetworkNonMC
         }
         bool isAtEnd = _moveCount >= _pathLength - 1;
         m_MovementMode = CharacterOverworld.MovementMode.Normal;
-        HexLand hexLand = _dest;
-        string text = "nothing";
+        HexLand nextDest = _dest;
+        string encounter = "nothing";
         if (IsInAir())
         {
             // nothing
@@ -284,8 +284,8 @@ public partial class CharacterOverworld : FTKNetworkNonMC
                 else
                 {
                     m_MovementMode = CharacterOverworld.MovementMode.Sneak;
-                    PlayMakerArrayListProxy playmakerListByName = FTKUtil.GetPlaymakerListByName(FTKHub.Instance.m_Movement.gameObject, "Move Path");
-                    hexLand = (HexLand)playmakerListByName._arrayList[_moveCount + 1];
+                    PlayMakerArrayListProxy movePath = FTKUtil.GetPlaymakerListByName(FTKHub.Instance.m_Movement.gameObject, "Move Path");
+                    nextDest = (HexLand)movePath._arrayList[_moveCount + 1];
                 }
             }
         }
@@ -293,45 +293,45 @@ public partial class CharacterOverworld : FTKNetworkNonMC
         {
             if (m_HexLand.m_POI.m_MiniHexType == MiniHexInfo.MiniHexType.Enemy || m_HexLand.m_POI.m_MiniHexType == MiniHexInfo.MiniHexType.EnemyCamp)
             {
-                PlayMakerArrayListProxy playmakerListByName2 = FTKUtil.GetPlaymakerListByName(FTKHub.Instance.m_Movement.gameObject, "Move Path");
-                hexLand = (HexLand)playmakerListByName2._arrayList[_moveCount];
+                PlayMakerArrayListProxy movePath = FTKUtil.GetPlaymakerListByName(FTKHub.Instance.m_Movement.gameObject, "Move Path");
+                nextDest = (HexLand)movePath._arrayList[_moveCount];
                 m_MovementMode = CharacterOverworld.MovementMode.SpotSneak;
             }
         }
         else
         {
-            float num = 0f;
+            float encounterChance = 0f;
             if (_dest.IsWater())
             {
-                num = FTK_realmDB.GetDB().GetEntry(_dest.m_HexInfo.m_Realm).m_WaterEncounterChance;
+                encounterChance = FTK_realmDB.GetDB().GetEntry(_dest.m_HexInfo.m_Realm).m_WaterEncounterChance;
             }
             else
             {
-                num = FTK_realmDB.GetDB().GetEntry(_dest.m_HexInfo.m_Realm).m_EncounterChance;
+                encounterChance = FTK_realmDB.GetDB().GetEntry(_dest.m_HexInfo.m_Realm).m_EncounterChance;
             }
             if (GameFlow.Instance.FullChaos)
             {
-                num *= 1.2f;
+                encounterChance *= 1.2f;
             }
             if (FTKHub.Instance.m_TimeOfDayProperties.IsItNight() && GameCheat.Instance.m_DemoMode)
             {
-                num = 0.5f;
+                encounterChance = 0.5f;
             }
-            num *= GameDefinition.Instance.m_EncounterChanceMultiplier;
-            if ((m_EncounterCountThisTurn == 0 && UnityEngine.Random.value < num)
+            encounterChance *= GameDefinition.Instance.m_EncounterChanceMultiplier;
+            if ((m_EncounterCountThisTurn == 0 && UnityEngine.Random.value < encounterChance)
                 || GameCheat.Instance.m_ForceMiniEncounter != FTK_miniEncounter.ID.None
                 || GameCheat.Instance.m_ForceEnemyEncounter != FTK_enemyCombat.ID.None
                 || GameCheat.Instance.m_ForceDeadAdventurer)
             {
-                text = GameLogic.Instance.DrawEncounter(_dest, false);
+                encounter = GameLogic.Instance.DrawEncounter(_dest, false);
                 if (m_BoatBeforeEncounter.m_WasOnBoat)
                 {
-                    if (text == "enemy" || (text == "miniencounter" && _dest.IsWater()) || (text == "deadadventurer" && _dest.IsWater()))
+                    if (encounter == "enemy" || (encounter == "miniencounter" && _dest.IsWater()) || (encounter == "deadadventurer" && _dest.IsWater()))
                     {
                         m_MovementMode = CharacterOverworld.MovementMode.Attack;
                     }
                 }
-                else if (text == "enemy")
+                else if (encounter == "enemy")
                 {
                     m_MovementMode = CharacterOverworld.MovementMode.Attack;
                 }
@@ -345,9 +345,9 @@ public partial class CharacterOverworld : FTKNetworkNonMC
             _moveCount,
             _pathLength,
             m_MovementMode,
-            hexLand.m_ParentIndex,
-            hexLand.m_Index,
-            text,
+            nextDest.m_ParentIndex,
+            nextDest.m_Index,
+            encounter,
             _decActionPoint
         });
     }
@@ -418,108 +418,108 @@ public partial class CharacterOverworld : FTKNetworkNonMC
 
     private void LeaveHexPartyShuffle(ref Vector3 destPos, HexLand destHex, int _moveCount, int _pathLength)
     {
-        bool flag = m_HexLand != null && m_HexLand.m_PlayersInHex.Count > 1 && !m_HexLand.IsScaleDownGroundPlayer();
-        if (flag)
+        bool shuffleCurrentHex = m_HexLand != null && m_HexLand.m_PlayersInHex.Count > 1 && !m_HexLand.IsScaleDownGroundPlayer();
+        if (shuffleCurrentHex)
         {
-            Vector3 vector = destPos - m_HexLand.transform.position;
-            vector.Normalize();
+            Vector3 leaveDir = destPos - m_HexLand.transform.position;
+            leaveDir.Normalize();
             if (m_HexLand.m_PlayersInHex.Count == 2)
             {
-                CharacterOverworld characterOverworld = m_HexLand.m_PlayersInHex[0];
-                if (characterOverworld == this)
+                CharacterOverworld otherCow = m_HexLand.m_PlayersInHex[0];
+                if (otherCow == this)
                 {
-                    characterOverworld = m_HexLand.m_PlayersInHex[1];
+                    otherCow = m_HexLand.m_PlayersInHex[1];
                 }
-                characterOverworld.StartMicroMove(characterOverworld.transform.position, m_HexLand.transform.position, characterOverworld.transform.forward, vector, this);
+                otherCow.StartMicroMove(otherCow.transform.position, m_HexLand.transform.position, otherCow.transform.forward, leaveDir, this);
             }
             else if (m_HexLand.m_PlayersInHex.Count == 3)
             {
-                CharacterOverworld characterOverworld2 = m_HexLand.m_PlayersInHex[0];
-                CharacterOverworld characterOverworld3 = m_HexLand.m_PlayersInHex[1];
-                if (characterOverworld2 == this)
+                CharacterOverworld otherCow0 = m_HexLand.m_PlayersInHex[0];
+                CharacterOverworld otherCow1 = m_HexLand.m_PlayersInHex[1];
+                if (otherCow0 == this)
                 {
-                    characterOverworld2 = m_HexLand.m_PlayersInHex[2];
+                    otherCow0 = m_HexLand.m_PlayersInHex[2];
                 }
-                else if (characterOverworld3 == this)
+                else if (otherCow1 == this)
                 {
-                    characterOverworld3 = m_HexLand.m_PlayersInHex[2];
+                    otherCow1 = m_HexLand.m_PlayersInHex[2];
                 }
-                Vector3 vector2 = Quaternion.Euler(0f, 90f, 0f) * vector;
-                Vector3 vector3 = Quaternion.Euler(0f, -90f, 0f) * vector;
-                Vector3 vector4 = m_HexLand.transform.position + vector2 * GameLogic.Instance.m_GroupRadius;
-                Vector3 vector5 = m_HexLand.transform.position + vector3 * GameLogic.Instance.m_GroupRadius;
-                float num = (vector4 - characterOverworld2.transform.position).sqrMagnitude;
-                float num2 = (vector5 - characterOverworld2.transform.position).sqrMagnitude;
-                float num3 = (vector4 - characterOverworld3.transform.position).sqrMagnitude;
-                float num4 = (vector5 - characterOverworld3.transform.position).sqrMagnitude;
-                Vector3 vector6;
-                Vector3 vector7;
-                this.GetMinDist(out vector6, out vector7, num, num2, num3, num4, vector4, vector5);
-                characterOverworld2.StartMicroMove(characterOverworld2.transform.position, vector6, characterOverworld2.transform.forward, vector, this);
-                characterOverworld3.StartMicroMove(characterOverworld3.transform.position, vector7, characterOverworld3.transform.forward, vector, this);
+                Vector3 rightDir = Quaternion.Euler(0f, 90f, 0f) * leaveDir;
+                Vector3 leftDir = Quaternion.Euler(0f, -90f, 0f) * leaveDir;
+                Vector3 rightPos = m_HexLand.transform.position + rightDir * GameLogic.Instance.m_GroupRadius;
+                Vector3 leftPos = m_HexLand.transform.position + leftDir * GameLogic.Instance.m_GroupRadius;
+                float dist0Right = (rightPos - otherCow0.transform.position).sqrMagnitude;
+                float dist0Left = (leftPos - otherCow0.transform.position).sqrMagnitude;
+                float dist1Right = (rightPos - otherCow1.transform.position).sqrMagnitude;
+                float dist1Left = (leftPos - otherCow1.transform.position).sqrMagnitude;
+                Vector3 otherCow0Dest;
+                Vector3 otherCow1Dest;
+                this.GetMinDist(out otherCow0Dest, out otherCow1Dest, dist0Right, dist0Left, dist1Right, dist1Left, rightPos, leftPos);
+                otherCow0.StartMicroMove(otherCow0.transform.position, otherCow0Dest, otherCow0.transform.forward, leaveDir, this);
+                otherCow1.StartMicroMove(otherCow1.transform.position, otherCow1Dest, otherCow1.transform.forward, leaveDir, this);
             }
         }
         if (destHex.m_PlayersInHex.Count > 0 && !destHex.IsScaleDownGroundPlayer())
         {
-            Vector3 vector8 = destHex.transform.position - base.transform.position;
-            vector8.y = 0f;
-            vector8.Normalize();
-            bool flag2 = _moveCount == _pathLength - 1;
-            if (flag2)
+            Vector3 moveDir = destHex.transform.position - base.transform.position;
+            moveDir.y = 0f;
+            moveDir.Normalize();
+            bool isLastStep = _moveCount == _pathLength - 1;
+            if (isLastStep)
             {
-                destPos = destPos + vector8 * GameLogic.Instance.m_GroupRadius;
+                destPos = destPos + moveDir * GameLogic.Instance.m_GroupRadius;
             }
-            float f = 120f;
-            float num5 = 1f;
-            if (!flag2)
+            float spreadAngle = 120f;
+            float radiusScale = 1f;
+            if (!isLastStep)
             {
-                f = 90f;
-                num5 = 1.5f;
+                spreadAngle = 90f;
+                radiusScale = 1.5f;
             }
-            Vector3 vector9 = Quaternion.Euler(0f, f, 0f) * vector8;
-            Vector3 vector10 = Quaternion.Euler(0f, -f, 0f) * vector8;
-            Vector3 vector11 = destHex.transform.position + vector9 * GameLogic.Instance.m_GroupRadius * num5;
-            Vector3 vector12 = destHex.transform.position + vector10 * GameLogic.Instance.m_GroupRadius * num5;
+            Vector3 rightDir = Quaternion.Euler(0f, spreadAngle, 0f) * moveDir;
+            Vector3 leftDir = Quaternion.Euler(0f, -spreadAngle, 0f) * moveDir;
+            Vector3 rightPos = destHex.transform.position + rightDir * GameLogic.Instance.m_GroupRadius * radiusScale;
+            Vector3 leftPos = destHex.transform.position + leftDir * GameLogic.Instance.m_GroupRadius * radiusScale;
             if (destHex.m_PlayersInHex.Count == 1)
             {
-                CharacterOverworld characterOverworld4 = destHex.m_PlayersInHex[0];
-                float num6 = (vector11 - characterOverworld4.transform.position).sqrMagnitude;
-                float num7 = (vector12 - characterOverworld4.transform.position).sqrMagnitude;
-                Vector3 vector13 = vector11;
-                if (num7 < num6)
+                CharacterOverworld otherCow = destHex.m_PlayersInHex[0];
+                float distRight = (rightPos - otherCow.transform.position).sqrMagnitude;
+                float distLeft = (leftPos - otherCow.transform.position).sqrMagnitude;
+                Vector3 otherDest = rightPos;
+                if (distLeft < distRight)
                 {
-                    vector13 = vector12;
+                    otherDest = leftPos;
                 }
-                Vector3 vector14 = vector13 - destHex.transform.position;
-                if (!flag2)
+                Vector3 otherLook = otherDest - destHex.transform.position;
+                if (!isLastStep)
                 {
-                    vector14 = -1f * vector14;
+                    otherLook = -1f * otherLook;
                 }
-                vector14.Normalize();
-                characterOverworld4.StartMicroMove(characterOverworld4.transform.position, vector13, characterOverworld4.transform.forward, vector14, ((!flag2) ? this : null));
+                otherLook.Normalize();
+                otherCow.StartMicroMove(otherCow.transform.position, otherDest, otherCow.transform.forward, otherLook, ((!isLastStep) ? this : null));
             }
             else if (destHex.m_PlayersInHex.Count == 2)
             {
-                CharacterOverworld characterOverworld5 = destHex.m_PlayersInHex[0];
-                CharacterOverworld characterOverworld6 = destHex.m_PlayersInHex[1];
-                float num8 = (vector11 - characterOverworld5.transform.position).sqrMagnitude;
-                float num9 = (vector12 - characterOverworld5.transform.position).sqrMagnitude;
-                float num10 = (vector11 - characterOverworld6.transform.position).sqrMagnitude;
-                float num11 = (vector12 - characterOverworld6.transform.position).sqrMagnitude;
-                Vector3 vector15;
-                Vector3 vector16;
-                this.GetMinDist(out vector15, out vector16, num8, num9, num10, num11, vector11, vector12);
-                Vector3 vector17 = vector15 - destHex.transform.position;
-                vector17.Normalize();
-                Vector3 vector18 = vector16 - destHex.transform.position;
-                vector18.Normalize();
-                if (!flag2)
+                CharacterOverworld otherCow0 = destHex.m_PlayersInHex[0];
+                CharacterOverworld otherCow1 = destHex.m_PlayersInHex[1];
+                float dist0Right = (rightPos - otherCow0.transform.position).sqrMagnitude;
+                float dist0Left = (leftPos - otherCow0.transform.position).sqrMagnitude;
+                float dist1Right = (rightPos - otherCow1.transform.position).sqrMagnitude;
+                float dist1Left = (leftPos - otherCow1.transform.position).sqrMagnitude;
+                Vector3 otherCow0Dest;
+                Vector3 otherCow1Dest;
+                this.GetMinDist(out otherCow0Dest, out otherCow1Dest, dist0Right, dist0Left, dist1Right, dist1Left, rightPos, leftPos);
+                Vector3 otherCow0Look = otherCow0Dest - destHex.transform.position;
+                otherCow0Look.Normalize();
+                Vector3 otherCow1Look = otherCow1Dest - destHex.transform.position;
+                otherCow1Look.Normalize();
+                if (!isLastStep)
                 {
-                    vector17 = -1f * vector17;
-                    vector18 = -1f * vector18;
+                    otherCow0Look = -1f * otherCow0Look;
+                    otherCow1Look = -1f * otherCow1Look;
                 }
-                characterOverworld5.StartMicroMove(characterOverworld5.transform.position, vector15, characterOverworld5.transform.forward, vector17, ((!flag2) ? this : null));
-                characterOverworld6.StartMicroMove(characterOverworld6.transform.position, vector16, characterOverworld6.transform.forward, vector18, ((!flag2) ? this : null));
+                otherCow0.StartMicroMove(otherCow0.transform.position, otherCow0Dest, otherCow0.transform.forward, otherCow0Look, ((!isLastStep) ? this : null));
+                otherCow1.StartMicroMove(otherCow1.transform.position, otherCow1Dest, otherCow1.transform.forward, otherCow1Look, ((!isLastStep) ? this : null));
             }
         }
     }
@@ -572,35 +572,35 @@ public partial class CharacterOverworld : FTKNetworkNonMC
                           string _encounter,
                           bool _decActionPoint)
     {
-        HexLand hexLand = FTKHub.Instance.GetHexLand(_destBigIndex, _destSmallIndex);
+        HexLand destHex = FTKHub.Instance.GetHexLand(_destBigIndex, _destSmallIndex);
         m_HexLand.OnPlayerStartLeaving(this);
-        Vector3 vector = hexLand.transform.position;
-        if (m_BoatBeforeEncounter.m_WasOnBoat && hexLand.IsWater())
+        Vector3 destPos = destHex.transform.position;
+        if (m_BoatBeforeEncounter.m_WasOnBoat && destHex.IsWater())
         {
-            vector = base.transform.position - m_HexLand.transform.position + vector;
+            destPos = base.transform.position - m_HexLand.transform.position + destPos;
         }
         else if (!IsInAirShip() || !IsInAir())
         {
-            this.LeaveHexPartyShuffle(ref vector, hexLand, _moveCount, _pathLength);
+            this.LeaveHexPartyShuffle(ref destPos, destHex, _moveCount, _pathLength);
         }
-        Vector3 vector2 = Vector3.zero;
-        Vector3 vector3 = Vector3.zero;
+        Vector3 sneakDir = Vector3.zero;
+        Vector3 destLookTarget = Vector3.zero;
         m_MovementMode = _moveMode;
         if (m_MovementMode == CharacterOverworld.MovementMode.Attack)
         {
-            Vector3 vector4 = hexLand.transform.position - base.transform.position;
-            vector = base.transform.position + GameLogic.Instance.m_HexAttackPosScale * vector4;
+            Vector3 toDest = destHex.transform.position - base.transform.position;
+            destPos = base.transform.position + GameLogic.Instance.m_HexAttackPosScale * toDest;
         }
         else if (m_MovementMode != CharacterOverworld.MovementMode.SpotSneak)
         {
             if (m_MovementMode == CharacterOverworld.MovementMode.Sneak)
             {
                 HexLand nextDest = FTKHub.Instance.GetHexLand(_nextDestBigIndex, _nextDestSmallIndex);
-                CalcSneakVectors(hexLand, nextDest, _moveCount, out vector3, out vector2);
-                vector = hexLand.transform.position + vector2 * GameLogic.Instance.m_HexSneakDist;
+                CalcSneakVectors(destHex, nextDest, _moveCount, out destLookTarget, out sneakDir);
+                destPos = destHex.transform.position + sneakDir * GameLogic.Instance.m_HexSneakDist;
                 SetOverworldAnimRPC("sneakWalk");
             }
         }
-        base.StartCoroutine(this.MoveCoroutine(hexLand, vector, base.transform.position, base.transform.forward, Time.time, _moveCount, _pathLength, vector3, _encounter, _decActionPoint));
+        base.StartCoroutine(this.MoveCoroutine(destHex, destPos, base.transform.position, base.transform.forward, Time.time, _moveCount, _pathLength, destLookTarget, _encounter, _decActionPoint));
     }
 }
