@@ -48,8 +48,8 @@ public partial class CharacterOverworld : FTKNetworkNonMC
 				AudioManager.Instance.PlayAirShipMoveSound(true);
 				moveType = MoveType.MoveAirShip;
 				carrier = m_HexLand.m_AirPOI;
-				MiniHexAirShip miniHexAirShip = (MiniHexAirShip)carrier;
-				miniHexAirShip.m_Animator.SetTrigger("move");
+				MiniHexAirShip airShip = (MiniHexAirShip)carrier;
+				airShip.m_Animator.SetTrigger("move");
 			}
 		}
 		else if (inBoat)
@@ -69,10 +69,10 @@ public partial class CharacterOverworld : FTKNetworkNonMC
 			{
 				moveType = MoveType.MoveBoat;
 				carrier = m_HexLand.m_POI;
-				boatStartLook = ((Component)carrier).transform.forward;
+				boatStartLook = carrier.transform.forward;
 				boatPrefab = carrier.m_AttachedObject.GetComponent<BoatPrefab>();
 				boatPrefab.ParticleEmit(true);
-				((Component)boatPrefab).GetComponent<Animator>().SetTrigger("boatMove");
+				boatPrefab.GetComponent<Animator>().SetTrigger("boatMove");
 				if (_moveCount == 0)
 				{
 					AudioManager.Instance.PlayBoatMoveSound(boatPrefab);
@@ -100,7 +100,7 @@ public partial class CharacterOverworld : FTKNetworkNonMC
 		Vector3 direction = _dest - _startPos;
 		float moveDistance = direction.magnitude;
 		direction /= moveDistance;
-		Vector3 miniHexDiff = ((Component)_destLand).transform.position - ((Component)m_HexLand).transform.position;
+		Vector3 miniHexDiff = _destLand.transform.position - m_HexLand.transform.position;
 		Vector3 boatDirection = miniHexDiff.normalized;
 		float boatMoveDist = miniHexDiff.magnitude;
 		float actualMoveSpeed = GameFlow.Instance.m_MoveSpeed;
@@ -182,15 +182,15 @@ public partial class CharacterOverworld : FTKNetworkNonMC
 			visibleEnd = false;
 			passengerList = new List<CharacterOverworld>(carrier.m_CarryingPlayers);
 			cowPosInCarrier = new List<Vector3>(carrier.m_CarryingPlayers.Count);
-			foreach (CharacterOverworld playerCOW in passengerList)
+			foreach (CharacterOverworld passenger in passengerList)
 			{
-				cowPosInCarrier.Add(((Component)playerCOW).transform.position - ((Component)carrier).transform.position);
-				if (m_HexLand.m_PlayersInHex.Count == 1 && m_HexLand.m_PlayersInHex[0] == playerCOW && (bool)m_HexLand.m_PortraitHolder)
+				cowPosInCarrier.Add(passenger.transform.position - carrier.transform.position);
+				if (m_HexLand.m_PlayersInHex.Count == 1 && m_HexLand.m_PlayersInHex[0] == passenger && m_HexLand.m_PortraitHolder)
 				{
 					carrierPortraitHolder = m_HexLand.m_PortraitHolder;
 					m_HexLand.m_PortraitHolder = null;
 				}
-				m_HexLand.OnPlayerExit(playerCOW);
+				m_HexLand.OnPlayerExit(passenger);
 			}
 			if (carrierPortraitHolder == null)
 			{
@@ -201,11 +201,11 @@ public partial class CharacterOverworld : FTKNetworkNonMC
 				carrierPortraitHolder.SetFollowCarrierPOI(carrier, passengerList, true);
 			}
 		}
-		if ((bool)carrier)
+		if (carrier)
 		{
-			foreach (CharacterOverworld playerCOW2 in passengerList)
+			foreach (CharacterOverworld passenger in passengerList)
 			{
-				playerCOW2.SetVisible(visible);
+				passenger.SetVisible(visible);
 			}
 		}
 		else
@@ -232,13 +232,13 @@ public partial class CharacterOverworld : FTKNetworkNonMC
 			{
 				actualMoveSpeed = GameFlow.Instance.m_MoveSneakSpeed;
 			}
-			if ((bool)carrier)
+			if (carrier)
 			{
-				((Component)carrier).transform.position += actualMoveSpeed * Time.deltaTime * boatDirection;
+				carrier.transform.position += actualMoveSpeed * Time.deltaTime * boatDirection;
 				int j = 0;
-				foreach (CharacterOverworld playerCOW3 in passengerList)
+				foreach (CharacterOverworld passenger in passengerList)
 				{
-					((Component)playerCOW3).transform.position = ((Component)carrier).transform.position + cowPosInCarrier[j++];
+					passenger.transform.position = carrier.transform.position + cowPosInCarrier[j++];
 				}
 			}
 			else if (moveDistance > 0.001f)
@@ -248,13 +248,13 @@ public partial class CharacterOverworld : FTKNetworkNonMC
 			float dot = 0f;
 			if (moveType == MoveType.MoveBoat || moveType == MoveType.MoveAirShip)
 			{
-				miniHexDiff = ((Component)_destLand).transform.position - ((Component)carrier).transform.position;
-				float proj2 = miniHexDiff.magnitude / boatMoveDist;
-				positionAlpha = 1f - proj2;
+				miniHexDiff = _destLand.transform.position - carrier.transform.position;
+				float proj = miniHexDiff.magnitude / boatMoveDist;
+				positionAlpha = 1f - proj;
 				if (moveType == MoveType.MoveBoat)
 				{
-					Vector3 lookAt2 = Vector3.Slerp(boatStartLook, boatDirection, Mathf.Clamp01(positionAlpha / GameFlow.Instance.m_LookCompleteAt));
-					((Component)carrier).transform.LookAt(((Component)carrier).transform.position + lookAt2);
+					Vector3 lookAt = Vector3.Slerp(boatStartLook, boatDirection, Mathf.Clamp01(positionAlpha / GameFlow.Instance.m_LookCompleteAt));
+					carrier.transform.LookAt(carrier.transform.position + lookAt);
 					dot = Vector3.Dot(boatDirection, miniHexDiff);
 				}
 				else
@@ -264,28 +264,28 @@ public partial class CharacterOverworld : FTKNetworkNonMC
 			}
 			else
 			{
-				Vector3 diff2 = _dest - base.transform.position;
-				float proj = diff2.magnitude / moveDistance;
+				Vector3 diff = _dest - base.transform.position;
+				float proj = diff.magnitude / moveDistance;
 				positionAlpha = 1f - proj;
 				Vector3 lookAt = Vector3.Slerp(_startLook, direction, Mathf.Clamp01(positionAlpha / GameFlow.Instance.m_LookCompleteAt));
 				if (m_MovementMode == MovementMode.Sneak)
 				{
-					Vector3 sneakPeekDir2 = _destLookTarget - base.transform.position;
-					sneakPeekDir2.Normalize();
-					lookAt = Vector3.Slerp(_startLook, sneakPeekDir2, Mathf.Clamp01(positionAlpha / GameFlow.Instance.m_LookCompleteAt));
+					Vector3 sneakPeekDir = _destLookTarget - base.transform.position;
+					sneakPeekDir.Normalize();
+					lookAt = Vector3.Slerp(_startLook, sneakPeekDir, Mathf.Clamp01(positionAlpha / GameFlow.Instance.m_LookCompleteAt));
 				}
 				base.transform.LookAt(base.transform.position + lookAt);
-				dot = Vector3.Dot(direction, diff2);
+				dot = Vector3.Dot(direction, diff);
 			}
 			positionAlpha = Mathf.Clamp01(positionAlpha);
 			if (needScale)
 			{
-				if ((bool)carrier)
+				if (carrier)
 				{
-					Vector3 s = Vector3.Lerp(startScale, endScale, positionAlpha);
-					foreach (CharacterOverworld player in passengerList)
+					Vector3 scale = Vector3.Lerp(startScale, endScale, positionAlpha);
+					foreach (CharacterOverworld passenger in passengerList)
 					{
-						player.m_Navigator.localScale = s;
+						passenger.m_Navigator.localScale = scale;
 					}
 				}
 				else
@@ -299,11 +299,11 @@ public partial class CharacterOverworld : FTKNetworkNonMC
 			}
 			yield return null;
 		}
-		if ((bool)carrier)
+		if (carrier)
 		{
-			foreach (CharacterOverworld playerCOW4 in passengerList)
+			foreach (CharacterOverworld passenger in passengerList)
 			{
-				playerCOW4.SetVisible(visibleEnd);
+				passenger.SetVisible(visibleEnd);
 			}
 		}
 		else
@@ -311,12 +311,12 @@ public partial class CharacterOverworld : FTKNetworkNonMC
 			SetVisible(visibleEnd);
 		}
 		bool lastMove = _moveCount == _pathLength - 1;
-		if ((bool)carrier)
+		if (carrier)
 		{
-			if ((bool)boatPrefab)
+			if (boatPrefab)
 			{
 				boatPrefab.ParticleEmit(false);
-				((Component)boatPrefab).GetComponent<Animator>().SetTrigger("boatStop");
+				boatPrefab.GetComponent<Animator>().SetTrigger("boatStop");
 				if (lastMove)
 				{
 					AudioManager.Instance.StopBoatMoveSound();
@@ -324,8 +324,8 @@ public partial class CharacterOverworld : FTKNetworkNonMC
 			}
 			else
 			{
-				MiniHexAirShip miniHexAirShip2 = (MiniHexAirShip)carrier;
-				miniHexAirShip2.m_Animator.SetTrigger("idle");
+				MiniHexAirShip airShip = (MiniHexAirShip)carrier;
+				airShip.m_Animator.SetTrigger("idle");
 				if (lastMove)
 				{
 					AudioManager.Instance.PlayAirShipMoveSound(false);
@@ -340,23 +340,23 @@ public partial class CharacterOverworld : FTKNetworkNonMC
 			}
 			else
 			{
-				UnityEngine.Object.Destroy(((Component)carrierPortraitHolder).gameObject);
+				UnityEngine.Object.Destroy(carrierPortraitHolder.gameObject);
 			}
 			int i = 0;
 			if (carrier.m_MiniHexType == MiniHexInfo.MiniHexType.Boat)
 			{
-				MiniHexBoat miniHexBoat = (MiniHexBoat)carrier;
-				miniHexBoat.m_DisableBoardingSound = true;
+				MiniHexBoat boat = (MiniHexBoat)carrier;
+				boat.m_DisableBoardingSound = true;
 			}
-			foreach (CharacterOverworld playerCOW5 in passengerList)
+			foreach (CharacterOverworld passenger in passengerList)
 			{
-				((Component)playerCOW5).transform.position = ((Component)carrier).transform.position + cowPosInCarrier[i++];
-				_destLand.OnPlayerEnter(playerCOW5, !inAirShip);
+				passenger.transform.position = carrier.transform.position + cowPosInCarrier[i++];
+				_destLand.OnPlayerEnter(passenger, !inAirShip);
 			}
 			if (carrier.m_MiniHexType == MiniHexInfo.MiniHexType.Boat)
 			{
-				MiniHexBoat miniHexBoat2 = (MiniHexBoat)carrier;
-				miniHexBoat2.m_DisableBoardingSound = false;
+				MiniHexBoat boat = (MiniHexBoat)carrier;
+				boat.m_DisableBoardingSound = false;
 			}
 		}
 		else
@@ -433,9 +433,9 @@ public partial class CharacterOverworld : FTKNetworkNonMC
 		float moveDistance = direction.magnitude;
 		if (Extensions.AlmostEquals(moveDistance, 0f, 0.001f))
 		{
-			if ((bool)_lookAtCow)
+			if (_lookAtCow)
 			{
-				base.transform.LookAt(((Component)_lookAtCow).transform.position);
+				base.transform.LookAt(_lookAtCow.transform.position);
 			}
 			else
 			{
@@ -457,9 +457,9 @@ public partial class CharacterOverworld : FTKNetworkNonMC
 				}
 				positionAlpha = Mathf.Clamp01(diff.magnitude / moveDistance);
 				Vector3 lookAt = Vector3.Slerp(_startLook, direction, positionAlpha);
-				if ((bool)_lookAtCow)
+				if (_lookAtCow)
 				{
-					base.transform.LookAt(((Component)_lookAtCow).transform.position);
+					base.transform.LookAt(_lookAtCow.transform.position);
 				}
 				else
 				{
@@ -491,10 +491,10 @@ public partial class CharacterOverworld : FTKNetworkNonMC
 			MiniHexBoat boat = (MiniHexBoat)boatHex.m_POI;
 			BoatPrefab boatPrefab = boat.m_AttachedObject.GetComponent<BoatPrefab>();
 			boatPrefab.ParticleEmit(true);
-			((Component)boatPrefab).GetComponent<Animator>().SetTrigger("boatMove");
+			boatPrefab.GetComponent<Animator>().SetTrigger("boatMove");
 			AudioManager.Instance.PlayBoatMoveSound(boatPrefab);
 			List<CharacterOverworld> otherCharacterOnBoat = boatHex.m_PlayersInHex;
-			Vector3 diff = ((Component)m_HexLand).transform.position - ((Component)boatHex).transform.position;
+			Vector3 diff = m_HexLand.transform.position - boatHex.transform.position;
 			Vector3 direction = diff.normalized;
 			float moveDistance = diff.magnitude;
 			float positionAlpha = 0f;
@@ -506,7 +506,7 @@ public partial class CharacterOverworld : FTKNetworkNonMC
 			actualMoveSpeed = minSpeed;
 			while (true)
 			{
-				diff = ((Component)m_HexLand).transform.position - ((Component)boat).transform.position;
+				diff = m_HexLand.transform.position - boat.transform.position;
 				positionAlpha = 1f - Mathf.Clamp01(diff.magnitude / moveDistance);
 				if (positionAlpha < GameFlow.Instance.m_FullSpeedAt)
 				{
@@ -522,10 +522,10 @@ public partial class CharacterOverworld : FTKNetworkNonMC
 				{
 					actualMoveSpeed = maxSpeed;
 				}
-				((Component)boat).transform.position += actualMoveSpeed * Time.deltaTime * direction;
+				boat.transform.position += actualMoveSpeed * Time.deltaTime * direction;
 				Vector3 lookAt = Vector3.Slerp(_lookAt, direction, Mathf.Clamp01(positionAlpha / GameFlow.Instance.m_LookCompleteAt));
-				((Component)boat).transform.LookAt(((Component)boat).transform.position + lookAt);
-				base.transform.position = ((Component)boat).transform.position;
+				boat.transform.LookAt(boat.transform.position + lookAt);
+				base.transform.position = boat.transform.position;
 				base.transform.LookAt(base.transform.position + lookAt);
 				float dot = Vector3.Dot(direction, diff);
 				if (!(dot <= 0.01f))
@@ -536,20 +536,20 @@ public partial class CharacterOverworld : FTKNetworkNonMC
 				break;
 			}
 			boatPrefab.ParticleEmit(false);
-			((Component)boatPrefab).GetComponent<Animator>().SetTrigger("boatStop");
+			boatPrefab.GetComponent<Animator>().SetTrigger("boatStop");
 			AudioManager.Instance.StopBoatMoveSound();
 			List<CharacterOverworld> playerOnBoat = new List<CharacterOverworld>(otherCharacterOnBoat);
 			foreach (CharacterOverworld player in playerOnBoat)
 			{
 				boatHex.OnPlayerExit(player);
 			}
-			foreach (CharacterOverworld player2 in playerOnBoat)
+			foreach (CharacterOverworld player in playerOnBoat)
 			{
-				m_HexLand.OnPlayerEnter(player2, true);
+				m_HexLand.OnPlayerEnter(player, true);
 				Vector3 destPos = m_HexLand.PartyPlacementAdd1();
-				((Component)player2).transform.position = destPos;
+				player.transform.position = destPos;
 			}
-			while ((UnityEngine.Object)m_HexLand.m_POI != (UnityEngine.Object)null)
+			while (m_HexLand.m_POI != null)
 			{
 				yield return null;
 			}
@@ -562,7 +562,7 @@ public partial class CharacterOverworld : FTKNetworkNonMC
 				SetOverworldAnimRPC("walk");
 			}
 			Vector3 _startLook = base.transform.forward;
-			Vector3 diff = ((Component)m_HexLand).transform.position - base.transform.position;
+			Vector3 diff = m_HexLand.transform.position - base.transform.position;
 			float moveDistance = diff.magnitude;
 			Vector3 direction = diff.normalized;
 			float actualMoveSpeed = GameFlow.Instance.m_MoveSpeed;
@@ -572,7 +572,7 @@ public partial class CharacterOverworld : FTKNetworkNonMC
 				float positionAlpha = 1f - diff.magnitude / moveDistance;
 				Vector3 lookAt = Vector3.Slerp(_startLook, direction, Mathf.Clamp01(positionAlpha / GameFlow.Instance.m_LookCompleteAt));
 				base.transform.LookAt(base.transform.position + lookAt);
-				diff = ((Component)m_HexLand).transform.position - base.transform.position;
+				diff = m_HexLand.transform.position - base.transform.position;
 				float dot = Vector3.Dot(direction, diff);
 				if (!(dot <= 0.01f))
 				{
@@ -622,12 +622,12 @@ public partial class CharacterOverworld : FTKNetworkNonMC
 
 	public void ApplyEquip(Dictionary<FTK_itembase.ID, int> _countTable)
 	{
-		FTK_itembase.ID[] array = new FTK_itembase.ID[_countTable.Keys.Count];
-		_countTable.Keys.CopyTo(array, 0);
-		FTK_itembase.ID[] array2 = array;
-		foreach (FTK_itembase.ID key in array2)
+		FTK_itembase.ID[] itemIds = new FTK_itembase.ID[_countTable.Keys.Count];
+		_countTable.Keys.CopyTo(itemIds, 0);
+		FTK_itembase.ID[] toEquip = itemIds;
+		foreach (FTK_itembase.ID itemId in toEquip)
 		{
-			AddAndEquipItem(key, false);
+			AddAndEquipItem(itemId, false);
 		}
 	}
 
@@ -679,7 +679,7 @@ public partial class CharacterOverworld : FTKNetworkNonMC
 
 	public MiniHexInfo GetMiniHexInfo()
 	{
-		if ((bool)m_HexLand.m_POI)
+		if (m_HexLand.m_POI)
 		{
 			return m_HexLand.m_POI;
 		}
@@ -735,7 +735,7 @@ public partial class CharacterOverworld : FTKNetworkNonMC
 	[PunRPC]
 	public void FocusFxRPC()
 	{
-		if ((bool)m_CurrentDummy && OverlayCamera.Instance.gameObject.activeSelf)
+		if (m_CurrentDummy && OverlayCamera.Instance.gameObject.activeSelf)
 		{
 			m_CurrentDummy.m_DummyFX.FocusFXOn();
 		}
@@ -757,23 +757,23 @@ public partial class CharacterOverworld : FTKNetworkNonMC
 			return;
 		}
 		Debug.LogError("Never called");
-		if (_isEnter && (bool)m_HexLand && (((bool)m_HexLand.m_POI && m_HexLand.m_POI.IsScaleDownPlayer()) || ((bool)m_HexLand.m_AirPOI && m_HexLand.m_AirPOI.IsScaleDownPlayer())))
+		if (_isEnter && m_HexLand && ((m_HexLand.m_POI && m_HexLand.m_POI.IsScaleDownPlayer()) || (m_HexLand.m_AirPOI && m_HexLand.m_AirPOI.IsScaleDownPlayer())))
 		{
 			if (m_HexLand.m_PlayersInHex.Count > 1)
 			{
 				uiPortraitGroup.Instance.Add(m_Portrait);
-				((Component)m_Portrait).gameObject.SetActive(false);
+				m_Portrait.gameObject.SetActive(false);
 			}
 			else
 			{
 				uiPortraitGroup.Instance.Remove(m_Portrait);
-				((Component)m_Portrait).gameObject.SetActive(true);
+				m_Portrait.gameObject.SetActive(true);
 			}
 		}
 		else
 		{
 			uiPortraitGroup.Instance.Remove(m_Portrait);
-			((Component)m_Portrait).gameObject.SetActive(false);
+			m_Portrait.gameObject.SetActive(false);
 		}
 	}
 
@@ -786,11 +786,11 @@ public partial class CharacterOverworld : FTKNetworkNonMC
 		bool result = false;
 		if (IsPlayerOnGround())
 		{
-			result = (bool)m_HexLand.m_POI && m_HexLand.m_POI.IsScaleDownPlayer();
+			result = m_HexLand.m_POI && m_HexLand.m_POI.IsScaleDownPlayer();
 		}
 		else
 		{
-			result = (bool)m_HexLand.m_AirPOI && (m_HexLand.m_AirPOI.m_CarryingPlayers.Contains(this) || m_HexLand.m_AirPOI.m_AirDock);
+			result = m_HexLand.m_AirPOI && (m_HexLand.m_AirPOI.m_CarryingPlayers.Contains(this) || m_HexLand.m_AirPOI.m_AirDock);
 		}
 		return result;
 	}
@@ -802,6 +802,6 @@ public partial class CharacterOverworld : FTKNetworkNonMC
 
 	public bool IsVisible()
 	{
-		return (bool)m_Avatar && m_Avatar.m_Visible;
+		return m_Avatar && m_Avatar.m_Visible;
 	}
 }
