@@ -78,18 +78,18 @@ public partial class CharacterOverworld : FTKNetworkNonMC
     HexLand hl = FTKHub.Instance.GetHexLand(_respawnHex);
     if (characterOverworld.IsInDungeon() && OverlayCamera.Instance.gameObject.activeSelf)
     {
-      if ((UnityEngine.Object) characterOverworld.m_CurrentDummy.m_EventListener == (UnityEngine.Object) null)
+      if (characterOverworld.m_CurrentDummy.m_EventListener == null)
         characterOverworld.m_CurrentDummy.RemoveAllProficiencies();
-      else if ((UnityEngine.Object) characterOverworld.m_CurrentDummy.m_EventListener.m_AnimRoot != (UnityEngine.Object) null && characterOverworld.m_CurrentDummy.m_EventListener.m_DoRagdoll)
+      else if (characterOverworld.m_CurrentDummy.m_EventListener.m_AnimRoot != null && characterOverworld.m_CurrentDummy.m_EventListener.m_DoRagdoll)
       {
         characterOverworld.m_CurrentDummy.m_EventListener.m_DoRagdoll = false;
-        Rigidbody[] componentsInChildren = characterOverworld.m_CurrentDummy.m_EventListener.m_AnimRoot.GetComponentsInChildren<Rigidbody>();
-        foreach (Rigidbody rigidbody in componentsInChildren)
+        Rigidbody[] rigidbodies = characterOverworld.m_CurrentDummy.m_EventListener.m_AnimRoot.GetComponentsInChildren<Rigidbody>();
+        foreach (Rigidbody rigidbody in rigidbodies)
         {
-          if (!(bool) (UnityEngine.Object) ((Component) rigidbody).GetComponent<FTKArrow>())
+          if (!rigidbody.GetComponent<FTKArrow>())
             rigidbody.isKinematic = true;
         }
-        if ((UnityEngine.Object) characterOverworld.m_CurrentDummy.m_EventListener.m_Backpack != (UnityEngine.Object) null)
+        if (characterOverworld.m_CurrentDummy.m_EventListener.m_Backpack != null)
         {
           characterOverworld.m_CurrentDummy.m_EventListener.m_Backpack.localPosition = characterOverworld.m_CurrentDummy.m_EventListener.m_BackpackPos;
           characterOverworld.m_CurrentDummy.m_EventListener.m_Backpack.localRotation = characterOverworld.m_CurrentDummy.m_EventListener.m_BackpackRot;
@@ -108,7 +108,7 @@ public partial class CharacterOverworld : FTKNetworkNonMC
         waitResurrectAnim = true;
         if (!OverworldCamera.Instance.m_Camera.enabled)
         {
-          if ((bool) (UnityEngine.Object) characterOverworld.m_CurrentDummy.m_EventListener)
+          if (characterOverworld.m_CurrentDummy.m_EventListener)
           {
             characterOverworld.m_CurrentDummy.PlayAnimRPC(CharacterEventListener.CombatAnimTrigger.Revive);
             characterOverworld.m_CurrentDummy.SpawnHudTextRPC(FTKHub.Localized<TextMisc>("STR_HudRespawn"), string.Empty, HudTextManager.HudTextID.CombatCommentary, FTK_proficiencyTable.ID.None);
@@ -125,32 +125,32 @@ public partial class CharacterOverworld : FTKNetworkNonMC
         StatsAchievements.StatsAchievements.TryPlayerAchievementSetAchieved(FTK_achievement.ID.ACH_REVIVE, true);
         break;
       case CharacterOverworld.ResurrectionType.Town:
-        MiniHexAirShip miniHexAirShip = (MiniHexAirShip) null;
-        List<CharacterOverworld> characterOverworldList = new List<CharacterOverworld>();
+        MiniHexAirShip airShip = (MiniHexAirShip) null;
+        List<CharacterOverworld> otherPassengers = new List<CharacterOverworld>();
         if (characterOverworld.IsInAirShip() && characterOverworld.IsInAir())
         {
-          int num = 0;
+          int livingOthers = 0;
           foreach (CharacterOverworld carryingPlayer in characterOverworld.m_HexLand.m_AirPOI.m_CarryingPlayers)
           {
-            if ((UnityEngine.Object) carryingPlayer != (UnityEngine.Object) characterOverworld)
+            if (carryingPlayer != characterOverworld)
             {
-              characterOverworldList.Add(carryingPlayer);
+              otherPassengers.Add(carryingPlayer);
               if (!carryingPlayer.m_WaitForRespawn)
-                ++num;
+                ++livingOthers;
             }
           }
-          if (num == 0)
-            miniHexAirShip = (MiniHexAirShip) characterOverworld.m_HexLand.m_AirPOI;
+          if (livingOthers == 0)
+            airShip = (MiniHexAirShip) characterOverworld.m_HexLand.m_AirPOI;
         }
         characterOverworld.SnapToRPC(hl.m_ParentIndex, hl.m_Index, false, true);
-        if ((bool) (UnityEngine.Object) miniHexAirShip)
+        if (airShip)
         {
           HexLand nearEmpty = hl.GetNearEmpty();
-          miniHexAirShip.PlaceAt(nearEmpty.m_ParentIndex, nearEmpty.m_Index);
-          if (!miniHexAirShip.IsOnLand())
-            miniHexAirShip.ForceLand();
-          foreach (CharacterOverworld characterOverworld1 in characterOverworldList)
-            characterOverworld1.SnapToRPC(nearEmpty.m_ParentIndex, nearEmpty.m_Index, false, true);
+          airShip.PlaceAt(nearEmpty.m_ParentIndex, nearEmpty.m_Index);
+          if (!airShip.IsOnLand())
+            airShip.ForceLand();
+          foreach (CharacterOverworld passenger in otherPassengers)
+            passenger.SnapToRPC(nearEmpty.m_ParentIndex, nearEmpty.m_Index, false, true);
         }
         GameLogic.Instance.AnimateDecLife(hl.transform);
         characterOverworld.SetOverworldAnimRPC("idle");
@@ -185,8 +185,8 @@ public partial class CharacterOverworld : FTKNetworkNonMC
         characterOverworld.SetOverworldAnimRPC("idle");
         GameLogic.Instance.AnimateDecLife(characterOverworld.m_CurrentDummy.m_EventListener.m_TargetChest);
         characterOverworld.m_CurrentDummy.SpawnHudTextRPC(FTKHub.Localized<TextMisc>("STR_HudRespawn"), string.Empty, HudTextManager.HudTextID.CombatCommentary, FTK_proficiencyTable.ID.None);
-        bool flag = !characterOverworld.m_CurrentDummy.m_EventListener.m_Animator.enabled;
-        if (flag)
+        bool isRagdolled = !characterOverworld.m_CurrentDummy.m_EventListener.m_Animator.enabled;
+        if (isRagdolled)
           characterOverworld.m_CurrentDummy.m_EventListener.UndoRagDoll();
         characterOverworld.m_CurrentDummy.m_EventListener.m_Animator.enabled = true;
         characterOverworld.m_CurrentDummy.m_TimeToAttack = -0.0001f;
@@ -213,7 +213,7 @@ public partial class CharacterOverworld : FTKNetworkNonMC
     Animator _anim,
     CharacterOverworld.ResurrectionType _type)
   {
-    if ((UnityEngine.Object) _anim != (UnityEngine.Object) null && _anim.isActiveAndEnabled)
+    if (_anim != null && _anim.isActiveAndEnabled)
     {
       AnimatorStateInfo info = _anim.GetCurrentAnimatorStateInfo(0);
       CharacterOverworld.CombatReviveLerp combatReviveLerp = null;
@@ -249,8 +249,8 @@ public partial class CharacterOverworld : FTKNetworkNonMC
 
   public float GetCurrentTownTeleportPenalty()
   {
-    float num = Mathf.Pow(GameLogic.Instance.m_TownTeleportSkillMod * 100f, (float) this.m_TownTeleportUses);
-    return -(num / 100f);
+    float penaltyPercent = Mathf.Pow(GameLogic.Instance.m_TownTeleportSkillMod * 100f, (float) this.m_TownTeleportUses);
+    return -(penaltyPercent / 100f);
   }
 
   [PunRPC]
@@ -268,7 +268,7 @@ public partial class CharacterOverworld : FTKNetworkNonMC
     {
       this.m_UIPlayMainHud.SetInteraction(true, true);
       this.m_UIPlayMainHud.SetOtherInteraction(true, true);
-      if (this.IsInDungeon() && (bool) (UnityEngine.Object) GameFlow.Instance.m_DungeonEnterCow && !GameFlow.Instance.m_DungeonEnterCow.m_WaitForRespawn)
+      if (this.IsInDungeon() && GameFlow.Instance.m_DungeonEnterCow && !GameFlow.Instance.m_DungeonEnterCow.m_WaitForRespawn)
         GameFlow.Instance.m_DungeonEnterCow.m_UIPlayMainHud.SetTurnUi(true);
       else
         this.m_UIPlayMainHud.SetTurnUi(true);
@@ -305,7 +305,7 @@ public partial class CharacterOverworld : FTKNetworkNonMC
         yield return (object) new WaitForSeconds(0.75f);
         characterOverworld.SetCameraTarget(true);
         FollowHelper fh = (FollowHelper) null;
-        if ((bool) (UnityEngine.Object) characterOverworld.m_HexLand.GetPOI())
+        if (characterOverworld.m_HexLand.GetPOI())
           fh = characterOverworld.m_HexLand.GetPOI().m_FollowHelper;
         else
           fh = characterOverworld.m_FollowHelper;
@@ -369,7 +369,7 @@ public partial class CharacterOverworld : FTKNetworkNonMC
 
   public CharacterDummy GetCurrentDummy()
   {
-    return (bool) (UnityEngine.Object) this.m_CurrentDummy && (bool) (UnityEngine.Object) this.m_CurrentDummy.m_EventListener ? this.m_CurrentDummy : (CharacterDummy) null;
+    return this.m_CurrentDummy && this.m_CurrentDummy.m_EventListener ? this.m_CurrentDummy : (CharacterDummy) null;
   }
 
   public CharacterDummy GetCombatDummy()
@@ -435,7 +435,7 @@ public partial class CharacterOverworld : FTKNetworkNonMC
     }
     else
     {
-      CharacterOverworld.EncounterFinishAnim _anim = CharacterOverworld.EncounterFinishAnim.None;
+      CharacterOverworld.EncounterFinishAnim finishAnim = CharacterOverworld.EncounterFinishAnim.None;
       if (_moveToFleeHex)
       {
         HexLand randomFleeHex = this.m_HexLand.GetRandomFleeHex();
@@ -445,8 +445,8 @@ public partial class CharacterOverworld : FTKNetworkNonMC
       {
         if (this.m_MovementMode == CharacterOverworld.MovementMode.Attack && this.m_HexLand.m_Type == HexLand.Type.Sea)
           this.ScaleDownPlayer(true);
-        MiniHexInfo miniHexInfo = this.m_HexLand.GetPOI();
-        if (miniHexInfo is MiniEncounter miniEncounter && (miniEncounter.GetDBEntry().m_NeverDestroy || !miniEncounter.GetDBEntry().m_DestroyOnLeave))
+        MiniHexInfo poi = this.m_HexLand.GetPOI();
+        if (poi is MiniEncounter miniEncounter && (miniEncounter.GetDBEntry().m_NeverDestroy || !miniEncounter.GetDBEntry().m_DestroyOnLeave))
         {
           if (_cfsm != null)
           {
@@ -455,25 +455,25 @@ public partial class CharacterOverworld : FTKNetworkNonMC
           }
           return;
         }
-        MiniHexBoat poi = (MiniHexBoat) this.m_BoatBeforeEncounter.m_WasBoatHex.GetHexLand().m_POI;
-        if ((double) poi.m_Health <= 0.0)
+        MiniHexBoat boat = (MiniHexBoat) this.m_BoatBeforeEncounter.m_WasBoatHex.GetHexLand().m_POI;
+        if ((double) boat.m_Health <= 0.0)
         {
-          _anim = CharacterOverworld.EncounterFinishAnim.Scatter;
+          finishAnim = CharacterOverworld.EncounterFinishAnim.Scatter;
         }
         else if (this.m_WaitForRespawn)
         {
           if (this.m_HexLand.IsWater())
           {
-            bool flag = true;
-            foreach (CharacterOverworld playersInHex in poi.m_HexLand.m_PlayersInHex)
+            bool allDead = true;
+            foreach (CharacterOverworld boatPlayer in boat.m_HexLand.m_PlayersInHex)
             {
-              if (!playersInHex.m_WaitForRespawn)
+              if (!boatPlayer.m_WaitForRespawn)
               {
-                flag = false;
+                allDead = false;
                 break;
               }
             }
-            _anim = flag ? CharacterOverworld.EncounterFinishAnim.Scatter : CharacterOverworld.EncounterFinishAnim.FinishMovement;
+            finishAnim = allDead ? CharacterOverworld.EncounterFinishAnim.Scatter : CharacterOverworld.EncounterFinishAnim.FinishMovement;
           }
           else
           {
@@ -487,7 +487,7 @@ public partial class CharacterOverworld : FTKNetworkNonMC
         }
         else if (this.m_MovementMode == CharacterOverworld.MovementMode.Attack)
         {
-          _anim = CharacterOverworld.EncounterFinishAnim.FinishMovement;
+          finishAnim = CharacterOverworld.EncounterFinishAnim.FinishMovement;
         }
         else
         {
@@ -497,10 +497,10 @@ public partial class CharacterOverworld : FTKNetworkNonMC
         }
       }
       else if (this.m_WaitForRespawn)
-        _anim = CharacterOverworld.EncounterFinishAnim.SnapDeath;
+        finishAnim = CharacterOverworld.EncounterFinishAnim.SnapDeath;
       else if (this.m_MovementMode == CharacterOverworld.MovementMode.Attack)
-        _anim = CharacterOverworld.EncounterFinishAnim.FinishMovement;
-      this.StartCoroutine(this.WaitEncounterFinishSeqComplete(_isDungeon, _anim, _cfsm));
+        finishAnim = CharacterOverworld.EncounterFinishAnim.FinishMovement;
+      this.StartCoroutine(this.WaitEncounterFinishSeqComplete(_isDungeon, finishAnim, _cfsm));
     }
   }
 
@@ -518,7 +518,7 @@ public partial class CharacterOverworld : FTKNetworkNonMC
       while (!FTKHub.Instance.m_OverworldCamera.enabled)
         yield return (object) null;
     }
-    while ((UnityEngine.Object) FTKTutorial.Instance.m_CurrentFlasher != (UnityEngine.Object) null)
+    while (FTKTutorial.Instance.m_CurrentFlasher != null)
       yield return (object) null;
     if (_anim == CharacterOverworld.EncounterFinishAnim.Scatter)
     {
@@ -538,16 +538,16 @@ public partial class CharacterOverworld : FTKNetworkNonMC
 
   private void ScatterPlayer(ContinueFSM _cfsm)
   {
-    MiniHexBoat poi = (MiniHexBoat) this.m_BoatBeforeEncounter.m_WasBoatHex.GetHexLand().m_POI;
-    poi.RPCAllSelf("BreakShip", null);
-    this.StartCoroutine(this.ScatterPlayerCoroutine(poi, _cfsm));
+    MiniHexBoat boat = (MiniHexBoat) this.m_BoatBeforeEncounter.m_WasBoatHex.GetHexLand().m_POI;
+    boat.RPCAllSelf("BreakShip", null);
+    this.StartCoroutine(this.ScatterPlayerCoroutine(boat, _cfsm));
   }
 
   public void BreakShip()
   {
-    MiniHexBoat poi = (MiniHexBoat) this.m_HexLand.m_POI;
-    poi.RPCAllSelf("BreakShip", null);
-    this.StartCoroutine(this.ScatterPlayerCoroutine(poi, new ContinueFSM(ContinueFSM.WaitClients.Self)));
+    MiniHexBoat boat = (MiniHexBoat) this.m_HexLand.m_POI;
+    boat.RPCAllSelf("BreakShip", null);
+    this.StartCoroutine(this.ScatterPlayerCoroutine(boat, new ContinueFSM(ContinueFSM.WaitClients.Self)));
   }
 
   private IEnumerator ScatterPlayerCoroutine(MiniHexBoat _boat, ContinueFSM _cfsm)
@@ -557,10 +557,10 @@ public partial class CharacterOverworld : FTKNetworkNonMC
       yield return (object) null;
     List<CharacterOverworld> players = new List<CharacterOverworld>();
     players.Add(characterOverworld);
-    foreach (CharacterOverworld playersInHex in _boat.m_HexLand.m_PlayersInHex)
+    foreach (CharacterOverworld boatPlayer in _boat.m_HexLand.m_PlayersInHex)
     {
-      if (!players.Contains(playersInHex))
-        players.Add(playersInHex);
+      if (!players.Contains(boatPlayer))
+        players.Add(boatPlayer);
     }
     List<HexLand> shoreline = CharacterOverworld.GetPossibleShoreLine(characterOverworld.m_HexLand);
     if (shoreline.Count > 0)
@@ -571,7 +571,7 @@ public partial class CharacterOverworld : FTKNetworkNonMC
         int index = UnityEngine.Random.Range(0, shoreline.Count);
         HexLand landing = shoreline[index];
         shoreline.RemoveAt(index);
-        if ((UnityEngine.Object) landing.GetPOI() == (UnityEngine.Object) null && landing.CanTravel() && landing.m_PlayersInHex.Count == 0)
+        if (landing.GetPOI() == null && landing.CanTravel() && landing.m_PlayersInHex.Count == 0)
         {
           foreach (CharacterOverworld player in players)
           {
@@ -592,47 +592,47 @@ public partial class CharacterOverworld : FTKNetworkNonMC
   public static List<HexLand> GetPossibleShoreLine(HexLand _src)
   {
     List<HexLand> allShoreHex = GameLogic.Instance.m_AllShoreHexes;
-    int layer1 = allShoreHex[0].gameObject.layer;
-    int layer2 = LayerMask.NameToLayer("shore");
+    int originalLayer = allShoreHex[0].gameObject.layer;
+    int shoreLayer = LayerMask.NameToLayer("shore");
     foreach (HexLand hexLand in allShoreHex)
     {
-      hexLand.gameObject.layer = layer2;
+      hexLand.gameObject.layer = shoreLayer;
       hexLand.GetComponent<SphereCollider>().enabled = true;
     }
     Ray ray = new Ray(_src.transform.position, Vector3.forward);
-    int num = 32;
-    float angle = 360f / (float) num;
-    List<RaycastHit?> raycastHitList = new List<RaycastHit?>();
-    for (int index = 0; index < num; ++index)
+    int rayCount = 32;
+    float angle = 360f / (float) rayCount;
+    List<RaycastHit?> closestHits = new List<RaycastHit?>();
+    for (int index = 0; index < rayCount; ++index)
     {
       ray.direction = Quaternion.Euler(0.0f, angle * (float) index, 0.0f) * Vector3.forward;
-      RaycastHit[] raycastHitArray = Physics.SphereCastAll(ray, 0.8f, 200f, 1 << layer2);
-      float num1 = float.MaxValue;
-      RaycastHit? nullable1 = new RaycastHit?();
-      if (raycastHitArray.Length > 0)
+      RaycastHit[] hits = Physics.SphereCastAll(ray, 0.8f, 200f, 1 << shoreLayer);
+      float closestDist = float.MaxValue;
+      RaycastHit? closestHit = new RaycastHit?();
+      if (hits.Length > 0)
       {
-        foreach (RaycastHit raycastHit in raycastHitArray)
+        foreach (RaycastHit hit in hits)
         {
-          if ((double) raycastHit.distance < (double) num1)
+          if ((double) hit.distance < (double) closestDist)
           {
-            num1 = raycastHit.distance;
-            nullable1 = new RaycastHit?(raycastHit);
+            closestDist = hit.distance;
+            closestHit = new RaycastHit?(hit);
           }
         }
       }
-      if (nullable1.HasValue)
-        raycastHitList.Add(nullable1);
+      if (closestHit.HasValue)
+        closestHits.Add(closestHit);
     }
     foreach (HexLand hexLand in allShoreHex)
     {
-      hexLand.gameObject.layer = layer1;
+      hexLand.gameObject.layer = originalLayer;
       hexLand.GetComponent<SphereCollider>().enabled = false;
     }
-    List<HexLand> hexLandList = new List<HexLand>(raycastHitList.Count);
-    raycastHitList.Sort((Comparison<RaycastHit?>) ((x, y) => x.Value.distance.CompareTo(y.Value.distance)));
-    foreach (RaycastHit? nullable in raycastHitList)
-      hexLandList.Add(nullable.Value.collider.GetComponent<HexLand>());
-    return hexLandList;
+    List<HexLand> shoreHexes = new List<HexLand>(closestHits.Count);
+    closestHits.Sort((Comparison<RaycastHit?>) ((x, y) => x.Value.distance.CompareTo(y.Value.distance)));
+    foreach (RaycastHit? closestHit in closestHits)
+      shoreHexes.Add(closestHit.Value.collider.GetComponent<HexLand>());
+    return shoreHexes;
   }
 
   private static List<HexLand> GetEmptyHexFromShoreline(
@@ -640,46 +640,46 @@ public partial class CharacterOverworld : FTKNetworkNonMC
     int _startIndex,
     int _hexRequired)
   {
-    List<HexLand>[] hexLandListArray = new List<HexLand>[2]
+    List<HexLand>[] sideHexes = new List<HexLand>[2]
     {
       new List<HexLand>(),
       new List<HexLand>()
     };
-    int[] numArray1 = new int[2]{ 1, -1 };
-    int[] numArray2 = new int[2]{ 0, 1 };
-    for (int index = 0; index < numArray1.Length; ++index)
+    int[] steps = new int[2]{ 1, -1 };
+    int[] startSteps = new int[2]{ 0, 1 };
+    for (int side = 0; side < steps.Length; ++side)
     {
-      int num = numArray2[index] * numArray1[index];
-      bool flag = false;
-      while (num + _startIndex >= 0 && num + _startIndex < _shoreLine.Count)
+      int offset = startSteps[side] * steps[side];
+      bool enoughFound = false;
+      while (offset + _startIndex >= 0 && offset + _startIndex < _shoreLine.Count)
       {
-        HexLand shorelin = _shoreLine[_startIndex + num];
-        if (shorelin.CanTravel() && (UnityEngine.Object) shorelin.GetPOI() == (UnityEngine.Object) null && shorelin.m_PlayersInHex.Count == 0)
+        HexLand shoreHex = _shoreLine[_startIndex + offset];
+        if (shoreHex.CanTravel() && shoreHex.GetPOI() == null && shoreHex.m_PlayersInHex.Count == 0)
         {
-          hexLandListArray[index].Add(shorelin);
-          if (hexLandListArray[0].Count + hexLandListArray[1].Count >= _hexRequired)
+          sideHexes[side].Add(shoreHex);
+          if (sideHexes[0].Count + sideHexes[1].Count >= _hexRequired)
           {
-            flag = true;
+            enoughFound = true;
             break;
           }
         }
-        num += numArray1[index];
+        offset += steps[side];
       }
-      if (flag)
+      if (enoughFound)
         break;
     }
-    if (hexLandListArray[0].Count + hexLandListArray[1].Count >= _hexRequired)
+    if (sideHexes[0].Count + sideHexes[1].Count >= _hexRequired)
     {
-      List<HexLand> hexLandList = new List<HexLand>();
-      for (int index1 = 0; index1 < numArray1.Length; ++index1)
+      List<HexLand> emptyHexes = new List<HexLand>();
+      for (int side = 0; side < steps.Length; ++side)
       {
-        for (; _hexRequired > 0 && hexLandListArray[index1].Count > 0; --_hexRequired)
+        for (; _hexRequired > 0 && sideHexes[side].Count > 0; --_hexRequired)
         {
-          hexLandList.Add(hexLandListArray[index1][0]);
-          hexLandListArray[index1].RemoveAt(0);
+          emptyHexes.Add(sideHexes[side][0]);
+          sideHexes[side].RemoveAt(0);
         }
       }
-      return hexLandList;
+      return emptyHexes;
     }
     return (List<HexLand>) null;
   }
