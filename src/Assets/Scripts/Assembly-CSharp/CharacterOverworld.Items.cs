@@ -61,8 +61,8 @@ public partial class CharacterOverworld : FTKNetworkNonMC
 			{
 				if (this.m_HexLand.IsWater())
 				{
-					MiniEncounter miniEncounter2 = (MiniEncounter)this.m_HexLand.m_POI;
-					if (miniEncounter2.ShowLocationMenu())
+					MiniEncounter miniEncounter = (MiniEncounter)this.m_HexLand.m_POI;
+					if (miniEncounter.ShowLocationMenu())
 					{
 						arrivedEvent = "Arrive_LocationEncounter";
 					}
@@ -229,16 +229,16 @@ public partial class CharacterOverworld : FTKNetworkNonMC
 	{
 		if (this.m_HexLand.m_AirPOI)
 		{
-			MiniHexAirShip miniHexAirShip = (MiniHexAirShip)this.m_HexLand.m_AirPOI;
-			if (miniHexAirShip.m_State != MiniHexAirShip.State.Between)
+			MiniHexAirShip airShip = (MiniHexAirShip)this.m_HexLand.m_AirPOI;
+			if (airShip.m_State != MiniHexAirShip.State.Between)
 			{
 				_cfsm.Continue(null);
 			}
 		}
 		else
 		{
-			MiniHexAirShip miniHexAirShip2 = (MiniHexAirShip)this.m_HexLand.m_POI;
-			if (miniHexAirShip2.m_State != MiniHexAirShip.State.Between)
+			MiniHexAirShip airShip = (MiniHexAirShip)this.m_HexLand.m_POI;
+			if (airShip.m_State != MiniHexAirShip.State.Between)
 			{
 				_cfsm.Continue(null);
 			}
@@ -254,23 +254,23 @@ public partial class CharacterOverworld : FTKNetworkNonMC
 	[PunRPC]
 	public void TryAndSetStatisticRPC(MiniHexStoneHero.StoneHeroType _sh, FTK_achievement.ID _aid)
 	{
-		int num = 0;
+		int statCount = 0;
 		switch (_sh)
 		{
 		case MiniHexStoneHero.StoneHeroType.StoneHeroGold:
-			num = GameDefinition.Instance.m_DifficultyStat.Count;
+			statCount = GameDefinition.Instance.m_DifficultyStat.Count;
 			break;
 		case MiniHexStoneHero.StoneHeroType.StoneHeroSilver:
-			num = GameDefinition.Instance.m_DifficultyStat.Count - 1;
+			statCount = GameDefinition.Instance.m_DifficultyStat.Count - 1;
 			break;
 		case MiniHexStoneHero.StoneHeroType.StoneHeroBronze:
-			num = GameDefinition.Instance.m_DifficultyStat.Count - 2;
+			statCount = GameDefinition.Instance.m_DifficultyStat.Count - 2;
 			break;
 		}
-		for (int i = 0; i < num; i++)
+		for (int i = 0; i < statCount; i++)
 		{
-			FTK_statistic.ID @enum = FTK_statistic.GetEnum(GameDefinition.Instance.m_DifficultyStat[i]);
-			StatsAchievements.StatsAchievements.TryPlayerStatisticSetValue(@enum, 1);
+			FTK_statistic.ID statId = FTK_statistic.GetEnum(GameDefinition.Instance.m_DifficultyStat[i]);
+			StatsAchievements.StatsAchievements.TryPlayerStatisticSetValue(statId, 1);
 		}
 		if (_aid != FTK_achievement.ID.None)
 		{
@@ -280,12 +280,12 @@ public partial class CharacterOverworld : FTKNetworkNonMC
 
 	public string GetEquipmentLog()
 	{
-		string text = this.m_CharacterStats.m_CharacterName + ", " + this.m_CharacterStats.m_CharacterClass.ToString();
+		string log = this.m_CharacterStats.m_CharacterName + ", " + this.m_CharacterStats.m_CharacterClass.ToString();
 		if (this.m_CharacterStats.m_MySanctumID != FTK_sanctumStats.ID.None)
 		{
-			text = text + " [" + this.m_CharacterStats.m_MySanctumID + "]";
+			log = log + " [" + this.m_CharacterStats.m_MySanctumID + "]";
 		}
-		PlayerInventory.ContainerID[] array = new PlayerInventory.ContainerID[]
+		PlayerInventory.ContainerID[] containerIds = new PlayerInventory.ContainerID[]
 		{
 			PlayerInventory.ContainerID.LeftHand,
 			PlayerInventory.ContainerID.RightHand,
@@ -295,14 +295,14 @@ public partial class CharacterOverworld : FTKNetworkNonMC
 			PlayerInventory.ContainerID.Trinket,
 			PlayerInventory.ContainerID.Neck
 		};
-		foreach (PlayerInventory.ContainerID containerID in array)
+		foreach (PlayerInventory.ContainerID containerID in containerIds)
 		{
 			if (!this.m_PlayerInventory.Get(containerID).IsEmpty())
 			{
 				ItemContainer itemContainer = this.m_PlayerInventory.Get(containerID);
-				text = string.Concat(new object[]
+				log = string.Concat(new object[]
 				{
-					text,
+					log,
 					" [",
 					containerID.ToString(),
 					" - ",
@@ -311,7 +311,7 @@ public partial class CharacterOverworld : FTKNetworkNonMC
 				});
 			}
 		}
-		return text;
+		return log;
 	}
 
 	public void MoveItemsToBackpack(PlayerInventory.ContainerID _id)
@@ -326,9 +326,9 @@ public partial class CharacterOverworld : FTKNetworkNonMC
 	public void MoveItemsToBackpackRPC(PlayerInventory.ContainerID _id)
 	{
 		ItemContainer itemContainer = this.m_PlayerInventory.Get(_id);
-		FTK_itembase.ID[] array = new FTK_itembase.ID[itemContainer.m_CountDictionary.Keys.Count];
-		itemContainer.m_CountDictionary.Keys.CopyTo(array, 0);
-		foreach (FTK_itembase.ID item in array)
+		FTK_itembase.ID[] itemIds = new FTK_itembase.ID[itemContainer.m_CountDictionary.Keys.Count];
+		itemContainer.m_CountDictionary.Keys.CopyTo(itemIds, 0);
+		foreach (FTK_itembase.ID item in itemIds)
 		{
 			this.UnequipItemRPC(item, true);
 		}
@@ -404,7 +404,7 @@ public partial class CharacterOverworld : FTKNetworkNonMC
 	public void ToggleHideItemRPC(FTK_itembase.ObjectType _objectSlot)
 	{
 		FTK_itembase.ID item = FTK_itembase.ID.None;
-		FTK_itembase item2 = null;
+		FTK_itembase itemBase = null;
 		PlayerInventory.ContainerID containerID = PlayerInventory.ContainerID.Body;
 		if (_objectSlot != FTK_itembase.ObjectType.armor)
 		{
@@ -419,7 +419,7 @@ public partial class CharacterOverworld : FTKNetworkNonMC
 			this.m_HideArmor = !this.m_HideArmor;
 			containerID = PlayerInventory.ContainerID.Body;
 		}
-		this.CheckUpdateAvatarAndPortrait(item, item2, containerID, false, false);
+		this.CheckUpdateAvatarAndPortrait(item, itemBase, containerID, false, false);
 		uiPlayerInventory.Instance.m_IsUpdatePaperDoll = true;
 	}
 
@@ -525,10 +525,10 @@ public partial class CharacterOverworld : FTKNetworkNonMC
 				}
 				else if (weaponStats.m_ObjectSlot == FTK_itembase.ObjectSlot.twoHands)
 				{
-					Weapon componentInChildren = weaponStats.m_Prefab.GetComponentInChildren<Weapon>();
-					if (componentInChildren != null)
+					Weapon weapon = weaponStats.m_Prefab.GetComponentInChildren<Weapon>();
+					if (weapon != null)
 					{
-						if (componentInChildren.m_WeaponType == Weapon.WeaponType.firearm)
+						if (weapon.m_WeaponType == Weapon.WeaponType.firearm)
 						{
 							FTKTutorial.Instance.ShowTutorial(FTKTutorial.Type.Gun, false, true);
 						}
@@ -550,11 +550,11 @@ public partial class CharacterOverworld : FTKNetworkNonMC
 
 	private void CheckUpdateAvatarAndPortrait(FTK_itembase.ID _item, FTK_itembase _itembase, PlayerInventory.ContainerID _contID, bool _isEquip, bool _isWeaponSwap = false)
 	{
-		bool flag = false;
-		CharacterEventListener characterEventListener = null;
+		bool playEquipSound = false;
+		CharacterEventListener soundListener = null;
 		if (this.m_Avatar)
 		{
-			characterEventListener = this.m_Avatar;
+			soundListener = this.m_Avatar;
 		}
 		if (_contID == PlayerInventory.ContainerID.Foot || _contID == PlayerInventory.ContainerID.Body)
 		{
@@ -562,7 +562,7 @@ public partial class CharacterOverworld : FTKNetworkNonMC
 			{
 				if (_contID == PlayerInventory.ContainerID.Body)
 				{
-					flag = true;
+					playEquipSound = true;
 					this.AssignAvatar();
 					this.m_UIPlayMainHud.AssignPortrait();
 					if (this.m_CurrentDummy && this.m_CurrentDummy.m_EventListener)
@@ -573,30 +573,30 @@ public partial class CharacterOverworld : FTKNetworkNonMC
 							hasEnemyPower = true;
 						}
 						this.m_CurrentDummy.CreateAvatar(hasEnemyPower);
-						characterEventListener = this.m_CurrentDummy.m_EventListener;
+						soundListener = this.m_CurrentDummy.m_EventListener;
 					}
 				}
 				else if (_contID == PlayerInventory.ContainerID.Foot)
 				{
-					flag = true;
+					playEquipSound = true;
 					this.AssignAvatar();
 					this.m_UIPlayMainHud.AssignPortrait();
 					if (this.m_CurrentDummy && this.m_CurrentDummy.m_EventListener)
 					{
-						bool hasEnemyPower2 = false;
+						bool hasEnemyPower = false;
 						if (EncounterSession.Instance.m_EncounterLocation == EncounterSessionMC.EncounterLocation.Overworld)
 						{
-							hasEnemyPower2 = true;
+							hasEnemyPower = true;
 						}
-						this.m_CurrentDummy.CreateAvatar(hasEnemyPower2);
-						characterEventListener = this.m_CurrentDummy.m_EventListener;
+						this.m_CurrentDummy.CreateAvatar(hasEnemyPower);
+						soundListener = this.m_CurrentDummy.m_EventListener;
 					}
 				}
 			}
 		}
 		else if (_contID == PlayerInventory.ContainerID.Head && this.m_Avatar)
 		{
-			flag = true;
+			playEquipSound = true;
 			this.m_Avatar.UpdateHelmet();
 			this.m_Avatar.RefreshRenderers();
 			this.m_Avatar.SetTintColor();
@@ -605,7 +605,7 @@ public partial class CharacterOverworld : FTKNetworkNonMC
 				this.m_CurrentDummy.m_EventListener.UpdateHelmet();
 				this.m_CurrentDummy.m_EventListener.RefreshRenderers();
 				this.m_CurrentDummy.m_EventListener.SetTintColor();
-				characterEventListener = this.m_CurrentDummy.m_EventListener;
+				soundListener = this.m_CurrentDummy.m_EventListener;
 			}
 			this.m_UIPlayMainHud.AssignPortrait();
 		}
@@ -613,7 +613,7 @@ public partial class CharacterOverworld : FTKNetworkNonMC
 		{
 			if (_isEquip)
 			{
-				flag = true;
+				playEquipSound = true;
 				this.m_ShieldID = _item;
 			}
 			else
@@ -629,14 +629,14 @@ public partial class CharacterOverworld : FTKNetworkNonMC
 			{
 				this.m_CurrentDummy.m_EventListener.AssignShieldWithID(this.m_ShieldID);
 				this.m_CurrentDummy.m_EventListener.RefreshRenderers();
-				characterEventListener = this.m_CurrentDummy.m_EventListener;
+				soundListener = this.m_CurrentDummy.m_EventListener;
 			}
 		}
 		else if (_itembase.m_IsWeapon)
 		{
 			if (_isEquip)
 			{
-				flag = true;
+				playEquipSound = true;
 				this.m_WeaponID = _item;
 			}
 			else
@@ -657,18 +657,18 @@ public partial class CharacterOverworld : FTKNetworkNonMC
 					this.m_CurrentDummy.m_EventListener.HookupWeaponForBattle();
 				}
 				this.m_CurrentDummy.m_CurrentAmmo = this.m_CurrentDummy.m_EventListener.m_Weapon.m_AmmoCapacity;
-				characterEventListener = this.m_CurrentDummy.m_EventListener;
+				soundListener = this.m_CurrentDummy.m_EventListener;
 			}
 		}
-		if (flag && characterEventListener && _itembase != null)
+		if (playEquipSound && soundListener && _itembase != null)
 		{
 			if (_isWeaponSwap)
 			{
-				characterEventListener.AudioEvent((int)AK.EVENTS.PLAY_GUI_EX_WEAPON_SWAP, null);
+				soundListener.AudioEvent((int)AK.EVENTS.PLAY_GUI_EX_WEAPON_SWAP, null);
 			}
 			else
 			{
-				characterEventListener.PlayUseItemSound(_itembase.m_ObjectType);
+				soundListener.PlayUseItemSound(_itembase.m_ObjectType);
 			}
 		}
 	}
@@ -771,28 +771,28 @@ public partial class CharacterOverworld : FTKNetworkNonMC
 			break;
 		case FTK_itembase.ObjectType.shield:
 		{
-			bool flag = false;
-			bool flag2 = false;
+			bool unequipRightHand = false;
+			bool unequipLeftHand = false;
 			if (!playerInventory.Get(PlayerInventory.ContainerID.LeftHand).IsEmpty())
 			{
-				flag2 = true;
+				unequipLeftHand = true;
 			}
 			if (!playerInventory.Get(PlayerInventory.ContainerID.RightHand).IsEmpty())
 			{
 				Dictionary<FTK_itembase.ID, int> countDictionary = playerInventory.Get(PlayerInventory.ContainerID.RightHand).m_CountDictionary;
-				FTK_itembase.ID[] array = new FTK_itembase.ID[countDictionary.Keys.Count];
-				playerInventory.Get(PlayerInventory.ContainerID.RightHand).m_CountDictionary.Keys.CopyTo(array, 0);
-				FTK_itembase itemBase2 = FTK_itembase.GetItemBase(array[0]);
-				if (itemBase2.m_ObjectSlot == FTK_itembase.ObjectSlot.twoHands)
+				FTK_itembase.ID[] rightHandIds = new FTK_itembase.ID[countDictionary.Keys.Count];
+				playerInventory.Get(PlayerInventory.ContainerID.RightHand).m_CountDictionary.Keys.CopyTo(rightHandIds, 0);
+				FTK_itembase rightHandItem = FTK_itembase.GetItemBase(rightHandIds[0]);
+				if (rightHandItem.m_ObjectSlot == FTK_itembase.ObjectSlot.twoHands)
 				{
-					flag = true;
+					unequipRightHand = true;
 				}
 			}
-			if (flag)
+			if (unequipRightHand)
 			{
 				this.UnequipItem(playerInventory.Get(PlayerInventory.ContainerID.RightHand).GetOne(), true);
 			}
-			if (flag2)
+			if (unequipLeftHand)
 			{
 				this.UnequipItem(playerInventory.Get(PlayerInventory.ContainerID.LeftHand).GetOne(), true);
 			}
@@ -801,21 +801,21 @@ public partial class CharacterOverworld : FTKNetworkNonMC
 		}
 		case FTK_itembase.ObjectType.weapon:
 		{
-			bool flag3 = false;
-			bool flag4 = false;
+			bool unequipRightHand = false;
+			bool unequipLeftHand = false;
 			if (!playerInventory.Get(PlayerInventory.ContainerID.RightHand).IsEmpty())
 			{
-				flag3 = true;
+				unequipRightHand = true;
 			}
 			if (itemBase.m_ObjectSlot == FTK_itembase.ObjectSlot.twoHands && !playerInventory.Get(PlayerInventory.ContainerID.LeftHand).IsEmpty())
 			{
-				flag4 = true;
+				unequipLeftHand = true;
 			}
-			if (flag3)
+			if (unequipRightHand)
 			{
 				this.UnequipItem(playerInventory.Get(PlayerInventory.ContainerID.RightHand).GetOne(), true);
 			}
-			if (flag4)
+			if (unequipLeftHand)
 			{
 				this.UnequipItem(playerInventory.Get(PlayerInventory.ContainerID.LeftHand).GetOne(), true);
 			}
