@@ -20,8 +20,8 @@ public partial class CharacterOverworld : FTKNetworkNonMC
 				this.SetVisible(false);
 				GameLogic.Instance.SetCowShrinkWhileDim(this);
 			}
-			string text = FTKHub.Localized<TextMisc>(TextMisc.rowIds.STR_enter) + " POI";
-			this.ShowInfoText(text);
+			string infoText = FTKHub.Localized<TextMisc>(TextMisc.rowIds.STR_enter) + " POI";
+			this.ShowInfoText(infoText);
 			if (this.m_CharacterStats.m_PoisonLvl > 0 || this.m_CharacterStats.IsCursed)
 			{
 				this.m_OverworldDummyFX.AllOff();
@@ -80,19 +80,19 @@ public partial class CharacterOverworld : FTKNetworkNonMC
 
 	public void ShowVoteButtons(EncounterSessionMC.VoteType _voteType)
 	{
-		bool flag = false;
+		bool isMultiplayer = false;
 		if (GameLogic.Instance.IsMultiplayer() || GameLogic.Instance.IsLocalMultiplayer())
 		{
 			this.Vibrate();
-			flag = true;
+			isMultiplayer = true;
 		}
-		if (flag && !EncounterSession.Instance.m_IsTurnlessDungeon)
+		if (isMultiplayer && !EncounterSession.Instance.m_IsTurnlessDungeon)
 		{
 			EncounterSession.Instance.m_VoteInputFocus.m_FirstSelected = null;
 			EncounterSession.Instance.m_VoteInputFocus.m_Selectables.Clear();
 		}
 		this.m_UIPlayMainHud.m_LootCollectionButtons.Show(_voteType);
-		if (flag)
+		if (isMultiplayer)
 		{
 			FTKInput.Instance.m_CurrentVoteCOW = this;
 			if (!EncounterSession.Instance.m_IsTurnlessDungeon)
@@ -154,14 +154,14 @@ public partial class CharacterOverworld : FTKNetworkNonMC
 	public void DoPartyHeal()
 	{
 		this.RemoveItemFromBackpack(FTK_itembase.ID.herbGodsbeard1);
-		int num = FTK_pipeDB.GetDB().GetEntry(this.m_CharacterStats.m_Pipe).m_Heal;
-		num += FTKUtil.RoundToInt((float)num * GameFlow.Instance.GameDifficulty.m_HealthGainBonus);
-		num = FTKUtil.RoundToInt((float)num * GameFlow.Instance.GameDifficulty.m_PartyHealMultiplier);
+		int healAmount = FTK_pipeDB.GetDB().GetEntry(this.m_CharacterStats.m_Pipe).m_Heal;
+		healAmount += FTKUtil.RoundToInt((float)healAmount * GameFlow.Instance.GameDifficulty.m_HealthGainBonus);
+		healAmount = FTKUtil.RoundToInt((float)healAmount * GameFlow.Instance.GameDifficulty.m_PartyHealMultiplier);
 		EncounterSession.Instance.RPCAllSelf("CombatPartyHeal", new object[]
 		{
 			this.m_FTKPlayerID,
 			FTKHub.Localized<TextMisc>("STR_HudPartyHeal"),
-			num,
+			healAmount,
 			0
 		});
 	}
@@ -196,20 +196,20 @@ public partial class CharacterOverworld : FTKNetworkNonMC
 		{
 			return false;
 		}
-		HexLand hexLand = EncounterSession.Instance.m_EncounterHexes[0].GetHexLand();
-		if (hexLand.GetPOI() && hexLand.GetPOI() is MiniHexDungeon)
+		HexLand encounterHex = EncounterSession.Instance.m_EncounterHexes[0].GetHexLand();
+		if (encounterHex.GetPOI() && encounterHex.GetPOI() is MiniHexDungeon)
 		{
 			return false;
 		}
-		if (hexLand.IsWater())
+		if (encounterHex.IsWater())
 		{
 			return false;
 		}
-		if (this.m_HexLand != hexLand)
+		if (this.m_HexLand != encounterHex)
 		{
 			return true;
 		}
-		if (!hexLand.GetPOI() || !(hexLand.GetPOI() is MiniHexEnemy))
+		if (!encounterHex.GetPOI() || !(encounterHex.GetPOI() is MiniHexEnemy))
 		{
 			return true;
 		}
@@ -381,7 +381,7 @@ public partial class CharacterOverworld : FTKNetworkNonMC
 		{
 			return;
 		}
-		bool flag = false;
+		bool doAutoSave = false;
 		if (_isLoadGame)
 		{
 			if (this.m_EnteredDungeon)
@@ -393,17 +393,17 @@ public partial class CharacterOverworld : FTKNetworkNonMC
 				{
 					if (!EncounterSession.Instance.m_IsFakeEmptyGeneratedAlready)
 					{
-						flag = true;
+						doAutoSave = true;
 					}
 				}
 				else
 				{
-					flag = true;
+					doAutoSave = true;
 				}
 			}
 			else if (GameFlowMC.Instance.m_EndTurnCount > 0)
 			{
-				flag = true;
+				doAutoSave = true;
 			}
 		}
 		else if (this.m_EnteredDungeon)
@@ -413,14 +413,14 @@ public partial class CharacterOverworld : FTKNetworkNonMC
 			}
 			else
 			{
-				flag = true;
+				doAutoSave = true;
 			}
 		}
 		else if (GameFlowMC.Instance.m_EndTurnCount > 0)
 		{
-			flag = true;
+			doAutoSave = true;
 		}
-		if (flag)
+		if (doAutoSave)
 		{
 			GameLogic.Instance.AutoSave();
 		}
@@ -445,7 +445,7 @@ public partial class CharacterOverworld : FTKNetworkNonMC
 
 	public void OnStopAtHex2(ContinueFSM _cfsm)
 	{
-		bool flag = false;
+		bool showedMenu = false;
 		if (this.m_IsAutoWalk)
 		{
 			List<HexLand> fsmWalkPath = new List<HexLand>
@@ -459,20 +459,20 @@ public partial class CharacterOverworld : FTKNetworkNonMC
 		else if (this.IsPlayerOnGround())
 		{
 			MiniHexInfo poi = this.m_HexLand.m_POI;
-			bool flag2 = false;
+			bool hasPartyToLoad = false;
 			if (poi && poi.m_MiniHexType == MiniHexInfo.MiniHexType.Boat)
 			{
 				List<FTKPlayerID> loadPartyPlayers = poi.GetLoadPartyPlayers(this);
 				if (loadPartyPlayers.Count > 0)
 				{
-					flag2 = true;
+					hasPartyToLoad = true;
 				}
 			}
-			if (this.m_JustEnterHex || flag2)
+			if (this.m_JustEnterHex || hasPartyToLoad)
 			{
 				if (poi && poi.ShowLocationMenu())
 				{
-					flag = true;
+					showedMenu = true;
 					this.SetLocationMenuEvent(_cfsm);
 					poi.ShowLocationMenu(this, this.m_FirstStopAtHex, _cfsm, false);
 				}
@@ -480,35 +480,35 @@ public partial class CharacterOverworld : FTKNetworkNonMC
 		}
 		else if (this.m_HexLand.m_AirPOI)
 		{
-			bool flag3 = false;
-			bool flag4 = this.m_HexLand.m_AirPOI is MiniHexAirShip;
-			if (flag4)
+			bool showAirMenu = false;
+			bool isAirShip = this.m_HexLand.m_AirPOI is MiniHexAirShip;
+			if (isAirShip)
 			{
 				if (this.m_ClickOnHex)
 				{
-					flag3 = true;
+					showAirMenu = true;
 				}
 				else
 				{
-					List<FTKPlayerID> loadPartyPlayers2 = this.m_HexLand.m_AirPOI.GetLoadPartyPlayers(this);
-					if (loadPartyPlayers2.Count > 0)
+					List<FTKPlayerID> loadPartyPlayers = this.m_HexLand.m_AirPOI.GetLoadPartyPlayers(this);
+					if (loadPartyPlayers.Count > 0)
 					{
-						flag3 = true;
+						showAirMenu = true;
 					}
 				}
 			}
 			else if (this.m_HexLand.m_AirPOI.m_AirDock && this.m_JustEnterHex)
 			{
-				flag3 = true;
+				showAirMenu = true;
 			}
-			if (flag3 && this.m_HexLand.m_AirPOI.ShowLocationMenu())
+			if (showAirMenu && this.m_HexLand.m_AirPOI.ShowLocationMenu())
 			{
-				flag = true;
+				showedMenu = true;
 				this.SetLocationMenuEvent(_cfsm);
 				this.m_HexLand.m_AirPOI.ShowLocationMenu(this, this.m_FirstStopAtHex, _cfsm, false);
 			}
 		}
-		if (!flag)
+		if (!showedMenu)
 		{
 			if (this.m_CharacterStats.m_ActionPoints == 0)
 			{
@@ -613,11 +613,11 @@ public partial class CharacterOverworld : FTKNetworkNonMC
 		this.m_PostMiniEncounterCFSM = _cfsm;
 		this.m_PostMiniEncounterCFSM.SetEvent(_lastEvent);
 		this.m_SanctumRevieOtherCow = new List<CharacterOverworld>();
-		foreach (CharacterOverworld current in FTKHub.Instance.m_CharacterOverworlds)
+		foreach (CharacterOverworld otherCow in FTKHub.Instance.m_CharacterOverworlds)
 		{
-			if (current != this && current.m_WaitForRespawn && current.m_CharacterStats.m_MySanctumID != FTK_sanctumStats.ID.None)
+			if (otherCow != this && otherCow.m_WaitForRespawn && otherCow.m_CharacterStats.m_MySanctumID != FTK_sanctumStats.ID.None)
 			{
-				this.m_SanctumRevieOtherCow.Add(current);
+				this.m_SanctumRevieOtherCow.Add(otherCow);
 			}
 		}
 		this.PostMiniEnounterRevive();
@@ -631,11 +631,11 @@ public partial class CharacterOverworld : FTKNetworkNonMC
 			this.m_PostMiniEncounterCFSM = null;
 			return;
 		}
-		CharacterOverworld characterOverworld = this.m_SanctumRevieOtherCow[0];
+		CharacterOverworld reviveCow = this.m_SanctumRevieOtherCow[0];
 		this.m_SanctumRevieOtherCow.RemoveAt(0);
-		characterOverworld.RPCAllSelf("RespawnRPC", new object[]
+		reviveCow.RPCAllSelf("RespawnRPC", new object[]
 		{
-			characterOverworld.m_HexLand.GetHexLandID(),
+			reviveCow.m_HexLand.GetHexLandID(),
 			CharacterOverworld.ResurrectionType.Sanctum,
 			new ContinueFSM(new Action(this.PostMiniEnounterRevive), ContinueFSM.WaitClients.All)
 		});
@@ -672,19 +672,19 @@ public partial class CharacterOverworld : FTKNetworkNonMC
 	{
 		if (this.m_RewiredPlayer.controllers.Joysticks.Count > 0)
 		{
-			Joystick j = this.m_RewiredPlayer.controllers.Joysticks[0];
-			if (j.supportsVibration)
+			Joystick joystick = this.m_RewiredPlayer.controllers.Joysticks[0];
+			if (joystick.supportsVibration)
 			{
-				j.SetVibration(2f, 2f);
+				joystick.SetVibration(2f, 2f);
 			}
 			float stopTime = Time.realtimeSinceStartup + _duration;
 			while (Time.realtimeSinceStartup < stopTime)
 			{
 				yield return null;
 			}
-			if (j.supportsVibration)
+			if (joystick.supportsVibration)
 			{
-				j.StopVibration();
+				joystick.StopVibration();
 			}
 		}
 		yield break;
@@ -697,13 +697,13 @@ public partial class CharacterOverworld : FTKNetworkNonMC
 
 	public FTK_skinset GetSkinset()
 	{
-		FTK_playerGameStart dBEntry = FTK_playerGameStartDB.GetDB().GetEntry(this.m_CharacterStats.m_CharacterClass);
-		FTK_skinset.ID iD = dBEntry.m_Skinsets[(int)dBEntry.m_DefaultSkinType];
+		FTK_playerGameStart classEntry = FTK_playerGameStartDB.GetDB().GetEntry(this.m_CharacterStats.m_CharacterClass);
+		FTK_skinset.ID skinsetId = classEntry.m_Skinsets[(int)classEntry.m_DefaultSkinType];
 		if (this.m_SkinType != FTK_playerGameStart.SkinType.None)
 		{
-			iD = dBEntry.m_Skinsets[(int)this.m_SkinType];
+			skinsetId = classEntry.m_Skinsets[(int)this.m_SkinType];
 		}
-		return FTK_skinsetDB.GetDB().GetEntry(iD);
+		return FTK_skinsetDB.GetDB().GetEntry(skinsetId);
 	}
 
 	public Armor GetArmor(bool _isMale)
@@ -726,8 +726,8 @@ public partial class CharacterOverworld : FTKNetworkNonMC
 		}
 		else
 		{
-			FTK_itembase.ID one = itemContainer.GetOne();
-			FTK_itembase itemBase = FTK_itembase.GetItemBase(one);
+			FTK_itembase.ID armorId = itemContainer.GetOne();
+			FTK_itembase itemBase = FTK_itembase.GetItemBase(armorId);
 			if (itemBase.m_WearablePrefab)
 			{
 				if (_isMale && itemBase.m_WearablePrefabM)
@@ -750,8 +750,8 @@ public partial class CharacterOverworld : FTKNetworkNonMC
 		{
 			return this.GetSkinset().m_Boot;
 		}
-		FTK_itembase.ID one = itemContainer.GetOne();
-		FTK_itembase itemBase = FTK_itembase.GetItemBase(one);
+		FTK_itembase.ID bootId = itemContainer.GetOne();
+		FTK_itembase itemBase = FTK_itembase.GetItemBase(bootId);
 		if (itemBase.m_WearablePrefab)
 		{
 			if (_isMale && itemBase.m_WearablePrefabM)
@@ -786,15 +786,15 @@ public partial class CharacterOverworld : FTKNetworkNonMC
 		}
 		else
 		{
-			FTK_itembase.ID one = itemContainer.GetOne();
-			FTK_itembase itemBase = FTK_itembase.GetItemBase(one);
+			FTK_itembase.ID helmetId = itemContainer.GetOne();
+			FTK_itembase itemBase = FTK_itembase.GetItemBase(helmetId);
 			if (itemBase.m_WearablePrefab)
 			{
 				result = UnityEngine.Object.Instantiate<GameObject>(itemBase.m_WearablePrefab);
 			}
 			else if (itemBase._prefab)
 			{
-				result = FTKHub.Instance.CreateHelmet(one);
+				result = FTKHub.Instance.CreateHelmet(helmetId);
 			}
 		}
 		return result;
@@ -866,8 +866,8 @@ public partial class CharacterOverworld : FTKNetworkNonMC
 	public void OnMoveOneHexFinish2()
 	{
 		string drawEncounter = this.m_DrawEncounterTmp;
-		bool flag = this.m_HexLand.HasPOI() && this.m_HexLand.m_POI.m_MiniHexType == MiniHexInfo.MiniHexType.Boat && this.m_LastHexLand != null && this.m_LastHexLand.IsLand();
-		if (flag)
+		bool stopToLoadBoat = this.m_HexLand.HasPOI() && this.m_HexLand.m_POI.m_MiniHexType == MiniHexInfo.MiniHexType.Boat && this.m_LastHexLand != null && this.m_LastHexLand.IsLand();
+		if (stopToLoadBoat)
 		{
 			MiniHexBoat miniHexBoat = (MiniHexBoat)this.m_HexLand.m_POI;
 			List<FTKPlayerID> loadPartyPlayers = miniHexBoat.GetLoadPartyPlayers(this);
@@ -877,10 +877,10 @@ public partial class CharacterOverworld : FTKNetworkNonMC
 			}
 			else
 			{
-				flag = false;
+				stopToLoadBoat = false;
 			}
 		}
-		if (!this.IsPlayerOnGround() || (drawEncounter == "nothing" && (!this.m_HexLand.HasPOI() || !this.m_HexLand.m_POI.IsEncounterable())) || flag)
+		if (!this.IsPlayerOnGround() || (drawEncounter == "nothing" && (!this.m_HexLand.HasPOI() || !this.m_HexLand.m_POI.IsEncounterable())) || stopToLoadBoat)
 		{
 			if (this.m_EndWalk)
 			{
