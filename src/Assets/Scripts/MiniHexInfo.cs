@@ -250,8 +250,8 @@ public class MiniHexInfo : FTKNetworkNonMC, ISeller
 
 	public bool IsStaticPOI()
 	{
-		MiniHexType[] gStaticPOI2 = gStaticPOI;
-		foreach (MiniHexType miniHexType in gStaticPOI2)
+		MiniHexType[] staticTypes = gStaticPOI;
+		foreach (MiniHexType miniHexType in staticTypes)
 		{
 			if (miniHexType == m_MiniHexType)
 			{
@@ -267,8 +267,8 @@ public class MiniHexInfo : FTKNetworkNonMC, ISeller
 
 	public static bool IsRevealablePOI(MiniHexType _miniHexType)
 	{
-		MiniHexType[] gRevealablePOI2 = gRevealablePOI;
-		foreach (MiniHexType miniHexType in gRevealablePOI2)
+		MiniHexType[] revealableTypes = gRevealablePOI;
+		foreach (MiniHexType miniHexType in revealableTypes)
 		{
 			if (_miniHexType == miniHexType)
 			{
@@ -301,8 +301,8 @@ public class MiniHexInfo : FTKNetworkNonMC, ISeller
 		{
 			return;
 		}
-		bool flag = IsOnLand();
-		if ((bool)m_HexLand)
+		bool isOnLand = IsOnLand();
+		if (m_HexLand)
 		{
 			DetachPOI(false);
 		}
@@ -310,7 +310,7 @@ public class MiniHexInfo : FTKNetworkNonMC, ISeller
 		{
 			Debug.Log("Warning - decaying hex");
 		}
-		AttachPOI(hexLand, flag);
+		AttachPOI(hexLand, isOnLand);
 	}
 
 	[PunRPC]
@@ -318,21 +318,21 @@ public class MiniHexInfo : FTKNetworkNonMC, ISeller
 	{
 		if (m_IsCarrier)
 		{
-			foreach (CharacterOverworld playersIn in m_HexLand.m_PlayersInHex)
+			foreach (CharacterOverworld cow in m_HexLand.m_PlayersInHex)
 			{
-				if (m_CarryingPlayers.Contains(playersIn))
+				if (m_CarryingPlayers.Contains(cow))
 				{
-					OnPlayerExit(playersIn);
+					OnPlayerExit(cow);
 				}
 			}
 		}
 		else
 		{
-			foreach (CharacterOverworld playersIn2 in m_HexLand.m_PlayersInHex)
+			foreach (CharacterOverworld cow in m_HexLand.m_PlayersInHex)
 			{
-				if (playersIn2.IsInAir() != IsOnLand())
+				if (cow.IsInAir() != IsOnLand())
 				{
-					OnPlayerExit(playersIn2);
+					OnPlayerExit(cow);
 				}
 			}
 		}
@@ -385,11 +385,11 @@ public class MiniHexInfo : FTKNetworkNonMC, ISeller
 		m_HexLand.SetPOIColor();
 		if (_isOnLand)
 		{
-			foreach (CharacterOverworld playersIn in m_HexLand.m_PlayersInHex)
+			foreach (CharacterOverworld cow in m_HexLand.m_PlayersInHex)
 			{
-				if (!playersIn.IsInAir())
+				if (!cow.IsInAir())
 				{
-					OnPlayerEnter(playersIn);
+					OnPlayerEnter(cow);
 				}
 			}
 		}
@@ -442,14 +442,14 @@ public class MiniHexInfo : FTKNetworkNonMC, ISeller
 
 	private void SetOverworldLighting()
 	{
-		Light[] componentsInChildren = GetComponentsInChildren<Light>(true);
-		foreach (Light light in componentsInChildren)
+		Light[] lights = GetComponentsInChildren<Light>(true);
+		foreach (Light light in lights)
 		{
 			light.bounceIntensity = 0f;
 			light.shadows = LightShadows.None;
 		}
-		Renderer[] componentsInChildren2 = GetComponentsInChildren<Renderer>(true);
-		foreach (Renderer renderer in componentsInChildren2)
+		Renderer[] renderers = GetComponentsInChildren<Renderer>(true);
+		foreach (Renderer renderer in renderers)
 		{
 			renderer.useLightProbes = false;
 		}
@@ -503,10 +503,10 @@ public class MiniHexInfo : FTKNetworkNonMC, ISeller
 
 	public void PoiEffectToggle(bool _on)
 	{
-		PoiEffectToggler componentInChildren = GetComponentInChildren<PoiEffectToggler>();
-		if ((bool)componentInChildren)
+		PoiEffectToggler effectToggler = GetComponentInChildren<PoiEffectToggler>();
+		if (effectToggler)
 		{
-			componentInChildren.Toggle(_on);
+			effectToggler.Toggle(_on);
 		}
 	}
 
@@ -560,18 +560,18 @@ public class MiniHexInfo : FTKNetworkNonMC, ISeller
 	{
 		if (m_QuestMarkers.Count > 0)
 		{
-			uiQuestMarker[] array = new uiQuestMarker[m_QuestMarkers.Count];
-			m_QuestMarkers.Values.CopyTo(array, 0);
-			uiQuestMarker[] array2 = array;
-			foreach (uiQuestMarker uiQuestMarker in array2)
+			uiQuestMarker[] markers = new uiQuestMarker[m_QuestMarkers.Count];
+			m_QuestMarkers.Values.CopyTo(markers, 0);
+			uiQuestMarker[] markersToDestroy = markers;
+			foreach (uiQuestMarker marker in markersToDestroy)
 			{
-				if ((bool)uiQuestMarker)
+				if (marker)
 				{
-					UnityEngine.Object.Destroy(uiQuestMarker.gameObject);
+					UnityEngine.Object.Destroy(marker.gameObject);
 				}
 			}
 		}
-		if ((bool)GameLogic.Instance)
+		if (GameLogic.Instance)
 		{
 			GameLogic.Instance.RemovePOI(this);
 		}
@@ -616,64 +616,64 @@ public class MiniHexInfo : FTKNetworkNonMC, ISeller
 
 	public virtual List<FTKPlayerID> GetLoadPartyPlayers(CharacterOverworld _source)
 	{
-		bool flag = false;
-		int num = GameLogic.Instance.GetCombatRadius(m_HexLand.m_HexInfo.m_Realm);
+		bool useCombatRange = false;
+		int combatRadius = GameLogic.Instance.GetCombatRadius(m_HexLand.m_HexInfo.m_Realm);
 		if (HasSiegeQuest() || this is MiniHexHaunt)
 		{
-			flag = true;
+			useCombatRange = true;
 		}
 		else if (this is MiniEncounter)
 		{
 			MiniEncounter miniEncounter = (MiniEncounter)this;
 			if (miniEncounter.GetDBEntry().m_FightOnly)
 			{
-				List<FTKPlayerID> list = new List<FTKPlayerID>();
-				List<HexLand> list2 = new List<HexLand>();
-				List<HexLand> list3 = new List<HexLand>();
-				bool _includeSelf = true;
+				List<FTKPlayerID> fightPlayers = new List<FTKPlayerID>();
+				List<HexLand> nearbyHex = new List<HexLand>();
+				List<HexLand> nearbyBonusHex = new List<HexLand>();
+				bool includeSelf = true;
 				if (miniEncounter.GetDBEntry().m_CombatType == GameFlow.CombatType.Defend || miniEncounter.GetDBEntry().m_CombatType == GameFlow.CombatType.FightSolo)
 				{
-					num = 0;
-					_includeSelf = false;
+					combatRadius = 0;
+					includeSelf = false;
 				}
-				m_HexLand.GetCombatRange(num, _includeSelf, list2, list3);
-				GetNearByPlayers(miniEncounter.GetDBEntry().m_CombatType, true, false, _source, list, list2, list3);
-				return list;
+				m_HexLand.GetCombatRange(combatRadius, includeSelf, nearbyHex, nearbyBonusHex);
+				GetNearByPlayers(miniEncounter.GetDBEntry().m_CombatType, true, false, _source, fightPlayers, nearbyHex, nearbyBonusHex);
+				return fightPlayers;
 			}
 		}
-		if (flag)
+		if (useCombatRange)
 		{
-			int num2 = num + 1;
-			List<HexLand> list4 = new List<HexLand>();
-			List<HexLand> list5 = new List<HexLand>();
-			m_HexLand.GetRange(num, HexLand.SelectType.All, list4);
-			m_HexLand.GetRange(num2, HexLand.SelectType.All, list5);
-			List<FTKPlayerID> list6 = new List<FTKPlayerID>();
-			foreach (HexLand item in list4)
+			int supportRadius = combatRadius + 1;
+			List<HexLand> combatHexes = new List<HexLand>();
+			List<HexLand> supportHexes = new List<HexLand>();
+			m_HexLand.GetRange(combatRadius, HexLand.SelectType.All, combatHexes);
+			m_HexLand.GetRange(supportRadius, HexLand.SelectType.All, supportHexes);
+			List<FTKPlayerID> partyPlayers = new List<FTKPlayerID>();
+			foreach (HexLand hex in combatHexes)
 			{
-				foreach (CharacterOverworld playersIn in item.m_PlayersInHex)
+				foreach (CharacterOverworld cow in hex.m_PlayersInHex)
 				{
-					if (!playersIn.m_WaitForRespawn)
+					if (!cow.m_WaitForRespawn)
 					{
-						list6.Add(playersIn.m_FTKPlayerID);
+						partyPlayers.Add(cow.m_FTKPlayerID);
 					}
 				}
 			}
-			foreach (HexLand item2 in list5)
+			foreach (HexLand supportHex in supportHexes)
 			{
-				foreach (CharacterOverworld playersIn2 in item2.m_PlayersInHex)
+				foreach (CharacterOverworld supportCow in supportHex.m_PlayersInHex)
 				{
-					if (playersIn2.m_CharacterStats.m_CharacterSkills.m_SupportRange && !playersIn2.m_WaitForRespawn && !list6.Contains(playersIn2.m_FTKPlayerID))
+					if (supportCow.m_CharacterStats.m_CharacterSkills.m_SupportRange && !supportCow.m_WaitForRespawn && !partyPlayers.Contains(supportCow.m_FTKPlayerID))
 					{
-						list6.Add(playersIn2.m_FTKPlayerID);
+						partyPlayers.Add(supportCow.m_FTKPlayerID);
 					}
 				}
 			}
-			return list6;
+			return partyPlayers;
 		}
-		List<FTKPlayerID> list7 = new List<FTKPlayerID>();
-		list7.Add(_source.m_FTKPlayerID);
-		return list7;
+		List<FTKPlayerID> sourceOnly = new List<FTKPlayerID>();
+		sourceOnly.Add(_source.m_FTKPlayerID);
+		return sourceOnly;
 	}
 
 	public static string GetPOIDisplayValue(string _id)
@@ -707,7 +707,7 @@ public class MiniHexInfo : FTKNetworkNonMC, ISeller
 		if (m_Locked != _lock)
 		{
 			m_Locked = _lock;
-			if ((bool)m_LockFx)
+			if (m_LockFx)
 			{
 				m_LockFx.SetActive(_lock);
 			}
@@ -732,20 +732,20 @@ public class MiniHexInfo : FTKNetworkNonMC, ISeller
 
 	public void SyncShopStock()
 	{
-		GridEditor.FTK_itembase.ID[] array = new GridEditor.FTK_itembase.ID[m_ShopItemStockCurrent.m_ItemCounts.Keys.Count];
-		m_ShopItemStockCurrent.m_ItemCounts.Keys.CopyTo(array, 0);
-		int[] array2 = new int[m_ShopItemStockCurrent.m_ItemCounts.Values.Count];
-		m_ShopItemStockCurrent.m_ItemCounts.Values.CopyTo(array2, 0);
-		GridEditor.FTK_itembase.ID[] array3 = new GridEditor.FTK_itembase.ID[m_ShopItemStock.Keys.Count];
-		m_ShopItemStock.Keys.CopyTo(array3, 0);
-		int[] array4 = new int[m_ShopItemStock.Values.Count];
-		m_ShopItemStock.Values.CopyTo(array4, 0);
+		GridEditor.FTK_itembase.ID[] currentItems = new GridEditor.FTK_itembase.ID[m_ShopItemStockCurrent.m_ItemCounts.Keys.Count];
+		m_ShopItemStockCurrent.m_ItemCounts.Keys.CopyTo(currentItems, 0);
+		int[] currentStocks = new int[m_ShopItemStockCurrent.m_ItemCounts.Values.Count];
+		m_ShopItemStockCurrent.m_ItemCounts.Values.CopyTo(currentStocks, 0);
+		GridEditor.FTK_itembase.ID[] items = new GridEditor.FTK_itembase.ID[m_ShopItemStock.Keys.Count];
+		m_ShopItemStock.Keys.CopyTo(items, 0);
+		int[] maxStock = new int[m_ShopItemStock.Values.Count];
+		m_ShopItemStock.Values.CopyTo(maxStock, 0);
 		if (this is MiniHexTown)
 		{
 			MiniHexTown miniHexTown = (MiniHexTown)this;
 			miniHexTown.ShowMarketRefreshAlert();
 		}
-		RPCAllButSelf("SyncShopStockRPC", array, array2, array3, array4);
+		RPCAllButSelf("SyncShopStockRPC", currentItems, currentStocks, items, maxStock);
 	}
 
 	[PunRPC]
@@ -794,7 +794,7 @@ public class MiniHexInfo : FTKNetworkNonMC, ISeller
 	public virtual void DeactivateHex()
 	{
 		m_Deactivated = true;
-		if ((bool)m_MarkerTimer)
+		if (m_MarkerTimer)
 		{
 			UnityEngine.Object.Destroy(m_MarkerTimer.gameObject);
 		}
@@ -825,7 +825,7 @@ public class MiniHexInfo : FTKNetworkNonMC, ISeller
 		{
 			float time = FTK_hexDecayTimeDB.GetDB().GetEntry(_decay).m_Time;
 			HexLand hexLand = m_HexLand;
-			if ((bool)m_HexLand)
+			if (m_HexLand)
 			{
 				m_HexLand.m_IsDecaying = true;
 				GameLogic.Instance.m_DecayingHexCount++;
@@ -847,7 +847,7 @@ public class MiniHexInfo : FTKNetworkNonMC, ISeller
 
 	public void DecayHexRPC2()
 	{
-		if ((bool)m_LastHexLand)
+		if (m_LastHexLand)
 		{
 			m_LastHexLand.m_IsDecaying = false;
 			m_LastHexLand = null;
@@ -953,22 +953,22 @@ public class MiniHexInfo : FTKNetworkNonMC, ISeller
 	public virtual void PartyEnterHex(FTKPlayerID[] _party)
 	{
 		CharacterOverworld currentCOW = GameLogic.Instance.GetCurrentCOW();
-		foreach (FTKPlayerID fTKPlayerID in _party)
+		foreach (FTKPlayerID playerID in _party)
 		{
-			CharacterOverworld characterOverworldByFID = FTKHub.Instance.GetCharacterOverworldByFID(fTKPlayerID);
-			characterOverworldByFID.SnapToRPC(m_HexLand.m_ParentIndex, m_HexLand.m_Index, false, IsOnLand());
+			CharacterOverworld cow = FTKHub.Instance.GetCharacterOverworldByFID(playerID);
+			cow.SnapToRPC(m_HexLand.m_ParentIndex, m_HexLand.m_Index, false, IsOnLand());
 			if (this is MiniHexDungeon)
 			{
-				if (characterOverworldByFID == currentCOW)
+				if (cow == currentCOW)
 				{
-					GameFlow.Instance.m_DungeonEnterCow = characterOverworldByFID;
+					GameFlow.Instance.m_DungeonEnterCow = cow;
 					GameFlow.Instance.m_DungeonEntered = (MiniHexDungeon)this;
 					if (IsMasterClient)
 					{
 						GameFlowMC.Instance.m_JustEnterDungeon = true;
 					}
 				}
-				characterOverworldByFID.SetEnteredDungeon(true);
+				cow.SetEnteredDungeon(true);
 			}
 		}
 	}
@@ -1071,26 +1071,26 @@ public class MiniHexInfo : FTKNetworkNonMC, ISeller
 		{
 			m_HexLand.m_MarkerHolder = uiQuestMarkerManager.Instance.CreateHolder(m_HexLand, false);
 		}
-		bool flag = true;
+		bool isEnabled = true;
 		Quest quest = GameLogic.Instance.m_QuestTable[_questID];
-		uiQuestMarker uiQuestMarker = uiQuestMarkerManager.Instance.Assign(this, m_HexLand.m_MarkerHolder, m_Hidden, flag);
-		m_QuestMarkers[_questID] = uiQuestMarker;
-		uiQuestMarker.Setup(_questID);
+		uiQuestMarker marker = uiQuestMarkerManager.Instance.Assign(this, m_HexLand.m_MarkerHolder, m_Hidden, isEnabled);
+		m_QuestMarkers[_questID] = marker;
+		marker.Setup(_questID);
 		if (quest.m_CommenceAtRound == -1)
 		{
 			quest.m_CommenceAtRound = GameFlow.Instance.m_RoundCount;
 		}
 		if (!quest.IsStoryQuest() || quest.m_StoryQuest.m_BecomeSideQuest)
 		{
-			uiQuestMarker.m_RawImage.color = VisualParams.Instance.m_ColorTints.m_SideQuestColor;
+			marker.m_RawImage.color = VisualParams.Instance.m_ColorTints.m_SideQuestColor;
 		}
 	}
 
 	private void RemoveQuestMarker(int _questID)
 	{
-		uiQuestMarker uiQuestMarker = m_QuestMarkers[_questID];
+		uiQuestMarker marker = m_QuestMarkers[_questID];
 		m_QuestMarkers.Remove(_questID);
-		UnityEngine.Object.Destroy(uiQuestMarker.gameObject);
+		UnityEngine.Object.Destroy(marker.gameObject);
 		if (m_HexLand.m_MarkerHolder.transform.childCount == 0)
 		{
 			UnityEngine.Object.Destroy(m_HexLand.m_MarkerHolder.gameObject);
@@ -1099,22 +1099,22 @@ public class MiniHexInfo : FTKNetworkNonMC, ISeller
 
 	public void SetQuestMarkerVisibility(bool _toggle)
 	{
-		if ((bool)m_HexLand.m_MarkerHolder)
+		if (m_HexLand.m_MarkerHolder)
 		{
-			Transform transform;
-			IEnumerator enumerator = m_HexLand.m_MarkerHolder.transform.GetEnumerator();
+			Transform child;
+			IEnumerator childEnumerator = m_HexLand.m_MarkerHolder.transform.GetEnumerator();
 			try
 			{
-				while (enumerator.MoveNext())
+				while (childEnumerator.MoveNext())
 				{
-					transform = (Transform)enumerator.Current;
-					transform.GetComponent<uiQuestMarker>().m_RawImage.enabled = _toggle;
+					child = (Transform)childEnumerator.Current;
+					child.GetComponent<uiQuestMarker>().m_RawImage.enabled = _toggle;
 				}
 			}
 			finally
 			{
 				IDisposable disposable;
-				if ((disposable = enumerator as IDisposable) != null)
+				if ((disposable = childEnumerator as IDisposable) != null)
 				{
 					disposable.Dispose();
 				}
@@ -1175,8 +1175,8 @@ public class MiniHexInfo : FTKNetworkNonMC, ISeller
 
 	public virtual void SetMenuEntryAppearance(CharacterOverworld _cow, bool _isStartOfTurn, uiLocationMenuEntry _entry, bool _isPeep)
 	{
-		string name = _entry.m_MethodInfo.Name;
-		if (name != null && name == "OnLeaveOrEndTurn")
+		string methodName = _entry.m_MethodInfo.Name;
+		if (methodName != null && methodName == "OnLeaveOrEndTurn")
 		{
 			if (_cow.m_CharacterStats.m_ActionPoints > 0 || !GameFlow.Instance.m_AutoEndTurnOverworld)
 			{
@@ -1233,11 +1233,11 @@ public class MiniHexInfo : FTKNetworkNonMC, ISeller
 				Debug.LogError("MiniHexInfo::Lanuch - cannot land");
 			}
 			m_HexLand.m_POI = this;
-			foreach (CharacterOverworld playersIn in m_HexLand.m_PlayersInHex)
+			foreach (CharacterOverworld cow in m_HexLand.m_PlayersInHex)
 			{
-				if (!m_CarryingPlayers.Contains(playersIn))
+				if (!m_CarryingPlayers.Contains(cow))
 				{
-					OnPlayerEnter(playersIn);
+					OnPlayerEnter(cow);
 				}
 			}
 			m_HexLand.m_AirPOI = null;
@@ -1273,13 +1273,13 @@ public class MiniHexInfo : FTKNetworkNonMC, ISeller
 	[PunRPC]
 	public void DeserializeFinalRPC()
 	{
-		foreach (int destForQuest in m_DestForQuests)
+		foreach (int questID in m_DestForQuests)
 		{
-			AddQuestMarker(destForQuest);
+			AddQuestMarker(questID);
 		}
-		foreach (FTKPlayerID carryingPlayersSerialized in m_CarryingPlayersSerialized)
+		foreach (FTKPlayerID playerID in m_CarryingPlayersSerialized)
 		{
-			CharacterOverworld cow = carryingPlayersSerialized.GetCow();
+			CharacterOverworld cow = playerID.GetCow();
 			if (!m_CarryingPlayers.Contains(cow))
 			{
 				cow.SnapToRPC(m_HexLand.m_ParentIndex, m_HexLand.m_Index, false, IsOnLand());
@@ -1291,11 +1291,11 @@ public class MiniHexInfo : FTKNetworkNonMC, ISeller
 
 	public void AttachGameObject(GameObject _go, bool _destroyOldOne = false, float _rotation = 0f)
 	{
-		if ((bool)m_AttachedObject && _destroyOldOne)
+		if (m_AttachedObject && _destroyOldOne)
 		{
 			UnityEngine.Object.Destroy(m_AttachedObject);
 		}
-		if ((bool)_go)
+		if (_go)
 		{
 			m_AttachedObject = _go;
 			m_AttachedObject.SetActive(true);
@@ -1309,14 +1309,14 @@ public class MiniHexInfo : FTKNetworkNonMC, ISeller
 			m_WaterPoiBase.transform.parent = m_AttachedObject.transform;
 		}
 		m_cAttachedObject = m_AttachedObject.GetComponent<AttachedObject>();
-		if ((bool)m_cAttachedObject)
+		if (m_cAttachedObject)
 		{
 			m_cAttachedObject.AttachTo(this);
 		}
-		HideInOverworld component = m_AttachedObject.GetComponent<HideInOverworld>();
-		if ((bool)component)
+		HideInOverworld hideInOverworld = m_AttachedObject.GetComponent<HideInOverworld>();
+		if (hideInOverworld)
 		{
-			component.m_HideInOverworld.gameObject.SetActive(false);
+			hideInOverworld.m_HideInOverworld.gameObject.SetActive(false);
 		}
 		SetOverworldLighting();
 	}
@@ -1338,14 +1338,14 @@ public class MiniHexInfo : FTKNetworkNonMC, ISeller
 	{
 		nearbyPlayers.Clear();
 		nearbyPlayers.Add(cowA.m_FTKPlayerID);
-		HexLandID result = HexLandID.NullHexLandID;
+		HexLandID boatHexID = HexLandID.NullHexLandID;
 		if (cowA.m_BoatBeforeEncounter.m_WasOnBoat && cowA.m_HexLand.IsWater())
 		{
-			result = cowA.m_BoatBeforeEncounter.m_WasBoatHex;
+			boatHexID = cowA.m_BoatBeforeEncounter.m_WasBoatHex;
 		}
 		if (_initiatives == GameFlow.CombatType.Defend || _initiatives == GameFlow.CombatType.FightSolo)
 		{
-			if (result != HexLandID.NullHexLandID && cowA.m_HexLand.IsWater())
+			if (boatHexID != HexLandID.NullHexLandID && cowA.m_HexLand.IsWater())
 			{
 				includeParty = true;
 			}
@@ -1368,33 +1368,33 @@ public class MiniHexInfo : FTKNetworkNonMC, ISeller
 			}
 			else
 			{
-				foreach (HexLand item in nearbyHex)
+				foreach (HexLand hex in nearbyHex)
 				{
-					foreach (CharacterOverworld playersIn in item.m_PlayersInHex)
+					foreach (CharacterOverworld cow in hex.m_PlayersInHex)
 					{
-						if (!nearbyPlayers.Contains(playersIn.m_FTKPlayerID) && !playersIn.m_WaitForRespawn && !playersIn.IsInDungeon() && (!playersIn.IsInAir() || !playersIn.IsInAirShip()))
+						if (!nearbyPlayers.Contains(cow.m_FTKPlayerID) && !cow.m_WaitForRespawn && !cow.IsInDungeon() && (!cow.IsInAir() || !cow.IsInAirShip()))
 						{
-							nearbyPlayers.Add(playersIn.m_FTKPlayerID);
+							nearbyPlayers.Add(cow.m_FTKPlayerID);
 						}
 					}
 				}
-				foreach (HexLand item2 in nearbyBonusHex)
+				foreach (HexLand bonusHex in nearbyBonusHex)
 				{
-					if (!item2.CanTravel() || item2.m_PlayersInHex.Count <= 0)
+					if (!bonusHex.CanTravel() || bonusHex.m_PlayersInHex.Count <= 0)
 					{
 						continue;
 					}
-					foreach (CharacterOverworld playersIn2 in item2.m_PlayersInHex)
+					foreach (CharacterOverworld bonusCow in bonusHex.m_PlayersInHex)
 					{
-						if (!nearbyPlayers.Contains(playersIn2.m_FTKPlayerID) && playersIn2.IsInSupportCombatRange() && (!playersIn2.IsInAir() || !playersIn2.IsInAirShip()))
+						if (!nearbyPlayers.Contains(bonusCow.m_FTKPlayerID) && bonusCow.IsInSupportCombatRange() && (!bonusCow.IsInAir() || !bonusCow.IsInAirShip()))
 						{
-							nearbyPlayers.Add(playersIn2.m_FTKPlayerID);
+							nearbyPlayers.Add(bonusCow.m_FTKPlayerID);
 						}
 					}
 				}
 			}
 		}
-		return result;
+		return boatHexID;
 	}
 
 	[PunRPC]
@@ -1410,9 +1410,9 @@ public class MiniHexInfo : FTKNetworkNonMC, ISeller
 	[PunRPC]
 	public void BuyDoneRPC(FTKPlayerID _fid, GridEditor.FTK_itembase.ID _item, int _cost, bool _isEquip)
 	{
-		CharacterOverworld characterOverworldByFID = FTKHub.Instance.GetCharacterOverworldByFID(_fid);
-		characterOverworldByFID.m_CharacterStats.ChangeGoldRPC(-_cost);
-		bool flag = true;
+		CharacterOverworld cow = FTKHub.Instance.GetCharacterOverworldByFID(_fid);
+		cow.m_CharacterStats.ChangeGoldRPC(-_cost);
+		bool removeFromStock = true;
 		if (this is MiniEncounter)
 		{
 			MiniEncounter miniEncounter = (MiniEncounter)this;
@@ -1424,23 +1424,23 @@ public class MiniHexInfo : FTKNetworkNonMC, ISeller
 		else if (this is MiniHexDungeon)
 		{
 			DioramaDungeon dioramaDungeon = FTKHub.Instance.GetDioramaDungeon();
-			if ((bool)dioramaDungeon.m_DungeonEncounter.m_EncounterObject)
+			if (dioramaDungeon.m_DungeonEncounter.m_EncounterObject)
 			{
 				dioramaDungeon.m_DungeonEncounter.m_EncounterObject.OnPlayerInteract();
 			}
 		}
-		if (characterOverworldByFID.IsOwner)
+		if (cow.IsOwner)
 		{
-			bool flag2 = true;
+			bool addToBackpack = true;
 			if (GridEditor.FTK_itembase.IsBoatItem(_item) && m_HexLand.HasVacantWaterNeighbor())
 			{
-				flag2 = false;
+				addToBackpack = false;
 				HexLand[] neighbors = m_HexLand.m_Neighbors;
 				foreach (HexLand hexLand in neighbors)
 				{
-					if ((bool)hexLand && hexLand.IsWater() && !hexLand.HasPOI())
+					if (hexLand && hexLand.IsWater() && !hexLand.HasPOI())
 					{
-						GameFlowMC.Instance.RPC("SpawnBoatHex", hexLand.m_ParentIndex, hexLand.m_Index, _item, characterOverworldByFID.m_CharacterStats.m_ColorMain);
+						GameFlowMC.Instance.RPC("SpawnBoatHex", hexLand.m_ParentIndex, hexLand.m_Index, _item, cow.m_CharacterStats.m_ColorMain);
 						uiLocationMenuDisplay.Instance.StartShutdown();
 						uiBuyMenuHud.Instance.NoItemSelected();
 						FTKUI.Instance.m_ItemCardDisplay.CloseImmediately();
@@ -1450,20 +1450,20 @@ public class MiniHexInfo : FTKNetworkNonMC, ISeller
 			}
 			if (GridEditor.FTK_itembase.IsPipeItem(_item))
 			{
-				flag2 = false;
+				addToBackpack = false;
 			}
-			if (flag2)
+			if (addToBackpack)
 			{
-				characterOverworldByFID.AddItemToBackpack(_item, true);
+				cow.AddItemToBackpack(_item, true);
 				if (_isEquip)
 				{
 					if (PlayerInventory.CanForceEquip(_item))
 					{
-						characterOverworldByFID.ForceEquip(_item);
+						cow.ForceEquip(_item);
 					}
 					else
 					{
-						characterOverworldByFID.EquipItem(_item);
+						cow.EquipItem(_item);
 					}
 				}
 			}
@@ -1471,10 +1471,10 @@ public class MiniHexInfo : FTKNetworkNonMC, ISeller
 		if (GridEditor.FTK_itembase.IsPipeItem(_item))
 		{
 			FTK_pipe.ID newPipe = FTK_pipe.GetEnum(FTK_pipeDB.GetDB().GetPipeEntryFromItem(_item).m_ID);
-			characterOverworldByFID.m_CharacterStats.SetNewPipe(newPipe);
-			flag = false;
+			cow.m_CharacterStats.SetNewPipe(newPipe);
+			removeFromStock = false;
 		}
-		if (!IsOwner && flag)
+		if (!IsOwner && removeFromStock)
 		{
 			m_ShopItemStockCurrent.Remove(_item);
 		}
@@ -1487,9 +1487,9 @@ public class MiniHexInfo : FTKNetworkNonMC, ISeller
 
 	public bool HasSiegeQuest()
 	{
-		foreach (int destForQuest in m_DestForQuests)
+		foreach (int questID in m_DestForQuests)
 		{
-			Quest quest = GameLogic.Instance.m_QuestTable[destForQuest];
+			Quest quest = GameLogic.Instance.m_QuestTable[questID];
 			if (quest.IsSiegeQuest())
 			{
 				return true;
@@ -1500,9 +1500,9 @@ public class MiniHexInfo : FTKNetworkNonMC, ISeller
 
 	public Quest GetSiegeQuest()
 	{
-		foreach (int destForQuest in m_DestForQuests)
+		foreach (int questID in m_DestForQuests)
 		{
-			Quest quest = GameLogic.Instance.m_QuestTable[destForQuest];
+			Quest quest = GameLogic.Instance.m_QuestTable[questID];
 			if (quest.IsSiegeQuest())
 			{
 				return quest;
@@ -1518,22 +1518,22 @@ public class MiniHexInfo : FTKNetworkNonMC, ISeller
 			Debug.LogError("GetEnemiesForCombat has no siege quest");
 			return;
 		}
-		Quest quest = null;
-		foreach (int destForQuest in m_DestForQuests)
+		Quest bountyQuest = null;
+		foreach (int questID in m_DestForQuests)
 		{
-			Quest quest2 = GameLogic.Instance.m_QuestTable[destForQuest];
-			if (quest2.m_Type == Quest.Type.Bounty)
+			Quest quest = GameLogic.Instance.m_QuestTable[questID];
+			if (quest.m_Type == Quest.Type.Bounty)
 			{
-				quest = quest2;
+				bountyQuest = quest;
 				break;
 			}
 		}
 		hexLandIDList.Add(m_HexLand.GetHexLandID());
-		GridEditor.FTK_enemyCombat.ID[] enemies = quest.m_Enemies;
-		foreach (GridEditor.FTK_enemyCombat.ID iD in enemies)
+		GridEditor.FTK_enemyCombat.ID[] enemies = bountyQuest.m_Enemies;
+		foreach (GridEditor.FTK_enemyCombat.ID enemyID in enemies)
 		{
 			hexLandIDList.Add(m_HexLand.GetHexLandID());
-			nearbyEnemiesList.Add(iD.ToString());
+			nearbyEnemiesList.Add(enemyID.ToString());
 		}
 	}
 
@@ -1592,39 +1592,39 @@ public class MiniHexInfo : FTKNetworkNonMC, ISeller
 
 	public List<GridEditor.FTK_itembase.ID> GetBoatItemsForSale()
 	{
-		int a = GameDefinition.Instance.GetRealmStage(m_HexLand.GetRealm()).m_PortBoatLvlFrom;
-		a = Mathf.Max(a, 0);
-		int b = GameDefinition.Instance.GetRealmStage(m_HexLand.GetRealm()).m_PortBoatLvlTo;
-		b = Mathf.Min(b, GameLogic.Instance.m_TownManager.m_BoatTiers.Length - 1);
-		List<GridEditor.FTK_itembase.ID> list = new List<GridEditor.FTK_itembase.ID>();
-		for (int i = a; i <= b; i++)
+		int fromTier = GameDefinition.Instance.GetRealmStage(m_HexLand.GetRealm()).m_PortBoatLvlFrom;
+		fromTier = Mathf.Max(fromTier, 0);
+		int toTier = GameDefinition.Instance.GetRealmStage(m_HexLand.GetRealm()).m_PortBoatLvlTo;
+		toTier = Mathf.Min(toTier, GameLogic.Instance.m_TownManager.m_BoatTiers.Length - 1);
+		List<GridEditor.FTK_itembase.ID> boats = new List<GridEditor.FTK_itembase.ID>();
+		for (int i = fromTier; i <= toTier; i++)
 		{
-			list.Add(GameLogic.Instance.m_TownManager.m_BoatTiers[i]);
+			boats.Add(GameLogic.Instance.m_TownManager.m_BoatTiers[i]);
 		}
-		return list;
+		return boats;
 	}
 
 	public List<MiniHexBoat> GetRepairBoats()
 	{
-		List<MiniHexBoat> list = new List<MiniHexBoat>();
+		List<MiniHexBoat> boats = new List<MiniHexBoat>();
 		HexLand[] neighbors = m_HexLand.m_Neighbors;
 		foreach (HexLand hexLand in neighbors)
 		{
-			if ((bool)hexLand && (bool)hexLand.m_POI && hexLand.m_POI is MiniHexBoat)
+			if (hexLand && hexLand.m_POI && hexLand.m_POI is MiniHexBoat)
 			{
 				MiniHexBoat miniHexBoat = (MiniHexBoat)hexLand.m_POI;
 				if (miniHexBoat.m_Health < miniHexBoat.GetDBEntry().m_BoatHealth)
 				{
-					list.Add(miniHexBoat);
+					boats.Add(miniHexBoat);
 				}
 			}
 		}
-		return list;
+		return boats;
 	}
 
 	public void SetSelectPathVisual(bool _set)
 	{
-		if ((bool)m_cAttachedObject)
+		if (m_cAttachedObject)
 		{
 			m_cAttachedObject.SetHighlight(_set);
 		}
