@@ -79,27 +79,27 @@ public class MiniHexDungeon : MiniHexInfo
 		public RoomInfo(FTK_enemySet.ID _setID)
 		{
 			m_Type = EncounterType.Enemy;
-			string[] array = new string[FTK_enemySetDB.Get(_setID).GetEnemySet().Length];
-			int num = 0;
+			string[] enemyNames = new string[FTK_enemySetDB.Get(_setID).GetEnemySet().Length];
+			int index = 0;
 			FTK_enemyCombat.ID[] enemySet = FTK_enemySetDB.Get(_setID).GetEnemySet();
-			foreach (FTK_enemyCombat.ID iD in enemySet)
+			foreach (FTK_enemyCombat.ID enemyID in enemySet)
 			{
-				array[num++] = iD.ToString();
+				enemyNames[index++] = enemyID.ToString();
 			}
-			m_EncounterObjects = new List<string>(array);
+			m_EncounterObjects = new List<string>(enemyNames);
 			m_Context = (int)_setID;
 		}
 
 		public RoomInfo(EncounterType _type, List<FTK_enemyCombat.ID> _enemyList, int _context = -1)
 		{
 			m_Type = _type;
-			string[] array = new string[_enemyList.Count];
-			int num = 0;
+			string[] enemyNames = new string[_enemyList.Count];
+			int index = 0;
 			foreach (FTK_enemyCombat.ID _enemy in _enemyList)
 			{
-				array[num++] = _enemy.ToString();
+				enemyNames[index++] = _enemy.ToString();
 			}
-			m_EncounterObjects = new List<string>(array);
+			m_EncounterObjects = new List<string>(enemyNames);
 			m_Context = _context;
 		}
 	}
@@ -184,19 +184,19 @@ public class MiniHexDungeon : MiniHexInfo
 		{
 			if (m_RoomIndex == 0)
 			{
-				int key = m_Level - 1;
-				if (m_DungeonEncounters.ContainsKey(key))
+				int previousLevel = m_Level - 1;
+				if (m_DungeonEncounters.ContainsKey(previousLevel))
 				{
-					int index = m_DungeonEncounters[key].Count - 1;
-					return m_DungeonEncounters[key][index];
+					int index = m_DungeonEncounters[previousLevel].Count - 1;
+					return m_DungeonEncounters[previousLevel][index];
 				}
 			}
 			else
 			{
-				int num = m_RoomIndex - 1;
-				if (num >= 0 && num < m_DungeonEncounters[m_Level].Count)
+				int previousRoomIndex = m_RoomIndex - 1;
+				if (previousRoomIndex >= 0 && previousRoomIndex < m_DungeonEncounters[m_Level].Count)
 				{
-					return m_DungeonEncounters[m_Level][num];
+					return m_DungeonEncounters[m_Level][previousRoomIndex];
 				}
 			}
 		}
@@ -211,9 +211,9 @@ public class MiniHexDungeon : MiniHexInfo
 			Debug.Log(base.name);
 		}
 		m_ID = (FTK_dungeonEncounter.ID)m_PhotonView.instantiationData[3];
-		FTK_dungeonEncounter dBEntry = GetDBEntry();
-		m_FindLock = dBEntry.m_FindLock;
-		m_AirDock = dBEntry.m_AirDock;
+		FTK_dungeonEncounter dbEntry = GetDBEntry();
+		m_FindLock = dbEntry.m_FindLock;
+		m_AirDock = dbEntry.m_AirDock;
 	}
 
 	public override void Awake2()
@@ -236,8 +236,8 @@ public class MiniHexDungeon : MiniHexInfo
 		{
 			m_InstanceID = 0;
 		}
-		GameObject gameObject = UnityEngine.Object.Instantiate(GetDBEntry().m_ArtAsset);
-		AttachGameObject(gameObject);
+		GameObject artObject = UnityEngine.Object.Instantiate(GetDBEntry().m_ArtAsset);
+		AttachGameObject(artObject);
 		GameObject questLockFXPrefab = FTKHex.Instance.m_FxQuestLock;
 		if (m_ID == FTK_dungeonEncounter.ID.Harazuel)
 		{
@@ -288,55 +288,55 @@ public class MiniHexDungeon : MiniHexInfo
 		m_ShopItemStock = new Dictionary<FTK_itembase.ID, int>();
 		m_ShopItemStockCurrent = new ItemContainer();
 		GameDefinition.MarketProperties marketLookUpProperties = GameDefinition.Instance.GetMarketLookUpProperties(_marketLookUp);
-		List<FTK_itembase.ID> list = new List<FTK_itembase.ID>();
-		List<TownManager.ShopType> list2 = new List<TownManager.ShopType>();
-		List<int> list3 = new List<int>();
-		Dictionary<FTK_itembase.ID, int> dictionary = new Dictionary<FTK_itembase.ID, int>();
+		List<FTK_itembase.ID> mustHaveItems = new List<FTK_itembase.ID>();
+		List<TownManager.ShopType> shopTypes = new List<TownManager.ShopType>();
+		List<int> itemsPerShop = new List<int>();
+		Dictionary<FTK_itembase.ID, int> itemQuantityOverride = new Dictionary<FTK_itembase.ID, int>();
 		if (marketLookUpProperties == null)
 		{
-			list = new List<FTK_itembase.ID>(GameFlow.Instance.GameDifficulty.m_TownStaples);
-			list2 = new List<TownManager.ShopType>(GetDBEntry().m_Shops);
-			list3 = new List<int>(GetDBEntry().m_ItemsPerShop);
+			mustHaveItems = new List<FTK_itembase.ID>(GameFlow.Instance.GameDifficulty.m_TownStaples);
+			shopTypes = new List<TownManager.ShopType>(GetDBEntry().m_Shops);
+			itemsPerShop = new List<int>(GetDBEntry().m_ItemsPerShop);
 		}
 		else
 		{
-			list = new List<FTK_itembase.ID>(marketLookUpProperties.m_MustHaveItems);
+			mustHaveItems = new List<FTK_itembase.ID>(marketLookUpProperties.m_MustHaveItems);
 			if (marketLookUpProperties.m_SimpleArmor)
 			{
-				list.AddRange(GameLogic.Instance.m_TownManager.GetSimpleArmorItems(GameDefinition.Instance.GetGameStage().GetCurrentProgressionTier()));
+				mustHaveItems.AddRange(GameLogic.Instance.m_TownManager.GetSimpleArmorItems(GameDefinition.Instance.GetGameStage().GetCurrentProgressionTier()));
 			}
 			if (marketLookUpProperties.m_PipeUpgrade)
 			{
-				list.Add(FTK_itembase.ID.pipeUpgrade);
+				mustHaveItems.Add(FTK_itembase.ID.pipeUpgrade);
 			}
-			list2 = new List<TownManager.ShopType>(marketLookUpProperties.m_ShopTypes.Keys);
-			list3 = new List<int>(marketLookUpProperties.m_ShopTypes.Values);
-			dictionary = new Dictionary<FTK_itembase.ID, int>(marketLookUpProperties.m_ItemQuantityOverride);
+			shopTypes = new List<TownManager.ShopType>(marketLookUpProperties.m_ShopTypes.Keys);
+			itemsPerShop = new List<int>(marketLookUpProperties.m_ShopTypes.Values);
+			itemQuantityOverride = new Dictionary<FTK_itembase.ID, int>(marketLookUpProperties.m_ItemQuantityOverride);
 		}
-		foreach (FTK_itembase.ID item in list)
+		foreach (FTK_itembase.ID item in mustHaveItems)
 		{
-			int num = 0;
-			int num2 = 0;
+			int stock = 0;
+			int goldValue = 0;
 			if (FTK_itemsDB.GetDB().IsContain(item))
 			{
-				num = FTK_itemsDB.GetDB().GetEntry(item)._shopStock;
-				num2 = FTK_itemsDB.GetDB().GetEntry(item)._goldValue;
+				stock = FTK_itemsDB.GetDB().GetEntry(item)._shopStock;
+				goldValue = FTK_itemsDB.GetDB().GetEntry(item)._goldValue;
 			}
 			else
 			{
-				num = FTK_weaponStats2DB.GetDB().GetEntry(item)._shopStock;
-				num2 = FTK_weaponStats2DB.GetDB().GetEntry(item)._goldValue;
+				stock = FTK_weaponStats2DB.GetDB().GetEntry(item)._shopStock;
+				goldValue = FTK_weaponStats2DB.GetDB().GetEntry(item)._goldValue;
 			}
 			if (marketLookUpProperties != null && marketLookUpProperties.m_ItemQuantityOverride.ContainsKey(item))
 			{
-				num = marketLookUpProperties.m_ItemQuantityOverride[item];
+				stock = marketLookUpProperties.m_ItemQuantityOverride[item];
 			}
-			m_ShopItemStock[item] = num;
-			m_ShopItemStockCurrent.Add(item, num);
+			m_ShopItemStock[item] = stock;
+			m_ShopItemStockCurrent.Add(item, stock);
 		}
-		for (int i = 0; i < list2.Count; i++)
+		for (int i = 0; i < shopTypes.Count; i++)
 		{
-			GameLogic.Instance.m_TownManager.CreateShopInventory(list3[i], list2[i], this, true, false, true, _marketLookUp);
+			GameLogic.Instance.m_TownManager.CreateShopInventory(itemsPerShop[i], shopTypes[i], this, true, false, true, _marketLookUp);
 		}
 		SyncShopStock();
 	}
@@ -350,9 +350,9 @@ public class MiniHexDungeon : MiniHexInfo
 		}
 		if (m_EnemyScheduleIndex < dungeonDefinition.m_EnemySchedule.Count)
 		{
-			FTK_enemySet.ID result = dungeonDefinition.m_EnemySchedule[m_EnemyScheduleIndex];
+			FTK_enemySet.ID enemySet = dungeonDefinition.m_EnemySchedule[m_EnemyScheduleIndex];
 			m_EnemyScheduleIndex++;
-			return result;
+			return enemySet;
 		}
 		Debug.LogError("Could not find a scheduled enemuy, check parameters!");
 		return FTK_enemySet.ID.None;
@@ -361,7 +361,7 @@ public class MiniHexDungeon : MiniHexInfo
 	public static Dictionary<int, List<RoomInfo>> GenerateDungeonEncounters(MiniHexDungeon _dungeon, FTKRandom _rand)
 	{
 		FTKRandom rand = _rand;
-		Dictionary<int, List<RoomInfo>> dictionary = new Dictionary<int, List<RoomInfo>>();
+		Dictionary<int, List<RoomInfo>> dungeonEncounters = new Dictionary<int, List<RoomInfo>>();
 		DungeonDefinition dungeonDefinition = _dungeon.GetDungeonDefinition();
 		int levelCount = _dungeon.GetLevelCount();
 		if (FTKVersion.Instance.m_IsDevelopment && GameCheat.Instance.m_ShortDungeons)
@@ -377,13 +377,13 @@ public class MiniHexDungeon : MiniHexInfo
 		for (int i = 0; i < levelCount; i++)
 		{
 			int difficulty = dungeonDefinition.GetDifficulty(_dungeon.m_ID, _dungeon.GetDungeonType(), _dungeon.m_HexLand.GetRealm(), i, _dungeon.m_InstanceID);
-			dictionary[i] = dungeonDefinition.m_DungeonLevels[i].GenerateLevel(GameDefinition.Instance, _dungeon, roomsSoFar, difficulty, i, rand);
+			dungeonEncounters[i] = dungeonDefinition.m_DungeonLevels[i].GenerateLevel(GameDefinition.Instance, _dungeon, roomsSoFar, difficulty, i, rand);
 			if (dungeonDefinition.m_IsInfinite || i < levelCount - 1)
 			{
-				dictionary[i].Add(new RoomInfo(EncounterType.Stair));
+				dungeonEncounters[i].Add(new RoomInfo(EncounterType.Stair));
 			}
 		}
-		return dictionary;
+		return dungeonEncounters;
 	}
 
 	public override HexLand.Type AppearAs()
@@ -401,17 +401,17 @@ public class MiniHexDungeon : MiniHexInfo
 		DungeonDefinition dungeonDefinition = GetDungeonDefinition();
 		if (dungeonDefinition != null && dungeonDefinition.m_LocationDisplayOverride.Count > 0)
 		{
-			string name = null;
-			foreach (KeyValuePair<int, string> item in dungeonDefinition.m_LocationDisplayOverride)
+			string displayID = null;
+			foreach (KeyValuePair<int, string> levelOverride in dungeonDefinition.m_LocationDisplayOverride)
 			{
-				if (m_Level >= item.Key)
+				if (m_Level >= levelOverride.Key)
 				{
-					name = item.Value;
+					displayID = levelOverride.Value;
 					continue;
 				}
 				break;
 			}
-			return FTKHub.Localized<Google2u.TextLore>(name);
+			return FTKHub.Localized<Google2u.TextLore>(displayID);
 		}
 		return base.GetPOIDisplayValue();
 	}
@@ -486,16 +486,16 @@ public class MiniHexDungeon : MiniHexInfo
 		}
 		if (m_Deactivated)
 		{
-			string text = FTKHub.Localized<Google2u.TextMisc>("STR_DungeonClear");
-			MessageCoordinator.Instance.CoordinateMsg(_cfsm, MessageCoordinator.MessageType.GlobalMessageCOW, text, 0f);
+			string clearMessage = FTKHub.Localized<Google2u.TextMisc>("STR_DungeonClear");
+			MessageCoordinator.Instance.CoordinateMsg(_cfsm, MessageCoordinator.MessageType.GlobalMessageCOW, clearMessage, 0f);
 			return;
 		}
 		if (!EntirePartyReady(_cow))
 		{
-			string text2 = FTKHub.Localized<Google2u.TextMisc>("STR_EntirePartyReady");
+			string partyMessage = FTKHub.Localized<Google2u.TextMisc>("STR_EntirePartyReady");
 			string keyInfoRichText = FTKUI.GetKeyInfoRichText(VisualParams.Instance.m_ColorTints.m_StoryQuestColor, true, m_HexLand.GetRealmDisplayValue());
-			text2 = string.Format(text2, keyInfoRichText);
-			MessageCoordinator.Instance.CoordinateMsg(_cfsm, MessageCoordinator.MessageType.GlobalMessageCOW, text2, 0f);
+			partyMessage = string.Format(partyMessage, keyInfoRichText);
+			MessageCoordinator.Instance.CoordinateMsg(_cfsm, MessageCoordinator.MessageType.GlobalMessageCOW, partyMessage, 0f);
 			return;
 		}
 		base.PreShowLocationMenu(_cow, _isStartTurn, _cfsm);
@@ -530,23 +530,23 @@ public class MiniHexDungeon : MiniHexInfo
 
 	public List<CharacterOverworld> GetAlivePlayersInside()
 	{
-		List<CharacterOverworld> list = new List<CharacterOverworld>();
-		foreach (CharacterOverworld item in m_HexLand.m_PlayersInHex)
+		List<CharacterOverworld> alivePlayers = new List<CharacterOverworld>();
+		foreach (CharacterOverworld cow in m_HexLand.m_PlayersInHex)
 		{
-			if (!item.m_WaitForRespawn && item.IsInDungeon())
+			if (!cow.m_WaitForRespawn && cow.IsInDungeon())
 			{
-				list.Add(item);
+				alivePlayers.Add(cow);
 			}
 		}
-		return list;
+		return alivePlayers;
 	}
 
 	public Quest GetQuest()
 	{
-		foreach (int destForQuest in m_DestForQuests)
+		foreach (int questID in m_DestForQuests)
 		{
-			Quest quest = GameLogic.Instance.m_QuestTable[destForQuest];
-			if ((bool)quest.m_StoryQuest && !quest.m_IsCompleted)
+			Quest quest = GameLogic.Instance.m_QuestTable[questID];
+			if (quest.m_StoryQuest && !quest.m_IsCompleted)
 			{
 				return quest;
 			}
@@ -566,27 +566,27 @@ public class MiniHexDungeon : MiniHexInfo
 
 	public DungeonDefinition GetDungeonDefinition()
 	{
-		GameDefinition instance = GameDefinition.Instance;
-		if (instance.m_DungeonDefOverride.ContainsKey(m_ID))
+		GameDefinition gameDefinition = GameDefinition.Instance;
+		if (gameDefinition.m_DungeonDefOverride.ContainsKey(m_ID))
 		{
-			return instance.m_DungeonDefOverride[m_ID];
+			return gameDefinition.m_DungeonDefOverride[m_ID];
 		}
-		if (instance.m_DungeonDefType.ContainsKey(m_Type))
+		if (gameDefinition.m_DungeonDefType.ContainsKey(m_Type))
 		{
-			return instance.m_DungeonDefType[m_Type];
+			return gameDefinition.m_DungeonDefType[m_Type];
 		}
-		Debug.LogError(m_ID + " not defined in Game Definition: " + instance.name);
+		Debug.LogError(m_ID + " not defined in Game Definition: " + gameDefinition.name);
 		return null;
 	}
 
 	public string GetDioramaCode(int _level = 0)
 	{
-		string text = GetOverrideDungeonDio(_level);
-		if (string.IsNullOrEmpty(text))
+		string dioramaCode = GetOverrideDungeonDio(_level);
+		if (string.IsNullOrEmpty(dioramaCode))
 		{
-			text = GetDBEntry().m_DioramaCode;
+			dioramaCode = GetDBEntry().m_DioramaCode;
 		}
-		return text;
+		return dioramaCode;
 	}
 
 	public void Encounter(FTKPlayerID _fid, ContinueFSM _cfsm = null)
@@ -666,7 +666,7 @@ public class MiniHexDungeon : MiniHexInfo
 		{
 			m_EncounterType = EncounterType.Enemy;
 			m_EncounterObjects.Clear();
-			int num = 0;
+			int enemyCount = 0;
 			if (GameCheat.Instance.m_DungeonEnemies.Count > 0)
 			{
 				for (int i = 0; i < GameCheat.Instance.m_DungeonEnemies.Count; i++)
@@ -674,7 +674,7 @@ public class MiniHexDungeon : MiniHexInfo
 					if (GameCheat.Instance.m_DungeonEnemies[i] != null && !(GameCheat.Instance.m_DungeonEnemies[i] == string.Empty))
 					{
 						m_EncounterObjects.Add(GameCheat.Instance.m_DungeonEnemies[i]);
-						num++;
+						enemyCount++;
 					}
 				}
 			}
@@ -692,70 +692,70 @@ public class MiniHexDungeon : MiniHexInfo
 
 	public void SkipRoomsAndShuffleDungeon(int _addRoomIndex)
 	{
-		int num = ((_addRoomIndex > 0) ? 1 : (-1));
+		int direction = ((_addRoomIndex > 0) ? 1 : (-1));
 		_addRoomIndex = Mathf.Abs(_addRoomIndex);
-		int num2 = m_RoomIndex + num;
+		int roomIndex = m_RoomIndex + direction;
 		for (int i = 0; i < _addRoomIndex; i++)
 		{
-			if (num2 >= m_DungeonEncounters[m_Level].Count)
+			if (roomIndex >= m_DungeonEncounters[m_Level].Count)
 			{
 				if (m_Level + 1 < m_DungeonEncounters.Count)
 				{
 					m_Level++;
-					num2 = 0;
+					roomIndex = 0;
 					continue;
 				}
-				num2 = m_DungeonEncounters[m_Level].Count - 1;
+				roomIndex = m_DungeonEncounters[m_Level].Count - 1;
 				break;
 			}
-			if (num2 < 0)
+			if (roomIndex < 0)
 			{
 				if (m_Level > 0)
 				{
 					m_Level--;
-					num2 = m_DungeonEncounters[m_Level].Count - 1;
+					roomIndex = m_DungeonEncounters[m_Level].Count - 1;
 					continue;
 				}
-				num2 = 0;
+				roomIndex = 0;
 				break;
 			}
-			if (num == 1)
+			if (direction == 1)
 			{
-				if (m_DungeonEncounters[m_Level][num2].m_Context == -1)
+				if (m_DungeonEncounters[m_Level][roomIndex].m_Context == -1)
 				{
-					m_RoomIndex = num2;
-					num2 += num;
-					if (num2 >= m_DungeonEncounters[m_Level].Count)
+					m_RoomIndex = roomIndex;
+					roomIndex += direction;
+					if (roomIndex >= m_DungeonEncounters[m_Level].Count)
 					{
 						if (m_Level + 1 < m_DungeonEncounters.Count)
 						{
 							m_Level++;
-							num2 = 0;
+							roomIndex = 0;
 							continue;
 						}
-						num2 -= num;
+						roomIndex -= direction;
 						break;
 					}
 					continue;
 				}
 				break;
 			}
-			num2 += num;
-			if (num2 < 0)
+			roomIndex += direction;
+			if (roomIndex < 0)
 			{
 				if (m_Level > 0)
 				{
 					m_Level--;
-					num2 = m_DungeonEncounters[m_Level].Count - 1;
+					roomIndex = m_DungeonEncounters[m_Level].Count - 1;
 					continue;
 				}
-				num2 -= num;
+				roomIndex -= direction;
 				break;
 			}
 		}
-		m_RoomIndex = num2;
+		m_RoomIndex = roomIndex;
 		m_RoomIndex--;
-		if (num == -1)
+		if (direction == -1)
 		{
 			m_DungeonEncounters = GenerateDungeonEncounters(this, EncounterSession.Instance.m_Random);
 		}
@@ -816,48 +816,48 @@ public class MiniHexDungeon : MiniHexInfo
 
 	public void EncounterCommon(FTKPlayerID _currentPlayer, ContinueFSM _cfsm)
 	{
-		int num = 0;
-		foreach (CharacterOverworld item in m_HexLand.m_PlayersInHex)
+		int partyCount = 0;
+		foreach (CharacterOverworld cow in m_HexLand.m_PlayersInHex)
 		{
-			if (!item.m_WaitForRespawn && item.m_EnteredDungeon)
+			if (!cow.m_WaitForRespawn && cow.m_EnteredDungeon)
 			{
-				num++;
+				partyCount++;
 			}
 		}
-		FTKPlayerID[] array = new FTKPlayerID[num];
-		int num2 = 0;
-		foreach (CharacterOverworld item2 in m_HexLand.m_PlayersInHex)
+		FTKPlayerID[] party = new FTKPlayerID[partyCount];
+		int partyIndex = 0;
+		foreach (CharacterOverworld cow in m_HexLand.m_PlayersInHex)
 		{
-			if (!item2.m_WaitForRespawn && item2.m_EnteredDungeon)
+			if (!cow.m_WaitForRespawn && cow.m_EnteredDungeon)
 			{
-				array[num2++] = item2.m_FTKPlayerID;
+				party[partyIndex++] = cow.m_FTKPlayerID;
 			}
 		}
-		CharacterOverworld characterOverworldByFID = FTKHub.Instance.GetCharacterOverworldByFID(_currentPlayer);
-		string _victoryTitle = FTKHub.Localized<Google2u.TextMisc>(Google2u.TextMisc.rowIds.STR_lootVictory);
-		string _victoryMessage = FTKHub.Localized<Google2u.TextMisc>(Google2u.TextMisc.rowIds.STR_lootMessageCombat);
+		CharacterOverworld currentCow = FTKHub.Instance.GetCharacterOverworldByFID(_currentPlayer);
+		string victoryTitle = FTKHub.Localized<Google2u.TextMisc>(Google2u.TextMisc.rowIds.STR_lootVictory);
+		string victoryMessage = FTKHub.Localized<Google2u.TextMisc>(Google2u.TextMisc.rowIds.STR_lootMessageCombat);
 		switch (m_EncounterType)
 		{
 		case EncounterType.LockedChest:
 		case EncounterType.UnlockedChest:
 		case EncounterType.RoyalChest:
-			_victoryTitle = FTKHub.Localized<Google2u.TextMisc>(Google2u.TextMisc.rowIds.STR_TreasureChest);
-			_victoryMessage = FTKHub.Localized<Google2u.TextMisc>(Google2u.TextMisc.rowIds.STR_TreasureChestMsg);
+			victoryTitle = FTKHub.Localized<Google2u.TextMisc>(Google2u.TextMisc.rowIds.STR_TreasureChest);
+			victoryMessage = FTKHub.Localized<Google2u.TextMisc>(Google2u.TextMisc.rowIds.STR_TreasureChestMsg);
 			break;
 		}
 		if (_cfsm != null)
 		{
-			EncounterSessionMC.Instance.InitiateCombateSessionRPC(_currentPlayer, array, GetDioramaCode(0), EncounterSessionMC.EncounterLocation.Dungeon, string.Empty, m_EncounterType, m_EncounterContext, FTKUtil.ListToArray(m_EncounterObjects), new HexLandID[1]
+			EncounterSessionMC.Instance.InitiateCombateSessionRPC(_currentPlayer, party, GetDioramaCode(0), EncounterSessionMC.EncounterLocation.Dungeon, string.Empty, m_EncounterType, m_EncounterContext, FTKUtil.ListToArray(m_EncounterObjects), new HexLandID[1]
 			{
 				new HexLandID(m_HexLand)
-			}, GameFlow.CombatType.Fight, null, 0, 0, 0, 0, 0, _victoryTitle, _victoryMessage, HexLandID.NullHexLandID, _cfsm);
+			}, GameFlow.CombatType.Fight, null, 0, 0, 0, 0, 0, victoryTitle, victoryMessage, HexLandID.NullHexLandID, _cfsm);
 		}
 		else
 		{
-			EncounterSessionMC.Instance.InitiateCombateSession(_currentPlayer, array, GetDioramaCode(0), EncounterSessionMC.EncounterLocation.Dungeon, string.Empty, m_EncounterType, m_EncounterContext, FTKUtil.ListToArray(m_EncounterObjects), new HexLandID[1]
+			EncounterSessionMC.Instance.InitiateCombateSession(_currentPlayer, party, GetDioramaCode(0), EncounterSessionMC.EncounterLocation.Dungeon, string.Empty, m_EncounterType, m_EncounterContext, FTKUtil.ListToArray(m_EncounterObjects), new HexLandID[1]
 			{
 				new HexLandID(m_HexLand)
-			}, GameFlow.CombatType.Fight, null, 0, 0, 0, 0, 0, _victoryTitle, _victoryMessage, HexLandID.NullHexLandID, new ContinueFSM(characterOverworldByFID.m_TurnEngage.Fsm, "encounterFinish", ContinueFSM.WaitClients.Self));
+			}, GameFlow.CombatType.Fight, null, 0, 0, 0, 0, 0, victoryTitle, victoryMessage, HexLandID.NullHexLandID, new ContinueFSM(currentCow.m_TurnEngage.Fsm, "encounterFinish", ContinueFSM.WaitClients.Self));
 		}
 	}
 
@@ -901,9 +901,9 @@ public class MiniHexDungeon : MiniHexInfo
 			return;
 		}
 		DungeonDefinition.DungeonLevelLoop loop;
-		int dungeonLevelLoop = dungeonDefinition.GetDungeonLevelLoop(m_Level, out loop);
+		int loopIndex = dungeonDefinition.GetDungeonLevelLoop(m_Level, out loop);
 		int numLevelToGenerate = loop.GetNumLevelToGenerate();
-		Debug.LogFormat("Generating Dungeon Level {0} based on def {1}.", m_Level, dungeonLevelLoop);
+		Debug.LogFormat("Generating Dungeon Level {0} based on def {1}.", m_Level, loopIndex);
 		FTKRandom random = EncounterSession.Instance.m_Random;
 		RoomDef.RoomsSoFar roomsSoFar = new RoomDef.RoomsSoFar();
 		for (int i = 0; i < numLevelToGenerate; i++)
@@ -930,9 +930,9 @@ public class MiniHexDungeon : MiniHexInfo
 	[PunRPC]
 	public void SetAllEnteredDungeon(bool _entered)
 	{
-		foreach (CharacterOverworld item in m_HexLand.m_PlayersInHex)
+		foreach (CharacterOverworld cow in m_HexLand.m_PlayersInHex)
 		{
-			item.SetEnteredDungeon(_entered);
+			cow.SetEnteredDungeon(_entered);
 		}
 	}
 
@@ -943,10 +943,10 @@ public class MiniHexDungeon : MiniHexInfo
 
 	public int GetDungeonLootLevel()
 	{
-		int num = GameDefinition.Instance.GetDungeonDifficultyLevel(m_ID, GetDungeonType(), m_HexLand.GetRealm(), m_Level, m_InstanceID);
-		num = Mathf.Clamp(num / 2, 0, 4);
-		Debug.Log("Dungeon Loot Lvl: " + num);
-		return num;
+		int lootLevel = GameDefinition.Instance.GetDungeonDifficultyLevel(m_ID, GetDungeonType(), m_HexLand.GetRealm(), m_Level, m_InstanceID);
+		lootLevel = Mathf.Clamp(lootLevel / 2, 0, 4);
+		Debug.Log("Dungeon Loot Lvl: " + lootLevel);
+		return lootLevel;
 	}
 
 	[PunRPC]
@@ -964,16 +964,16 @@ public class MiniHexDungeon : MiniHexInfo
 
 	public bool DisplayDungeonWarning(CharacterOverworld _source)
 	{
-		float num = 0f;
+		float partyLevel = 0f;
 		List<FTKPlayerID> loadPartyPlayers = GetLoadPartyPlayers(_source);
-		foreach (FTKPlayerID item in loadPartyPlayers)
+		foreach (FTKPlayerID playerID in loadPartyPlayers)
 		{
-			CharacterOverworld characterOverworldByFID = FTKHub.Instance.GetCharacterOverworldByFID(item);
-			num += (float)characterOverworldByFID.m_CharacterStats.m_PlayerLevel;
+			CharacterOverworld cow = FTKHub.Instance.GetCharacterOverworldByFID(playerID);
+			partyLevel += (float)cow.m_CharacterStats.m_PlayerLevel;
 		}
-		num /= (float)loadPartyPlayers.Count;
+		partyLevel /= (float)loadPartyPlayers.Count;
 		int dungeonDifficultyLevel = GameDefinition.Instance.GetDungeonDifficultyLevel(m_ID, GetDungeonType(), m_HexLand.GetRealm(), m_Level, m_InstanceID);
-		return FTKUtil.RoundToInt(num) < dungeonDifficultyLevel;
+		return FTKUtil.RoundToInt(partyLevel) < dungeonDifficultyLevel;
 	}
 
 	private bool EntirePartyReady(CharacterOverworld _source)
@@ -983,7 +983,7 @@ public class MiniHexDungeon : MiniHexInfo
 			return true;
 		}
 		List<FTKPlayerID> loadPartyPlayers = GetLoadPartyPlayers(_source);
-		int num = 0;
+		int missingCount = 0;
 		foreach (CharacterOverworld characterOverworld in FTKHub.Instance.m_CharacterOverworlds)
 		{
 			if (loadPartyPlayers.Contains(characterOverworld.m_FTKPlayerID))
@@ -994,30 +994,30 @@ public class MiniHexDungeon : MiniHexInfo
 			{
 				continue;
 			}
-			num++;
+			missingCount++;
 		}
-		return num == 0;
+		return missingCount == 0;
 	}
 
 	public override List<FTKPlayerID> GetLoadPartyPlayers(CharacterOverworld _source)
 	{
-		List<FTKPlayerID> list = new List<FTKPlayerID>();
-		list.Add(_source.m_FTKPlayerID);
+		List<FTKPlayerID> party = new List<FTKPlayerID>();
+		party.Add(_source.m_FTKPlayerID);
 		if (m_ID == FTK_dungeonEncounter.ID.Harazuel)
 		{
 			foreach (CharacterOverworld characterOverworld in FTKHub.Instance.m_CharacterOverworlds)
 			{
 				if (characterOverworld != _source && !characterOverworld.m_WaitForRespawn)
 				{
-					list.Add(characterOverworld.m_FTKPlayerID);
+					party.Add(characterOverworld.m_FTKPlayerID);
 				}
 			}
 		}
 		else
 		{
-			list.AddRange(GameLogic.Instance.GetOtherPlayersInSameRealm(_source));
+			party.AddRange(GameLogic.Instance.GetOtherPlayersInSameRealm(_source));
 		}
-		return list;
+		return party;
 	}
 
 	public override void OnPlayerEnter(CharacterOverworld _cow)
@@ -1036,9 +1036,9 @@ public class MiniHexDungeon : MiniHexInfo
 
 	public void OnLoadInfiniteDungeon()
 	{
-		List<FTKPlayerID> list = new List<FTKPlayerID>(FTKHub.Instance.m_PlayersOverworldByFID.Keys);
-		FTKPlayerID[] param = FTKUtil.ListToArray(list);
-		RPCAllSelf("PartyEnterHex", param);
+		List<FTKPlayerID> playerIDs = new List<FTKPlayerID>(FTKHub.Instance.m_PlayersOverworldByFID.Keys);
+		FTKPlayerID[] party = FTKUtil.ListToArray(playerIDs);
+		RPCAllSelf("PartyEnterHex", party);
 		m_DungeonRandom = new FTKRandom();
 		m_DungeonEncounters = GenerateDungeonEncounters(this, m_DungeonRandom);
 		m_RoomIndex = 0;
@@ -1050,8 +1050,8 @@ public class MiniHexDungeon : MiniHexInfo
 	public void OnLoadParty(CharacterOverworld _cow)
 	{
 		List<FTKPlayerID> loadPartyPlayers = GetLoadPartyPlayers(_cow);
-		FTKPlayerID[] param = FTKUtil.ListToArray(loadPartyPlayers);
-		RPCAllSelf("PartyEnterHex", param);
+		FTKPlayerID[] party = FTKUtil.ListToArray(loadPartyPlayers);
+		RPCAllSelf("PartyEnterHex", party);
 		FTKHub.Instance.EndTurn();
 		_cow.m_TurnEngage.SendEvent("movementFinish");
 		uiLocationMenuDisplay.Instance.Shutdown();
@@ -1066,8 +1066,8 @@ public class MiniHexDungeon : MiniHexInfo
 	public override void SetMenuEntryAppearance(CharacterOverworld _cow, bool _isStartOfTurn, uiLocationMenuEntry _entry, bool _isPeep)
 	{
 		base.SetMenuEntryAppearance(_cow, _isStartOfTurn, _entry, _isPeep);
-		string name = _entry.m_MethodInfo.Name;
-		if (name != null && name == "OnLoadParty" && _isPeep)
+		string methodName = _entry.m_MethodInfo.Name;
+		if (methodName != null && methodName == "OnLoadParty" && _isPeep)
 		{
 			_entry.DisableButton();
 		}
@@ -1077,17 +1077,17 @@ public class MiniHexDungeon : MiniHexInfo
 	{
 		if (GetDungeonDefinition().m_DioramaOverride.Count > 0)
 		{
-			string result = null;
-			foreach (KeyValuePair<int, string> item in GetDungeonDefinition().m_DioramaOverride)
+			string dioramaCode = null;
+			foreach (KeyValuePair<int, string> levelOverride in GetDungeonDefinition().m_DioramaOverride)
 			{
-				if (_level >= item.Key)
+				if (_level >= levelOverride.Key)
 				{
-					result = item.Value;
+					dioramaCode = levelOverride.Value;
 					continue;
 				}
 				break;
 			}
-			return result;
+			return dioramaCode;
 		}
 		return null;
 	}
@@ -1123,14 +1123,14 @@ public class MiniHexDungeon : MiniHexInfo
 		{
 			return 0;
 		}
-		int num = 0;
+		int roomCount = 0;
 		for (int i = _startLevel; i < m_Level; i++)
 		{
 			if (m_DungeonEncounters.ContainsKey(i))
 			{
-				num += m_DungeonEncounters[i].Count;
+				roomCount += m_DungeonEncounters[i].Count;
 			}
 		}
-		return num + m_RoomIndex;
+		return roomCount + m_RoomIndex;
 	}
 }
