@@ -81,28 +81,28 @@ public class MiniHexUtility : MiniHexInfo
         switch (this.m_ID)
         {
 				case FTK_utility.ID.Port:
-                Transform transform = null;
-                using (IEnumerator<HexLand> enumerator = ((IEnumerable<HexLand>)this.m_HexLand.m_Neighbors).GetEnumerator())
+                Transform lookTarget = null;
+                using (IEnumerator<HexLand> neighborEnumerator = ((IEnumerable<HexLand>)this.m_HexLand.m_Neighbors).GetEnumerator())
                 {
-                    while (enumerator.MoveNext())
+                    while (neighborEnumerator.MoveNext())
                     {
-                        HexLand current = enumerator.Current;
-                        if (current && current.IsWater())
+                        HexLand neighbor = neighborEnumerator.Current;
+                        if (neighbor && neighbor.IsWater())
                         {
-                            if (transform)
+                            if (lookTarget)
                             {
-                                if (transform && current.transform.position.z <= transform.position.z)
+                                if (lookTarget && neighbor.transform.position.z <= lookTarget.position.z)
                                 {
                                     continue;
                                 }
                             }
-                            transform = current.transform;
+                            lookTarget = neighbor.transform;
                         }
                     }
                 }
-                if (transform)
+                if (lookTarget)
                 {
-                    this.m_AttachedObject.transform.LookAt(transform);
+                    this.m_AttachedObject.transform.LookAt(lookTarget);
                 }
                 else
                 {
@@ -229,10 +229,10 @@ public class MiniHexUtility : MiniHexInfo
     {
         if (!this.m_Locked)
         {
-            bool flag = false;
-            bool flag2 = false;
-            bool flag3 = false;
-            string text = string.Empty;
+            bool showMessage = false;
+            bool offerFishTrade = false;
+            bool offerBoatLaunch = false;
+            string message = string.Empty;
             switch (this.m_ID)
             {
                 case FTK_utility.ID.Port:
@@ -240,17 +240,17 @@ public class MiniHexUtility : MiniHexInfo
                     {
                         if (this.m_HexLand.HasVacantWaterNeighbor())
                         {
-                            flag = true;
-                            flag3 = true;
-                            text = FTKHub.Localized<Google2u.TextMisc>("STR_LaunchBoatMessage");
+                            showMessage = true;
+                            offerBoatLaunch = true;
+                            message = FTKHub.Localized<Google2u.TextMisc>("STR_LaunchBoatMessage");
                             UnityEngine.Color32 color = VisualParams.Instance.m_ColorTints.m_StoryQuestColor;
-                            string text2 = FTKHub.Localized<Google2u.TextItems>("STR_boatGeneric");
-                            text = string.Format(text, FTKUI.GetKeyInfoRichText(color, true, text2));
+                            string boatName = FTKHub.Localized<Google2u.TextItems>("STR_boatGeneric");
+                            message = string.Format(message, FTKUI.GetKeyInfoRichText(color, true, boatName));
                         }
                         else
                         {
-                            flag = true;
-                            text = FTKHub.Localized<Google2u.TextMisc>("STR_LaunchBoatError");
+                            showMessage = true;
+                            message = FTKHub.Localized<Google2u.TextMisc>("STR_LaunchBoatError");
                         }
                     }
                     break;
@@ -259,17 +259,17 @@ public class MiniHexUtility : MiniHexInfo
                 case FTK_utility.ID.KrakenWard:
                     if (GameLogic.Instance.m_WeatherManager.IsItRaining())
                     {
-                        flag = true;
-                        text = FTKHub.Localized<Google2u.TextMisc>("STR_KrakenWardRaining");
-                        text = string.Format(text, FTKUI.GetKeyInfoRichText(VisualParams.Instance.m_ColorTints.m_StoryQuestColor, true, this.GetPOIDisplayValue()));
+                        showMessage = true;
+                        message = FTKHub.Localized<Google2u.TextMisc>("STR_KrakenWardRaining");
+                        message = string.Format(message, FTKUI.GetKeyInfoRichText(VisualParams.Instance.m_ColorTints.m_StoryQuestColor, true, this.GetPOIDisplayValue()));
                     }
                     else
                     {
                         if (this.m_UtilityActivated)
                         {
-                            flag = true;
-                            text = FTKHub.Localized<Google2u.TextMisc>("STR_KrakenWardActivated");
-                            text = string.Format(text, FTKUI.GetKeyInfoRichText(VisualParams.Instance.m_ColorTints.m_StoryQuestColor, true, this.GetPOIDisplayValue()));
+                            showMessage = true;
+                            message = FTKHub.Localized<Google2u.TextMisc>("STR_KrakenWardActivated");
+                            message = string.Format(message, FTKUI.GetKeyInfoRichText(VisualParams.Instance.m_ColorTints.m_StoryQuestColor, true, this.GetPOIDisplayValue()));
                         }
                     }
                     break;
@@ -279,41 +279,41 @@ public class MiniHexUtility : MiniHexInfo
 				{
 				 if (_cow.HasInventoryItem(FTK_itembase.ID.conPrismaticFish))
 					{
-						flag2 = true;
-						flag = true;
-						text = FTKHub.Localized<Google2u.TextMisc>("STR_PrismaticFish");
-						text = string.Format(text, FTKUI.GetKeyInfoRichText(VisualParams.Instance.m_ColorTints.m_StoryQuestColor, true, FTKHub.Instance.GetItemDisplayName(FTK_itembase.ID.conPrismaticFish)));
+						offerFishTrade = true;
+						showMessage = true;
+						message = FTKHub.Localized<Google2u.TextMisc>("STR_PrismaticFish");
+						message = string.Format(message, FTKUI.GetKeyInfoRichText(VisualParams.Instance.m_ColorTints.m_StoryQuestColor, true, FTKHub.Instance.GetItemDisplayName(FTK_itembase.ID.conPrismaticFish)));
 					}
 				}
 				else
 				{
-					flag = true;
-					text = FTKHub.Localized<Google2u.TextMisc>("STR_ClosedDuringDay");
-					text = string.Format(text, FTKUI.GetKeyInfoRichText(VisualParams.Instance.m_ColorTints.m_StoryQuestColor, true, this.GetPOIDisplayValue()));
+					showMessage = true;
+					message = FTKHub.Localized<Google2u.TextMisc>("STR_ClosedDuringDay");
+					message = string.Format(message, FTKUI.GetKeyInfoRichText(VisualParams.Instance.m_ColorTints.m_StoryQuestColor, true, this.GetPOIDisplayValue()));
 				}
                     break;
             }
-            if (flag)
+            if (showMessage)
             {
-                if (flag2)
+                if (offerFishTrade)
                 {
                     ContinueFSM next = new ContinueFSM(new Action(this.OnAcceptTradePrismaticFish), ContinueFSM.WaitClients.Self);
                     this.m_StoredContinueFSM = _cfsm;
-                    FTKUI.Instance.m_GlobalMessage.InitializeChoiceMessage(text, next, _cfsm, 0f);
+                    FTKUI.Instance.m_GlobalMessage.InitializeChoiceMessage(message, next, _cfsm, 0f);
                 }
                 else
                 {
-                    if (flag3)
+                    if (offerBoatLaunch)
                     {
-                        ContinueFSM next2 = new ContinueFSM(new Action(this.OnAcceptBoatLaunch), ContinueFSM.WaitClients.Self);
+                        ContinueFSM next = new ContinueFSM(new Action(this.OnAcceptBoatLaunch), ContinueFSM.WaitClients.Self);
                         this.m_StoredContinueFSM = _cfsm;
-                        FTKUI.Instance.m_GlobalMessage.InitializeChoiceMessage(text, next2, _cfsm, 0f);
+                        FTKUI.Instance.m_GlobalMessage.InitializeChoiceMessage(message, next, _cfsm, 0f);
                     }
                     else
                     {
                         MessageCoordinator.Instance.CoordinateMsg(_cfsm, MessageCoordinator.MessageType.GlobalMessageCOW, new object[]
                         {
-                            text,
+                            message,
                             0f
                         });
                     }
@@ -471,8 +471,8 @@ public class MiniHexUtility : MiniHexInfo
     public override void SetMenuEntryAppearance(CharacterOverworld _cow, bool _isStartOfTurn, uiLocationMenuEntry _entry, bool _isPeep)
     {
         base.SetMenuEntryAppearance(_cow, _isStartOfTurn, _entry, _isPeep);
-        string name = _entry.m_MethodInfo.Name;
-        if (name != null && (name == "OnUseStoneTable" || name == "OnActivateKrakenWard"))
+        string methodName = _entry.m_MethodInfo.Name;
+        if (methodName != null && (methodName == "OnUseStoneTable" || methodName == "OnActivateKrakenWard"))
         {
             if (_isPeep)
             {
@@ -491,8 +491,8 @@ public class MiniHexUtility : MiniHexInfo
         base.UpdateTurn(_isNewRound);
         if (_isNewRound)
         {
-            int num = GameFlow.Instance.m_RoundCount % GameFlow.Instance.RoundsPerDay;
-            if (num == 0)
+            int roundOfDay = GameFlow.Instance.m_RoundCount % GameFlow.Instance.RoundsPerDay;
+            if (roundOfDay == 0)
             {
                 this.PopulateShopItems();
             }
