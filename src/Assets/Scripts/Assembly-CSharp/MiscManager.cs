@@ -257,7 +257,7 @@ public class MiscManager : GameLogicManagerBase
 			for (int i = 0; i < numberToSpawn; ++i)
 			{
 				HexLand hexland = FTKHex.Instance.GetRandomAllLandHex();
-				if ((bool)hexland)
+				if (hexland)
 				{
 					m_SpawnChaosHexList.Add(hexland);
 					// work around to prevent another spawn call while trickle up, because POI spawning takes a couple of frame.
