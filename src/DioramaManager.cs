@@ -32,7 +32,7 @@ public class DioramaManager : BaseBehavior
     {
         get
         {
-            if ((Object)_gDioramaManager == (Object)null)
+            if (_gDioramaManager == null)
             {
                 _gDioramaManager = UnityEngine.Object.FindObjectOfType<DioramaManager>();
             }
@@ -57,14 +57,14 @@ public class DioramaManager : BaseBehavior
 
     public Diorama GetDungeonPair(DioramaDungeon _cur)
     {
-        using (Dictionary<string, Diorama>.Enumerator enumerator = m_DioramaTable.GetEnumerator())
+        using (Dictionary<string, Diorama>.Enumerator entryEnumerator = m_DioramaTable.GetEnumerator())
         {
-            while (enumerator.MoveNext())
+            while (entryEnumerator.MoveNext())
             {
-                KeyValuePair<string, Diorama> current = enumerator.Current;
-                if ((Object)current.Value == (Object)_cur)
+                KeyValuePair<string, Diorama> entry = entryEnumerator.Current;
+                if (entry.Value == _cur)
                 {
-                    string key = current.Key;
+                    string key = entry.Key;
                     if (key.EndsWith("-3"))
                     {
                         return null;
@@ -95,68 +95,68 @@ public class DioramaManager : BaseBehavior
         m_DioramaChaosRainFX.gameObject.SetActive(false);
         m_DioramaSandFX.gameObject.SetActive(false);
         m_DioramaTable.Clear();
-        Dictionary<SceneDiorama, List<string>> dictionary = new Dictionary<SceneDiorama, List<string>>();
-        using (Dictionary<string, SceneDiorama>.Enumerator enumerator = m_SceneDioramas.GetEnumerator())
+        Dictionary<SceneDiorama, List<string>> codesByScene = new Dictionary<SceneDiorama, List<string>>();
+        using (Dictionary<string, SceneDiorama>.Enumerator entryEnumerator = m_SceneDioramas.GetEnumerator())
         {
-            while (enumerator.MoveNext())
+            while (entryEnumerator.MoveNext())
             {
-                KeyValuePair<string, SceneDiorama> current = enumerator.Current;
-                if (!dictionary.ContainsKey(current.Value))
+                KeyValuePair<string, SceneDiorama> entry = entryEnumerator.Current;
+                if (!codesByScene.ContainsKey(entry.Value))
                 {
-                    dictionary[current.Value] = new List<string>();
+                    codesByScene[entry.Value] = new List<string>();
                 }
-                dictionary[current.Value].Add(current.Key);
+                codesByScene[entry.Value].Add(entry.Key);
             }
         }
-        using (Dictionary<SceneDiorama, List<string>>.KeyCollection.Enumerator enumerator2 = dictionary.Keys.GetEnumerator())
+        using (Dictionary<SceneDiorama, List<string>>.KeyCollection.Enumerator sceneEnumerator = codesByScene.Keys.GetEnumerator())
         {
-            while (enumerator2.MoveNext())
+            while (sceneEnumerator.MoveNext())
             {
-                SceneDiorama key = enumerator2.Current;
-                Diorama prefab = key.m_Prefab;
-                prefab.m_SceneDiorama = key;
-                prefab.gameObject.name = key.m_Prefab.name;
+                SceneDiorama sceneDiorama = sceneEnumerator.Current;
+                Diorama prefab = sceneDiorama.m_Prefab;
+                prefab.m_SceneDiorama = sceneDiorama;
+                prefab.gameObject.name = sceneDiorama.m_Prefab.name;
                 prefab.gameObject.SetActive(false);
-                foreach (string item in dictionary[key])
+                foreach (string code in codesByScene[sceneDiorama])
                 {
-                    m_DioramaTable[item] = prefab;
+                    m_DioramaTable[code] = prefab;
                 }
                 if (prefab is DioramaDungeon)
                 {
                     Diorama diorama = null;
                     if (prefab is DioramaDungeonHarazuel)
                     {
-                        diorama = key.m_Prefab2;
+                        diorama = sceneDiorama.m_Prefab2;
                     }
                     else
                     {
-                        Transform transform = key.transform.Find(key.m_Prefab.name + "-2");
-                        if ((bool)transform)
+                        Transform sectionTransform = sceneDiorama.transform.Find(sceneDiorama.m_Prefab.name + "-2");
+                        if (sectionTransform)
                         {
-                            diorama = transform.GetComponent<DioramaDungeon>();
+                            diorama = sectionTransform.GetComponent<DioramaDungeon>();
                         }
-                        if ((Object)diorama == (Object)null)
+                        if (diorama == null)
                         {
-                            Debug.LogError("Cannot find dungeon section " + key.m_Prefab.name + "-2");
+                            Debug.LogError("Cannot find dungeon section " + sceneDiorama.m_Prefab.name + "-2");
                         }
                     }
-                    diorama.m_SceneDiorama = key;
-                    diorama.gameObject.name = key.m_Prefab.name + "-2";
+                    diorama.m_SceneDiorama = sceneDiorama;
+                    diorama.gameObject.name = sceneDiorama.m_Prefab.name + "-2";
                     diorama.gameObject.SetActive(false);
-                    foreach (string item2 in dictionary[key])
+                    foreach (string code in codesByScene[sceneDiorama])
                     {
-                        m_DioramaTable[item2 + "-2"] = diorama;
+                        m_DioramaTable[code + "-2"] = diorama;
                     }
                 }
-                if (key.m_HasMountainTop)
+                if (sceneDiorama.m_HasMountainTop)
                 {
-                    Diorama diorama2 = key.m_Prefab2;
-                    diorama2.m_SceneDiorama = key;
-                    diorama2.gameObject.name = key.m_Prefab.name + "-3";
-                    diorama2.gameObject.SetActive(false);
-                    foreach (string item3 in dictionary[key])
+                    Diorama mountainTop = sceneDiorama.m_Prefab2;
+                    mountainTop.m_SceneDiorama = sceneDiorama;
+                    mountainTop.gameObject.name = sceneDiorama.m_Prefab.name + "-3";
+                    mountainTop.gameObject.SetActive(false);
+                    foreach (string code in codesByScene[sceneDiorama])
                     {
-                        m_DioramaTable[item3 + "-3"] = diorama2;
+                        m_DioramaTable[code + "-3"] = mountainTop;
                     }
                 }
             }
@@ -165,11 +165,11 @@ public class DioramaManager : BaseBehavior
 
     private string GetCodeForDio(Diorama _d)
     {
-        foreach (KeyValuePair<string, Diorama> item in m_DioramaTable)
+        foreach (KeyValuePair<string, Diorama> entry in m_DioramaTable)
         {
-            if ((Object)item.Value == (Object)_d)
+            if (entry.Value == _d)
             {
-                return item.Key;
+                return entry.Key;
             }
         }
         return null;
