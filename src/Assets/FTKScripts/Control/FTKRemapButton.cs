@@ -42,19 +42,19 @@ public class FTKRemapButton : MonoBehaviour
 			for (int i = 0; i < 2; i++)
 			{
 				string keyDisplay = FTKInput.RemapKeyInfo.GetKeyDisplay(this.m_RemapInfo.m_PosKeys[i]);
-				List<KeyCode> keyFromModifier = FTKInput.GetKeyFromModifier(this.m_RemapInfo.m_PosMods[i]);
-				string text = string.Empty;
-				foreach (KeyCode key in keyFromModifier)
+				List<KeyCode> modifierKeys = FTKInput.GetKeyFromModifier(this.m_RemapInfo.m_PosMods[i]);
+				string modifierPrefix = string.Empty;
+				foreach (KeyCode key in modifierKeys)
 				{
-					text = text + FTKInput.Instance.m_ModKeyStrings[key] + "+";
+					modifierPrefix = modifierPrefix + FTKInput.Instance.m_ModKeyStrings[key] + "+";
 				}
-				if (string.IsNullOrEmpty(text))
+				if (string.IsNullOrEmpty(modifierPrefix))
 				{
 					this.m_KeyButtons[i].m_Text.text = keyDisplay;
 				}
 				else
 				{
-					this.m_KeyButtons[i].m_Text.text = text + keyDisplay;
+					this.m_KeyButtons[i].m_Text.text = modifierPrefix + keyDisplay;
 				}
 			}
 		}
@@ -63,20 +63,20 @@ public class FTKRemapButton : MonoBehaviour
 			this.m_DisplayName.text = FTKHub.Localized<TextMenu>(this.m_RemapInfo.m_DisplayNameNeg);
 			for (int j = 0; j < 2; j++)
 			{
-				string text2 = (this.m_RemapInfo.m_NegKeys[j] == KeyCode.None) ? string.Empty : this.m_RemapInfo.m_NegKeys[j].ToString();
-				List<KeyCode> keyFromModifier2 = FTKInput.GetKeyFromModifier(this.m_RemapInfo.m_NegMods[j]);
-				string text3 = string.Empty;
-				foreach (KeyCode keyCode in keyFromModifier2)
+				string negKeyDisplay = (this.m_RemapInfo.m_NegKeys[j] == KeyCode.None) ? string.Empty : this.m_RemapInfo.m_NegKeys[j].ToString();
+				List<KeyCode> negModifierKeys = FTKInput.GetKeyFromModifier(this.m_RemapInfo.m_NegMods[j]);
+				string negModifierPrefix = string.Empty;
+				foreach (KeyCode keyCode in negModifierKeys)
 				{
-					text3 = text3 + keyCode.ToString() + "+";
+					negModifierPrefix = negModifierPrefix + keyCode.ToString() + "+";
 				}
-				if (string.IsNullOrEmpty(text3))
+				if (string.IsNullOrEmpty(negModifierPrefix))
 				{
-					this.m_KeyButtons[j].m_Text.text = text2;
+					this.m_KeyButtons[j].m_Text.text = negKeyDisplay;
 				}
 				else
 				{
-					this.m_KeyButtons[j].m_Text.text = text3 + text2;
+					this.m_KeyButtons[j].m_Text.text = negModifierPrefix + negKeyDisplay;
 				}
 			}
 		}
