@@ -48,15 +48,15 @@ public class uiMarkerHolder : MonoBehaviour
 			}
 
 			Vector3 worldPos = m_HexLand.transform.position + new Vector3(0f, yHeight, 0f);
-			Vector3 vector = FTKHub.Instance.m_OverworldCamera.WorldToViewportPoint(worldPos);
+			Vector3 viewportPos = FTKHub.Instance.m_OverworldCamera.WorldToViewportPoint(worldPos);
 
-			if (vector.z <= 0f)
+			if (viewportPos.z <= 0f)
 			{
-				Vector3 vector2 = OverworldCamera.Instance.m_Planes[4].ClosestPointOnPlane(worldPos);
-				vector = FTKHub.Instance.m_OverworldCamera.WorldToViewportPoint(vector2 + OverworldCamera.Instance.transform.forward * (OverworldCamera.Instance.m_Camera.nearClipPlane + 1f));
+				Vector3 nearPlanePoint = OverworldCamera.Instance.m_Planes[4].ClosestPointOnPlane(worldPos);
+				viewportPos = FTKHub.Instance.m_OverworldCamera.WorldToViewportPoint(nearPlanePoint + OverworldCamera.Instance.transform.forward * (OverworldCamera.Instance.m_Camera.nearClipPlane + 1f));
 			}
 
-			Vector3 localPosition = new Vector3((FTKUI.Instance.m_MainCanvas.rect.width * vector.x) - FTKUI.Instance.m_MainCanvas.rect.width / 2f, (FTKUI.Instance.m_MainCanvas.rect.height * vector.y) - FTKUI.Instance.m_MainCanvas.rect.height / 2f, 0f);
+			Vector3 localPosition = new Vector3((FTKUI.Instance.m_MainCanvas.rect.width * viewportPos.x) - FTKUI.Instance.m_MainCanvas.rect.width / 2f, (FTKUI.Instance.m_MainCanvas.rect.height * viewportPos.y) - FTKUI.Instance.m_MainCanvas.rect.height / 2f, 0f);
 			if (m_HexLand.m_PlayersInHex.Count > 0)
 			{
 				localPosition.y += m_PortraitOffset * (UnityEngine.Screen.height / FTKUI.Instance.m_MainCanvas.rect.height);
@@ -114,17 +114,17 @@ public class uiMarkerHolder : MonoBehaviour
 			if (!m_HexLandLastReveal)
 			{
 				m_HexLandLastReveal = true;
-				foreach (Transform item in base.transform)
+				foreach (Transform child in base.transform)
 				{
-					item.gameObject.SetActive(true);
+					child.gameObject.SetActive(true);
 				}
 			}
 		}
 		else
 		{
-			foreach (Transform item2 in base.transform)
+			foreach (Transform child in base.transform)
 			{
-				item2.gameObject.SetActive(false);
+				child.gameObject.SetActive(false);
 			}
 			m_HexLandLastReveal = false;
 		}
