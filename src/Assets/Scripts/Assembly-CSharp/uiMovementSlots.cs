@@ -48,15 +48,15 @@ public class uiMovementSlots : SlotControl
 		ForceHide();
 		BaseInitialize(_cow);
 		m_SkipTurnInfo.gameObject.SetActive(true);
-		string str = FTKHub.Localized<Google2u.TextMisc>("STR_HudSkipTurnSlotDisplay");
-		str = string.Format(str, _cow.m_SkipTurnHistory[0]);
-		m_SkipTurnInfo.text = str;
-		string str2 = FTKHub.Localized<Google2u.TextMisc>("STR_HudSkipTurn");
-		_cow.SpawnHudText(str2, GridEditor.FTK_slotOutputMeaning.SlotSuccessAudioID.Play_mus_slot_success_neu.ToString());
+		string skipTurnInfoText = FTKHub.Localized<Google2u.TextMisc>("STR_HudSkipTurnSlotDisplay");
+		skipTurnInfoText = string.Format(skipTurnInfoText, _cow.m_SkipTurnHistory[0]);
+		m_SkipTurnInfo.text = skipTurnInfoText;
+		string skipTurnHudText = FTKHub.Localized<Google2u.TextMisc>("STR_HudSkipTurn");
+		_cow.SpawnHudText(skipTurnHudText, GridEditor.FTK_slotOutputMeaning.SlotSuccessAudioID.Play_mus_slot_success_neu.ToString());
 		_cow.RemoveSkipTurn();
-		foreach (SlotProperty m_Slot in m_Slots)
+		foreach (SlotProperty slot in m_Slots)
 		{
-			m_Slot.gameObject.SetActive(false);
+			slot.gameObject.SetActive(false);
 		}
 		m_IsFading = false;
 		StartCoroutine(SlotDisplayExpandSkipTurn(_cow));
@@ -211,9 +211,9 @@ public class uiMovementSlots : SlotControl
 		if (_cow.IsInBoat())
 		{
 			skillType = GridEditor.FTK_weaponStats2.SkillType.talent;
-			MiniHexBoat _mhb = (MiniHexBoat)_cow.GetPOI();
-			numBaseRolls = _mhb.GetDBEntry().m_BaseSlotRoll;
-			numTerrainRolls = _mhb.GetDBEntry().m_TerrainSlotRoll;
+			MiniHexBoat boat = (MiniHexBoat)_cow.GetPOI();
+			numBaseRolls = boat.GetDBEntry().m_BaseSlotRoll;
+			numTerrainRolls = boat.GetDBEntry().m_TerrainSlotRoll;
 			if (HauntManager.IsSongstressActive(true))
 			{
 				updateAutoWalkHex = true;
@@ -258,10 +258,10 @@ public class uiMovementSlots : SlotControl
 			}
 		}
 
-		int num2 = numBaseRolls + numTerrainRolls;
-		string[] slotResults = new string[num2];
+		int slotCount = numBaseRolls + numTerrainRolls;
+		string[] slotResults = new string[slotCount];
 		bool didDrollRollToday = GameLogic.Instance.m_WeatherManager.IsItRaining() || GameLogic.Instance.m_WeatherManager.IsItChaosWeather();
-		int num4 = 0;
+		int skillSuccesses = 0;
 		bool stealSpecial = false;
 		bool badWeather = false;
 		for (int i = 0; i < slotResults.Length; i++)
@@ -284,7 +284,7 @@ public class uiMovementSlots : SlotControl
 				}
 				else
 				{
-					num4++;
+					skillSuccesses++;
 					currentSuccess++;
 					slotResults[i] = skillType.ToString();
 				}
@@ -294,7 +294,7 @@ public class uiMovementSlots : SlotControl
 				slotResults[i] = "miss";
 			}
 		}
-		_cow.UpdatePlayerAction(numBaseRolls + num4);
+		_cow.UpdatePlayerAction(numBaseRolls + skillSuccesses);
 		if (updateAutoWalkHex)
 		{
 			_cow.m_AutoWalkHex = _cow.m_HexLand.GetRandomWalkHex();
