@@ -116,48 +116,48 @@ namespace FTKHelp
             m_Cancel = OnCloseButton;
             base.gameObject.SetActive(true);
             Vector3 localPosition = m_ContentRoot.localPosition;
-            RectTransform component = uiSystemDialog.Instance.GetComponent<RectTransform>();
-            localPosition.y = (0f - component.rect.height);
+            RectTransform dialogRect = uiSystemDialog.Instance.GetComponent<RectTransform>();
+            localPosition.y = (0f - dialogRect.rect.height);
             m_ContentRoot.localPosition = localPosition;
             if (m_ContentRoot.childCount == 0)
             {
                 foreach (Section section in m_Sections)
                 {
-                    string text = section.m_NameFile.text.Replace("\r\n", "\n");
-                    string[] array = text.Split('\n');
-                    List<string> list = FTKUtil.ArrayToList(array);
+                    string nameFileText = section.m_NameFile.text.Replace("\r\n", "\n");
+                    string[] nameLines = nameFileText.Split('\n');
+                    List<string> names = FTKUtil.ArrayToList(nameLines);
                     if (section.m_Randomize)
                     {
-                        FTKUtil.Shuffle<string>(list);
+                        FTKUtil.Shuffle<string>(names);
                     }
-                    int num = section.m_Columns;
-                    if (num < 1)
+                    int columnCount = section.m_Columns;
+                    if (columnCount < 1)
                     {
-                        num = 1;
+                        columnCount = 1;
                     }
-                    Text text3 = UnityEngine.Object.Instantiate(m_SectionPrefab, m_ContentRoot);
-                    string text4 = FTKHub.Localized<Google2u.TextInfo>(section.m_Heading);
-                    text3.text = text4;
-                    HorizontalLayoutGroup component2 = text3.GetComponent<HorizontalLayoutGroup>();
-                    component2.spacing = section.m_ColumnSpacing;
-                    Text[] array2 = new Text[num];
-                    StringBuilder[] array3 = new StringBuilder[num];
-                    for (int i = 0; i < num; i++)
+                    Text sectionText = UnityEngine.Object.Instantiate(m_SectionPrefab, m_ContentRoot);
+                    string heading = FTKHub.Localized<Google2u.TextInfo>(section.m_Heading);
+                    sectionText.text = heading;
+                    HorizontalLayoutGroup sectionLayout = sectionText.GetComponent<HorizontalLayoutGroup>();
+                    sectionLayout.spacing = section.m_ColumnSpacing;
+                    Text[] columnTexts = new Text[columnCount];
+                    StringBuilder[] columnBuilders = new StringBuilder[columnCount];
+                    for (int i = 0; i < columnCount; i++)
                     {
-                        array2[i] = UnityEngine.Object.Instantiate(m_ColumnPrefab, text3.transform);
-                        array2[i].fontSize = section.m_FontSize;
-                        array3[i] = new StringBuilder();
+                        columnTexts[i] = UnityEngine.Object.Instantiate(m_ColumnPrefab, sectionText.transform);
+                        columnTexts[i].fontSize = section.m_FontSize;
+                        columnBuilders[i] = new StringBuilder();
                     }
-                    int num3 = 0;
-                    foreach (string item in list)
+                    int column = 0;
+                    foreach (string creditName in names)
                     {
-                        array3[num3].Append(item);
-                        array3[num3].Append("\n");
-                        num3 = (num3 + 1) % num;
+                        columnBuilders[column].Append(creditName);
+                        columnBuilders[column].Append("\n");
+                        column = (column + 1) % columnCount;
                     }
-                    for (int j = 0; j < num; j++)
+                    for (int j = 0; j < columnCount; j++)
                     {
-                        array2[j].text = array3[j].ToString();
+                        columnTexts[j].text = columnBuilders[j].ToString();
                     }
                 }
             }
@@ -181,9 +181,9 @@ namespace FTKHelp
             Vector3 localPosition = m_ContentRoot.localPosition;
             localPosition.y += Time.deltaTime * m_ScrollRate;
             m_ContentRoot.localPosition = localPosition;
-            RectTransform component = m_ContentRoot.GetComponent<RectTransform>();
-            float num = localPosition.y - component.rect.height;
-            if (num > 0f)
+            RectTransform contentRect = m_ContentRoot.GetComponent<RectTransform>();
+            float scrolledPast = localPosition.y - contentRect.rect.height;
+            if (scrolledPast > 0f)
             {
                 if (m_ShowingInEndGame)
                 {
@@ -205,17 +205,17 @@ namespace FTKHelp
         {
             foreach (FTKUI.ScreenFadeInfo scrFade in _scrFadeInfo)
             {
-                float _startAlpha = scrFade.m_StartAlpha;
-                float _endAlpha = scrFade.m_EndAlpha;
+                float startAlpha = scrFade.m_StartAlpha;
+                float endAlpha = scrFade.m_EndAlpha;
                 float stopTime = Time.time + scrFade.m_Duration;
                 while (Time.time < stopTime)
                 {
-                    float num2 = 1f - Mathf.Clamp01((stopTime - Time.time) / scrFade.m_Duration);
-                    num2 = Mathf.Lerp(_startAlpha, _endAlpha, num2);
-                    m_FadeImage.color = new Color(_col.r, _col.g, _col.b, num2);
+                    float alpha = 1f - Mathf.Clamp01((stopTime - Time.time) / scrFade.m_Duration);
+                    alpha = Mathf.Lerp(startAlpha, endAlpha, alpha);
+                    m_FadeImage.color = new Color(_col.r, _col.g, _col.b, alpha);
                     yield return null;
                 }
-                m_FadeImage.color = new Color(_col.r, _col.g, _col.b, _endAlpha);
+                m_FadeImage.color = new Color(_col.r, _col.g, _col.b, endAlpha);
                 yield return null;
                 if (scrFade.m_ContinueFSM != null)
                 {
