@@ -57,22 +57,22 @@ public class uiWorldSpaceZoom : MonoBehaviour
     {
         m_UseRealTime = _realTime;
         m_CanvasRectTransform = FTKUI.Instance.m_MainCanvas;
-        float num = m_MenuShift;
+        float menuShift = m_MenuShift;
         if (m_Has1610Override && OverworldCamera.Instance.Is1610())
         {
-            num = m_MenuShift1610;
+            menuShift = m_MenuShift1610;
         }
-        float num2 = m_CanvasRectTransform.rect.width * num;
+        float shiftDistance = m_CanvasRectTransform.rect.width * menuShift;
         switch (m_ZoomTarget)
         {
             case ZoomTarget.Center:
                 m_ZoomTargetPos = Vector3.zero;
                 break;
             case ZoomTarget.Left:
-                m_ZoomTargetPos = new Vector3(-num2, 0f, 0f);
+                m_ZoomTargetPos = new Vector3(-shiftDistance, 0f, 0f);
                 break;
             case ZoomTarget.Right:
-                m_ZoomTargetPos = new Vector3(num2, 0f, 0f);
+                m_ZoomTargetPos = new Vector3(shiftDistance, 0f, 0f);
                 break;
         }
         gameObject.SetActive(true);
@@ -115,14 +115,14 @@ public class uiWorldSpaceZoom : MonoBehaviour
             yield return null;
         }
         while (currentTime < FTKUI.Instance.m_MenuZoomTime);
-        Vector3 pp = m_ZoomTargetPos;
+        Vector3 endPos = m_ZoomTargetPos;
         m_ThisRectTransform.localScale = Vector3.one;
-        if ((bool)m_ZoomCallback)
+        if (m_ZoomCallback)
         {
-            var b = (IWorldSpaceZoom)m_ZoomCallback;
-            if (b != null)
+            var zoomListener = (IWorldSpaceZoom)m_ZoomCallback;
+            if (zoomListener != null)
             {
-                b.ZoomInFinished();
+                zoomListener.ZoomInFinished();
             }
         }
     }
@@ -136,11 +136,11 @@ public class uiWorldSpaceZoom : MonoBehaviour
             {
                 _zoomFrom = GameFlow.Instance.m_SpectatorCow.gameObject;
             }
-            else if ((bool)GameLogic.Instance.GetCurrentCOW())
+            else if (GameLogic.Instance.GetCurrentCOW())
             {
                 _zoomFrom = GameLogic.Instance.GetCurrentCOW().gameObject;
             }
-            else if ((bool)FTKHub.Instance.m_StartPOI)
+            else if (FTKHub.Instance.m_StartPOI)
             {
                 _zoomFrom = FTKHub.Instance.m_StartPOI.gameObject;
             }
@@ -197,16 +197,16 @@ public class uiWorldSpaceZoom : MonoBehaviour
                 yield return null;
             }
             while (currentTime < FTKUI.Instance.m_MenuZoomTime);
-            Vector3 pp = m_ZoomTargetPos;
-            m_ThisRectTransform.localPosition = pp;
+            Vector3 endPos = m_ZoomTargetPos;
+            m_ThisRectTransform.localPosition = endPos;
             m_ThisRectTransform.localScale = Vector3.one;
             RtsCamera.Instance.m_IsRealtimeMode = false;
-            if ((bool)m_ZoomCallback)
+            if (m_ZoomCallback)
             {
-                var b = (IWorldSpaceZoom)m_ZoomCallback;
-                if (b != null)
+                var zoomListener = (IWorldSpaceZoom)m_ZoomCallback;
+                if (zoomListener != null)
                 {
-                    b.ZoomInFinished();
+                    zoomListener.ZoomInFinished();
                 }
             }
         }
