@@ -43,16 +43,16 @@ public class uiSlotLegend : BaseBehavior
 		{
 			if (_true || !m_Unknown)
 			{
-				string text = string.Empty;
+				string valuePrefix = string.Empty;
 				if (m_Value > 0)
 				{
-					text = "+" + m_Value + " ";
+					valuePrefix = "+" + m_Value + " ";
 				}
 				else if (m_Value < 0)
 				{
-					text = m_Value + " ";
+					valuePrefix = m_Value + " ";
 				}
-				return text + FTKHub.Localized<TextMisc>(FTK_slotOutputMeaningDB.Get(m_Meaning).m_Display);
+				return valuePrefix + FTKHub.Localized<TextMisc>(FTK_slotOutputMeaningDB.Get(m_Meaning).m_Display);
 			}
 			return "?????";
 		}
@@ -84,7 +84,7 @@ public class uiSlotLegend : BaseBehavior
 	{
 		base.Awake();
 		guiSlotLegend = this;
-		m_MasterEntry.gameObject.SetActive(value: false);
+		m_MasterEntry.gameObject.SetActive(false);
 		DisengageSlotLegend();
 	}
 
@@ -96,11 +96,11 @@ public class uiSlotLegend : BaseBehavior
 	public void InitializeLegendDungeonEncounterTextLocal(string _displayTitle, string _content)
 	{
 		m_LegendOn = true;
-		m_DisplayRoot.gameObject.SetActive(value: true);
+		m_DisplayRoot.gameObject.SetActive(true);
 		ResetSlotOutput();
 		ClearDisplayEntries();
 		m_DisplayTitle.text = _displayTitle;
-		m_DisplayContent.gameObject.SetActive(value: true);
+		m_DisplayContent.gameObject.SetActive(true);
 		m_DisplayContent.text = _content;
 	}
 
@@ -114,13 +114,13 @@ public class uiSlotLegend : BaseBehavior
 		CharacterOverworld cow = _cowID.GetCow();
 		m_Cow = cow;
 		FTK_slotOutput entry = FTK_slotOutputDB.GetDB().GetEntry(_output);
-		FTK_progressionTier.ID iD = FTK_progressionTier.ID.None;
+		FTK_progressionTier.ID progressionTier = FTK_progressionTier.ID.None;
 		switch (entry.m_Category)
 		{
 		case FTK_slotOutput.SlotCategory.Dungeon:
 		{
 			MiniHexDungeon miniHexDungeon = (MiniHexDungeon)m_Cow.GetPOI();
-			iD = FTK_progressionTierDB.GetDB().GetNaturalProgressionTierOfDungeon(miniHexDungeon.m_ID, miniHexDungeon.GetDungeonType(), miniHexDungeon.m_HexLand.GetRealm(), miniHexDungeon.m_Level, miniHexDungeon.m_InstanceID);
+			progressionTier = FTK_progressionTierDB.GetDB().GetNaturalProgressionTierOfDungeon(miniHexDungeon.m_ID, miniHexDungeon.GetDungeonType(), miniHexDungeon.m_HexLand.GetRealm(), miniHexDungeon.m_Level, miniHexDungeon.m_InstanceID);
 			FTKUI.Instance.m_PlayerSlots.SetPreSlotRoll(entry.m_SlotAmount, _spentFocus, _skill.ToString(), false);
 			break;
 		}
@@ -134,24 +134,24 @@ public class uiSlotLegend : BaseBehavior
 			break;
 		}
 		ResetSlotOutput();
-		FTK_slotOutput entry2 = FTK_slotOutputDB.GetDB().GetEntry(_output);
-		string text = FTKHub.Localized<TextMisc>(entry2.m_LegendTitle);
-		m_DisplayTitle.text = text;
-		int num = entry2.m_SlotAmount + 1;
-		m_AllSlotOutputs = new SlotOutput[num];
+		FTK_slotOutput legendOutput = FTK_slotOutputDB.GetDB().GetEntry(_output);
+		string legendTitle = FTKHub.Localized<TextMisc>(legendOutput.m_LegendTitle);
+		m_DisplayTitle.text = legendTitle;
+		int outputCount = legendOutput.m_SlotAmount + 1;
+		m_AllSlotOutputs = new SlotOutput[outputCount];
 		m_LegendOn = true;
-		m_DisplayRoot.gameObject.SetActive(value: true);
+		m_DisplayRoot.gameObject.SetActive(true);
 		for (int i = 0; i < m_AllSlotOutputs.Length; i++)
 		{
-			m_AllSlotOutputs[i] = GetSlotOutputResult(i, _output, iD);
+			m_AllSlotOutputs[i] = GetSlotOutputResult(i, _output, progressionTier);
 		}
-		float _modifier = 0f;
-		if ((bool)m_Cow.m_HexLand.m_POI)
+		float skillModifier = 0f;
+		if (m_Cow.m_HexLand.m_POI)
 		{
-			_modifier = m_Cow.m_HexLand.m_POI.GetSkillModifier(_output, m_Cow);
+			skillModifier = m_Cow.m_HexLand.m_POI.GetSkillModifier(_output, m_Cow);
 		}
-		DisplayEachOutput(m_AllSlotOutputs, m_Cow.m_CharacterStats.GetSkillValue(_skill, true, _modifier), _spentFocus);
-		m_DisplayRoot.transform.localPosition = m_LegendTargets[entry2.m_LegendTarget].transform.localPosition;
+		DisplayEachOutput(m_AllSlotOutputs, m_Cow.m_CharacterStats.GetSkillValue(_skill, true, skillModifier), _spentFocus);
+		m_DisplayRoot.transform.localPosition = m_LegendTargets[legendOutput.m_LegendTarget].transform.localPosition;
 	}
 
 	public SlotOutput GetSlotOutputResult(int _successfulSlots, FTK_slotOutput.ID _slotOutputId, FTK_progressionTier.ID _progression)
@@ -172,45 +172,45 @@ public class uiSlotLegend : BaseBehavior
 			return slotOutput;
 		}
 		slotOutput.m_Meaning = entry.m_OutputMeanings[_successfulSlots];
-		FTK_slotOutputMeaning entry2 = FTK_slotOutputMeaningDB.GetDB().GetEntry(entry.m_OutputMeanings[_successfulSlots]);
+		FTK_slotOutputMeaning meaningEntry = FTK_slotOutputMeaningDB.GetDB().GetEntry(entry.m_OutputMeanings[_successfulSlots]);
 		slotOutput.m_Unknown = entry.m_ShowUnknown;
 		GameStage gameStage = GameDefinition.Instance.GetGameStage();
 		if (_successfulSlots < entry.m_Values.Length)
 		{
-			int num = entry.m_Values[_successfulSlots];
+			int outputValue = entry.m_Values[_successfulSlots];
 			if (entry.m_Values[_successfulSlots] != 0)
 			{
-				FTK_slotOutputMeaning.ID enum2 = FTK_slotOutputMeaning.GetEnum(entry2.m_ID);
+				FTK_slotOutputMeaning.ID meaning = FTK_slotOutputMeaning.GetEnum(meaningEntry.m_ID);
 				if (entry.m_ID == FTK_slotOutput.ID.gamblingDen.ToString())
 				{
 					MiniEncounter miniEncounter = (MiniEncounter)m_Cow.GetPOI();
-					float num2 = (float)entry.m_Values[_successfulSlots] * 0.01f;
-					num = FTKUtil.RoundToInt((float)miniEncounter.m_ArbitraryValue * num2);
+					float valueFraction = (float)entry.m_Values[_successfulSlots] * 0.01f;
+					outputValue = FTKUtil.RoundToInt((float)miniEncounter.m_ArbitraryValue * valueFraction);
 				}
-				else if (enum2 == FTK_slotOutputMeaning.ID.GainGold)
+				else if (meaning == FTK_slotOutputMeaning.ID.GainGold)
 				{
-					num = gameStage.GetGoldReward((GameStage.GenericRewardTier)entry.m_Values[_successfulSlots], _progression);
+					outputValue = gameStage.GetGoldReward((GameStage.GenericRewardTier)entry.m_Values[_successfulSlots], _progression);
 				}
-				else if (enum2 == FTK_slotOutputMeaning.ID.LoseGold)
+				else if (meaning == FTK_slotOutputMeaning.ID.LoseGold)
 				{
-					num = gameStage.GetGoldReward((GameStage.GenericRewardTier)entry.m_Values[_successfulSlots], _progression);
-					num *= -1;
+					outputValue = gameStage.GetGoldReward((GameStage.GenericRewardTier)entry.m_Values[_successfulSlots], _progression);
+					outputValue *= -1;
 				}
-				else if (enum2 == FTK_slotOutputMeaning.ID.GainXP)
+				else if (meaning == FTK_slotOutputMeaning.ID.GainXP)
 				{
-					num = gameStage.GetXpReward((GameStage.GenericRewardTier)entry.m_Values[_successfulSlots], _progression);
+					outputValue = gameStage.GetXpReward((GameStage.GenericRewardTier)entry.m_Values[_successfulSlots], _progression);
 				}
-				else if (enum2 == FTK_slotOutputMeaning.ID.LoseXP)
+				else if (meaning == FTK_slotOutputMeaning.ID.LoseXP)
 				{
-					num = gameStage.GetXpReward((GameStage.GenericRewardTier)entry.m_Values[_successfulSlots], _progression);
-					num *= -1;
+					outputValue = gameStage.GetXpReward((GameStage.GenericRewardTier)entry.m_Values[_successfulSlots], _progression);
+					outputValue *= -1;
 				}
-				else if (enum2 == FTK_slotOutputMeaning.ID.GainHP || enum2 == FTK_slotOutputMeaning.ID.Damage || enum2 == FTK_slotOutputMeaning.ID.PartyDamage)
+				else if (meaning == FTK_slotOutputMeaning.ID.GainHP || meaning == FTK_slotOutputMeaning.ID.Damage || meaning == FTK_slotOutputMeaning.ID.PartyDamage)
 				{
-					num = gameStage.GetHealthAmount((GameStage.GenericRewardTier)entry.m_Values[_successfulSlots], _progression);
+					outputValue = gameStage.GetHealthAmount((GameStage.GenericRewardTier)entry.m_Values[_successfulSlots], _progression);
 				}
 			}
-			slotOutput.m_Value = num;
+			slotOutput.m_Value = outputValue;
 			return slotOutput;
 		}
 		slotOutput.m_Value = 0;
@@ -226,8 +226,8 @@ public class uiSlotLegend : BaseBehavior
 	{
 		m_LegendOn = false;
 		ClearDisplayEntries();
-		m_DisplayRoot.gameObject.SetActive(value: false);
-		m_DisplayContent.gameObject.SetActive(value: false);
+		m_DisplayRoot.gameObject.SetActive(false);
+		m_DisplayContent.gameObject.SetActive(false);
 	}
 
 	public void HideSlotLegend()
@@ -248,16 +248,16 @@ public class uiSlotLegend : BaseBehavior
 			m_Entries[i].transform.SetParent(m_MasterEntry.transform.parent, worldPositionStays: false);
 			m_Entries[i].transform.localScale = Vector3.one;
 			m_Entries[i].m_Index = i;
-			float num = 0f;
+			float chance = 0f;
 			if (i >= _spentFocus)
 			{
-				int num2 = m_Entries.Length - 1 - _spentFocus;
-				int num3 = i - _spentFocus;
-				num = (float)Combination(num2, num3) * Mathf.Pow(_skillRoll, num3) * Mathf.Pow(1f - _skillRoll, num2 - num3);
+				int rolledSlots = m_Entries.Length - 1 - _spentFocus;
+				int rolledSuccesses = i - _spentFocus;
+				chance = (float)Combination(rolledSlots, rolledSuccesses) * Mathf.Pow(_skillRoll, rolledSuccesses) * Mathf.Pow(1f - _skillRoll, rolledSlots - rolledSuccesses);
 			}
-			m_Entries[i].SetEntryDisplay(_entries[i].GetDisplayName(_true: false), m_Entries[i].m_Index, FTKUtil.RoundToInt(num * 100f));
+			m_Entries[i].SetEntryDisplay(_entries[i].GetDisplayName(_true: false), m_Entries[i].m_Index, FTKUtil.RoundToInt(chance * 100f));
 			m_Entries[i].transform.SetSiblingIndex(0);
-			m_Entries[i].gameObject.SetActive(value: true);
+			m_Entries[i].gameObject.SetActive(true);
 		}
 	}
 
