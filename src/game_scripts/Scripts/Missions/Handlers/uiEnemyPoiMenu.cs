@@ -27,14 +27,14 @@ public class uiEnemyPoiMenu : SubPanelBase<MiniHexEnemy>, IFocusSlotCallBack
 	{
 		base.GenerateMenu(_owner);
 		m_Focusing = false;
-		m_Buttons[SubPanelBaseBase.ButtonID.Leave].gameObject.SetActive(value: false);
-		m_Buttons[SubPanelBaseBase.ButtonID.EndTurn].gameObject.SetActive(value: false);
-		bool flag = false;
-		bool flag2 = false;
-		bool flag3 = false;
-		bool flag4 = false;
-		bool flag5 = false;
-		m_Owner.m_EnemyLevelRoot.gameObject.SetActive(value: true);
+		m_Buttons[SubPanelBaseBase.ButtonID.Leave].gameObject.SetActive(false);
+		m_Buttons[SubPanelBaseBase.ButtonID.EndTurn].gameObject.SetActive(false);
+		bool showFight = false;
+		bool showAmbush = false;
+		bool showSneak = false;
+		bool showRetreat = false;
+		bool showDefend = false;
+		m_Owner.m_EnemyLevelRoot.gameObject.SetActive(true);
 		m_Owner.m_EnemyLevel.text = ThisHex().m_EnemyCombat.GetEnemyLevelDisplay().ToString();
 		if (HauntManager.IsDemisActive(_testAbility: false) && ThisHex().m_EnemyCombat.CanBeRandomized())
 		{
@@ -45,11 +45,11 @@ public class uiEnemyPoiMenu : SubPanelBase<MiniHexEnemy>, IFocusSlotCallBack
 		{
 		case Mode.AttackEnemy:
 			ThisHex().DrawInRange(true, false, false);
-			flag = true;
-			flag3 = GetSneakType(ThisHex(), CurrentCow) != FTK_slotOutput.ID.None;
-			flag4 = true;
+			showFight = true;
+			showSneak = GetSneakType(ThisHex(), CurrentCow) != FTK_slotOutput.ID.None;
+			showRetreat = true;
 			m_Owner.m_FlavorPopup.text = FTKHub.Localized<TextMenu>("STR_EncounterEnemy");
-			flag2 = true;
+			showAmbush = true;
 			m_Owner.m_MultipleEnemies.SetActive(ThisHex().m_EnemyCombat.m_OverworldCrew || ThisHex() is MiniHexEnemyCamp);
 			break;
 		case Mode.AmbushedByEnemy:
@@ -64,7 +64,7 @@ public class uiEnemyPoiMenu : SubPanelBase<MiniHexEnemy>, IFocusSlotCallBack
 					ThisHex().DrawInRange(true, false, true);
 				}
 			}
-			flag5 = true;
+			showDefend = true;
 			m_Owner.m_FlavorPopup.text = string.Format(FTKHub.Localized<TextMenu>("STR_GotAmbushed"), CurrentCow.m_CharacterStats.m_CharacterName);
 			if (ThisHex().m_EnemyCombat.m_OverworldCrew)
 			{
@@ -77,34 +77,34 @@ public class uiEnemyPoiMenu : SubPanelBase<MiniHexEnemy>, IFocusSlotCallBack
 			m_Owner.m_FlavorPopup.text = FTKHub.Localized<TextMenu>("STR_SneakEnemy");
 			if (CurrentCow.m_CharacterStats.m_ActionPoints > 0)
 			{
-				flag3 = true;
+				showSneak = true;
 			}
-			flag = true;
-			flag4 = true;
+			showFight = true;
+			showRetreat = true;
 			m_Owner.m_MultipleEnemies.SetActive(ThisHex().m_EnemyCombat.m_OverworldCrew || ThisHex() is MiniHexEnemyCamp);
 			break;
 		case Mode.SpotEnemy:
 			ThisHex().DrawInRange(true, false, false);
-			flag = true;
+			showFight = true;
 			m_Owner.m_FlavorPopup.text = FTKHub.Localized<TextMenu>("STR_EncounterEnemy");
-			flag4 = true;
+			showRetreat = true;
 			if (CurrentCow.m_CharacterStats.m_ActionPoints > 0)
 			{
-				flag3 = true;
+				showSneak = true;
 			}
-			flag2 = true;
+			showAmbush = true;
 			m_Owner.m_MultipleEnemies.SetActive(ThisHex().m_EnemyCombat.m_OverworldCrew || ThisHex() is MiniHexEnemyCamp);
 			break;
 		}
-		if (flag4 && (bool)CurrentCow.m_LastHexLand.GetPOI() && CurrentCow.m_LastHexLand.GetPOI() is MiniHexEnemy)
+		if (showRetreat && CurrentCow.m_LastHexLand.GetPOI() && CurrentCow.m_LastHexLand.GetPOI() is MiniHexEnemy)
 		{
-			flag4 = false;
+			showRetreat = false;
 		}
-		m_Buttons[SubPanelBaseBase.ButtonID.Fight].gameObject.SetActive(flag);
-		m_Buttons[SubPanelBaseBase.ButtonID.Ambush].gameObject.SetActive(flag2);
-		m_Buttons[SubPanelBaseBase.ButtonID.Defend].gameObject.SetActive(flag5);
-		m_Buttons[SubPanelBaseBase.ButtonID.Sneak].gameObject.SetActive(flag3);
-		m_Buttons[SubPanelBaseBase.ButtonID.Retreat].gameObject.SetActive(flag4);
+		m_Buttons[SubPanelBaseBase.ButtonID.Fight].gameObject.SetActive(showFight);
+		m_Buttons[SubPanelBaseBase.ButtonID.Ambush].gameObject.SetActive(showAmbush);
+		m_Buttons[SubPanelBaseBase.ButtonID.Defend].gameObject.SetActive(showDefend);
+		m_Buttons[SubPanelBaseBase.ButtonID.Sneak].gameObject.SetActive(showSneak);
+		m_Buttons[SubPanelBaseBase.ButtonID.Retreat].gameObject.SetActive(showRetreat);
 		foreach (SubPanelBaseBase.ButtonID key in m_Buttons.Keys)
 		{
 			if (m_Buttons[key].gameObject.activeSelf)
@@ -114,7 +114,7 @@ public class uiEnemyPoiMenu : SubPanelBase<MiniHexEnemy>, IFocusSlotCallBack
 				break;
 			}
 		}
-		if (flag2)
+		if (showAmbush)
 		{
 			FTK_slotOutput.ID ambushType = GetAmbushType(ThisHex(), CurrentCow);
 			FTK_weaponStats2.SkillType testSkill = FTK_slotOutputDB.Get(ambushType).m_TestSkill;
@@ -129,10 +129,10 @@ public class uiEnemyPoiMenu : SubPanelBase<MiniHexEnemy>, IFocusSlotCallBack
 			m_Owner.m_SlotPanel.PrepareSlots(CurrentCow, ambushType, testSkill, _deadSlotPreview: true);
 			m_Buttons[SubPanelBaseBase.ButtonID.Ambush].SetButtonLock(_lock: false);
 		}
-		if (flag3)
+		if (showSneak)
 		{
 			FTK_slotOutput.ID sneakType = GetSneakType(ThisHex(), CurrentCow);
-			FTK_weaponStats2.SkillType testSkill2 = FTK_slotOutputDB.Get(sneakType).m_TestSkill;
+			FTK_weaponStats2.SkillType sneakTestSkill = FTK_slotOutputDB.Get(sneakType).m_TestSkill;
 			if (CurrentCow.m_CharacterStats.m_CharacterSkills.m_Sneak || CurrentCow.m_CharacterStats.IsGhost)
 			{
 				m_Buttons[SubPanelBaseBase.ButtonID.Sneak].SetAsCharacterAbility(_ability: true);
@@ -143,59 +143,59 @@ public class uiEnemyPoiMenu : SubPanelBase<MiniHexEnemy>, IFocusSlotCallBack
 			}
 			if (!CurrentCow.m_CharacterStats.IsGhost)
 			{
-				m_Owner.m_SlotPanel.PrepareSlots(CurrentCow, sneakType, testSkill2, _deadSlotPreview: true);
+				m_Owner.m_SlotPanel.PrepareSlots(CurrentCow, sneakType, sneakTestSkill, _deadSlotPreview: true);
 			}
 		}
 		AudioManager.CombatLevel combatLevel = AudioManager.CombatLevel.Easy;
-		foreach (HexLand item in GameLogic.Instance.m_InRangeHexLand)
+		foreach (HexLand hex in GameLogic.Instance.m_InRangeHexLand)
 		{
-			if (!item.m_POI)
+			if (!hex.m_POI)
 			{
 				continue;
 			}
-			switch (item.m_POI.m_MiniHexType)
+			switch (hex.m_POI.m_MiniHexType)
 			{
 			case MiniHexInfo.MiniHexType.Enemy:
 			case MiniHexInfo.MiniHexType.EnemyCamp:
 			{
 				MiniHexEnemy miniHexEnemy;
-				miniHexEnemy = (MiniHexEnemy)item.m_POI;
+				miniHexEnemy = (MiniHexEnemy)hex.m_POI;
 				combatLevel = (AudioManager.CombatLevel)Mathf.Max((int)combatLevel, (int)miniHexEnemy.m_EnemyCombat.GetCombatMusicLevel());
 				break;
 			}
 			}
 		}
-		if ((bool)CurrentCow.m_HexLand.GetPOI())
+		if (CurrentCow.m_HexLand.GetPOI())
 		{
-			MiniHexInfo pOI = CurrentCow.m_HexLand.GetPOI();
-			if (pOI.m_MiniHexType == MiniHexInfo.MiniHexType.EnemyCamp && ((MiniHexEnemyCamp)pOI).IsBoat())
+			MiniHexInfo currentPoi = CurrentCow.m_HexLand.GetPOI();
+			if (currentPoi.m_MiniHexType == MiniHexInfo.MiniHexType.EnemyCamp && ((MiniHexEnemyCamp)currentPoi).IsBoat())
 			{
 				combatLevel = AudioManager.CombatLevel.Naval;
 			}
 		}
 		GameFlow.CombatType combatType = GameFlow.CombatType.Fight;
-		if (flag5)
+		if (showDefend)
 		{
 			combatType = GameFlow.CombatType.Defend;
 		}
-		List<HexLand> list = new List<HexLand>();
-		List<HexLand> list2 = new List<HexLand>();
+		List<HexLand> nearbyHexes = new List<HexLand>();
+		List<HexLand> bonusHexes = new List<HexLand>();
 		int combatRadius = GameLogic.Instance.GetCombatRadius(CurrentCow.m_HexLand.m_HexInfo.m_Realm);
-		CurrentCow.m_HexLand.GetCombatRange(combatRadius, _bonusRadius: true, list, list2);
-		int num = GameFlow.Instance.GetMaxEnemyCountForCombat();
-		List<MiniHexEnemy> list3 = new List<MiniHexEnemy>();
-		List<string> list4 = new List<string>();
-		List<HexLandID> list5 = new List<HexLandID>();
+		CurrentCow.m_HexLand.GetCombatRange(combatRadius, _bonusRadius: true, nearbyHexes, bonusHexes);
+		int enemyCount = GameFlow.Instance.GetMaxEnemyCountForCombat();
+		List<MiniHexEnemy> enemies = new List<MiniHexEnemy>();
+		List<string> enemyTypes = new List<string>();
+		List<HexLandID> enemyHexIds = new List<HexLandID>();
 		string dioramaCode = FTK_realmDB.Get(CurrentCow.m_HexLand.m_HexInfo.m_Realm).m_DioramaCode;
-		bool flag6 = false;
-		bool _aggro = false;
+		bool includeParty = false;
+		bool includeAllParty = false;
 		MiniHexEnemy enemyPoi = (MiniHexEnemy)CurrentCow.m_HexLand.m_POI;
-		bool _overrideLockCheck = enemyPoi is MiniHexEnemyCamp || (enemyPoi.m_EnemyCombat.m_OverworldCrew && enemyPoi.m_EnemyCombat.m_CrewOverride != FTK_enemyCrew.ID.None);
-		enemyPoi.GetEnemiesForCombat(combatType, list, ref num, list3, list4, list5, _overrideLockCheck, ref dioramaCode, out flag6, out _aggro);
-		m_Owner.FillEnemyPortraits(list4);
-		List<FTKPlayerID> list6 = new List<FTKPlayerID>();
-		enemyPoi.GetNearByPlayers(combatType, flag6, _aggro, CurrentCow, list6, list, list2);
-		m_Owner.FillPlayerPortraits(list6);
+		bool overrideLockCheck = enemyPoi is MiniHexEnemyCamp || (enemyPoi.m_EnemyCombat.m_OverworldCrew && enemyPoi.m_EnemyCombat.m_CrewOverride != FTK_enemyCrew.ID.None);
+		enemyPoi.GetEnemiesForCombat(combatType, nearbyHexes, ref enemyCount, enemies, enemyTypes, enemyHexIds, overrideLockCheck, ref dioramaCode, out includeParty, out includeAllParty);
+		m_Owner.FillEnemyPortraits(enemyTypes);
+		List<FTKPlayerID> nearbyPlayers = new List<FTKPlayerID>();
+		enemyPoi.GetNearByPlayers(combatType, includeParty, includeAllParty, CurrentCow, nearbyPlayers, nearbyHexes, bonusHexes);
+		m_Owner.FillPlayerPortraits(nearbyPlayers);
 		EncounterSession.Instance.SetCombatMusicLevel(combatLevel);
 		AudioManager.Instance.PlayEnemyEncounter();
 	}
@@ -317,13 +317,13 @@ public class uiEnemyPoiMenu : SubPanelBase<MiniHexEnemy>, IFocusSlotCallBack
 			m_SlotRoll = GetAmbushType(ThisHex(), CurrentCow);
 			FTK_slotOutput entry = FTK_slotOutputDB.GetDB().GetEntry(m_SlotRoll);
 			uiSlotLegend.Instance.InitializeLegend(CurrentCow, m_SlotRoll, entry.m_TestSkill);
-			bool flag = false;
+			bool canFocus = false;
 			if (entry.m_CanFocus && CurrentCow.m_CharacterStats.m_FocusPoints > 0 && CurrentCow.m_CharacterStats.SpentFocus < entry.m_SlotAmount)
 			{
-				flag = true;
+				canFocus = true;
 			}
-			uiToolTipFocusable.gCanFocus = flag;
-			VisualParams.Instance.SetCursor(flag);
+			uiToolTipFocusable.gCanFocus = canFocus;
+			VisualParams.Instance.SetCursor(canFocus);
 		}
 		else
 		{
@@ -339,13 +339,13 @@ public class uiEnemyPoiMenu : SubPanelBase<MiniHexEnemy>, IFocusSlotCallBack
 			m_SlotRoll = GetSneakType(ThisHex(), CurrentCow);
 			FTK_slotOutput entry = FTK_slotOutputDB.GetDB().GetEntry(m_SlotRoll);
 			uiSlotLegend.Instance.InitializeLegend(CurrentCow, m_SlotRoll, entry.m_TestSkill);
-			bool flag = false;
+			bool canFocus = false;
 			if (entry.m_CanFocus && CurrentCow.m_CharacterStats.m_FocusPoints > 0 && CurrentCow.m_CharacterStats.SpentFocus < entry.m_SlotAmount)
 			{
-				flag = true;
+				canFocus = true;
 			}
-			uiToolTipFocusable.gCanFocus = flag;
-			VisualParams.Instance.SetCursor(flag);
+			uiToolTipFocusable.gCanFocus = canFocus;
+			VisualParams.Instance.SetCursor(canFocus);
 		}
 		else
 		{
@@ -419,9 +419,9 @@ public class uiEnemyPoiMenu : SubPanelBase<MiniHexEnemy>, IFocusSlotCallBack
 		}
 		CurrentCow.m_CharacterStats.SpentFocus++;
 		CurrentCow.m_CharacterStats.UpdateFocusPoints(-1, true);
-		uiEncounterSlots obj = (uiEncounterSlots)_slotSystem;
+		uiEncounterSlots encounterSlots = (uiEncounterSlots)_slotSystem;
 		FTK_slotOutput entry = FTK_slotOutputDB.GetDB().GetEntry(m_SlotRoll);
-		obj.PrepareSlots(CurrentCow, m_SlotRoll, entry.m_TestSkill, _deadSlotPreview: false);
+		encounterSlots.PrepareSlots(CurrentCow, m_SlotRoll, entry.m_TestSkill, _deadSlotPreview: false);
 		uiSlotLegend.Instance.InitializeLegend(CurrentCow, m_SlotRoll, entry.m_TestSkill);
 		if (CurrentCow.m_CharacterStats.m_FocusPoints == 0 || CurrentCow.m_CharacterStats.SpentFocus == entry.m_SlotAmount)
 		{
