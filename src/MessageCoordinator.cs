@@ -153,9 +153,9 @@ public class MessageCoordinator : FTKNetworkMC
 		{
 			if (m_GlobalClosePartFunc != null)
 			{
-				return delegate(ContinueFSM d, int pageIndex)
+				return delegate(ContinueFSM cfsm, int pageIndex)
 				{
-					m_GlobalClosePartFunc(this, d, pageIndex);
+					m_GlobalClosePartFunc(this, cfsm, pageIndex);
 				};
 			}
 			return null;
@@ -494,27 +494,27 @@ public class MessageCoordinator : FTKNetworkMC
 
 	public void ShowChaosIncr(MessageInstance _mi, params object[] arguments)
 	{
-		int num = (int)arguments[0];
-		int num2 = (int)arguments[1];
-		int num3 = num + num2;
-		m_ChaosChange = num2;
+		int chaosBefore = (int)arguments[0];
+		int chaosChange = (int)arguments[1];
+		int chaosAfter = chaosBefore + chaosChange;
+		m_ChaosChange = chaosChange;
 		uiGameTrackerHUD.Instance.ToggleGameTrackerMode(uiGameTrackerHUD.GameTrackerMode.Overworld);
-		string text = string.Empty;
-		string text2 = string.Empty;
-		string text3 = string.Empty;
+		string message = string.Empty;
+		string secondaryMessage = string.Empty;
+		string chaosSummary = string.Empty;
 		string resource = string.Empty;
 		GameLogic.EventType chaosType = GameFlow.Instance.GameDifficulty.m_ChaosType;
-		if (num2 > 0)
+		if (chaosChange > 0)
 		{
 			if (GameDefinition.Instance.m_ChaosIncreaseMessage.Count > 0)
 			{
-				int index = Mathf.Min(GameDefinition.Instance.m_ChaosIncreaseMessage.Count - 1, num3 - 1);
-				string text4 = GameDefinition.Instance.m_ChaosIncreaseMessage[index];
-				text = FTKHub.Localized<Google2u.TextMisc>(text4);
+				int index = Mathf.Min(GameDefinition.Instance.m_ChaosIncreaseMessage.Count - 1, chaosAfter - 1);
+				string messageKey = GameDefinition.Instance.m_ChaosIncreaseMessage[index];
+				message = FTKHub.Localized<Google2u.TextMisc>(messageKey);
 			}
 			if (!string.IsNullOrEmpty(GameDefinition.Instance.m_ChaosIncreaseSecondaryMessage))
 			{
-				text2 = FTKHub.Localized<Google2u.TextMisc>(GameDefinition.Instance.m_ChaosIncreaseSecondaryMessage);
+				secondaryMessage = FTKHub.Localized<Google2u.TextMisc>(GameDefinition.Instance.m_ChaosIncreaseSecondaryMessage);
 			}
 			resource = "Play_sfx_gui_chaos_increase";
 		}
@@ -522,30 +522,30 @@ public class MessageCoordinator : FTKNetworkMC
 		{
 			if (!string.IsNullOrEmpty(GameDefinition.Instance.m_ChaosDecreaseMessage))
 			{
-				text = FTKHub.Localized<Google2u.TextMisc>(GameDefinition.Instance.m_ChaosDecreaseMessage);
+				message = FTKHub.Localized<Google2u.TextMisc>(GameDefinition.Instance.m_ChaosDecreaseMessage);
 			}
 			if (!string.IsNullOrEmpty(GameDefinition.Instance.m_ChaosDecreaseMessageSecondary))
 			{
-				text2 = string.Format(FTKHub.Localized<Google2u.TextMisc>(GameDefinition.Instance.m_ChaosDecreaseMessageSecondary), m_ChaosChange);
+				secondaryMessage = string.Format(FTKHub.Localized<Google2u.TextMisc>(GameDefinition.Instance.m_ChaosDecreaseMessageSecondary), m_ChaosChange);
 			}
 			resource = "Play_sfx_gui_chaos_decrease";
 		}
-		if (num3 > 0)
+		if (chaosAfter > 0)
 		{
-			text3 = GameFlow.Instance.GetChaosSummaryString(num3);
+			chaosSummary = GameFlow.Instance.GetChaosSummaryString(chaosAfter);
 		}
 		_mi.m_FlashChaosMeter = null;
 		_mi.m_FlashChaosEvent = null;
-		if (num > 0 || num2 > 0)
+		if (chaosBefore > 0 || chaosChange > 0)
 		{
-			_mi.m_FlashChaosMeter = StartCoroutine(uiGameTrackerHUD.Instance.FlashChaosCoroutine(num, num2));
+			_mi.m_FlashChaosMeter = StartCoroutine(uiGameTrackerHUD.Instance.FlashChaosCoroutine(chaosBefore, chaosChange));
 		}
-		if (num3 < 0)
+		if (chaosAfter < 0)
 		{
 			_mi.m_FlashChaosEvent = StartCoroutine(uiGameTrackerHUD.Instance.m_ConveyorBelt.FlashFirstChaosCR());
 		}
 		GridEditor.FTK_talkingHead.ID messageTalker = GameDefinition.Instance.m_GeneralMessageTalker;
-		FTKUI.Instance.EnablePortraitMessage(messageTalker, FTKUI.GetPortraitMessageObjectiveString(text, text2, text3), _mi.GetCloseFunc(), 0.5f, GameLogic.Instance.GetCurrentCOW().gameObject, resource, true, _mi.HasCloseFunc());
+		FTKUI.Instance.EnablePortraitMessage(messageTalker, FTKUI.GetPortraitMessageObjectiveString(message, secondaryMessage, chaosSummary), _mi.GetCloseFunc(), 0.5f, GameLogic.Instance.GetCurrentCOW().gameObject, resource, true, _mi.HasCloseFunc());
 	}
 
 	public void CloseChaosIncr(MessageInstance _mi, int _sender)
@@ -567,10 +567,10 @@ public class MessageCoordinator : FTKNetworkMC
 		{
 			StopCoroutine(_mi.m_FlashChaosEvent);
 		}
-		int num = GameFlow.Instance.m_Chaos + m_ChaosChange;
+		int newChaos = GameFlow.Instance.m_Chaos + m_ChaosChange;
 		if (m_ChaosChange >= 0)
 		{
-			GameFlow.Instance.SetChaos(num);
+			GameFlow.Instance.SetChaos(newChaos);
 		}
 		else
 		{
@@ -582,9 +582,9 @@ public class MessageCoordinator : FTKNetworkMC
 	{
 		_mi.m_MessageType = MessageType.ChaosStatue;
 		GridEditor.FTK_talkingHead.ID currentQuestTalker = GameEventManager.Instance.GetCurrentQuestTalker();
-		string str1 = FTKHub.Localized<Google2u.TextStory>("STR_" + currentQuestTalker.ToString() + "VexorStatue");
+		string statueMessage = FTKHub.Localized<Google2u.TextStory>("STR_" + currentQuestTalker.ToString() + "VexorStatue");
 		string resource = "Play_gui_ex_text_dsplay";
-		FTKUI.Instance.EnablePortraitMessage(currentQuestTalker, FTKUI.GetPortraitMessageObjectiveString(str1, string.Empty, string.Empty), _mi.GetCloseFunc(), 0.5f, GameLogic.Instance.GetCurrentCOW().gameObject, resource, true, _mi.HasCloseFunc());
+		FTKUI.Instance.EnablePortraitMessage(currentQuestTalker, FTKUI.GetPortraitMessageObjectiveString(statueMessage, string.Empty, string.Empty), _mi.GetCloseFunc(), 0.5f, GameLogic.Instance.GetCurrentCOW().gameObject, resource, true, _mi.HasCloseFunc());
 	}
 
 	public void CloseChaosStatueMsg(MessageInstance _mi, int _sender)
@@ -599,73 +599,73 @@ public class MessageCoordinator : FTKNetworkMC
 	public void ShowFindPoi(MessageInstance _mi, params object[] _arguments)
 	{
 		AudioManager.Instance.StopBoatMoveSound();
-		int num = (int)_arguments[0];
+		int playerID = (int)_arguments[0];
 		HexLandID hexLandID = (HexLandID)_arguments[1];
-		string text = (string)_arguments[2];
+		string messageKey = (string)_arguments[2];
 		GameLogic.Instance.GetCurrentCOW().m_Avatar.m_Animator.speed = 0f;
 		HexLand hexLand = hexLandID.GetHexLand();
-		MiniHexInfo pOI = hexLand.GetPOI();
-		pOI.FindPoi(true, true);
-		string text2 = string.Empty;
+		MiniHexInfo poi = hexLand.GetPOI();
+		poi.FindPoi(true, true);
+		string message = string.Empty;
 		Quest currentQuest = GameEventManager.Instance.m_CurrentQuest;
-		List<QuestDestInfo> list = new List<QuestDestInfo>();
+		List<QuestDestInfo> destInfos = new List<QuestDestInfo>();
 		if (currentQuest != null)
 		{
-			list = currentQuest.GetDestinationInfos();
+			destInfos = currentQuest.GetDestinationInfos();
 		}
-		GameStage cappedStage = GameDefinition.Instance.GetCappedStage(pOI.m_HexLand.m_HexInfo.m_Realm);
+		GameStage cappedStage = GameDefinition.Instance.GetCappedStage(poi.m_HexLand.m_HexInfo.m_Realm);
 		int xpReward = cappedStage.GetXpReward(GameStage.GenericRewardTier.VeryLow, GridEditor.FTK_progressionTier.ID.None);
 		if (GameLogic.Instance.GetCurrentCOW().IsOwner)
 		{
 			GameLogic.Instance.GetCurrentCOW().m_CharacterStats.UpdateXP(xpReward, true, true);
 		}
 		GridEditor.FTK_talkingHead.ID regionalMessageTalker = GameDefinition.Instance.GetGameStage().m_RegionalMessageTalker;
-		bool flag = false;
-		foreach (QuestDestInfo item in list)
+		bool isQuestDestination = false;
+		foreach (QuestDestInfo destInfo in destInfos)
 		{
-			if (item.m_HexLand == hexLand)
+			if (destInfo.m_HexLand == hexLand)
 			{
-				flag = true;
+				isQuestDestination = true;
 				break;
 			}
 		}
-		if (flag)
+		if (isQuestDestination)
 		{
 			regionalMessageTalker = GameEventManager.Instance.GetCurrentQuestTalker();
-			pOI.HighlightHex(true, true);
-			string keyInfoRichText = FTKUI.GetKeyInfoRichText(VisualParams.Instance.m_ColorTints.m_StoryQuestColor, true, pOI.GetPOIDisplayValue());
-			text2 = FTKHub.Localized<Google2u.TextMisc>(GridEditor.FTK_talkingHeadDB.Get(regionalMessageTalker).m_FoundQuestObjective);
-			text2 = string.Format(text2, keyInfoRichText);
+			poi.HighlightHex(true, true);
+			string poiRichText = FTKUI.GetKeyInfoRichText(VisualParams.Instance.m_ColorTints.m_StoryQuestColor, true, poi.GetPOIDisplayValue());
+			message = FTKHub.Localized<Google2u.TextMisc>(GridEditor.FTK_talkingHeadDB.Get(regionalMessageTalker).m_FoundQuestObjective);
+			message = string.Format(message, poiRichText);
 		}
-		else if (string.IsNullOrEmpty(text))
+		else if (string.IsNullOrEmpty(messageKey))
 		{
-			if (pOI is MiniHexHaunt)
+			if (poi is MiniHexHaunt)
 			{
-				MiniHexHaunt miniHexHaunt = (MiniHexHaunt)pOI;
-				string keyInfoRichText2 = FTKUI.GetKeyInfoRichText(VisualParams.Instance.m_ColorTints.m_ScourgeColor, true, miniHexHaunt.GetPOIDisplayValue());
-				string keyInfoRichText3 = FTKUI.GetKeyInfoRichText(VisualParams.Instance.m_ColorTints.m_ScourgeColor, true, GridEditor.FTK_enemyCombatDB.GetDB().GetEntry(miniHexHaunt.GetHauntDBEntry().m_Scourge).GetEnemyDisplay());
-				text2 = FTKHub.Localized<Google2u.TextMisc>("STR_FindPoiHaunt");
-				text2 = string.Format(text2, keyInfoRichText2, keyInfoRichText3);
+				MiniHexHaunt miniHexHaunt = (MiniHexHaunt)poi;
+				string hauntRichText = FTKUI.GetKeyInfoRichText(VisualParams.Instance.m_ColorTints.m_ScourgeColor, true, miniHexHaunt.GetPOIDisplayValue());
+				string scourgeRichText = FTKUI.GetKeyInfoRichText(VisualParams.Instance.m_ColorTints.m_ScourgeColor, true, GridEditor.FTK_enemyCombatDB.GetDB().GetEntry(miniHexHaunt.GetHauntDBEntry().m_Scourge).GetEnemyDisplay());
+				message = FTKHub.Localized<Google2u.TextMisc>("STR_FindPoiHaunt");
+				message = string.Format(message, hauntRichText, scourgeRichText);
 			}
 			else
 			{
-				string keyInfoRichText4 = FTKUI.GetKeyInfoRichText(VisualParams.Instance.m_ColorTints.m_StoryQuestColor, true, pOI.GetPOIDisplayValue());
-				text2 = FTKHub.Localized<Google2u.TextMisc>(GridEditor.FTK_talkingHeadDB.Get(regionalMessageTalker).m_FoundRandomPoi);
-				text2 = string.Format(text2, keyInfoRichText4);
+				string poiRichText = FTKUI.GetKeyInfoRichText(VisualParams.Instance.m_ColorTints.m_StoryQuestColor, true, poi.GetPOIDisplayValue());
+				message = FTKHub.Localized<Google2u.TextMisc>(GridEditor.FTK_talkingHeadDB.Get(regionalMessageTalker).m_FoundRandomPoi);
+				message = string.Format(message, poiRichText);
 			}
 		}
 		else
 		{
-			string keyInfoRichText5 = FTKUI.GetKeyInfoRichText(VisualParams.Instance.m_ColorTints.m_StoryQuestColor, true, pOI.GetPOIDisplayValue());
-			text2 = FTKHub.Localized<Google2u.TextMisc>(text);
-			text2 = string.Format(text2, keyInfoRichText5);
+			string poiRichText = FTKUI.GetKeyInfoRichText(VisualParams.Instance.m_ColorTints.m_StoryQuestColor, true, poi.GetPOIDisplayValue());
+			message = FTKHub.Localized<Google2u.TextMisc>(messageKey);
+			message = string.Format(message, poiRichText);
 		}
-		string foundInfoString = pOI.GetFoundInfoString();
+		string foundInfoString = poi.GetFoundInfoString();
 		string skipTick = string.Empty;
 		FTKHub.Instance.m_CameraShakeManager.CameraShake(1, FTKHub.Instance.m_OverworldCamera);
 		AudioManager.Instance.AudioEvent("Play_gui_ex_poi_location_reveal", null);
-		FTKUI.Instance.EnablePortraitMessage(regionalMessageTalker, FTKUI.GetPortraitMessageObjectiveString(text2, skipTick, foundInfoString), _mi.GetCloseFunc(), 0.5f, null, "Play_gui_ex_text_dsplay", true, _mi.HasCloseFunc());
-		pOI.m_FollowHelper.SetCameraTarget(true);
+		FTKUI.Instance.EnablePortraitMessage(regionalMessageTalker, FTKUI.GetPortraitMessageObjectiveString(message, skipTick, foundInfoString), _mi.GetCloseFunc(), 0.5f, null, "Play_gui_ex_text_dsplay", true, _mi.HasCloseFunc());
+		poi.m_FollowHelper.SetCameraTarget(true);
 	}
 
 	public void CloseFindPoi(MessageInstance _mi, int _sender)
@@ -686,22 +686,22 @@ public class MessageCoordinator : FTKNetworkMC
 		Action<ContinueFSM, int> closePartFunc = _mi.GetClosePartFunc();
 		bool closeFuncAvaliable = false;
 		closeFuncAvaliable = _mi.HasCloseFunc();
-		int num = (int)_arguments[0];
-		Quest quest = GameLogic.Instance.m_QuestTable[num];
+		int questID = (int)_arguments[0];
+		Quest quest = GameLogic.Instance.m_QuestTable[questID];
 		GameEventManager.QuestMessageType questMessageType = (GameEventManager.QuestMessageType)_arguments[1];
 		if (questMessageType == GameEventManager.QuestMessageType.Complete)
 		{
 			quest.m_IsCompleted = true;
 		}
-		bool flag = true;
+		bool hasQuestConfirm = true;
 		if (questMessageType == GameEventManager.QuestMessageType.Start && quest.m_StoryQuest.m_NoQuestConfirmMsg)
 		{
-			flag = false;
+			hasQuestConfirm = false;
 		}
 		_mi.m_UserData = new object[2]
 		{
 			questMessageType,
-			flag
+			hasQuestConfirm
 		};
 		MessagePresenter.Instance.PresentMessage(_mi.m_ID, closeFunc, closePartFunc, quest, questMessageType, closeFuncAvaliable);
 	}
@@ -747,12 +747,12 @@ public class MessageCoordinator : FTKNetworkMC
 	{
 		if (!IsSenderLocal(_sender))
 		{
-			object[] array = (object[])_mi.m_UserData;
-			GameEventManager.QuestMessageType questMessageType = (GameEventManager.QuestMessageType)array[0];
+			object[] userData = (object[])_mi.m_UserData;
+			GameEventManager.QuestMessageType questMessageType = (GameEventManager.QuestMessageType)userData[0];
 			if (questMessageType == GameEventManager.QuestMessageType.Start)
 			{
-				bool flag = (bool)array[1];
-				if (flag)
+				bool hasQuestConfirm = (bool)userData[1];
+				if (hasQuestConfirm)
 				{
 					FTKUI.Instance.m_QuestConfirm.UseOkayButton();
 				}
@@ -778,12 +778,12 @@ public class MessageCoordinator : FTKNetworkMC
 
 	private bool CheckStoryQuestOpen(MessageInstance _mi)
 	{
-		object[] array = (object[])_mi.m_UserData;
-		GameEventManager.QuestMessageType questMessageType = (GameEventManager.QuestMessageType)array[0];
+		object[] userData = (object[])_mi.m_UserData;
+		GameEventManager.QuestMessageType questMessageType = (GameEventManager.QuestMessageType)userData[0];
 		if (questMessageType == GameEventManager.QuestMessageType.Start)
 		{
-			bool flag = (bool)array[1];
-			if (!flag || CheckQuestConfirmOpen(_mi))
+			bool hasQuestConfirm = (bool)userData[1];
+			if (!hasQuestConfirm || CheckQuestConfirmOpen(_mi))
 			{
 				return true;
 			}
@@ -794,8 +794,8 @@ public class MessageCoordinator : FTKNetworkMC
 
 	private bool CheckStoryQuestOpenPart(MessageInstance _mi, int _pageIndex)
 	{
-		object[] array = (object[])_mi.m_UserData;
-		GameEventManager.QuestMessageType questMessageType = (GameEventManager.QuestMessageType)array[0];
+		object[] userData = (object[])_mi.m_UserData;
+		GameEventManager.QuestMessageType questMessageType = (GameEventManager.QuestMessageType)userData[0];
 		if (MessagePresenter.Instance.m_MessageInstanceID != _mi.m_ID)
 		{
 			return false;
@@ -819,9 +819,9 @@ public class MessageCoordinator : FTKNetworkMC
 
 	public void ShowSideQuestMsg(MessageInstance _mi, params object[] _args)
 	{
-		int num = (int)_args[0];
+		int questID = (int)_args[0];
 		_mi.m_MessageType = MessageType.SideQuestMessage;
-		m_SideQuest = GameLogic.Instance.m_QuestTable[num];
+		m_SideQuest = GameLogic.Instance.m_QuestTable[questID];
 		if (IsMasterClient)
 		{
 			WaitForClientReadyNotSelf(MsgCoShowSideQuest, delegate
@@ -853,17 +853,17 @@ public class MessageCoordinator : FTKNetworkMC
 		{
 			return true;
 		}
-		if ((bool)_hl.m_AirPOI && _hl.m_AirPOI.m_MiniHexType == MiniHexInfo.MiniHexType.AirShip && _hl.m_POI == null)
+		if (_hl.m_AirPOI && _hl.m_AirPOI.m_MiniHexType == MiniHexInfo.MiniHexType.AirShip && _hl.m_POI == null)
 		{
 			return true;
 		}
-		MiniHexInfo pOI = _hl.GetPOI();
-		if (!pOI.m_QuestMarkers.ContainsKey(_questID))
+		MiniHexInfo poi = _hl.GetPOI();
+		if (!poi.m_QuestMarkers.ContainsKey(_questID))
 		{
 			return true;
 		}
-		uiQuestMarker uiQuestMarker = pOI.m_QuestMarkers[_questID];
-		return !uiQuestMarker.m_MarkerLanded;
+		uiQuestMarker questMarker = poi.m_QuestMarkers[_questID];
+		return !questMarker.m_MarkerLanded;
 	}
 
 	private IEnumerator SideQuestCentreCameraCoroutine()
@@ -924,8 +924,8 @@ public class MessageCoordinator : FTKNetworkMC
 
 	public void ShowQuestConfirm(MessageInstance _mi, params object[] _args)
 	{
-		int num = (int)_args[0];
-		Quest quest = GameLogic.Instance.m_QuestTable[num];
+		int questID = (int)_args[0];
+		Quest quest = GameLogic.Instance.m_QuestTable[questID];
 		bool isMessage = false;
 		ContinueFSM cfsm = null;
 		if (_mi.HasCloseFunc())
@@ -947,10 +947,10 @@ public class MessageCoordinator : FTKNetworkMC
 
 	public void ShowGlobalMessage(MessageInstance _mi, params object[] _args)
 	{
-		string text = (string)_args[0];
+		string message = (string)_args[0];
 		float inOutHoldTime = (float)_args[1];
 		ContinueFSM cfsm = new ContinueFSM(_mi.GetCloseFunc(), ContinueFSM.WaitClients.Self);
-		FTKUI.Instance.EnableGlobalMessage(text, cfsm, inOutHoldTime, FTKInput.InputMode.SystemUI, true, false);
+		FTKUI.Instance.EnableGlobalMessage(message, cfsm, inOutHoldTime, FTKInput.InputMode.SystemUI, true, false);
 	}
 
 	public void CloseGlobalMessage(MessageInstance _mi, int _sender)
@@ -963,14 +963,14 @@ public class MessageCoordinator : FTKNetworkMC
 
 	public void ShowGlobalMessageCOW(MessageInstance _mi, params object[] _args)
 	{
-		string text = (string)_args[0];
+		string message = (string)_args[0];
 		float inOutHoldTime = (float)_args[1];
 		ContinueFSM cfsm = null;
 		if (_mi.HasCloseFunc())
 		{
 			cfsm = new ContinueFSM(_mi.GetCloseFunc(), ContinueFSM.WaitClients.Self);
 		}
-		FTKUI.Instance.EnableGlobalMessage(text, cfsm, inOutHoldTime, FTKInput.InputMode.InGameUI, _mi.HasCloseFunc(), false);
+		FTKUI.Instance.EnableGlobalMessage(message, cfsm, inOutHoldTime, FTKInput.InputMode.InGameUI, _mi.HasCloseFunc(), false);
 	}
 
 	public void CloseGlobalMessageCOW(MessageInstance _mi, int _sender)
@@ -983,14 +983,14 @@ public class MessageCoordinator : FTKNetworkMC
 
 	public void ShowHauntMessage(MessageInstance _mi, params object[] _args)
 	{
-		HexLandID arg = (HexLandID)_args[0];
-		MiniHexHaunt miniHexHaunt = (MiniHexHaunt)arg.GetHexLand().GetPOI();
-		string text = FTKHub.Localized<Google2u.TextCharacters>("STR_" + miniHexHaunt.GetIDString() + "Activate");
-		string str = FTKHub.Localized<Google2u.TextMisc>("STR_GlobalEffect");
-		string text2 = FTKHub.Localized<Google2u.TextInfo>("STR_" + miniHexHaunt.GetIDString() + "Effect");
-		text2 = FTKUI.GetKeyInfoRichText(VisualParams.Instance.m_ColorTints.m_ScourgeColor, true, text2);
+		HexLandID hauntHexID = (HexLandID)_args[0];
+		MiniHexHaunt miniHexHaunt = (MiniHexHaunt)hauntHexID.GetHexLand().GetPOI();
+		string activateMessage = FTKHub.Localized<Google2u.TextCharacters>("STR_" + miniHexHaunt.GetIDString() + "Activate");
+		string globalEffectLabel = FTKHub.Localized<Google2u.TextMisc>("STR_GlobalEffect");
+		string effectDescription = FTKHub.Localized<Google2u.TextInfo>("STR_" + miniHexHaunt.GetIDString() + "Effect");
+		effectDescription = FTKUI.GetKeyInfoRichText(VisualParams.Instance.m_ColorTints.m_ScourgeColor, true, effectDescription);
 		GridEditor.FTK_talkingHead.ID id = GridEditor.FTK_talkingHead.GetEnum(miniHexHaunt.GetIDString());
-		FTKUI.Instance.EnablePortraitMessage(id, FTKUI.GetPortraitMessageObjectiveString(text, str, text2), _mi.GetCloseFunc(), 1f, miniHexHaunt.gameObject, "Play_gui_ex_text_dsplay", _mi.HasCloseFunc(), true);
+		FTKUI.Instance.EnablePortraitMessage(id, FTKUI.GetPortraitMessageObjectiveString(activateMessage, globalEffectLabel, effectDescription), _mi.GetCloseFunc(), 1f, miniHexHaunt.gameObject, "Play_gui_ex_text_dsplay", _mi.HasCloseFunc(), true);
 	}
 
 	public void CloseHauntMessage(MessageInstance _mi, int _sender)
@@ -1003,9 +1003,9 @@ public class MessageCoordinator : FTKNetworkMC
 
 	public void ShowPortraitMessage(MessageInstance _mi, params object[] _args)
 	{
-		GridEditor.FTK_talkingHead.ID iD = (GridEditor.FTK_talkingHead.ID)_args[0];
-		string text = (string)_args[1];
-		FTKUI.Instance.EnablePortraitMessage(iD, text, _mi.GetCloseFunc(), 1f, GameLogic.Instance.GetCurrentCOW().gameObject, "Play_gui_ex_text_dsplay", _mi.HasCloseFunc(), true);
+		GridEditor.FTK_talkingHead.ID talker = (GridEditor.FTK_talkingHead.ID)_args[0];
+		string message = (string)_args[1];
+		FTKUI.Instance.EnablePortraitMessage(talker, message, _mi.GetCloseFunc(), 1f, GameLogic.Instance.GetCurrentCOW().gameObject, "Play_gui_ex_text_dsplay", _mi.HasCloseFunc(), true);
 	}
 
 	public void ClosePortraitMessage(MessageInstance _mi, int _sender)
@@ -1041,9 +1041,9 @@ public class MessageCoordinator : FTKNetworkMC
 	{
 		bool closeFuncAvaliable = _mi.HasCloseFunc();
 		CharacterOverworld currentCOW = GameLogic.Instance.GetCurrentCOW();
-		string text = (string)_args[0];
+		string title = (string)_args[0];
 		GridEditor.FTK_chooseReward.ID optionListID = (GridEditor.FTK_chooseReward.ID)_args[1];
-		FTKUI.Instance.m_ChooseRewardMenu.InitializeFromDatabase(text, currentCOW, optionListID, new ContinueFSM(_mi.GetCloseFunc_1(), ContinueFSM.WaitClients.Self));
+		FTKUI.Instance.m_ChooseRewardMenu.InitializeFromDatabase(title, currentCOW, optionListID, new ContinueFSM(_mi.GetCloseFunc_1(), ContinueFSM.WaitClients.Self));
 	}
 
 	public void CloseChooseReward(MessageInstance _mi, int _sender)
@@ -1080,7 +1080,7 @@ public class MessageCoordinator : FTKNetworkMC
 		{
 			yield return null;
 		}
-		if ((bool)cow.m_HexLand.GetPOI())
+		if (cow.m_HexLand.GetPOI())
 		{
 			switch (cow.m_HexLand.GetPOI().m_MiniHexType)
 			{
@@ -1121,9 +1121,9 @@ public class MessageCoordinator : FTKNetworkMC
 		}
 		if (!_cow.IsOwner)
 		{
-			CanvasGroup component = uiCanvasGroupOtherPanel.Instance.GetComponent<CanvasGroup>();
-			component.interactable = true;
-			component.blocksRaycasts = true;
+			CanvasGroup otherPanelGroup = uiCanvasGroupOtherPanel.Instance.GetComponent<CanvasGroup>();
+			otherPanelGroup.interactable = true;
+			otherPanelGroup.blocksRaycasts = true;
 			if (GameFlow.Instance.m_SpectatorMode)
 			{
 				Movement.Instance.StartSpectator();
@@ -1140,7 +1140,7 @@ public class MessageCoordinator : FTKNetworkMC
 	[PunRPC]
 	public void SelectEncounterActionRPC(SubPanelBaseBase.ButtonID _bid)
 	{
-		if ((bool)FTKUI.Instance.m_EncounterMenu.m_ActiveSubPanel)
+		if (FTKUI.Instance.m_EncounterMenu.m_ActiveSubPanel)
 		{
 			FTKUI.Instance.m_EncounterMenu.m_ActiveSubPanel.RemoteButtonSelected(_bid);
 		}
@@ -1178,7 +1178,7 @@ public class MessageCoordinator : FTKNetworkMC
 	[PunRPC]
 	public void ShowSlotLegendDungeonEncounterTextRPC(bool _open, FTKPlayerID _cowID, GridEditor.FTK_dungeonMiniEncounter.ID _id, object[] _o)
 	{
-		CharacterOverworld characterOverworldByFID = FTKHub.Instance.GetCharacterOverworldByFID(_cowID);
+		CharacterOverworld cow = FTKHub.Instance.GetCharacterOverworldByFID(_cowID);
 		if (_open)
 		{
 			string displayMessage = FTKHub.Localized<Google2u.TextMenu>(GridEditor.FTK_dungeonMiniEncounterDB.Get(_id).m_DisplayButton);
@@ -1195,7 +1195,7 @@ public class MessageCoordinator : FTKNetworkMC
 			case GridEditor.FTK_dungeonMiniEncounter.ID.StoneHero:
 			{
 				MiniHexStoneHero.StoneHeroType stoneHeroType = (MiniHexStoneHero.StoneHeroType)_o[0];
-				detailString = MiniHexStoneHero.GetTributeRewardString(stoneHeroType, characterOverworldByFID.m_HexLand.GetRealm());
+				detailString = MiniHexStoneHero.GetTributeRewardString(stoneHeroType, cow.m_HexLand.GetRealm());
 				detailString = FTKUI.GetKeyInfoRichText(VisualParams.Instance.m_ColorTints.m_Gold, true, FTKHub.Localized<Google2u.TextMenu>("STR_PayTributeToReceive")) + "\n" + detailString;
 				break;
 			}
@@ -1215,7 +1215,7 @@ public class MessageCoordinator : FTKNetworkMC
 	{
 		FTKPlayerID fid = FTKPlayerID.Null;
 		int focus = 0;
-		if ((bool)_cow)
+		if (_cow)
 		{
 			fid = _cow.m_FTKPlayerID;
 			focus = _cow.m_CharacterStats.SpentFocus;
