@@ -60,7 +60,7 @@ public class uiFastTravelMenu : GeneralMenuBase
 	{
 		foreach (Button button in m_DestinationButtons)
 		{
-			if ((bool)button)
+			if (button)
 			{
 				button.gameObject.SetActive(false);
 				Destroy(button.gameObject);
@@ -72,7 +72,7 @@ public class uiFastTravelMenu : GeneralMenuBase
 			return;
 		}
 		List<MiniHexInfo> destinations = GetDestinations();
-		if ((bool)m_NoDestinationDisplay)
+		if (m_NoDestinationDisplay)
 		{
 			m_NoDestinationDisplay.gameObject.SetActive(destinations.Count == 0);
 		}
@@ -83,7 +83,7 @@ public class uiFastTravelMenu : GeneralMenuBase
 			button.transform.SetParent(m_ListRoot, false);
 			button.gameObject.SetActive(true);
 			Text text = button.GetComponentInChildren<Text>();
-			if ((bool)text)
+			if (text)
 			{
 				text.text = target.GetPOIDisplayValue();
 			}

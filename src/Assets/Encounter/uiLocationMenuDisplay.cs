@@ -266,7 +266,7 @@ public class uiLocationMenuDisplay : BaseBehavior, OnOffManager.ISingleton, uiWo
       else
         AudioManager.Instance.AudioEvent("Play_gui_ex_poi_mini_encounter", (GameObject) null);
       this.m_OffscreenCamera = OffscreenCamManager.Instance.GetOSC("Encounter", (int) this.m_Portrait.rectTransform.rect.width * FTKHub.Instance.m_OffscreenAA, (int) this.m_Portrait.rectTransform.rect.height * FTKHub.Instance.m_OffscreenAA);
-      if ((UnityEngine.Object) this.m_PortalPortraitMaterial != (UnityEngine.Object) null)
+      if (this.m_PortalPortraitMaterial != null)
       {
         MiniHexPortal miniHexPortal = this.m_MiniHexInfo as MiniHexPortal;
         if (miniHexPortal != null && miniHexPortal.m_IsWaitingForBoot)
@@ -343,7 +343,7 @@ public class uiLocationMenuDisplay : BaseBehavior, OnOffManager.ISingleton, uiWo
       foreach (UnityEngine.Component component in this.m_MenuPanel.transform)
       {
         uiLocationMenuEntry menuEntry = component.GetComponent<uiLocationMenuEntry>();
-        if ((bool) (UnityEngine.Object) menuEntry)
+        if (menuEntry)
           method.Invoke((object) this.m_MiniHexInfo, new object[4]
           {
             (object) this.m_CurrentCow,
@@ -469,7 +469,7 @@ public class uiLocationMenuDisplay : BaseBehavior, OnOffManager.ISingleton, uiWo
   {
     if (uiPlayerInventory.Instance.gameObject.activeSelf)
       uiPlayerInventory.Instance.OnClose();
-    if ((bool) (UnityEngine.Object) this.m_CurrentMenu)
+    if (this.m_CurrentMenu)
     {
       if (this.m_MiniHexInfo.m_MiniHexType == MiniHexInfo.MiniHexType.Haunt)
       {
@@ -484,7 +484,7 @@ public class uiLocationMenuDisplay : BaseBehavior, OnOffManager.ISingleton, uiWo
     foreach (UnityEngine.Component component in this.m_MenuPanel.transform)
       UnityEngine.Object.Destroy((UnityEngine.Object) component.gameObject);
     this.m_DisplayRoot.gameObject.SetActive(false);
-    if ((bool) (UnityEngine.Object) this.m_OffscreenCamera)
+    if (this.m_OffscreenCamera)
       this.m_OffscreenCamera.StopStream();
     this.m_OffscreenCamera = (OffscreenCamera) null;
     OverworldCamera.Instance.m_RtsCamera.m_TargetShift = 0.0f;

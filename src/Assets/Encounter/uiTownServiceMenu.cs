@@ -79,7 +79,7 @@ public class uiTownServiceMenu : GeneralMenuBase
 	{
 		foreach (Button button in m_ServiceButtons)
 		{
-			if ((bool)button)
+			if (button)
 			{
 				button.gameObject.SetActive(false);
 				Destroy(button.gameObject);
@@ -90,7 +90,7 @@ public class uiTownServiceMenu : GeneralMenuBase
 		{
 			return;
 		}
-		if ((bool)m_DescriptionText)
+		if (m_DescriptionText)
 		{
 			m_DescriptionText.text = string.Empty;
 		}
@@ -102,7 +102,7 @@ public class uiTownServiceMenu : GeneralMenuBase
 			button.transform.SetParent(m_ListRoot, false);
 			button.gameObject.SetActive(true);
 			Text text = button.GetComponentInChildren<Text>(true);
-			if ((bool)text)
+			if (text)
 			{
 				text.text = GetServiceTitle(serviceType) + " (" + cost + ")";
 			}
@@ -164,7 +164,7 @@ public class uiTownServiceMenu : GeneralMenuBase
 		}
 		m_CurrentCow.m_UIPlayMainHud.UpdateHud();
 		BuildServiceList();
-		if ((bool)m_DescriptionText)
+		if (m_DescriptionText)
 		{
 			m_DescriptionText.text = GetServiceDescription(_service);
 		}

@@ -12,7 +12,7 @@ public class uiScreen : FTKInputFocus
 
 	public static void CloseCurrent()
 	{
-		if ((bool)gCurrent)
+		if (gCurrent)
 		{
 			FTKInput.Instance.Close(gCurrent);
 		}
@@ -25,10 +25,10 @@ public class uiScreen : FTKInputFocus
 
 	public override void SetFocus(FTKSelectable _selectCurrent)
 	{
-		base.gameObject.SetActive(value: true);
+		base.gameObject.SetActive(true);
 		gCurrent = this;
 		base.SetFocus(_selectCurrent);
-		if ((bool)m_ButtonOnCancel)
+		if (m_ButtonOnCancel)
 		{
 			m_Cancel = OnButton;
 		}
@@ -46,7 +46,7 @@ public class uiScreen : FTKInputFocus
 
 	public override void OnClose()
 	{
-		base.gameObject.SetActive(value: false);
+		base.gameObject.SetActive(false);
 		if (gCurrent == this)
 		{
 			gCurrent = null;

@@ -15,7 +15,7 @@ public class uiOptionsAudio : FTKInputFocus
 	public override void OnSetFocus()
 	{
 		base.OnSetFocus();
-		gameObject.SetActive(value: true);
+		gameObject.SetActive(true);
 		m_MusicVolume.value = AudioManager.Instance.m_MusicVolume;
 		m_FXVolume.value = AudioManager.Instance.m_FXVolume;
 	}
@@ -32,7 +32,7 @@ public class uiOptionsAudio : FTKInputFocus
 
 	public override void OnClose()
 	{
-		gameObject.SetActive(value: false);
+		gameObject.SetActive(false);
 		base.OnClose();
 	}
 }

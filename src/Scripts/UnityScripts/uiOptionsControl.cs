@@ -132,7 +132,7 @@ public class uiOptionsControl : FTKInputFocus
 	public override void OnSetFocus()
 	{
 		base.OnSetFocus();
-		gameObject.SetActive(value: true);
+		gameObject.SetActive(true);
 	}
 
 	public void Show()
@@ -144,7 +144,7 @@ public class uiOptionsControl : FTKInputFocus
 
 	public override void OnClose()
 	{
-		gameObject.SetActive(value: false);
+		gameObject.SetActive(false);
 		foreach (FTKRemapButton remapButton in m_RemapList)
 		{
 			UnityEngine.Object.Destroy(remapButton.gameObject);
@@ -166,16 +166,16 @@ public class uiOptionsControl : FTKInputFocus
 
 	public void OnController()
 	{
-		m_Controller.gameObject.SetActive(value: true);
-		m_Keyboard.gameObject.SetActive(value: false);
-		m_Keyboard2.gameObject.SetActive(value: false);
+		m_Controller.gameObject.SetActive(true);
+		m_Keyboard.gameObject.SetActive(false);
+		m_Keyboard2.gameObject.SetActive(false);
 	}
 
 	public void OnKeyboard()
 	{
-		m_Controller.gameObject.SetActive(value: false);
-		m_Keyboard.gameObject.SetActive(value: true);
-		m_Keyboard2.gameObject.SetActive(value: true);
+		m_Controller.gameObject.SetActive(false);
+		m_Keyboard.gameObject.SetActive(true);
+		m_Keyboard2.gameObject.SetActive(true);
 	}
 
 	public void OnToggleMouseController(bool _v)

@@ -25,7 +25,7 @@ public class uiOptionsGame : FTKInputFocus
 	public override void OnSetFocus()
 	{
 		base.OnSetFocus();
-		gameObject.SetActive(value: true);
+		gameObject.SetActive(true);
 		LoadSetting();
 	}
 
@@ -45,7 +45,7 @@ public class uiOptionsGame : FTKInputFocus
 
 	public override void OnClose()
 	{
-		gameObject.SetActive(value: false);
+		gameObject.SetActive(false);
 		base.OnClose();
 	}
 }

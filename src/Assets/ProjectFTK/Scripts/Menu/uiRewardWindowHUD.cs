@@ -70,7 +70,7 @@ public class uiRewardWindowHUD : MonoBehaviour
 	public void ToggleLootPanel(string _itemType, int _amountGain)
 	{
 		AllPanelsOff();
-		m_TitleRoot.gameObject.gameObject.SetActive(value: true);
+		m_TitleRoot.gameObject.gameObject.SetActive(true);
 		FTK_itembase.ID eNumID = FTK_itembase.ID.None;
 		AudioManager.LootLevel _stinger = AudioManager.LootLevel.Small;
 		eNumID = FTK_itembase.GetEnum(_itemType);
@@ -101,7 +101,7 @@ public class uiRewardWindowHUD : MonoBehaviour
 	{
 		Vector3 vector = new Vector3(0f, 0f, 0f);
 		vector.y = m_RotateAmount;
-		if ((bool)m_SpinObject)
+		if (m_SpinObject)
 		{
 			iTween.RotateBy(m_SpinObject, iTween.Hash("amount", vector, "time", m_RotateTime, "delay", m_DelayTime, "easetype", iTween.EaseType.easeInOutSine, "looptype", iTween.LoopType.none, "space", Space.Self));
 		}

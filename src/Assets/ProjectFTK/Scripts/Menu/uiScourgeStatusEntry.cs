@@ -61,7 +61,7 @@ public class uiScourgeStatusEntry : MonoBehaviour
 
 	public void ClickPortrait()
 	{
-		if ((bool)m_Haunt)
+		if (m_Haunt)
 		{
 			m_Haunt.m_FollowHelper.SetCameraTarget(_on: true);
 		}

@@ -8,7 +8,7 @@ public class uiScourgeStatusHUD : MonoBehaviour
 
 	private void Awake()
 	{
-		m_ScourgeEntryMaster.gameObject.SetActive(value: false);
+		m_ScourgeEntryMaster.gameObject.SetActive(false);
 	}
 
 	public void UpdateScourgeStatus(MiniHexHaunt _mhh)
@@ -24,7 +24,7 @@ public class uiScourgeStatusHUD : MonoBehaviour
 			string scourgeEffectText = "STR_" + _mhh.GetIDString() + "Effect";
 			_mhh.m_ThisScourgeEntry.SetScourgeEntry(_mhh.GetHauntDBEntry().m_ScourgeIcon, FTKHub.Localized<TextEnemy>("STR_" + _mhh.GetHauntDBEntry().m_Scourge.ToString()), scourgeEffectText, _mhh);
 			_mhh.m_ThisScourgeEntry.transform.SetParent(base.transform, worldPositionStays: false);
-			_mhh.m_ThisScourgeEntry.gameObject.SetActive(value: true);
+			_mhh.m_ThisScourgeEntry.gameObject.SetActive(true);
 		}
 		else if (_mhh.m_ThisScourgeEntry != null)
 		{

@@ -31,7 +31,7 @@ public class uiSelectCharacterInfo : MonoBehaviour
 	{
 		if (!m_DisplayRoot.activeSelf)
 		{
-			m_DisplayRoot.SetActive(value: true);
+			m_DisplayRoot.SetActive(true);
 		}
 		FTK_playerGameStart fTK_playerGameStart = FTK_playerGameStartDB.GetDB().GetEntry(_characterType);
 		m_ClassDisplay.text = fTK_playerGameStart.GetDisplayName();
@@ -59,11 +59,11 @@ public class uiSelectCharacterInfo : MonoBehaviour
 			text = text + "+" + num + " " + FTKHub.Localized<TextMisc>("STR_gold") + "\n";
 		}
 		m_StartingItems.text = text;
-		base.gameObject.SetActive(value: true);
+		base.gameObject.SetActive(true);
 	}
 
 	public void HideCharacterInfo()
 	{
-		m_DisplayRoot.SetActive(value: false);
+		m_DisplayRoot.SetActive(false);
 	}
 }
