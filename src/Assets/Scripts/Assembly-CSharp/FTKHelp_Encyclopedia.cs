@@ -126,9 +126,9 @@ namespace FTKHelp
 
         public void ShowPage(Page _page)
         {
-            if ((bool)_page)
+            if (_page)
             {
-                if ((bool)m_CurrentPage)
+                if (m_CurrentPage)
                 {
                     m_CurrentPage.Hide();
                 }

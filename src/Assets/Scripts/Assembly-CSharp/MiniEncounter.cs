@@ -221,7 +221,7 @@ public class MiniEncounter : MiniHexInfo
 	public void SetAsKnownRPC()
 	{
 		m_Known = true;
-		if ((bool)m_HexLand)
+		if (m_HexLand)
 		{
 			m_HexLand.SetPOIColor();
 		}
@@ -235,7 +235,7 @@ public class MiniEncounter : MiniHexInfo
 			return;
 		}
 		Animator animator = m_AttachedObject.GetComponentInChildren<Animator>();
-		if ((bool)animator)
+		if (animator)
 		{
 			animator.SetTrigger("Activate");
 		}

@@ -109,7 +109,7 @@ public class MiniEncounterManager : GameLogicManagerBase
 		}
 		for (int i = 0; i < hexoptions.Length; i++)
 		{
-			if ((bool)hexoptions[i])
+			if (hexoptions[i])
 			{
 				bool spawn = true;
 				if(hexoptions[i].IsEdgeWater())

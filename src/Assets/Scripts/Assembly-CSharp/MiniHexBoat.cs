@@ -101,7 +101,7 @@ public class MiniHexBoat : MiniHexInfo {
         brokenShip.transform.rotation = savedRotation;
         m_Sunk = false;
 
-        if ((bool)m_BoathHealthBar) {
+        if (m_BoathHealthBar) {
             Destroy(m_BoathHealthBar.gameObject);
         }
 

@@ -18,7 +18,7 @@ public class uiMoreInfoMenu : FTKClickAnywhereFocus
 	{
 		get
 		{
-			if (guiMoreInfoMenu == (UnityEngine.Object)null)
+			if (guiMoreInfoMenu == null)
 			{
 				guiMoreInfoMenu = UnityEngine.Object.FindObjectOfType<uiMoreInfoMenu>();
 			}

@@ -50,9 +50,9 @@ public class uiActiveTime : MonoBehaviour
 
 	private void Awake()
 	{
-		((Component)this).gameObject.SetActive(value: false);
+		base.gameObject.SetActive(false);
 		guiActiveTime = this;
-		((Component)m_TimeLine).gameObject.SetActive(value: false);
+		m_TimeLine.gameObject.SetActive(false);
 	}
 
 	private void FillPortraitTextures(int _w, int _h)
@@ -92,9 +92,9 @@ public class uiActiveTime : MonoBehaviour
 				enemyPortrait = Object.Instantiate(m_PortraitPrefabEnemy);
 			}
 			enemyPortrait.SetBG(isHud: false, _aid.m_PID);
-			((Component)enemyPortrait).transform.SetParent(m_PortraitAnchor);
-			((Component)enemyPortrait).transform.localPosition = new Vector3(0f, 0f, 0f);
-			((Component)enemyPortrait).transform.localScale = Vector3.one;
+			enemyPortrait.transform.SetParent(m_PortraitAnchor);
+			enemyPortrait.transform.localPosition = new Vector3(0f, 0f, 0f);
+			enemyPortrait.transform.localScale = Vector3.one;
 			RawImage rawImage = enemyPortrait.m_RawImage;
 			rawImage.texture = m_PortaitTextures[_aid.m_PID];
 			m_ATPortraitTable[_aid] = enemyPortrait;
@@ -112,9 +112,9 @@ public class uiActiveTime : MonoBehaviour
 		}
 		playerPortrait.SetBG(isHud: false, _aid.m_PID);
 		RawImage rawImage2 = playerPortrait.m_RawImage;
-		((Component)playerPortrait).transform.SetParent(m_PortraitAnchor);
-		((Component)playerPortrait).transform.localScale = Vector3.one;
-		((Component)playerPortrait).transform.localPosition = new Vector3(0f, 0f, 0f);
+		playerPortrait.transform.SetParent(m_PortraitAnchor);
+		playerPortrait.transform.localScale = Vector3.one;
+		playerPortrait.transform.localPosition = new Vector3(0f, 0f, 0f);
 		rawImage2.texture = _aid.m_PID.GetCow().GetPortraitTexture();
 		m_ATPortraitTable[_aid] = playerPortrait;
 		return playerPortrait;
@@ -122,17 +122,17 @@ public class uiActiveTime : MonoBehaviour
 
 	public void InitTimeline(Dictionary<EncounterSession.AnimEntryID, EncounterSession.AnimEntry> _animData, FTKPlayerID _firstAttacker, ContinueFSM _cfsm)
 	{
-		((Component)this).gameObject.SetActive(value: true);
-		((Component)m_TimeLine).gameObject.SetActive(value: true);
+		base.gameObject.SetActive(true);
+		m_TimeLine.gameObject.SetActive(true);
 		FillPortraitTextures((int)((Graphic)m_PortraitPrefabEnemy.m_RawImage).rectTransform.rect.width, (int)((Graphic)m_PortraitPrefabEnemy.m_RawImage).rectTransform.rect.height);
 		List<uiEachEnemyHud> _inputList = FTKUtil.ArrayToList(uiEnemyHUD.Instance.m_EachEnemyHuds);
 		foreach (KeyValuePair<FTKPlayerID, EnemyDummy> kvp in EncounterSession.Instance.m_EnemyDummies)
 		{
 			uiEachEnemyHud enemyHud = _inputList.Find((uiEachEnemyHud x) => (Object)x.m_EnemyDummy == (Object)kvp.Value);
 			enemyHud.Show(kvp.Value, m_PortaitTextures[kvp.Key]);
-			((Component)enemyHud).gameObject.SetActive(value: true);
+			enemyHud.gameObject.SetActive(true);
 		}
-		LayoutRebuilder.ForceRebuildLayoutImmediate(((Component)((Component)uiEnemyHUD.Instance).transform.GetChild(0)).GetComponent<RectTransform>());
+		LayoutRebuilder.ForceRebuildLayoutImmediate(((Component)uiEnemyHUD.Instance.transform.GetChild(0)).GetComponent<RectTransform>());
 		m_TotalTime = (float)(VisualParams.Instance.m_CombatTimelineMaxEntry - 1) * VisualParams.Instance.m_CombatTimelineSpacing;
 		if (_firstAttacker.IsEnemy())
 		{
@@ -147,7 +147,7 @@ public class uiActiveTime : MonoBehaviour
 
 	public void UpdateTimeline(Dictionary<EncounterSession.AnimEntryID, EncounterSession.AnimEntry> _animData, FTKPlayerID[] _fightOrderArray, int _startAt, int _animCount, ContinueFSM _cfsm)
 	{
-		((Component)m_TimeLine).gameObject.SetActive(value: true);
+		m_TimeLine.gameObject.SetActive(true);
 		List<EncounterSession.AnimEntryID> list = new List<EncounterSession.AnimEntryID>();
 		foreach (EncounterSession.AnimEntryID key in m_ATPortraitTable.Keys)
 		{
@@ -160,7 +160,7 @@ public class uiActiveTime : MonoBehaviour
 		{
 			EncounterSession.AnimEntryID _aid = item;
 			uiActiveTimePortrait obj = m_ATPortraitTable[_aid];
-			((Component)obj).gameObject.SetActive(value: false);
+			obj.gameObject.SetActive(false);
 			if (_aid.m_PID.IsEnemy())
 			{
 				m_ATPortraitCacheEnemy.Add(obj);
@@ -265,19 +265,19 @@ public class uiActiveTime : MonoBehaviour
 	{
 		foreach (uiActiveTimePortrait value in m_ATPortraitTable.Values)
 		{
-			((Component)value).gameObject.SetActive(value: false);
+			value.gameObject.SetActive(false);
 		}
 		int num = 0;
 		foreach (PortraitPos _display in _displayList)
 		{
 			uiActiveTimePortrait portrait = m_ATPortraitTable[_display.m_Aid];
-			((Component)portrait).gameObject.SetActive(value: true);
-			Vector3 localPosition = ((Component)portrait).transform.localPosition;
+			portrait.gameObject.SetActive(true);
+			Vector3 localPosition = portrait.transform.localPosition;
 			localPosition.x = m_TotalTime * -0.5f + _display.m_Pos;
-			((Component)portrait).transform.localPosition = localPosition;
-			((Component)portrait).transform.localScale = new Vector3(_display.m_Scale, _display.m_Scale, 1f);
+			portrait.transform.localPosition = localPosition;
+			portrait.transform.localScale = new Vector3(_display.m_Scale, _display.m_Scale, 1f);
 			int siblingIndex = _displayList.Count - 1 - num;
-			((Component)portrait).transform.SetSiblingIndex(siblingIndex);
+			portrait.transform.SetSiblingIndex(siblingIndex);
 			num++;
 		}
 	}
@@ -343,7 +343,7 @@ public class uiActiveTime : MonoBehaviour
 		{
 			foreach (KeyValuePair<EncounterSession.AnimEntryID, uiActiveTimePortrait> item in m_ATPortraitTable)
 			{
-				((Component)item.Value).gameObject.SetActive(value: false);
+				item.Value.gameObject.SetActive(false);
 				EncounterSession.AnimEntryID key2 = item.Key;
 				if (key2.m_PID.IsEnemy())
 				{
@@ -356,6 +356,6 @@ public class uiActiveTime : MonoBehaviour
 			}
 			m_ATPortraitTable.Clear();
 		}
-		((Component)this).gameObject.SetActive(value: false);
+		base.gameObject.SetActive(false);
 	}
 }

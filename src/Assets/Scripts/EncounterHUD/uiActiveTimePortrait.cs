@@ -29,46 +29,46 @@ public class uiActiveTimePortrait : MonoBehaviour
 	{
 		if (isHud)
 		{
-			m_HudBG.gameObject.SetActive(value: true);
-			if ((bool)m_BG)
+			m_HudBG.gameObject.SetActive(true);
+			if (m_BG)
 			{
-				m_BG.gameObject.SetActive(value: false);
+				m_BG.gameObject.SetActive(false);
 			}
 			m_HudRawImage.texture = m_RawImage.texture;
-			if ((bool)m_HudSelectFrame)
+			if (m_HudSelectFrame)
 			{
-				((Component)m_HudSelectFrame).gameObject.SetActive(value: true);
+				m_HudSelectFrame.gameObject.SetActive(true);
 			}
-			((Component)m_SelectFrame).gameObject.SetActive(value: false);
+			m_SelectFrame.gameObject.SetActive(false);
 			m_SFrame = m_HudSelectFrame;
 			m_Dummy = null;
 		}
 		else
 		{
-			m_BG.gameObject.SetActive(value: true);
-			m_HudBG.gameObject.SetActive(value: false);
-			((Component)m_HudSelectFrame).gameObject.SetActive(value: false);
-			((Component)m_SelectFrame).gameObject.SetActive(value: true);
+			m_BG.gameObject.SetActive(true);
+			m_HudBG.gameObject.SetActive(false);
+			m_HudSelectFrame.gameObject.SetActive(false);
+			m_SelectFrame.gameObject.SetActive(true);
 			m_SFrame = m_SelectFrame;
 			m_Dummy = EncounterSession.Instance.m_Dummies[_pid];
 		}
 		SetStunned(_b: false);
-		if ((bool)m_SFrame)
+		if (m_SFrame)
 		{
-			((Component)m_SFrame).gameObject.SetActive(value: false);
+			m_SFrame.gameObject.SetActive(false);
 		}
 	}
 
 	public void SetStunned(bool _b)
 	{
-		if ((bool)m_ProficiencyRoot)
+		if (m_ProficiencyRoot)
 		{
-			((Component)m_ProficiencyRoot).gameObject.SetActive(_b);
+			m_ProficiencyRoot.gameObject.SetActive(_b);
 		}
 	}
 
 	public void SetCurrent(bool _cur)
 	{
-		((Component)m_SFrame).gameObject.SetActive(_cur);
+		m_SFrame.gameObject.SetActive(_cur);
 	}
 }

@@ -1187,7 +1187,7 @@ public class uiQuickPlayerCreate : FTKNetworkNonMC
 				HexLand land = FTKHub.Instance.m_StartPOI.m_HexLand;
 				GameObject playerGO = PhotonNetwork.Instantiate (FTKHub.Instance.m_PlayerPrefab.name,
 					Vector3.zero, Quaternion.identity, 0, new object[] {
-						(bool)false,
+						false,
 						_turnIndex,
 						m_PhotonID,
 						m_PlayerNameInput.text,

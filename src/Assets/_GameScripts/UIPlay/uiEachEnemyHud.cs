@@ -192,7 +192,7 @@ public class uiEachEnemyHud : MonoBehaviour
 		{
 			HexLand hexLand = null;
 			hexLand = ((!EncounterSession.Instance.m_IsEnemyCamp) ? EncounterSession.Instance.m_EncounterHexes[m_EnemyDummy.FID.TurnIndex].GetHexLand() : EncounterSession.Instance.m_EncounterHexes[0].GetHexLand());
-			if ((bool)hexLand && hexLand.m_POI != null && hexLand.m_POI.m_QuestMarkers != null && hexLand.m_POI.m_QuestMarkers.Keys.Count > 0)
+			if (hexLand && hexLand.m_POI != null && hexLand.m_POI.m_QuestMarkers != null && hexLand.m_POI.m_QuestMarkers.Keys.Count > 0)
 			{
 				isActive = true;
 				int[] questIds = new int[hexLand.m_POI.m_QuestMarkers.Keys.Count];
@@ -214,7 +214,7 @@ public class uiEachEnemyHud : MonoBehaviour
 
 	private void Update()
 	{
-		if ((bool)m_EnemyDummy)
+		if (m_EnemyDummy)
 		{
 			if (m_EnemyDummy.GetCurrentHealth() < 1)
 			{

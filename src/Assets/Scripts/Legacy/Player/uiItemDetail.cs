@@ -77,7 +77,7 @@ public class uiItemDetail : MonoBehaviour
         var _itemRarity = FTKHub.Localized<TextMisc>(FTK_itemRarityLevelDB.GetDB().GetEntry(rarity).m_Display);
         m_ItemRarityDisplay.text = _itemRarity.ToUpper();
 
-        gameObject.SetActive(value: true);
+        gameObject.SetActive(true);
         m_ItemTitle.text = itemBase.GetLocalizedName();
         if (_loreCard != null)
         {
@@ -92,7 +92,7 @@ public class uiItemDetail : MonoBehaviour
             m_ArmorPanel.gameObject.SetActive(false);
             m_ItemPanel.gameObject.SetActive(false);
             m_WeaponDetail.ShowWeapon(itemBase);
-            if ((bool)_loreCard)
+            if (_loreCard)
             {
                 bool flag = (m_AllowExtraWeaponDetail = (m_WeaponDetailShowing = _loreCard.m_LoreItem.IsReveal() || _loreCard.m_LoreItem.IsUnlock()));
             }
@@ -144,9 +144,9 @@ public class uiItemDetail : MonoBehaviour
                 m_ItemEffect.text = fTKItem.GetDescription(_cow);
             }
         }
-        if ((bool)m_ButtonPromptTag)
+        if (m_ButtonPromptTag)
         {
-            m_ButtonPromptTag.gameObject.SetActive(value: true);
+            m_ButtonPromptTag.gameObject.SetActive(true);
             if (m_ButtonPromptTag.m_PromptType == uiButtonPromptTag.PromptType.WeaponInfo)
             {
                 if (m_WeaponDetailShowing)
@@ -159,7 +159,7 @@ public class uiItemDetail : MonoBehaviour
                 }
                 else
                 {
-                    m_ButtonPromptTag.gameObject.SetActive(value: false);
+                    m_ButtonPromptTag.gameObject.SetActive(false);
                 }
             }
             else if (m_ButtonPromptTag.m_PromptType == uiButtonPromptTag.PromptType.Equipped)
@@ -315,16 +315,16 @@ public class uiItemDetail : MonoBehaviour
             {
                 if (m_WeaponExtraDetail != null)
                 {
-                    m_ButtonPromptTag.gameObject.SetActive(value: false);
-                    m_WeaponExtraDetail.gameObject.SetActive(value: true);
+                    m_ButtonPromptTag.gameObject.SetActive(false);
+                    m_WeaponExtraDetail.gameObject.SetActive(true);
                     m_WeaponExtraDetail.ShowWeapon(FTK_weaponStats2DB.Get(m_ItemShowing));
                     m_WeaponExtraDetailShowing = true;
                 }
             }
             else if (m_WeaponExtraDetailShowing && !FTKInput.Instance.GetButton("WeaponInfo") && m_WeaponExtraDetail != null)
             {
-                m_ButtonPromptTag.gameObject.SetActive(value: true);
-                m_WeaponExtraDetail.gameObject.SetActive(value: false);
+                m_ButtonPromptTag.gameObject.SetActive(true);
+                m_WeaponExtraDetail.gameObject.SetActive(false);
                 m_WeaponExtraDetailShowing = false;
             }
         }
@@ -332,7 +332,7 @@ public class uiItemDetail : MonoBehaviour
         {
             if (m_WeaponExtraDetail != null)
             {
-                m_WeaponExtraDetail.gameObject.SetActive(value: false);
+                m_WeaponExtraDetail.gameObject.SetActive(false);
             }
             m_WeaponExtraDetailShowing = false;
         }

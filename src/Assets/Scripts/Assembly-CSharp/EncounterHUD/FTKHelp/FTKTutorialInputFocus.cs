@@ -52,8 +52,8 @@ namespace FTKHelp
 			CanvasGroup component = ((Component)FTKUI.Instance.m_MainCanvas).GetComponent<CanvasGroup>();
 			component.interactable = false;
 			component.blocksRaycasts = false;
-			((Component)FTKUI.Instance.m_SystemCanvas).gameObject.SetActive(value: true);
-			((Component)this).gameObject.SetActive(value: true);
+			FTKUI.Instance.m_SystemCanvas.gameObject.SetActive(true);
+			base.gameObject.SetActive(true);
 		}
 
 		public void ZoomInFinished()
@@ -65,7 +65,7 @@ namespace FTKHelp
 		{
 			foreach (uiEachEnemyHud enemyHud in uiEnemyHUD.Instance.m_EachEnemyHuds)
 			{
-				if (!((Component)enemyHud).gameObject.activeSelf)
+				if (!enemyHud.gameObject.activeSelf)
 				{
 					break;
 				}
@@ -73,28 +73,28 @@ namespace FTKHelp
 				switch (_t)
 				{
 				case FTKTutorial.Type.EnemyHUD:
-					gameObject = ((Component)enemyHud.m_TutorialImage).gameObject;
+					gameObject = enemyHud.m_TutorialImage.gameObject;
 					break;
 				case FTKTutorial.Type.EnemyArmor:
 					if (enemyHud.m_EnemyDummy.GetArmor() > 0)
 					{
-						gameObject = ((Component)enemyHud.m_TutorialImageArmor).gameObject;
+						gameObject = enemyHud.m_TutorialImageArmor.gameObject;
 					}
 					break;
 				case FTKTutorial.Type.EnemyResistance:
 					if (enemyHud.m_EnemyDummy.GetResist() > 0)
 					{
-						gameObject = ((Component)enemyHud.m_TutorialImageResistance).gameObject;
+						gameObject = enemyHud.m_TutorialImageResistance.gameObject;
 					}
 					break;
 				case FTKTutorial.Type.EnemyImmunities:
 					if (enemyHud.m_EnemyDummy.m_EnemyCombat.HasTutorialImmunities())
 					{
-						gameObject = ((Component)enemyHud.m_TutorialImageImmunities).gameObject;
+						gameObject = enemyHud.m_TutorialImageImmunities.gameObject;
 					}
 					break;
 				}
-				if ((bool)gameObject)
+				if (gameObject)
 				{
 					m_Circle.Add(gameObject.transform);
 				}
@@ -126,7 +126,7 @@ namespace FTKHelp
 			{
 				foreach (Transform item in m_Circle)
 				{
-					((Component)item).gameObject.SetActive(value: true);
+					item.gameObject.SetActive(true);
 				}
 				m_CircleOn = true;
 				timer = VisualParams.Instance.m_FlasherCircleOnTime;
@@ -159,14 +159,14 @@ namespace FTKHelp
 			}
 			foreach (Transform item in m_Circle)
 			{
-				((Component)item).gameObject.SetActive(value: false);
+				item.gameObject.SetActive(false);
 			}
 			FTKTutorial.Instance.m_Blocker.enabled = false;
 			CanvasGroup component = ((Component)FTKUI.Instance.m_MainCanvas).GetComponent<CanvasGroup>();
 			component.interactable = true;
 			component.blocksRaycasts = true;
-			((Component)this).gameObject.SetActive(value: false);
-			((Component)FTKUI.Instance.m_SystemCanvas).gameObject.SetActive(value: false);
+			base.gameObject.SetActive(false);
+			FTKUI.Instance.m_SystemCanvas.gameObject.SetActive(false);
 			base.OnClose();
 			uiOptionsMenu.Instance.PauseGame(pause: false);
 		}
@@ -193,7 +193,7 @@ namespace FTKHelp
 				}
 				foreach (Transform item in m_Circle)
 				{
-					((Component)item).gameObject.SetActive(m_CircleOn);
+					item.gameObject.SetActive(m_CircleOn);
 				}
 			}
 		}
