@@ -101,7 +101,7 @@ public class Weapon : FullInspector.BaseBehavior
 
     private void Start()
     {
-        if ((bool)m_HitTarget)
+        if (m_HitTarget)
         {
             m_HitTargetLastPos = m_HitTarget.position;
         }
@@ -109,7 +109,7 @@ public class Weapon : FullInspector.BaseBehavior
 
     private void Update()
     {
-        if ((bool)m_HitTarget)
+        if (m_HitTarget)
         {
             Vector3 a = (m_HitTarget.position - m_HitTargetLastPos) / Time.deltaTime;
             m_HitTargetVel = a * 0.7f + m_HitTargetVel * 0.3f;
@@ -121,13 +121,13 @@ public class Weapon : FullInspector.BaseBehavior
     {
         base.Awake();
         m_HitTarget = base.transform.Find("HIT_TARGET");
-        if ((bool)m_AttackParticle)
+        if (m_AttackParticle)
         {
-            m_AttackParticle.gameObject.SetActive(value: false);
+            m_AttackParticle.gameObject.SetActive(false);
         }
-        if ((bool)m_BreakRoot)
+        if (m_BreakRoot)
         {
-            m_BreakRoot.gameObject.SetActive(value: false);
+            m_BreakRoot.gameObject.SetActive(false);
         }
     }
 
@@ -146,7 +146,7 @@ public class Weapon : FullInspector.BaseBehavior
 
     public void Break(Vector3 _vel)
     {
-        if ((bool)m_Particles)
+        if (m_Particles)
         {
             FTKHub.Instance.m_ActiveDiorama.m_DioramaCleanup.Add(UnityEngine.Object.Instantiate(m_Particles, m_ParticleTarget.position, m_ParticleTarget.rotation));
         }
@@ -172,7 +172,7 @@ public class Weapon : FullInspector.BaseBehavior
             vector.Normalize();
             BreakOff(transform, vector * magnitude);
         }
-        _t.gameObject.SetActive(value: true);
+        _t.gameObject.SetActive(true);
         _t.SetParent(null);
         FTKHub.Instance.m_ActiveDiorama.m_DioramaCleanup.Add(_t.gameObject);
         Rigidbody component = _t.gameObject.GetComponent<Rigidbody>();

@@ -431,7 +431,7 @@ namespace GridEditor
 
                 GameStage gameStage;
                 gameStage = GameDefinition.Instance.GetGameStage();
-                if ((bool)gameStage)
+                if (gameStage)
                 {
                     goldDrop += gameStage.GetGoldReward(m_ScaledGoldDrop, _override);
                 }
@@ -450,7 +450,7 @@ namespace GridEditor
 
                 GameStage gameStage;
                 gameStage = GameDefinition.Instance.GetGameStage();
-                if ((bool)gameStage)
+                if (gameStage)
                 {
                     xpDrop += gameStage.GetXpReward(m_ScaledXpDrop, _override);
                 }
@@ -1186,7 +1186,7 @@ namespace GridEditor
                     break;
             }
 
-            return (int)slots;
+            return slots;
         }
 
         public float CalcEnemyDamage()

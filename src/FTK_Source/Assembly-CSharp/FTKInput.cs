@@ -1426,8 +1426,8 @@ public class FTKInput : BaseBehavior
             return false;
         if (FTKVersion.Instance.m_IsDevelopment && FTKHub.Instance.m_DeveloperConsole.showing)
             return false;
-        if(((Component)uiSystemDialog.Instance.m_DialogRoot).gameObject.activeInHierarchy
-            || ((Component)uiSystemDialog.Instance.m_BugFormRoot).gameObject.activeInHierarchy)
+        if(uiSystemDialog.Instance.m_DialogRoot.gameObject.activeInHierarchy
+            || uiSystemDialog.Instance.m_BugFormRoot.gameObject.activeInHierarchy)
             return false;
         bool ret = false;
         if (m_ActionKeys.ContainsKey(_action))
@@ -1470,8 +1470,8 @@ public class FTKInput : BaseBehavior
             return false;
         if (FTKVersion.Instance.m_IsDevelopment && FTKHub.Instance.m_DeveloperConsole.showing)
             return false;
-        if (((Component)uiSystemDialog.Instance.m_DialogRoot).gameObject.activeInHierarchy
-            || ((Component)uiSystemDialog.Instance.m_BugFormRoot).gameObject.activeInHierarchy)
+        if (uiSystemDialog.Instance.m_DialogRoot.gameObject.activeInHierarchy
+            || uiSystemDialog.Instance.m_BugFormRoot.gameObject.activeInHierarchy)
             return false;
         bool ret = false;
         

@@ -44,7 +44,7 @@ public class uiEncounterSlots : SlotSystemBase
 		string goodSlot = _skillRoll.ToString();
 		int slotAmount = outputEntry.m_SlotAmount;
 		float skillMod = 0f;
-		if ((bool)(Object)_cow.m_HexLand.m_POI)
+		if (_cow.m_HexLand.m_POI)
 		{
 			skillMod = _cow.m_HexLand.m_POI.GetSkillModifier(_slotOutputID, _cow);
 		}

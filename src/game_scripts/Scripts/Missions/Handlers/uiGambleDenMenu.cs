@@ -7,8 +7,8 @@ public class uiGambleDenMenu : MiniEncounterMenuBase
 	public override void GenerateMenu(uiEncounterMenu _owner)
 	{
 		base.GenerateMenu(_owner);
-		m_Buttons[SubPanelBaseBase.ButtonID.Attempt].gameObject.SetActive(value: false);
-		m_Buttons[SubPanelBaseBase.ButtonID.BuyIn].gameObject.SetActive(value: true);
+		m_Buttons[SubPanelBaseBase.ButtonID.Attempt].gameObject.SetActive(false);
+		m_Buttons[SubPanelBaseBase.ButtonID.BuyIn].gameObject.SetActive(true);
 		bool flag = ThisHex().m_Secondary >= GameLogic.Instance.m_MiniEncounterManager.m_MaxGambleChances;
 		m_Buttons[SubPanelBaseBase.ButtonID.BuyIn].SetButtonLock((CurrentCow.m_CharacterStats.m_Gold < ThisHex().GetBuyIn()) ? true : flag);
 		SetGoldCostDisplay(ThisHex().GetBuyIn(), _display: true);
@@ -25,9 +25,9 @@ public class uiGambleDenMenu : MiniEncounterMenuBase
 
 	public void UseBuyInButton()
 	{
-		m_Buttons[SubPanelBaseBase.ButtonID.Attempt].gameObject.SetActive(value: true);
-		m_Buttons[SubPanelBaseBase.ButtonID.BuyIn].gameObject.SetActive(value: false);
-		m_Buttons[SubPanelBaseBase.ButtonID.Leave].gameObject.SetActive(value: false);
+		m_Buttons[SubPanelBaseBase.ButtonID.Attempt].gameObject.SetActive(true);
+		m_Buttons[SubPanelBaseBase.ButtonID.BuyIn].gameObject.SetActive(false);
+		m_Buttons[SubPanelBaseBase.ButtonID.Leave].gameObject.SetActive(false);
 		m_Owner.m_SlotPanel.PrepareSlots(CurrentCow, ThisHex().GetDBEntry().m_SlotRoll, ThisHex().m_SkillRoll, _deadSlotPreview: true);
 		CurrentCow.m_CharacterStats.ChangeGold(-ThisHex().GetBuyIn(), false, true, false);
 		ThisHex().m_ArbitraryValue = ThisHex().GetBuyIn();
