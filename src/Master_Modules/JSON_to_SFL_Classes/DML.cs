@@ -317,7 +317,7 @@ namespace VELRALIA
 				int fetchedInt = Convert.ToInt32(fetchedObject["Id"]);
 				existingForDml.Add(fetchedInt, fetchedObject);
 
-				sObject so = (sObject) Activator.CreateInstance(actualType, fetchedObject);;
+				sObject so = (sObject) Activator.CreateInstance(actualType, fetchedObject);
 				existing.Add(so);
 			}
 
@@ -470,7 +470,7 @@ namespace VELRALIA
 			
 			List<sObject> existing = new List<sObject>();
 			foreach(Dictionary<string, object> fetchedObject in fetched ?? new List<Dictionary<string, object>>()) {
-				sObject so = (sObject) Activator.CreateInstance(actualType, fetchedObject);;
+				sObject so = (sObject) Activator.CreateInstance(actualType, fetchedObject);
 				existing.Add(so);
 			}
 			
