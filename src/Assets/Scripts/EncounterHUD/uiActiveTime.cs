@@ -93,7 +93,7 @@ public class uiActiveTime : MonoBehaviour
 			}
 			enemyPortrait.SetBG(isHud: false, _aid.m_PID);
 			enemyPortrait.transform.SetParent(m_PortraitAnchor);
-			enemyPortrait.transform.localPosition = new Vector3(0f, 0f, 0f);
+			enemyPortrait.transform.localPosition = Vector3.zero;
 			enemyPortrait.transform.localScale = Vector3.one;
 			RawImage rawImage = enemyPortrait.m_RawImage;
 			rawImage.texture = m_PortaitTextures[_aid.m_PID];
@@ -114,7 +114,7 @@ public class uiActiveTime : MonoBehaviour
 		RawImage rawImage2 = playerPortrait.m_RawImage;
 		playerPortrait.transform.SetParent(m_PortraitAnchor);
 		playerPortrait.transform.localScale = Vector3.one;
-		playerPortrait.transform.localPosition = new Vector3(0f, 0f, 0f);
+		playerPortrait.transform.localPosition = Vector3.zero;
 		rawImage2.texture = _aid.m_PID.GetCow().GetPortraitTexture();
 		m_ATPortraitTable[_aid] = playerPortrait;
 		return playerPortrait;

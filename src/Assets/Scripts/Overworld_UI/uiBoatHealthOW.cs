@@ -31,7 +31,7 @@ public class uiBoatHealthOW : MonoBehaviour
 
     public Vector3 GetWorldPos()
     {
-        return m_Boat.transform.position + new Vector3(0, 0, 0);
+        return m_Boat.transform.position + Vector3.zero;
     }
     
     // Update is called once per frame

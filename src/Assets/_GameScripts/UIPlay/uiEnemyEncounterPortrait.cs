@@ -19,7 +19,7 @@ public class uiEnemyEncounterPortrait : MonoBehaviour
 		{
 			m_Portrait = Object.Instantiate(FTKUI.Instance.m_EncounterMenu.m_EnemyPanel.m_ActiveTimePortraitPrefab);
 			m_Portrait.transform.SetParent(m_PortraitTarget);
-			m_Portrait.transform.localPosition = new Vector3(0f, 0f, 0f);
+			m_Portrait.transform.localPosition = Vector3.zero;
 			m_Portrait.transform.localScale = Vector3.one;
 		}
 		RawImage rawImage = m_Portrait.m_RawImage;
@@ -54,7 +54,7 @@ public class uiEnemyEncounterPortrait : MonoBehaviour
 		{
 			m_Portrait = Object.Instantiate(FTKUI.Instance.m_EncounterMenu.m_EnemyPanel.m_ActiveTimePortraitPrefab);
 			m_Portrait.transform.SetParent(m_PortraitTarget);
-			m_Portrait.transform.localPosition = new Vector3(0f, 0f, 0f);
+			m_Portrait.transform.localPosition = Vector3.zero;
 			m_Portrait.transform.localScale = Vector3.one;
 		}
 		RawImage rawImage = m_Portrait.m_RawImage;

@@ -99,7 +99,7 @@ public class uiRewardWindowHUD : MonoBehaviour
 
 	private void RotateDisplayObject()
 	{
-		Vector3 vector = new Vector3(0f, 0f, 0f);
+		Vector3 vector = Vector3.zero;
 		vector.y = m_RotateAmount;
 		if (m_SpinObject)
 		{
