@@ -131,7 +131,8 @@ public class MultiplayerTests
 		Start.Set("m_GameConfig/PasswordRow/Password", "sesame");
 		Start.Click("m_GameConfig/m_CreateGame");
 		Start.Frames(3);                                      // fsm event PHOTON / JOINED ROOM
-		Assert.Equal("sesame", PhotonNetwork.room.CustomProperties["pw"]);
+		Assert.Equal(StartGameFE.Lobby.PasswordHash(GameStart.Instance.GetUserName(), "sesame"), PhotonNetwork.room.CustomProperties["pw"]);   // not the password, that every lobby client reads
+		Assert.NotEqual("sesame", PhotonNetwork.room.CustomProperties["pw"]);
 		Start.Call("uiStartGame._OnJoinedRoom");              // fsm event ShowWaitingRoom
 		Start.Call("uiStartGame.ShowWaitingRoom");
 		Assert.Equal("Europe Kraken hunters", uiStartGame.Instance.m_WaitRoom.m_GameRoomName.text);

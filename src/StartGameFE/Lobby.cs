@@ -167,10 +167,16 @@ namespace StartGameFE
 		{
 			PlayerPrefs.SetString("JoinPW", _s);
 			string text = (string)this.m_RoomSelected.m_RoomInfo.CustomProperties["pw"];
-			if (text == _s)
+			if (text == Lobby.PasswordHash((string)this.m_RoomSelected.m_RoomInfo.CustomProperties["creator"], _s))
 			{
 				this.JoinGameActual();
 			}
+		}
+
+		// The room lists a salted hash of its password, not the password, for every lobby client reads it.
+		public static string PasswordHash(string _creator, string _pw)
+		{
+			return Convert.ToBase64String(System.Security.Cryptography.Rfc2898DeriveBytes.Pbkdf2(_pw, System.Text.Encoding.UTF8.GetBytes("FTK room " + _creator), 100000, System.Security.Cryptography.HashAlgorithmName.SHA256, 32));
 		}
 
 		private void JoinGameActual()

@@ -613,7 +613,7 @@ namespace StartGameFE
             roomOptions.CustomRoomProperties = new ExitGames.Client.Photon.Hashtable();
             if (!string.IsNullOrEmpty(m_Password.text))
             {
-                roomOptions.CustomRoomProperties["pw"] = m_Password.text;
+                roomOptions.CustomRoomProperties["pw"] = Lobby.PasswordHash(GameStart.Instance.GetUserName(), m_Password.text);
             }
             roomOptions.CustomRoomProperties["ver"] = FTKVersion.Instance.GetVersion();
             roomOptions.CustomRoomProperties["creator"] = GameStart.Instance.GetUserName();
