@@ -359,7 +359,7 @@ public class EnemyDummy : EnemyInfo
 			m_AttackScheduleIndex = 0;
 			if (m_AttackSchedule.m_Shuffle)
 			{
-				FTKUtil.Shuffle<AttackSchedule.AttackType>(m_AttackScheduleList, null);
+				FTKUtil.Shuffle<AttackSchedule.AttackType>(m_AttackSchedule.m_Schedule, null);
 				SyncAttackSchedule();
 			}
 		}
