@@ -138,7 +138,7 @@ public class GameDefManager : BaseBehavior
                     gd.m_AttractImage = m_GameDefinitions["KillVexor"].m_AttractImage;
                 }
 
-                img = LoadImage(GetModImageFile(gd.m_ModFolderPath, GameDefinition.ATTRACT_IMAGE));
+                img = LoadImage(GetModImageFile(gd.m_ModFolderPath, GameDefinition.ENDGAME_IMAGE));
                 if (img)
                 {
                     gd.m_EndGameImage = Sprite.Create(img, new Rect(0, 0, img.width, img.height), new Vector2(0.5f, 0.5f));

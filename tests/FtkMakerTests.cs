@@ -141,6 +141,10 @@ public class FtkMakerTests
 		Start.Frames(2);
 		Start.Set("m_Content/m_InputPrefab(Clone)/m_Toggle#2", "true");    // Has Text Intro, its title and body left as the template's
 		Assert.True(Field("m_HasTextIntro").m_Toggle.isOn);
+		Start.Click("GameDefTabs/buttonsContainer/Image");
+		Start.Click("ImageTabPanelPrefab(Clone)/BrowseEndGame");
+		Start.Set("m_FileDialog(Clone)/pathInput", image);
+		Start.Click("m_FileDialog(Clone)/buttonsContainer/Select");
 		Start.Click("m_ButtonSave");
 		Start.Click("m_ButtonRunFTK");
 		Start.Frames(30);
@@ -160,6 +164,7 @@ public class FtkMakerTests
 		Assert.True(uiStartGame.Instance.m_StoryIntroCycle.m_Button.gameObject.activeInHierarchy);
 		Play.IntoFahrul();
 		Assert.Equal("New Adventure", GameDefinition.Instance.GetDisplayName());
+		Assert.Equal(4, GameDefinition.Instance.m_EndGameImage.texture.width);   // the project's own end-game image
 		Assert.True(Play.Roll() > 0);
 		Assert.Equal(bootErrors, Start.Errors.Count);
 	}
