@@ -3350,15 +3350,13 @@ public class GameLogic : FTKNetworkMC
 	public void DeserializeFinal(GameSerialize _gameSerialize, System.Action _onFinished)
 	{
 		m_DeserializeFinalAction = _onFinished;
-		ClientsReadyReset(DeserializeFinalSync);
+		WaitForClientReady(DeserializeFinalSync, m_DeserializeFinalAction);
 
 		RPCAllSelf("ClientDeserializeFinalRPC"
 			, _gameSerialize.m_GameStates.m_GameLogicStates
 			, _gameSerialize.m_GameStates.m_GameFlowStates
 			, _gameSerialize.m_GameStates.m_QuestIDs
 			, _gameSerialize.m_GameStates.m_QuestList);
-
-		m_DeserializeFinalAction();
 	}
 
 	private IEnumerator DeserializeFinalCR ()

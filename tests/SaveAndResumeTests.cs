@@ -62,8 +62,13 @@ public class SaveAndResumeTests
 		Start.Call("uiStartGame.ShowCreateCharacterMC");
 		Start.Frames(60);
 		Assert.Equal("Ada", Text("CreatePlayerUI 0/m_PlayerInfoRoot/m_PlayerNameInput/m_ButtonText"));
+		SerializeGO.Instance.m_YieldTime = -1f;            // a frame for each place restored, as on a big map
 		Start.Click("GUIStart/uiStartGame/m_CreateCharacterRoot/StartButton");
-		Start.Frames(60);                                  // fsm event GameFlowMC ContinueGame
+		int frames = 0;
+		for (; frames < 120 && uiStartGame.Instance.gameObject.activeSelf; frames++)   // fsm event GameFlowMC ContinueGame
+			Start.Frames(1);
+		Assert.Equal(1, GameLogic.Instance.m_ClientsReady["DeserializeFinalSync"]);   // the game entered once the places are restored
+		Start.Frames(120 - frames);
 		Start.Call("GameLogic.InitializeGame", "true");
 		Start.Call("GameFlowMC.SyncBoardFirst");
 		Start.Frames(60);
