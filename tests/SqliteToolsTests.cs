@@ -42,6 +42,8 @@ public class SqliteToolsTests
 		Start.Run("call DML.RawInsert " + db + " high_score [{\"name\":\"Bob\",\"score\":30}]");
 		List<Dictionary<string, object>> scores = DML.RawQuery(db, "SELECT name, score FROM high_score ORDER BY score DESC");
 		Assert.Equal(new object[] { "Bob", 30L, "Ada", 10L }, new[] { scores[0]["name"], scores[0]["score"], scores[1]["name"], scores[1]["score"] });
+		Start.Run("call DML.RawUpdate " + db + " high_score [{\"Id\":7,\"name\":\"Cy\",\"score\":20}]");   // an id with no row yet
+		Assert.Equal("Cy", DML.RawQuery(db, "SELECT name FROM high_score WHERE id = 7")[0]["name"]);
 		string player = "URI=file:" + Path.Combine(s_Home, "save", "player.db");
 		Start.Run("call DML.RawUpdate " + player + " sPlayerStatistic [{\"Id\":" + stat.Id + ",\"Value\":5}]");
 		Assert.Equal(5, ((sPlayerStatistic)Start.Call("StatsAchievements.GetPlayerStatistic", "STAT_KILLED_TOTAL_COUNT")).Value);

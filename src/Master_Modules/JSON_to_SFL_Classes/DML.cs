@@ -789,7 +789,7 @@ namespace VELRALIA
 			}
 			
 			//fetch records matching pRecords ids
-			List<Dictionary<string, object>> queried = RawQuery(pConnectionString, "SELECT * FROM " + pTable + " WHERE Id IN (" + String.Join(",", ids.ToArray()) + ")");
+			List<Dictionary<string, object>> queried = RawQuery(pConnectionString, "SELECT * FROM " + pTable + " WHERE Id IN (" + String.Join(",", ids.ToArray()) + ")") ?? new List<Dictionary<string, object>>();
 				
 			Dictionary<int, Dictionary<string, object>> existing = new Dictionary<int, Dictionary<string,object>>();
 				
@@ -801,7 +801,8 @@ namespace VELRALIA
 			}
 
 			List<string> columns = new List<string>();
-			foreach(string key in queried[0].Keys){
+			//no existing rows: the columns are the records' own
+			foreach(string key in (queried.Count > 0 ? queried[0] : pRecords[0]).Keys){
 				columns.Add(key);
 			}
 
